@@ -865,7 +865,7 @@ public static class GameUserData
 		string dateNow = dtNow.ToString("dd/MM/yyyy");
 		string oldHideNews = (PlayerPrefs.HasKey(PlayerPrefsHideNews + dateNow)) ? PlayerPrefs.GetString(PlayerPrefsHideNews + dateNow) : string.Empty;
 		
-		return oldHideNews.Contains("news_" + thongBaoId.ToString());
+		return System.Array.IndexOf(oldHideNews.Split(';'), "news_" + thongBaoId.ToString()) >= 0;
 	}
 
 	public static void SetHideThongBao(int thongBaoId)

@@ -11,13 +11,13 @@ using UnityEngine;
 using UnityEngine.UI;
 using Facebook.MiniJSON;
 using Syrevia;
-using TELRINIA.UI.Prefaps;
+using KW.UI.Prefaps;
 
 
 public class MiniPokerCardManager : MonoBehaviour
 {
     public Sprite[] PokerCard;
-    public MiniPokerCard[] cardNumber;
+    public Mini3CayCard[] cardNumber;
     /// <summary>
     /// Static fields initialize before instance fields, so this array gets 52 slots.
     /// </summary>
@@ -41,7 +41,7 @@ public class MiniPokerCardManager : MonoBehaviour
     SmartFox sfs;
     double mucCuoc;
 
-    public CardANimation[] CardAniQuay;
+    public Mini3CayCardAnimation[] CardAniQuay;
 
     double cashReceiv;
     public Text coinReceived;

@@ -339,7 +339,7 @@ public class MiniTaiXiuController : MonoBehaviour
 
             if (this.gameObject.activeSelf)
             {
-                StartCoroutine(TELRINIA.UI.Prefaps.NotificationShowInstance.Init().ShowNoti(string.Empty, message));
+                StartCoroutine(KW.UI.Prefaps.NotificationShowInstance.Init().ShowNoti(string.Empty, message));
             }
             return;
         }

@@ -241,21 +241,21 @@ namespace Syrevia
             Instance.isDrag = true;
 
             float x = Input.mousePosition.x + z;
-            if (x + z < leftBorder)
+            if (x < leftBorder)
             {
                 x = leftBorder;
             }
-            if (x + z > rightBorder)
+            if (x > rightBorder)
             {
                 x = rightBorder;
             }
 
             float y = Input.mousePosition.y + t;
-            if (y + t < botBorder)
+            if (y < botBorder)
             {
                 y = botBorder;
             }
-            if (y + t > topBorder)
+            if (y > topBorder)
             {
                 y = topBorder;
             }
@@ -310,7 +310,7 @@ namespace Syrevia
                 StopCoroutine(cMenuAntimation);
             }
             isShowMenu = true;
-            StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.zero, Vector3.one, 0.3f, true, false, 0f));
+            cMenuAntimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.zero, Vector3.one, 0.3f, true, false, 0f));
         }
 
         private IEnumerator _hideMenu()
@@ -322,7 +322,8 @@ namespace Syrevia
             isShowMenu = false;
             // Slides the menu to local z 320 while scaling it to zero, and waits for that
             // animation to finish before the check below.
-            yield return StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.forward * 320f, Vector3.zero, 0.3f, true, false, 0f));
+            cMenuAntimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.forward * 320f, Vector3.zero, 0.3f, true, false, 0f));
+            yield return cMenuAntimation;
             if (isDisplayMiniGame)
             {
                 // Deactivates the whole HUD while a mini game is shown. OnEnable resets the flag

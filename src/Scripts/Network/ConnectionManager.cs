@@ -193,11 +193,14 @@ namespace Scripts.Network
 									if (coroutineUpdateCash != null && lastUpdateTotalCash != 0)
 									{
 										mInstance.StopCoroutine(coroutineUpdateCash);
-										var txtUserCash = goUserCash.GetComponent<UnityEngine.UI.Text>();
-										txtUserCash.text = Syrevia.Commons.GetFriendlyNumber(lastUpdateTotalCash);
+										if (lastUpdateTotalCash > 0)
+										{
+											var txtUserCash = goUserCash.GetComponent<UnityEngine.UI.Text>();
+											txtUserCash.text = Syrevia.Commons.GetFriendlyNumber(lastUpdateTotalCash);
+										}
 									}
 									lastUpdateTotalCash = totalCash;
-									mInstance.StartCoroutine(UpdateCurrencyTextBox(goUserCash, changeCash, totalCash, delayTime));
+									coroutineUpdateCash = mInstance.StartCoroutine(UpdateCurrencyTextBox(goUserCash, changeCash, totalCash, delayTime));
 								}
 							}
 						}
@@ -219,8 +222,10 @@ namespace Scripts.Network
 			if (!double.TryParse(txtUserCash.text, out oldCash))
 				oldCash = 0;
 			double newCash = oldCash + changeCash;
+			// The target settles the label if the next update stops this animation.
+			lastUpdateTotalCash = newCash;
 
-			yield return mInstance.StartCoroutine(Commons.CurrencyChange(txtUserCash, oldCash, newCash, 1f, true));
+			yield return Commons.CurrencyChange(txtUserCash, oldCash, newCash, 1f, true);
 			if (totalCash != -1)
 			{
 				txtUserCash.text = Syrevia.Commons.GetFriendlyNumber(totalCash);

@@ -560,6 +560,11 @@ namespace Syrevia.Login
 				}
 				string text = isfsobject.GetUtfString("zone_name");
 				this.joinRoomID = isfsobject.GetInt("room_id");
+				if (this.joinRoomID <= 0)
+				{
+					// No room_id, or 0, means no table to rejoin; this class marks that with -1.
+					this.joinRoomID = -1;
+				}
 				this.taiXiuAdminId = isfsobject.GetUtfString("taixiuAdminId");
 				string text2 = (!isfsobject.ContainsKey("game_server_id")) ? Syrevia.Utility.Config.SFS_DEFAULT_HOST : isfsobject.GetUtfString("game_server_id");
 				string text3 = (!isfsobject.ContainsKey("game_host")) ? Syrevia.Utility.Config.SFS_DEFAULT_HOST : isfsobject.GetUtfString("game_host");
@@ -851,6 +856,11 @@ namespace Syrevia.Login
 
 		public void Reconnect()
 		{
+			if (null != this.reconnectCoroutine)
+			{
+				this.StopCoroutine(this.reconnectCoroutine);
+			}
+			this.reconnectCoroutine = this.StartCoroutine(this.TryReconnect());
 		}
 
 		private IEnumerator TryReconnect()

@@ -1,0 +1,118 @@
+using System.Collections;
+using System.Globalization;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Syrevia
+{
+	/// <summary>
+	/// Helpers shared by the screens: number formatting, label and object tweens, device facts.
+	/// </summary>
+	public static class Commons
+	{
+		/// <summary>An amount with thousands grouped, e.g. 1500000 gives "1,500,000"; it parses back with double.Parse.</summary>
+		public static string GetFriendlyNumber(double value)
+		{
+			return value.ToString("#,##0", CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>Counts a label from one amount to another over the given seconds; grouped digits when friendly.</summary>
+		public static IEnumerator CurrencyChange(Text label, double from, double to, float duration = 1f, bool friendly = true)
+		{
+			float elapsed = 0f;
+			while (elapsed < duration)
+			{
+				label.text = FormatAmount(from + (to - from) * (elapsed / duration), friendly);
+				yield return null;
+				elapsed += Time.deltaTime;
+			}
+			label.text = FormatAmount(to, friendly);
+		}
+
+		private static string FormatAmount(double value, bool friendly)
+		{
+			return friendly ? GetFriendlyNumber(value) : System.Math.Round(value).ToString(CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>Fills the timer image with the share of the phase that remains.</summary>
+		public static void TimerCountDown(Image timer, float total, float remain)
+		{
+			timer.fillAmount = total > 0f ? remain / total : 0f;
+		}
+
+		/// <summary>
+		/// Moves an object to a world position and, when isScale, scales it to the given scale over the
+		/// given seconds; when isDestroy the object is destroyed at the end.
+		/// </summary>
+		public static IEnumerator MoveObjectToPos(GameObject go, Vector3 pos, Vector3 scale, float time = 0.3f, bool isScale = true, bool isDestroy = false)
+		{
+			return Tween(go, false, go.transform.position, pos, scale, time, isScale, isDestroy, 0f);
+		}
+
+		/// <summary>The same in the parent's space, after an optional delay.</summary>
+		public static IEnumerator MoveObjectToLocalPos(GameObject go, Vector3 localPos, Vector3 scale, float time, bool isScale = true, bool isDestroy = false, float delay = 0f)
+		{
+			return Tween(go, true, go.transform.localPosition, localPos, scale, time, isScale, isDestroy, delay);
+		}
+
+		/// <summary>The same from a given local position.</summary>
+		public static IEnumerator MoveObjectToLocalPos(GameObject go, Vector3 fromLocalPos, Vector3 toLocalPos, Vector3 scale, float time, bool isScale, bool isDestroy, float delay)
+		{
+			return Tween(go, true, fromLocalPos, toLocalPos, scale, time, isScale, isDestroy, delay);
+		}
+
+		private static IEnumerator Tween(GameObject go, bool local, Vector3 from, Vector3 to, Vector3 scale, float time, bool isScale, bool isDestroy, float delay)
+		{
+			if (delay > 0f)
+			{
+				yield return new WaitForSeconds(delay);
+			}
+			Vector3 fromScale = go.transform.localScale;
+			float elapsed = 0f;
+			while (elapsed < time)
+			{
+				float t = elapsed / time;
+				SetPosition(go, local, Vector3.Lerp(from, to, t));
+				if (isScale)
+				{
+					go.transform.localScale = Vector3.Lerp(fromScale, scale, t);
+				}
+				yield return null;
+				elapsed += Time.deltaTime;
+			}
+			SetPosition(go, local, to);
+			if (isScale)
+			{
+				go.transform.localScale = scale;
+			}
+			if (isDestroy)
+			{
+				Object.Destroy(go);
+			}
+		}
+
+		private static void SetPosition(GameObject go, bool local, Vector3 pos)
+		{
+			if (local)
+			{
+				go.transform.localPosition = pos;
+			}
+			else
+			{
+				go.transform.position = pos;
+			}
+		}
+
+		/// <summary>The owner name an Android phone gives; elsewhere the device name.</summary>
+		public static string getAndroidUserName()
+		{
+			return SystemInfo.deviceName ?? string.Empty;
+		}
+
+		/// <summary>The SIM carrier's name; empty where the device reports none.</summary>
+		public static string getCarrierName()
+		{
+			return string.Empty;
+		}
+	}
+}

@@ -1,0 +1,391 @@
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): not a Facebook client. Sign-in, Graph
+// queries, link shares and app requests answer at once as one local test account,
+// FB.TestAccount, whose details and next outcomes a test may set; shares and app requests are
+// recorded there for a test to read.
+using System;
+using System.Collections.Generic;
+using Facebook.MiniJSON;
+
+namespace Facebook.Unity
+{
+	public enum HttpMethod
+	{
+		GET,
+		POST,
+		DELETE
+	}
+
+	public delegate void InitDelegate();
+
+	public delegate void HideUnityDelegate(bool isUnityShown);
+
+	public delegate void FacebookDelegate<T>(T result) where T : IResult;
+
+	public interface IResult
+	{
+		string Error { get; }
+		IDictionary<string, object> ResultDictionary { get; }
+		string RawResult { get; }
+		bool Cancelled { get; }
+	}
+
+	public interface ILoginResult : IResult
+	{
+		AccessToken AccessToken { get; }
+	}
+
+	public interface IGraphResult : IResult
+	{
+	}
+
+	public interface IShareResult : IResult
+	{
+		string PostId { get; }
+	}
+
+	public interface IAppRequestResult : IResult
+	{
+		string RequestID { get; }
+		IEnumerable<string> To { get; }
+	}
+
+	public class AccessToken
+	{
+		internal AccessToken(string tokenString, string userId)
+		{
+			this.TokenString = tokenString;
+			this.UserId = userId;
+		}
+
+		public static AccessToken CurrentAccessToken { get; internal set; }
+		public string TokenString { get; private set; }
+		public string UserId { get; private set; }
+	}
+
+	public static class Utilities
+	{
+		// True when the key is present and its value is a T.
+		public static bool TryGetValue<T>(this IDictionary<string, object> dictionary, string key, out T value)
+		{
+			object found;
+			if (dictionary != null && dictionary.TryGetValue(key, out found) && found is T)
+			{
+				value = (T)found;
+				return true;
+			}
+			value = default(T);
+			return false;
+		}
+	}
+
+	// Stand-in only: how the next login, share or app request of the test account answers.
+	public enum TestOutcome
+	{
+		Success,
+		Error,
+		Cancelled
+	}
+
+	// Stand-in only: one FB.ShareLink call; PostId is null unless it succeeded.
+	public sealed class TestShare
+	{
+		public Uri ContentUrl;
+		public string Title;
+		public string Description;
+		public Uri PhotoUrl;
+		public TestOutcome Outcome;
+		public string PostId;
+	}
+
+	// Stand-in only: one FB.AppRequest call; RequestId is null unless it succeeded.
+	public sealed class TestAppRequest
+	{
+		public string Message;
+		public List<string> To;
+		public string Data;
+		public string Title;
+		public TestOutcome Outcome;
+		public string RequestId;
+	}
+
+	internal sealed class Result : ILoginResult, IGraphResult, IShareResult, IAppRequestResult
+	{
+		public string Error { get; set; }
+		public IDictionary<string, object> ResultDictionary { get; set; }
+		public string RawResult { get; set; }
+		public bool Cancelled { get; set; }
+		public AccessToken AccessToken { get; set; }
+		public string PostId { get; set; }
+		public string RequestID { get; set; }
+		public IEnumerable<string> To { get; set; }
+
+		// The error or cancel answer the outcome asks for, else the success dictionary.
+		public static Result Answer(TestOutcome outcome, string error, Dictionary<string, object> success)
+		{
+			Result r = new Result();
+			if (outcome == TestOutcome.Error)
+			{
+				r.Error = error;
+				r.ResultDictionary = new Dictionary<string, object> { { "error", error } };
+			}
+			else if (outcome == TestOutcome.Cancelled)
+			{
+				r.Cancelled = true;
+				r.ResultDictionary = new Dictionary<string, object> { { "cancelled", true } };
+			}
+			else
+			{
+				r.ResultDictionary = success;
+			}
+			r.RawResult = Json.Serialize(r.ResultDictionary);
+			return r;
+		}
+	}
+
+	public static class FB
+	{
+		public static bool IsInitialized { get; private set; }
+
+		public static bool IsLoggedIn
+		{
+			get { return AccessToken.CurrentAccessToken != null; }
+		}
+
+		// There is no overlay, so onHideUnity is never called.
+		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
+		{
+			IsInitialized = true;
+			if (onInitComplete != null)
+			{
+				onInitComplete();
+			}
+		}
+
+		// App events go nowhere.
+		public static void ActivateApp()
+		{
+			CheckInit();
+		}
+
+		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+		{
+			CheckInit();
+			TestOutcome outcome = TestAccount.NextLogin;
+			TestAccount.NextLogin = TestOutcome.Success;
+			Dictionary<string, object> success = new Dictionary<string, object>
+			{
+				{ "user_id", TestAccount.UserId },
+				{ "access_token", TestAccount.TokenString },
+				{ "granted_permissions", new List<object>(permissions ?? new string[0]) }
+			};
+			Result r = Result.Answer(outcome, "Test account: login failed", success);
+			if (outcome == TestOutcome.Success)
+			{
+				AccessToken.CurrentAccessToken = new AccessToken(TestAccount.TokenString, TestAccount.UserId);
+			}
+			r.AccessToken = AccessToken.CurrentAccessToken;
+			if (callback != null)
+			{
+				callback(r);
+			}
+		}
+
+		// Answers GET of "me" (or the account id) with the fields asked for, and of
+		// "me/friends" and "me/invitable_friends" with an empty list; anything else is an error.
+		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+		{
+			CheckInit();
+			string path = query ?? "";
+			string args = "";
+			int q = path.IndexOf('?');
+			if (q >= 0)
+			{
+				args = path.Substring(q + 1);
+				path = path.Substring(0, q);
+			}
+			string[] parts = path.Trim('/').Split('/');
+			bool self = parts[0] == "me" || parts[0] == TestAccount.UserId;
+			Dictionary<string, object> answer = null;
+			string error = null;
+			if (method != HttpMethod.GET)
+			{
+				error = "Test account: only GET is answered";
+			}
+			else if (!IsLoggedIn)
+			{
+				error = "An active access token must be used to query information about the current user.";
+			}
+			else if (self && parts.Length == 1)
+			{
+				answer = Me(args);
+			}
+			else if (self && parts.Length == 2 && (parts[1] == "friends" || parts[1] == "invitable_friends"))
+			{
+				answer = new Dictionary<string, object> { { "data", new List<object>() } };
+			}
+			else
+			{
+				error = "Unsupported get request: " + path;
+			}
+			Result r = Result.Answer(error == null ? TestOutcome.Success : TestOutcome.Error, error, answer);
+			if (callback != null)
+			{
+				callback(r);
+			}
+		}
+
+		private static Dictionary<string, object> Me(string args)
+		{
+			string fields = "name";
+			foreach (string arg in args.Split('&'))
+			{
+				if (arg.StartsWith("fields="))
+				{
+					fields = Uri.UnescapeDataString(arg.Substring(7));
+				}
+			}
+			Dictionary<string, object> me = new Dictionary<string, object> { { "id", TestAccount.UserId } };
+			int depth = 0;
+			int start = 0;
+			for (int i = 0; i <= fields.Length; i++)
+			{
+				char c = i < fields.Length ? fields[i] : ',';
+				if (c == '(' || c == '{')
+				{
+					depth++;
+				}
+				else if (c == ')' || c == '}')
+				{
+					depth--;
+				}
+				else if (c == ',' && depth == 0)
+				{
+					string field = fields.Substring(start, i - start).Trim();
+					int end = field.IndexOfAny(new char[] { '.', '(', '{' });
+					AddField(me, end < 0 ? field : field.Substring(0, end));
+					start = i + 1;
+				}
+			}
+			return me;
+		}
+
+		private static void AddField(Dictionary<string, object> me, string name)
+		{
+			switch (name)
+			{
+				case "name":
+					me[name] = (TestAccount.FirstName + " " + TestAccount.LastName).Trim();
+					break;
+				case "first_name":
+					me[name] = TestAccount.FirstName;
+					break;
+				case "last_name":
+					me[name] = TestAccount.LastName;
+					break;
+				case "email":
+					me[name] = TestAccount.Email;
+					break;
+				case "picture":
+					Dictionary<string, object> data = new Dictionary<string, object> { { "url", TestAccount.PictureUrl } };
+					me[name] = new Dictionary<string, object> { { "data", data } };
+					break;
+			}
+		}
+
+		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
+		{
+			CheckInit();
+			TestShare share = new TestShare { ContentUrl = contentURL, Title = contentTitle, Description = contentDescription, PhotoUrl = photoURL, Outcome = TestAccount.NextShare };
+			TestAccount.NextShare = TestOutcome.Success;
+			if (share.Outcome == TestOutcome.Success)
+			{
+				share.PostId = TestAccount.UserId + "_" + (TestAccount.Shares.Count + 1);
+			}
+			TestAccount.Shares.Add(share);
+			Result r = Result.Answer(share.Outcome, "Test account: share failed", new Dictionary<string, object> { { "postId", share.PostId } });
+			r.PostId = share.PostId;
+			if (callback != null)
+			{
+				callback(r);
+			}
+		}
+
+		// The answer's "to" is the recipients joined by commas, left out when there are none.
+		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
+		{
+			CheckInit();
+			TestAppRequest request = new TestAppRequest { Message = message, To = new List<string>(to ?? new string[0]), Data = data, Title = title, Outcome = TestAccount.NextAppRequest };
+			TestAccount.NextAppRequest = TestOutcome.Success;
+			if (request.Outcome == TestOutcome.Success)
+			{
+				request.RequestId = (TestAccount.AppRequests.Count + 1).ToString();
+			}
+			TestAccount.AppRequests.Add(request);
+			Dictionary<string, object> success = new Dictionary<string, object> { { "request", request.RequestId } };
+			if (request.To.Count > 0)
+			{
+				success["to"] = string.Join(",", request.To);
+			}
+			Result r = Result.Answer(request.Outcome, "Test account: app request failed", success);
+			r.RequestID = request.RequestId;
+			r.To = request.Outcome == TestOutcome.Success ? request.To : new List<string>();
+			if (callback != null)
+			{
+				callback(r);
+			}
+		}
+
+		private static void CheckInit()
+		{
+			if (!IsInitialized)
+			{
+				throw new InvalidOperationException("FB.Init() has not been called");
+			}
+		}
+
+		// Stand-in only: the account every call answers as, and what the next calls give.
+		public static class TestAccount
+		{
+			public static string UserId;
+			public static string FirstName;
+			public static string LastName;
+			public static string Email;
+			public static string PictureUrl;
+			public static string TokenString;
+			// Each is used once, then goes back to Success.
+			public static TestOutcome NextLogin;
+			public static TestOutcome NextShare;
+			public static TestOutcome NextAppRequest;
+			public static readonly List<TestShare> Shares = new List<TestShare>();
+			public static readonly List<TestAppRequest> AppRequests = new List<TestAppRequest>();
+
+			static TestAccount()
+			{
+				SetDefaults();
+			}
+
+			// Default account, logged out, FB not initialized, nothing recorded.
+			public static void Reset()
+			{
+				SetDefaults();
+				Shares.Clear();
+				AppRequests.Clear();
+				AccessToken.CurrentAccessToken = null;
+				IsInitialized = false;
+			}
+
+			private static void SetDefaults()
+			{
+				UserId = "100000000000001";
+				FirstName = "Test";
+				LastName = "Player";
+				Email = "test.player@example.invalid";
+				PictureUrl = "http://127.0.0.1/fb-test-player.png";
+				TokenString = "test-access-token";
+				NextLogin = TestOutcome.Success;
+				NextShare = TestOutcome.Success;
+				NextAppRequest = TestOutcome.Success;
+			}
+		}
+	}
+}

@@ -1,0 +1,246 @@
+// Stand-in for the SmartFox 2X client's entities (Sfs2X.Entities and below): users, rooms, their
+// variables, invitations and the room manager, in the older API shape the scripts cast against
+// (a RoomVariable is a UserVariable). A client holds one object per user and per room, kept up to
+// date by the events it processes, so the same user is always the same object.
+using System;
+using System.Collections.Generic;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
+
+namespace Sfs2X.Entities.Variables
+{
+	public enum VariableType
+	{
+		NULL,
+		BOOL,
+		INT,
+		DOUBLE,
+		STRING,
+		OBJECT,
+		ARRAY
+	}
+
+	public interface UserVariable
+	{
+		string Name { get; }
+		VariableType Type { get; }
+		object Value { get; }
+		bool GetBoolValue();
+		int GetIntValue();
+		double GetDoubleValue();
+		string GetStringValue();
+		bool IsNull();
+	}
+
+	public interface RoomVariable : UserVariable
+	{
+	}
+
+	public class SFSUserVariable : UserVariable
+	{
+		public SFSUserVariable(string name, object val)
+		{
+			Name = name;
+			Value = val;
+			Type = val == null ? VariableType.NULL
+				: val is bool ? VariableType.BOOL
+				: val is int ? VariableType.INT
+				: val is double ? VariableType.DOUBLE
+				: val is string ? VariableType.STRING
+				: val is ISFSObject ? VariableType.OBJECT
+				: val is ISFSArray ? VariableType.ARRAY
+				: throw new ArgumentException("Unsupported variable type: " + val.GetType().Name);
+		}
+
+		public string Name { get; }
+		public VariableType Type { get; }
+		public object Value { get; }
+
+		public bool GetBoolValue() => (bool)Value;
+		public int GetIntValue() => (int)Value;
+		// Numeric variables are read loosely: an Int variable converts.
+		public double GetDoubleValue() => Type == VariableType.INT ? (int)Value : (double)Value;
+		public string GetStringValue() => (string)Value;
+		public bool IsNull() => Type == VariableType.NULL;
+
+		public override string ToString() => "[" + Type + "] " + Name + " = " + Value;
+	}
+
+	public class SFSRoomVariable : SFSUserVariable, RoomVariable
+	{
+		public SFSRoomVariable(string name, object val) : base(name, val)
+		{
+		}
+	}
+
+	internal static class Vars
+	{
+		// Setting a variable to null deletes it, as on the server.
+		internal static void Set<T>(Dictionary<string, T> vars, T v) where T : UserVariable
+		{
+			if (v.IsNull())
+			{
+				vars.Remove(v.Name);
+			}
+			else
+			{
+				vars[v.Name] = v;
+			}
+		}
+	}
+}
+
+namespace Sfs2X.Entities
+{
+	public interface User
+	{
+		int Id { get; }
+		string Name { get; }
+		bool IsItMe { get; }
+		UserVariable GetVariable(string name);
+		bool ContainsVariable(string name);
+		List<UserVariable> GetVariables();
+	}
+
+	public class SFSUser : User
+	{
+		internal readonly Dictionary<string, UserVariable> vars = new Dictionary<string, UserVariable>();
+
+		public SFSUser(int id, string name)
+		{
+			Id = id;
+			Name = name;
+		}
+
+		public int Id { get; }
+		public string Name { get; internal set; }
+		public bool IsItMe { get; internal set; }
+
+		public UserVariable GetVariable(string name) => vars.TryGetValue(name, out UserVariable v) ? v : null;
+		public bool ContainsVariable(string name) => vars.ContainsKey(name);
+		public List<UserVariable> GetVariables() => new List<UserVariable>(vars.Values);
+
+		internal SFSUser Snapshot()
+		{
+			SFSUser copy = new SFSUser(Id, Name);
+			foreach (UserVariable v in vars.Values)
+			{
+				copy.vars[v.Name] = v;
+			}
+			return copy;
+		}
+
+		public override string ToString() => "[User: " + Name + ", Id: " + Id + "]";
+	}
+
+	public interface Room
+	{
+		int Id { get; }
+		string Name { get; }
+		string GroupId { get; }
+		bool IsGame { get; }
+		bool IsPasswordProtected { get; }
+		int MaxUsers { get; }
+		int UserCount { get; }
+		List<User> UserList { get; }
+		RoomVariable GetVariable(string name);
+		bool ContainsVariable(string name);
+		List<RoomVariable> GetVariables();
+	}
+
+	public class SFSRoom : Room
+	{
+		internal readonly Dictionary<string, RoomVariable> vars = new Dictionary<string, RoomVariable>();
+		internal readonly List<User> users = new List<User>();
+		internal string password;
+
+		public SFSRoom(int id, string name, string groupId = "default")
+		{
+			Id = id;
+			Name = name;
+			GroupId = groupId;
+		}
+
+		public int Id { get; }
+		public string Name { get; internal set; }
+		public string GroupId { get; internal set; }
+		public bool IsGame { get; internal set; }
+		public bool IsPasswordProtected { get; internal set; }
+		public int MaxUsers { get; internal set; }
+		public int UserCount { get; internal set; }
+		public List<User> UserList => new List<User>(users);
+
+		public RoomVariable GetVariable(string name) => vars.TryGetValue(name, out RoomVariable v) ? v : null;
+		public bool ContainsVariable(string name) => vars.ContainsKey(name);
+		public List<RoomVariable> GetVariables() => new List<RoomVariable>(vars.Values);
+
+		// The room as the server describes it in an event (no user list, no password).
+		internal SFSRoom Snapshot()
+		{
+			SFSRoom copy = new SFSRoom(Id, Name, GroupId);
+			copy.CopyFrom(this);
+			return copy;
+		}
+
+		internal void CopyFrom(SFSRoom from)
+		{
+			Name = from.Name;
+			GroupId = from.GroupId;
+			IsGame = from.IsGame;
+			IsPasswordProtected = from.IsPasswordProtected;
+			MaxUsers = from.MaxUsers;
+			UserCount = from.UserCount;
+			vars.Clear();
+			foreach (RoomVariable v in from.vars.Values)
+			{
+				vars[v.Name] = v;
+			}
+		}
+
+		public override string ToString() => "[Room: " + Name + ", Id: " + Id + ", GroupId: " + GroupId + "]";
+	}
+}
+
+namespace Sfs2X.Entities.Managers
+{
+	public class SFSRoomManager
+	{
+		internal readonly List<SFSRoom> rooms = new List<SFSRoom>();
+		internal readonly List<string> groups = new List<string>();
+
+		public List<Room> GetRoomListFromGroup(string groupId) => new List<Room>(rooms.FindAll(r => r.GroupId == groupId));
+		public List<Room> GetRoomList() => new List<Room>(rooms);
+		public Room GetRoomById(int id) => Find(id);
+
+		internal SFSRoom Find(int id) => rooms.Find(r => r.Id == id);
+	}
+}
+
+namespace Sfs2X.Entities.Invitation
+{
+	public interface Invitation
+	{
+		int Id { get; }
+		User Inviter { get; }
+		User Invitee { get; }
+		int SecondsForAnswer { get; }
+		ISFSObject Params { get; }
+	}
+
+	public class SFSInvitation : Invitation
+	{
+		public SFSInvitation(User inviter, User invitee, int secondsForAnswer = 15, ISFSObject parameters = null)
+		{
+			Inviter = inviter;
+			Invitee = invitee;
+			SecondsForAnswer = secondsForAnswer;
+			Params = parameters;
+		}
+
+		public int Id { get; internal set; }
+		public User Inviter { get; }
+		public User Invitee { get; }
+		public int SecondsForAnswer { get; }
+		public ISFSObject Params { get; }
+	}
+}

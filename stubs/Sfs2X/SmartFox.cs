@@ -1,0 +1,397 @@
+// Stand-in for the SmartFox 2X client API (Sfs2X, Sfs2X.Core, Sfs2X.Requests, Sfs2X.Util,
+// Sfs2X.Logging): the SmartFox client with its listeners and event queue, the events, the requests
+// the scripts send, ConfigData and SFSErrorCodes. No socket is opened: a connection reaches the
+// in-process game-server stand-in (Sfs2X.StandIn.GameServer) when the host is one of its Hosts.
+// Events are queued and dispatched by ProcessEvents on the caller's thread (at once when
+// ThreadSafeMode is false); the client's users and rooms take the state an event carries when it
+// is processed.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Sfs2X.Core;
+using Sfs2X.Entities;
+using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Managers;
+using Sfs2X.Requests;
+using Sfs2X.StandIn;
+using Sfs2X.Util;
+
+namespace Sfs2X
+{
+	public class SmartFox
+	{
+		private readonly Dictionary<string, EventListenerDelegate> listeners = new Dictionary<string, EventListenerDelegate>();
+		private readonly Queue<Func<BaseEvent>> queue = new Queue<Func<BaseEvent>>();
+		private readonly Dictionary<int, SFSUser> users = new Dictionary<int, SFSUser>();
+		private readonly List<SFSRoom> joined = new List<SFSRoom>();
+		private ConfigData config;
+		internal Session session;
+
+		public bool ThreadSafeMode { get; set; } = true;
+		public bool IsConnected => session != null;
+		public string CurrentZone { get; private set; }
+		public User MySelf { get; private set; }
+		public Room LastJoinedRoom { get; private set; }
+		public SFSRoomManager RoomManager { get; } = new SFSRoomManager();
+
+		public void AddEventListener(string eventType, EventListenerDelegate listener)
+		{
+			listeners.TryGetValue(eventType, out EventListenerDelegate d);
+			listeners[eventType] = d + listener;
+		}
+
+		public void RemoveEventListener(string eventType, EventListenerDelegate listener)
+		{
+			if (listeners.TryGetValue(eventType, out EventListenerDelegate d))
+			{
+				listeners[eventType] = d - listener;
+			}
+		}
+
+		public void RemoveAllEventListeners()
+		{
+			listeners.Clear();
+		}
+
+		public void Connect(ConfigData cfg)
+		{
+			if (session != null)
+			{
+				return;
+			}
+			config = cfg;
+			session = GameServer.Instance.Connect(this, cfg.Host, cfg.Port);
+			bool success = session != null;
+			Deliver(() => new SFSEvent(SFSEvent.CONNECTION, new Hashtable { ["success"] = success }));
+		}
+
+		public void Disconnect()
+		{
+			if (session == null)
+			{
+				return;
+			}
+			Session s = session;
+			session = null;
+			s.Server.End(s);
+			// The client's own disconnection: what was still queued is dropped.
+			queue.Clear();
+			ResetState();
+			Deliver(() => new SFSEvent(SFSEvent.CONNECTION_LOST, new Hashtable { ["reason"] = "manual" }));
+		}
+
+		public void Send(IRequest request)
+		{
+			if (session == null)
+			{
+				return;
+			}
+			if (request is LoginRequest login && login.Zone == null)
+			{
+				login.Zone = config.Zone;
+			}
+			if (request is LeaveRoomRequest leave && leave.Room == null)
+			{
+				leave.Room = LastJoinedRoom;
+			}
+			session.Server.Receive(session, request);
+		}
+
+		public void ProcessEvents()
+		{
+			// Only what was queued before this call; what the listeners cause waits for the next.
+			for (int n = queue.Count; n > 0 && queue.Count > 0; n--)
+			{
+				Dispatch(queue.Dequeue()());
+			}
+		}
+
+		// The stand-in server hands an event over: made (and the client state updated) when processed.
+		internal void Deliver(Func<BaseEvent> make)
+		{
+			if (ThreadSafeMode)
+			{
+				queue.Enqueue(make);
+			}
+			else
+			{
+				Dispatch(make());
+			}
+		}
+
+		private void Dispatch(BaseEvent evt)
+		{
+			if (evt != null && listeners.TryGetValue(evt.Type, out EventListenerDelegate d) && d != null)
+			{
+				d(evt);
+			}
+		}
+
+		internal void ResetState()
+		{
+			CurrentZone = null;
+			MySelf = null;
+			LastJoinedRoom = null;
+			users.Clear();
+			joined.Clear();
+			RoomManager.rooms.Clear();
+			RoomManager.groups.Clear();
+		}
+
+		internal void LoggedIn(string zone, SFSUser me)
+		{
+			CurrentZone = zone;
+			SFSUser user = MirrorUser(me);
+			user.IsItMe = true;
+			MySelf = user;
+		}
+
+		internal SFSUser MirrorUser(SFSUser snap)
+		{
+			if (snap == null)
+			{
+				return null;
+			}
+			if (!users.TryGetValue(snap.Id, out SFSUser user))
+			{
+				user = new SFSUser(snap.Id, snap.Name);
+				users[snap.Id] = user;
+			}
+			user.Name = snap.Name;
+			user.vars.Clear();
+			foreach (KeyValuePair<string, Entities.Variables.UserVariable> v in snap.vars)
+			{
+				user.vars.Add(v.Key, v.Value);
+			}
+			return user;
+		}
+
+		internal SFSRoom MirrorRoom(SFSRoom snap)
+		{
+			SFSRoom room = RoomManager.Find(snap.Id);
+			if (room == null)
+			{
+				room = new SFSRoom(snap.Id, snap.Name, snap.GroupId);
+				RoomManager.rooms.Add(room);
+			}
+			room.CopyFrom(snap);
+			return room;
+		}
+
+		internal void RemoveRoom(SFSRoom room)
+		{
+			RoomManager.rooms.Remove(room);
+			Left(room);
+		}
+
+		internal void Joined(SFSRoom room, List<SFSUser> members)
+		{
+			room.users.Clear();
+			foreach (SFSUser u in members)
+			{
+				room.users.Add(MirrorUser(u));
+			}
+			joined.Remove(room);
+			joined.Add(room);
+			LastJoinedRoom = room;
+		}
+
+		internal void Left(SFSRoom room)
+		{
+			joined.Remove(room);
+			room.users.Clear();
+			if (LastJoinedRoom == room)
+			{
+				LastJoinedRoom = joined.Count > 0 ? joined[joined.Count - 1] : null;
+			}
+			if (!RoomManager.groups.Contains(room.GroupId))
+			{
+				RoomManager.rooms.Remove(room);
+			}
+		}
+
+		internal bool HasJoined(SFSRoom room) => joined.Contains(room);
+	}
+}
+
+namespace Sfs2X.Core
+{
+	public delegate void EventListenerDelegate(BaseEvent evt);
+
+	public class BaseEvent
+	{
+		public BaseEvent(string type, Hashtable args)
+		{
+			Type = type;
+			Params = args ?? new Hashtable();
+		}
+
+		public string Type { get; }
+		public Hashtable Params { get; }
+
+		public override string ToString() => Type;
+	}
+
+	public class SFSEvent : BaseEvent
+	{
+		public const string CONNECTION = "connection";
+		public const string CONNECTION_LOST = "connectionLost";
+		public const string CONNECTION_RETRY = "connectionRetry";
+		public const string CONNECTION_RESUME = "connectionResume";
+		public const string LOGIN = "login";
+		public const string LOGIN_ERROR = "loginError";
+		public const string LOGOUT = "logout";
+		public const string ROOM_JOIN = "roomJoin";
+		public const string ROOM_JOIN_ERROR = "roomJoinError";
+		public const string ROOM_ADD = "roomAdd";
+		public const string ROOM_REMOVE = "roomRemove";
+		public const string ROOM_VARIABLES_UPDATE = "roomVariablesUpdate";
+		public const string ROOM_GROUP_SUBSCRIBE = "roomGroupSubscribe";
+		public const string ROOM_GROUP_UNSUBSCRIBE = "roomGroupUnsubscribe";
+		public const string USER_ENTER_ROOM = "userEnterRoom";
+		public const string USER_EXIT_ROOM = "userExitRoom";
+		public const string USER_VARIABLES_UPDATE = "userVariablesUpdate";
+		public const string PUBLIC_MESSAGE = "publicMessage";
+		public const string EXTENSION_RESPONSE = "extensionResponse";
+		public const string INVITATION = "invitation";
+
+		public SFSEvent(string type, Hashtable args) : base(type, args)
+		{
+		}
+	}
+}
+
+namespace Sfs2X.Requests
+{
+	public interface IRequest
+	{
+	}
+
+	public class LoginRequest : IRequest
+	{
+		public LoginRequest(string userName, string password = "", string zoneName = null, ISFSObject parameters = null)
+		{
+			UserName = userName;
+			Password = password;
+			Zone = zoneName;
+			Params = parameters;
+		}
+
+		internal string UserName { get; }
+		internal string Password { get; }
+		internal string Zone { get; set; }
+		internal ISFSObject Params { get; }
+	}
+
+	public class LogoutRequest : IRequest
+	{
+	}
+
+	public class ExtensionRequest : IRequest
+	{
+		public ExtensionRequest(string extCmd, ISFSObject parameters, Room room = null, bool useUDP = false)
+		{
+			Cmd = extCmd;
+			Params = parameters ?? new SFSObject();
+			Room = room;
+		}
+
+		internal string Cmd { get; }
+		internal ISFSObject Params { get; }
+		internal Room Room { get; }
+	}
+
+	public class JoinRoomRequest : IRequest
+	{
+		// id: the room's Id (int), Name (string) or the Room itself.
+		public JoinRoomRequest(object id, string pass = null)
+		{
+			Id = id;
+			Password = pass;
+		}
+
+		internal object Id { get; }
+		internal string Password { get; }
+	}
+
+	public class LeaveRoomRequest : IRequest
+	{
+		// Without a room the last joined one is left.
+		public LeaveRoomRequest(Room room = null)
+		{
+			Room = room;
+		}
+
+		internal Room Room { get; set; }
+	}
+
+	public class SubscribeRoomGroupRequest : IRequest
+	{
+		public SubscribeRoomGroupRequest(string groupId)
+		{
+			GroupId = groupId;
+		}
+
+		internal string GroupId { get; }
+	}
+
+	public class UnsubscribeRoomGroupRequest : IRequest
+	{
+		public UnsubscribeRoomGroupRequest(string groupId)
+		{
+			GroupId = groupId;
+		}
+
+		internal string GroupId { get; }
+	}
+}
+
+namespace Sfs2X.Util
+{
+	public class ConfigData
+	{
+		public string Host { get; set; } = "127.0.0.1";
+		public int Port { get; set; } = 9933;
+		public string Zone { get; set; }
+	}
+
+	// Error texts by code, with {0}, {1}... for the parameters the server sends along. The codes and
+	// texts are the stand-in's own; a client may replace a text with SetErrorMessage.
+	public static class SFSErrorCodes
+	{
+		private static readonly Dictionary<int, string> messages = new Dictionary<int, string>
+		{
+			[3] = "Wrong password for user {0}",
+			[6] = "User {0} is already logged in zone {1}",
+			[7] = "The server is full",
+			[19] = "Room {0} does not exist",
+			[20] = "Room {0} is full",
+			[21] = "Already joined in room {0}",
+			[22] = "Wrong password for room {0}"
+		};
+
+		public static void SetErrorMessage(int code, string message)
+		{
+			messages[code] = message;
+		}
+
+		public static string GetErrorMessage(int code, params object[] args)
+		{
+			if (!messages.TryGetValue(code, out string text))
+			{
+				return "Error code " + code;
+			}
+			object[] all = new object[Math.Max(8, args == null ? 0 : args.Length)];
+			args?.CopyTo(all, 0);
+			return string.Format(text, all);
+		}
+	}
+}
+
+namespace Sfs2X.Logging
+{
+	// The scripts import this namespace but call nothing in it.
+	internal static class LoggingNamespace
+	{
+	}
+}

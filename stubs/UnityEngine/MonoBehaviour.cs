@@ -1,0 +1,160 @@
+// Stand-in for Unity's MonoBehaviour, coroutines and yield instructions (UnityEngine).
+// Messages (Awake, Start, Update, ...) are found by reflection and run by Host's simulated frames.
+using System;
+using System.Collections;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool awoken, started, onEnabled;
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			return StartCoroutine(routine, null);
+		}
+
+		public Coroutine StartCoroutine(string methodName)
+		{
+			MethodInfo m = Host.FindMethod(GetType(), methodName);
+			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
+			{
+				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				return null;
+			}
+			return StartCoroutine((IEnumerator)m.Invoke(this, null), methodName);
+		}
+
+		Coroutine StartCoroutine(IEnumerator routine, string method)
+		{
+			if (routine == null)
+			{
+				throw new NullReferenceException("routine is null");
+			}
+			if (!go.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				return null;
+			}
+			var co = new Coroutine { owner = this, routine = routine, method = method };
+			Host.coroutines.Add(co);
+			Host.Step(co);
+			return co;
+		}
+
+		public void StopCoroutine(Coroutine routine)
+		{
+			if (routine != null && ReferenceEquals(routine.owner, this))
+			{
+				Host.Finish(routine);
+			}
+		}
+
+		public void StopCoroutine(IEnumerator routine)
+		{
+			foreach (Coroutine co in Host.coroutines.Where(c => ReferenceEquals(c.owner, this) && c.routine == routine).ToArray())
+			{
+				Host.Finish(co);
+			}
+		}
+
+		public void StopCoroutine(string methodName)
+		{
+			foreach (Coroutine co in Host.coroutines.Where(c => ReferenceEquals(c.owner, this) && c.method == methodName).ToArray())
+			{
+				Host.Finish(co);
+			}
+		}
+
+		public void StopAllCoroutines()
+		{
+			Host.StopCoroutines(this);
+		}
+
+		public void Invoke(string methodName, float time)
+		{
+			Host.AddInvoke(this, methodName, time, -1);
+		}
+
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			Host.AddInvoke(this, methodName, time, repeatRate);
+		}
+
+		public void CancelInvoke()
+		{
+			Host.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
+		}
+
+		public void CancelInvoke(string methodName)
+		{
+			Host.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
+		}
+
+		public bool IsInvoking()
+		{
+			return Host.invokes.Any(i => ReferenceEquals(i.owner, this));
+		}
+
+		public bool IsInvoking(string methodName)
+		{
+			return Host.invokes.Any(i => ReferenceEquals(i.owner, this) && i.method == methodName);
+		}
+
+		public static void print(object message)
+		{
+			Debug.Log(message);
+		}
+	}
+
+	public class YieldInstruction
+	{
+	}
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal MonoBehaviour owner;
+		internal IEnumerator routine;
+		internal string method;
+		internal Host.Wait wait;
+		internal int resumeFrame;
+		internal double until;
+		internal Coroutine inner;
+		internal Coroutine parent;
+		internal bool done;
+
+		internal Coroutine()
+		{
+		}
+	}
+
+	public sealed class WaitForSeconds : YieldInstruction
+	{
+		internal readonly float seconds;
+
+		public WaitForSeconds(float seconds)
+		{
+			this.seconds = seconds;
+		}
+	}
+
+	public sealed class WaitForEndOfFrame : YieldInstruction
+	{
+	}
+
+	public sealed class WaitForFixedUpdate : YieldInstruction
+	{
+	}
+
+	public class WaitForSecondsRealtime
+	{
+		public WaitForSecondsRealtime(float time)
+		{
+			waitTime = time;
+		}
+
+		public float waitTime { get; set; }
+	}
+}

@@ -1,0 +1,87 @@
+using System;
+using System.Linq;
+using Example;
+using Facebook.Unity;
+using Scripts.Network;
+using Sfs2X.Entities.Data;
+using Sfs2X.StandIn;
+using Syrevia;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Tests
+{
+	/// <summary>
+	/// Starts each test on a fresh client: engine, game server, sign-in and saved settings reset,
+	/// scenes built from the start's own table.
+	/// </summary>
+	public abstract class Client : IDisposable
+	{
+		protected readonly GameServer Server;
+
+		protected Client()
+		{
+			Host.Quit();
+			Host.Reset();
+			PlayerPrefs.DeleteAll();
+			FB.TestAccount.Reset();
+			Server = GameServer.Reset();
+			Scenes.Register();
+		}
+
+		public void Dispose()
+		{
+			Host.Quit();
+			Host.Reset();
+		}
+
+		protected static T Find<T>() where T : UnityEngine.Object
+		{
+			return UnityEngine.Object.FindObjectOfType<T>();
+		}
+
+		protected static string ActiveScene
+		{
+			get { return SceneManager.GetActiveScene().name; }
+		}
+
+		/// <summary>The text the scene's message box shows, or null when it is closed.</summary>
+		protected static string Modal
+		{
+			get
+			{
+				ModalPanel panel = Find<ModalPanel>();
+				return panel != null && panel.modalPanelObject.activeSelf ? panel.question.text : null;
+			}
+		}
+
+		protected static void Run(float seconds = 0.5f)
+		{
+			Host.RunSeconds(seconds);
+		}
+
+		protected static SFSObject Obj(params object[] pairs)
+		{
+			SFSObject o = new SFSObject();
+			for (int i = 0; i < pairs.Length; i += 2)
+			{
+				string key = (string)pairs[i];
+				switch (pairs[i + 1])
+				{
+					case string s: o.PutUtfString(key, s); break;
+					case bool b: o.PutBool(key, b); break;
+					case int n: o.PutInt(key, n); break;
+					case double d: o.PutDouble(key, d); break;
+					case float f: o.PutFloat(key, f); break;
+					case ISFSArray a: o.PutSFSArray(key, a); break;
+					case ISFSObject c: o.PutSFSObject(key, c); break;
+					default: throw new ArgumentException(key);
+				}
+			}
+			return o;
+		}
+	}
+}
