@@ -41,15 +41,15 @@ namespace Syrevia
 		}
 
 		/// <summary>
-		/// Moves an object to a world position and, when isScale, scales it to the given scale over the
-		/// given seconds; when isDestroy the object is destroyed at the end.
+		/// After the delay, moves an object to a world position and, when isScale, scales it to the given
+		/// scale over the given seconds; when isDestroy the object is destroyed at the end.
 		/// </summary>
-		public static IEnumerator MoveObjectToPos(GameObject go, Vector3 pos, Vector3 scale, float time = 0.3f, bool isScale = true, bool isDestroy = false)
+		public static IEnumerator MoveObjectToPos(GameObject go, Vector3 pos, Vector3 scale, float time = 0.3f, bool isScale = true, bool isDestroy = false, float delay = 0f)
 		{
-			return Tween(go, false, go.transform.position, pos, scale, time, isScale, isDestroy, 0f);
+			return Tween(go, false, go.transform.position, pos, scale, time, isScale, isDestroy, delay);
 		}
 
-		/// <summary>The same in the parent's space, after an optional delay.</summary>
+		/// <summary>The same in the parent's space.</summary>
 		public static IEnumerator MoveObjectToLocalPos(GameObject go, Vector3 localPos, Vector3 scale, float time, bool isScale = true, bool isDestroy = false, float delay = 0f)
 		{
 			return Tween(go, true, go.transform.localPosition, localPos, scale, time, isScale, isDestroy, delay);
@@ -113,6 +113,14 @@ namespace Syrevia
 		public static string getCarrierName()
 		{
 			return string.Empty;
+		}
+	
+		/// <summary>The code of an HTTP status line, e.g. "HTTP/1.1 401 Unauthorized" gives 401; 0 when there is none.</summary>
+		public static int parseResponseCode(string statusLine)
+		{
+			string[] parts = (statusLine ?? string.Empty).Split(' ');
+			int code;
+			return parts.Length > 1 && int.TryParse(parts[1], out code) ? code : 0;
 		}
 	}
 }

@@ -14,7 +14,15 @@ namespace Syrevia
 	/// </summary>
 	public class UserFriends : MonoBehaviour
 	{
+		public static int USER_STATE_OFFLINE = 0;
 		public static int USER_STATE_ONLINE = 1;
+
+		/// <summary>Relation of a listed user to the player: a friend, or a request waiting for the player's answer.</summary>
+		public static int RELATION_TYPE_FRIEND = 1;
+		public static int RELATION_TYPE_ACCEPT_AWAIT = 2;
+
+		/// <summary>Raised when a friend request arrives or a relation changes.</summary>
+		public event System.Action updateFriendRequest;
 
 		private static UserFriends instance;
 		private static readonly List<FriendItem> friends = new List<FriendItem>();
@@ -77,6 +85,63 @@ namespace Syrevia
 			pars.PutInt("state", state);
 			pars.PutUtfString("gameServerId", serverId);
 			ConnectionManager.SendRequest("PLAYER_CHANGE_STATE", pars);
+		}
+	
+		public static List<FriendItem> GetFriendsByRelationType(int type)
+		{
+			return friends.FindAll(friend => friend.type == type);
+		}
+
+		/// <summary>A friend went online or offline.</summary>
+		public static void UpdateFriendState(string userId, int state)
+		{
+			FriendItem friend = friends.Find(item => item.userId == userId);
+			if (friend != null)
+			{
+				friend.state = state;
+			}
+		}
+
+		/// <summary>Another player asks to be the player's friend.</summary>
+		public static void AddFriendRequest(string userId, string username, string displayName, float star, string avatar, int state)
+		{
+			friends.RemoveAll(item => item.userId == userId);
+			friends.Add(new FriendItem
+			{
+				userId = userId,
+				username = string.IsNullOrEmpty(displayName) ? username : displayName,
+				avatar = avatar,
+				star = star,
+				type = RELATION_TYPE_ACCEPT_AWAIT,
+				state = state
+			});
+			RaiseUpdate();
+		}
+
+		/// <summary>The server reports a changed relation: action RELATION_TYPE_FRIEND makes the user a friend, any other ends the relation.</summary>
+		public static void ChangeUserRelation(string userId, int action)
+		{
+			FriendItem friend = friends.Find(item => item.userId == userId);
+			if (friend != null)
+			{
+				if (action == RELATION_TYPE_FRIEND)
+				{
+					friend.type = RELATION_TYPE_FRIEND;
+				}
+				else
+				{
+					friends.Remove(friend);
+				}
+			}
+			RaiseUpdate();
+		}
+
+		private static void RaiseUpdate()
+		{
+			if (instance != null && instance.updateFriendRequest != null)
+			{
+				instance.updateFriendRequest();
+			}
 		}
 	}
 }

@@ -1,6 +1,9 @@
 using System;
+using System.Collections;
 using System.Security.Cryptography;
 using System.Text;
+using UnityEngine;
+using UnityEngine.UI;
 
 namespace Syrevia.Utility
 {
@@ -45,6 +48,32 @@ namespace Syrevia.Utility
 				max = Math.Max(max, GameUserData.GetInt(zone, 0));
 			}
 			return max;
+		}
+	
+		/// <summary>
+		/// Puts a player's avatar into the image: a picture address is downloaded, a number is one
+		/// of the built-in avatars.
+		/// </summary>
+		public static IEnumerator LoadAvatar(Image image, string avatar)
+		{
+			if (string.IsNullOrEmpty(avatar))
+			{
+				yield break;
+			}
+			if (avatar.StartsWith("http"))
+			{
+				WWW www = new WWW(avatar);
+				yield return www;
+				if (string.IsNullOrEmpty(www.error))
+				{
+					Texture2D texture = www.texture;
+					image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
+				}
+			}
+			else if (int.TryParse(avatar, out int avatarId))
+			{
+				image.sprite = GameUserData.getAvata(avatarId);
+			}
 		}
 	}
 }
