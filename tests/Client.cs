@@ -4,8 +4,10 @@ using Example;
 using Facebook.Unity;
 using Scripts.Network;
 using Sfs2X.Entities.Data;
+using Sfs2X.Entities.Variables;
 using Sfs2X.StandIn;
 using Syrevia;
+using Syrevia.Login;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -61,6 +63,32 @@ namespace Tests
 		protected static void Run(float seconds = 0.5f)
 		{
 			Host.RunSeconds(seconds);
+		}
+
+		/// <summary>
+		/// Logs in from the Login scene as a player would, with the account the server stand-in
+		/// accepts (user variables as the real server sets them), and runs until the game list loads.
+		/// </summary>
+		protected void LoginToGames(string user = "player1")
+		{
+			Server.LoginHandler = info => new LoginReply
+			{
+				Data = Obj("token", "tk-1", "userID", "42"),
+				Variables =
+				{
+					new SFSUserVariable("UserID", "42"), new SFSUserVariable("DisplayName", "Player One"),
+					new SFSUserVariable("UserCash", 5000.0), new SFSUserVariable("UserCash_S", 100.0),
+					new SFSUserVariable("UserAvatar", "1"), new SFSUserVariable("UserVipName", "VIP 1"), new SFSUserVariable("Star", 2.5)
+				}
+			};
+			Server.Respond("GET_USER_INFO", req => Obj("status", true, "mobile", "0900000000"));
+			SceneManager.LoadScene("Login");
+			Run();
+			GameLoginController login = Find<GameLoginController>();
+			login.inputUserName.text = user;
+			login.inputPassword.text = "secret";
+			login.LoginClickEvent();
+			Run(1f);
 		}
 
 		protected static SFSObject Obj(params object[] pairs)
