@@ -186,6 +186,11 @@ namespace Syrevia.Game
                 GameUserData.SetLoadNotification(false);
             }
 
+            if (GameUserData.IsNewMember())
+            {
+                GetNewMemberConfig();
+            }
+
             //Reconnect
             _timeReconnectCountDown = 30;
             reconnectCoroutine = StartCoroutine(this.TryReconnect());
@@ -458,11 +463,11 @@ namespace Syrevia.Game
                 if (pars.GetBool("status"))
                 {
                     int emailCount = pars.GetInt("countEmailUnread");
+                    countEmailUnread = emailCount;
 
                     if (emailCount > 0)
                     {
                         imgEmailUnread.gameObject.SetActive(true);
-                        countEmailUnread = emailCount;
                         txtEmailUnread.text = emailCount.ToString();
                     }
                     else
@@ -943,7 +948,7 @@ namespace Syrevia.Game
                 parValue.PutUtfString("type", GameUserData.getLoginType());
                 if (GameUserData.getLoginType() != "login")
                 {
-                    parValue.PutUtfString("socialID", GameUserData.getLoginType());
+                    parValue.PutUtfString("socialID", GameUserData.getSocialID());
                     parValue.PutUtfString("displayName", GameUserData.getSocialName());
                 }
                 parValue.PutUtfString("pass", md5);
@@ -1002,6 +1007,7 @@ namespace Syrevia.Game
                 float viTri = gameObj[i].GetComponent<RectTransform>().position.x;
 
                 GameEntity ge = gameObj[i].GetComponent<GameEntity>();
+                ge.imgIcon.sprite = gameList[i].icon;
                 float dtt = Screen.width / 2;
                 if (viTri > 110 && viTri < Screen.width)
                 {
@@ -1252,11 +1258,11 @@ namespace Syrevia.Game
             sfs.AddEventListener(SFSEvent.INVITATION, OnInvitation);
 
             ConfigData cfg = new ConfigData();
-            cfg.Host = Config.SFS_DEFAULT_HOST;
+            cfg.Host = host;
             cfg.Port = port;
             cfg.Zone = otherZone;
 
-            GameUserData.setSfsHost(Config.SFS_DEFAULT_HOST);
+            GameUserData.setSfsHost(host);
             GameUserData.setSfsPort(port);
             GameUserData.setGameServerId(serverId);
 

@@ -381,7 +381,7 @@ namespace Syrevia.Game{
 			groupIDSelected = sfs.MySelf.GetVariable("UserSubscribeGroupId").GetStringValue();
 	}
 	else{
-			groupIDSelected = firstGroupIndexKrao.ToString();
+			groupIDSelected = firstGroupIndexKrao < 0 ? string.Empty : groupNames[firstGroupIndexKrao];
 	}
 	ChangeCurrencyCode (currencyCode);
 }
@@ -682,10 +682,10 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 		return;
 	}
 	int countEmailUnread = pms.GetInt("countEmailUnread");
+	this.countEmailUnread = countEmailUnread;
 	if(countEmailUnread > 0){
 		imgEmailUnread.gameObject.SetActive(true);
 	  txtEmailUnread.text = countEmailUnread.ToString();
-	  this.countEmailUnread = countEmailUnread;
 	}
 	else{
 		imgEmailUnread.gameObject.SetActive(false);
@@ -876,7 +876,7 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 			roomItem.isPasswordProtected = item.IsPasswordProtected;
 			roomItem.maxUser = item.MaxUsers;
 			roomItem.roomUserCount = sfs.CurrentZone != Utility.Config.SFS_ZONE_XOC_DIA ? ((UserVariable)item.GetVariable ("totalUser")).GetIntValue() : item.UserCount;
-            if (sfs.CurrentZone == Utility.Config.SFS_ZONE_CO_TUONG || sfs.CurrentZone == Utility.Config.SFS_ZONE_CO_TUONG) {
+            if (sfs.CurrentZone == Utility.Config.SFS_ZONE_CO_TUONG || sfs.CurrentZone == Utility.Config.SFS_ZONE_CO_UP) {
                 if (roomItem.roomUserCount > 2) {
                     roomItem.roomUserCount = 2;
                 }
@@ -925,8 +925,8 @@ private void GetCountMailUnread_Response(ISFSObject pms)
             if (sfs.CurrentZone == Utility.Config.SFS_ZONE_CO_TUONG || sfs.CurrentZone == Utility.Config.SFS_ZONE_CO_UP) {
                 roomEntity.idxTableType = 0;
             }
-			Image[] TableTypes =  roomEntity.imgTableType[roomEntity.idxTableType].GetComponentsInChildren<Image>();
 			roomEntity.imgTableType[roomEntity.idxTableType].gameObject.SetActive(true);
+			Image[] TableTypes =  roomEntity.imgTableType[roomEntity.idxTableType].GetComponentsInChildren<Image>();
 			
 			for (int j = 1; j < TableTypes.Length; j++) {
 				string PersonImg = (item.roomUserCount < j ? "banchoi-emptyslot" : "banchoi-avlable");
@@ -1433,7 +1433,7 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 		{
 			while(! isLoadRoomTypeSuccess){
 				_timeReconnectCountDown -= Time.deltaTime; 
-				if(reconectTime >= 1){
+				if(reconectTime >= 1 && _timeReconnectCountDown <= 0){
 					if (reconnectCoroutine != null) {
 				        StopCoroutine(reconnectCoroutine);
 				    }
@@ -1512,6 +1512,8 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 			}
 			else
 			{
+				Waiting.Stop();
+				btnBack.interactable = true;
 				modalPanel.Show("Server quá tại mời bạn thử lại sau ít giây");
 			}
 		}
@@ -1531,7 +1533,7 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 			if(invitationZone != string.Empty)
 			{
 				txtGameName.text = invitationGameName;
-				GameUserData.setEnterGame( invitationZone );
+				GameUserData.setEnterGame( invitationGameName );
 			}
 			
 		}
