@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Syrevia;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -23,10 +24,52 @@ namespace Example
 			{ "Login", new[] { new Entry { Script = typeof(Syrevia.Login.GameLoginController) } } }
 		};
 
+		/// <summary>What the prefabs hold where the scripts rely on it, by Resources path.</summary>
+		public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
+		{
+			{ "Prefaps/hud/HUDCanvas", HudCanvas },
+			{ "Prefaps/ModalPanel", prefab => prefab.GetComponent<ModalPanel>().modalPanelObject.SetActive(false) }
+		};
+
 		/// <summary>Builds each scene from the table when the engine loads it.</summary>
 		public static void Register()
 		{
 			SceneManager.sceneLoaded += (scene, mode) => Build(scene.name);
+			foreach (KeyValuePair<string, Action<GameObject>> prefab in Prefabs)
+			{
+				Host.Prefabs[prefab.Key] = prefab.Value;
+			}
+		}
+
+		/// <summary>
+		/// The HUD: a canvas holding the floating menu and, beside it, the hidden mini game panels with
+		/// their managers (Tài Xỉu: seven stake buttons, three dice; poker: three stake buttons, five reels
+		/// and cards, three cards a reel).
+		/// </summary>
+		private static void HudCanvas(GameObject canvas)
+		{
+			HUDCanvas hud = canvas.transform.Find("Menu").GetComponent<HUDCanvas>();
+			hud.MiniGameBackgroundPanel.SetParent(canvas.transform);
+			foreach (GameObject panel in new[] { hud.obj3CayMini, hud.objPokerMini, hud.TaixiuMini })
+			{
+				panel.transform.SetParent(canvas.transform);
+				panel.SetActive(false);
+			}
+			hud.obj3CayMini.GetComponent<Mini3CayCardManager>();
+			MiniTaiXiuController taiXiu = hud.TaixiuMini.GetComponent<MiniTaiXiuController>();
+			Host.FillArray(taiXiu, "ListBtnCuoc", 7);
+			Host.FillArray(taiXiu, "ScoreAnimation", 3);
+			MiniPokerCardManager poker = hud.objPokerMini.GetComponent<MiniPokerCardManager>();
+			PokerPriceButton prices = hud.objPokerMini.transform.Find("Prices").GetComponent<PokerPriceButton>();
+			Host.FillArray(prices, "ListButton", 3);
+			Host.FillArray(prices, "ListPrice", 3);
+			Host.FillArray(poker, "CardAniQuay", 5);
+			Host.FillArray(poker, "cardNumber", 5);
+			for (int i = 0; i < 5; i++)
+			{
+				poker.CardAniQuay[i].transform.GetChild(2);
+				poker.cardNumber[i].transform.GetChild(2);
+			}
 		}
 
 		private static void Build(string sceneName)

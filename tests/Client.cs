@@ -34,10 +34,13 @@ namespace Tests
 			Scenes.Register();
 		}
 
+		/// <summary>A script exception during the test fails it, even where the engine logged it and went on.</summary>
 		public void Dispose()
 		{
+			string exception = Host.Log.Find(line => line.StartsWith("Exception:"));
 			Host.Quit();
 			Host.Reset();
+			Assert.Null(exception);
 		}
 
 		protected static T Find<T>() where T : UnityEngine.Object

@@ -808,7 +808,7 @@ namespace Syrevia.Login
 			}
 			else
 			{
-				Match match = Regex.Match(this.txtUsernameForgotPassword.text.Trim(), "^[a-zA-Z0-9\\_]+$", RegexOptions.IgnoreCase);
+				Match match = Regex.Match(this.txtUsernameForgotPassword.text.Trim(), "^[a-zA-Z0-9_]+$", RegexOptions.IgnoreCase);
 				if (!match.Success)
 				{
 					modalPanel.Show("Tên đăng nhập không đúng định dạng");

@@ -1,0 +1,116 @@
+using KW.UI.Prefaps;
+using Scripts.Network;
+using Syrevia;
+using Syrevia.Utility;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>The connection holder, the saved settings and the HUD menu, as every scene uses them.</summary>
+	public class ClientCoreTests : Client
+	{
+		private static Text TaggedCashLabel(string text)
+		{
+			GameObject go = Host.CreateSceneObject("Cash", "TextUserCash");
+			Text label = Host.AddSceneComponent<Text>(go);
+			label.text = text;
+			return label;
+		}
+
+		[Fact]
+		public void AGlobalMessageShowsItsNotice()
+		{
+			LoginToGames();
+			Server.Push("GLOBAL_MESSAGE", Obj("globalMsgType", "notice", "message", "Bảo trì lúc 2h"));
+			Run();
+			Assert.True(NotificationShowInstance.Instance.panel.activeSelf);
+			Assert.Equal("Bảo trì lúc 2h", NotificationShowInstance.Instance.txtMessage.text);
+		}
+
+		[Fact]
+		public void CashUpdatesAnimateTheTaggedLabelAndAQuickSecondOneStartsFromTheFirstsTarget()
+		{
+			LoginToGames();
+			Text label = TaggedCashLabel("500");
+			Server.Push("GLOBAL_MESSAGE", Obj("globalMsgType", "updateCash", "userCashAffect", 200.0));
+			Run(0.5f);
+			Assert.NotEqual("500", label.text);
+			Server.Push("GLOBAL_MESSAGE", Obj("globalMsgType", "updateCash", "userCashAffect", 300.0));
+			Run(1.5f);
+			Assert.Equal("1,000", label.text);
+		}
+
+		[Fact]
+		public void ARequestWithoutAConnectionReturnsToLogin()
+		{
+			SceneManager.LoadScene("Syrevia Lobby");
+			ConnectionManager.SendRequest("GET_USER_INFO", Obj());
+			Run();
+			Assert.Equal("Login", ActiveScene);
+		}
+
+		[Fact]
+		public void ReviewGatedFeaturesOpenAfterEnoughGamesInOneZoneOrInAll()
+		{
+			GameUserData.SetAppInReviewStatus(true);
+			GameUserData.SetInt(Config.SFS_ZONE_TLMN, 4);
+			Assert.False(GameUserData.IsAppReviewFinished());
+			GameUserData.SetInt(Config.SFS_ZONE_TLMN, 5);
+			Assert.True(GameUserData.IsAppReviewFinished());
+			GameUserData.SetInt(Config.SFS_ZONE_TLMN, 4);
+			GameUserData.SetInt(Config.SFS_ZONE_CHAN, 3);
+			GameUserData.SetInt(Config.SFS_ZONE_CO_UP, 3);
+			Assert.True(GameUserData.IsAppReviewFinished());
+			GameUserData.SetAppInReviewStatus(false);
+			Assert.False(GameUserData.IsAppReviewFinished());
+		}
+
+		[Fact]
+		public void SettingsToggleAndKeepTheirValue()
+		{
+			Assert.False(GameUserData.IsSoundOn());
+			Assert.True(GameUserData.SetSound());
+			Assert.True(GameUserData.IsSoundOn());
+			GameUserData.SetHideThongBao(12);
+			Assert.True(GameUserData.IsHideNew(12));
+			Assert.False(GameUserData.IsHideNew(1));
+		}
+
+		[Fact]
+		public void TheHudShowsOnlyWithMiniGamesOnAndHides()
+		{
+			SceneManager.LoadScene("Login");
+			Run();
+			HUDCanvas.Show();
+			Assert.Null(GameObject.Find("HUDCanvas"));
+			GameUserData.SetInt(Config.SFS_ZONE_TLMN, 5);
+			HUDCanvas.Show();
+			GameObject canvas = GameObject.Find("HUDCanvas");
+			Assert.True(canvas.activeSelf);
+			HUDCanvas.Hide();
+			Assert.False(canvas.activeSelf);
+		}
+
+		[Theory]
+		[InlineData("taiXiuOnClick", "MINI_TAI_XIU_GET_STATE")]
+		[InlineData("Poker_OnClick", "MINI_POKER_GET_STATE")]
+		public void TheHudMenuOpensAMiniGameAndGetsOutOfTheWay(string button, string request)
+		{
+			LoginToGames();
+			GameUserData.SetInt(Config.SFS_ZONE_TLMN, 5);
+			HUDCanvas.Show();
+			HUDCanvas hud = HUDCanvas.Instance;
+			hud.Menu_OnClick();
+			Run();
+			Assert.Equal(Vector3.one, hud.MenuDetail.transform.localScale);
+			typeof(HUDCanvas).GetMethod(button).Invoke(hud, null);
+			Run();
+			Assert.NotNull(Server.LastRequest(request));
+			Assert.False(hud.gameObject.activeSelf);
+			Assert.True((button == "Poker_OnClick" ? hud.objPokerMini : hud.TaixiuMini).activeSelf);
+		}
+	}
+}
