@@ -59,4 +59,25 @@ namespace UnityEngine.Events
 			}
 		}
 	}
+
+	public class UnityEvent<T0, T1> : UnityEventBase
+	{
+		public void AddListener(UnityAction<T0, T1> call)
+		{
+			listeners.Add(call);
+		}
+
+		public void RemoveListener(UnityAction<T0, T1> call)
+		{
+			listeners.Remove(call);
+		}
+
+		public void Invoke(T0 arg0, T1 arg1)
+		{
+			foreach (UnityAction<T0, T1> call in listeners.ToArray())
+			{
+				call(arg0, arg1);
+			}
+		}
+	}
 }
