@@ -239,9 +239,10 @@ namespace Syrevia
         #region MOBILE CARD POPUP ACTIONS
         public void copySerial()
         {
-            // TextEditor is used only as a way to reach the system clipboard.
+            // TextEditor is used only as a way to reach the system clipboard. The label's prefix
+            // is left out so the bare serial can be pasted.
             TextEditor T = new TextEditor();
-            T.content = new GUIContent(txtMC_Serial.text);
+            T.content = new GUIContent(txtMC_Serial.text.Replace("Serial: ", string.Empty));
             T.SelectAll();
             T.Copy();
             ModalPanel.Instance().Show("Serial đã được sao chép vào bộ nhớ đệm.", "COPY SERIAL");
@@ -249,7 +250,7 @@ namespace Syrevia
         public void copyCode()
         {
             TextEditor T = new TextEditor();
-            T.content = new GUIContent(txtMC_Code.text);
+            T.content = new GUIContent(txtMC_Code.text.Replace("Mã thẻ: ", string.Empty));
             T.SelectAll();
             T.Copy();
             ModalPanel.Instance().Show("Mã thẻ đã được sao chép vào bộ nhớ đệm.", "COPY CODE");

@@ -213,9 +213,9 @@ namespace Syrevia
 		}
 
 		void BindConfig(SFSObject pars) {
-			// GET_CONFIG replies for other groups reach this listener too; the echoed group key in
-			// "message" filters them out.
-			if (!pars.GetUtfString ("message").Equals ("FREE_CASH")) {
+			// GET_CONFIG replies for other groups reach this listener too; the echoed group key
+			// filters them out.
+			if (!"FREE_CASH".Equals (pars.GetUtfString ("configGroupKey"))) {
 				return;
 			}
 

@@ -18,10 +18,7 @@ namespace Syrevia
         public static string LOGIN_DAILY_3 = "DRATANIX-GAME-PROM-LOGIN-DAILY-3DAYS";
         public static string LOGIN_DAILY_7 = "DRATANIX-GAME-PROM-LOGIN-DAILY-7DAYS";
         public static string LOGIN_DAILY_15 = "DRATANIX-GAME-PROM-LOGIN-DAILY-15DAYS";
-        /// <summary>
-        /// LOGIN_DAILY_30 holds the same string as LOGIN_DAILY_15, so the two cannot be told apart.
-        /// </summary>
-        public static string LOGIN_DAILY_30 = "DRATANIX-GAME-PROM-LOGIN-DAILY-15DAYS";
+        public static string LOGIN_DAILY_30 = "DRATANIX-GAME-PROM-LOGIN-DAILY-30DAYS";
 
         #endregion
 

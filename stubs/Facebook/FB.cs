@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): not a Facebook client. Sign-in, Graph
 // queries, link shares and app requests answer at once as one local test account,
-// FB.TestAccount, whose details and next outcomes a test may set; shares and app requests are
-// recorded there for a test to read.
+// FB.TestAccount, whose details, invitable friends and next outcomes a test may set; shares and
+// app requests are recorded there for a test to read.
 using System;
 using System.Collections.Generic;
 using Facebook.MiniJSON;
@@ -108,6 +108,14 @@ namespace Facebook.Unity
 		public string RequestId;
 	}
 
+	// Stand-in only: a friend the test account can invite.
+	public sealed class TestFriend
+	{
+		public string Id;
+		public string Name;
+		public string PictureUrl;
+	}
+
 	internal sealed class Result : ILoginResult, IGraphResult, IShareResult, IAppRequestResult
 	{
 		public string Error { get; set; }
@@ -190,8 +198,9 @@ namespace Facebook.Unity
 			}
 		}
 
-		// Answers GET of "me" (or the account id) with the fields asked for, and of
-		// "me/friends" and "me/invitable_friends" with an empty list; anything else is an error.
+		// Answers GET of "me" (or the account id) with the fields asked for, of "me/friends" with an
+		// empty list and of "me/invitable_friends" with the test account's invitable friends (id, name,
+		// picture.data.url); anything else is an error.
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
 			CheckInit();
@@ -221,7 +230,13 @@ namespace Facebook.Unity
 			}
 			else if (self && parts.Length == 2 && (parts[1] == "friends" || parts[1] == "invitable_friends"))
 			{
-				answer = new Dictionary<string, object> { { "data", new List<object>() } };
+				List<object> friends = new List<object>();
+				foreach (TestFriend f in parts[1] == "invitable_friends" ? TestAccount.InvitableFriends : new List<TestFriend>())
+				{
+					Dictionary<string, object> picture = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", f.PictureUrl } } } };
+					friends.Add(new Dictionary<string, object> { { "id", f.Id }, { "name", f.Name }, { "picture", picture } });
+				}
+				answer = new Dictionary<string, object> { { "data", friends } };
 			}
 			else
 			{
@@ -358,6 +373,7 @@ namespace Facebook.Unity
 			public static TestOutcome NextAppRequest;
 			public static readonly List<TestShare> Shares = new List<TestShare>();
 			public static readonly List<TestAppRequest> AppRequests = new List<TestAppRequest>();
+			public static readonly List<TestFriend> InvitableFriends = new List<TestFriend>();
 
 			static TestAccount()
 			{
@@ -370,6 +386,7 @@ namespace Facebook.Unity
 				SetDefaults();
 				Shares.Clear();
 				AppRequests.Clear();
+				InvitableFriends.Clear();
 				AccessToken.CurrentAccessToken = null;
 				IsInitialized = false;
 			}

@@ -135,9 +135,9 @@ namespace Syrevia.Game
 
 		public GameObject[] btnPurchases;
 
-		private static IAPButton.OnPurchaseCompletedEvent onCompleted;
+		private IAPButton.OnPurchaseCompletedEvent onCompleted;
 
-		private static IAPButton.OnPurchaseFailedEvent onFailed;
+		private IAPButton.OnPurchaseFailedEvent onFailed;
 
 		private void Awake()
 		{
@@ -271,9 +271,9 @@ namespace Syrevia.Game
 			double[] doubleArray2 = pms.GetDoubleArray("arrMenhGiaThe");
 			string[] utfStringArray2 = pms.GetUtfStringArray("arrDonViTien");
 			string[] utfStringArray = pms.GetUtfStringArray("arrItemId");
-			// The purchase handlers are static and built only once per process. Later calls with a
-			// new offer list skip the whole block, including the button setup loop. The buttons
-			// keep the first product ids until onCompleted is null again.
+			// The purchase handlers are built once per dialog. Later calls with a new offer list skip
+			// the whole block, including the button setup loop, so the buttons keep the first
+			// product ids.
 			if (onCompleted == null)
 			{
 				onCompleted = new IAPButton.OnPurchaseCompletedEvent();
@@ -302,6 +302,7 @@ namespace Syrevia.Game
 						parms.PutUtfString("currencyCode", "KMK");
 						parms.PutUtfString("receipt", product.receipt);
 						parms.PutUtfString("partnerId", "123WIN");
+						ConnectionManager.SendRequest("NAP_INAPP_PURCHASE", parms);
 					}
 				});
 				onFailed = new IAPButton.OnPurchaseFailedEvent();
@@ -328,6 +329,7 @@ namespace Syrevia.Game
 						StartCoroutine(NotificationShowInstance.Init().ShowNoti(string.Empty, "The product catalog has no product with the ID \"" + utfStringArray[i] + "\""));
 					}
 					component.onPurchaseComplete = onCompleted;
+					component.onPurchaseFailed = onFailed;
 				}
 			}
 		}
