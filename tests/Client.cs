@@ -68,12 +68,13 @@ namespace Tests
 		/// <summary>
 		/// Logs in from the Login scene as a player would, with the account the server stand-in
 		/// accepts (user variables as the real server sets them), and runs until the game list loads.
+		/// Extra login data (key, value pairs) is added to the server's reply.
 		/// </summary>
-		protected void LoginToGames(string user = "player1")
+		protected void LoginToGames(string user = "player1", params object[] loginData)
 		{
 			Server.LoginHandler = info => new LoginReply
 			{
-				Data = Obj("token", "tk-1", "userID", "42"),
+				Data = Obj(new object[] { "token", "tk-1", "userID", "42" }.Concat(loginData).ToArray()),
 				Variables =
 				{
 					new SFSUserVariable("UserID", "42"), new SFSUserVariable("DisplayName", "Player One"),

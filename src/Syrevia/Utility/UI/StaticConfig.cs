@@ -32,7 +32,8 @@ namespace Syrevia.Utility.UI
 			{ "gameMiniTaiXiuEnable", v => GameUserData.SetGameMiniTaiXiuEnable(v == "1") },
 			{ "chatPopupEnable", v => GameUserData.SetChatPopupEnable(v == "1") },
 			{ "onlineGiftEnable", v => GameUserData.SetOnlineGiftEnable(v == "1") },
-			{ "menuFreeGiftEnable", v => GameUserData.SetMenuFreeGiftEnable(v == "1") }
+			{ "menuFreeGiftEnable", v => GameUserData.SetMenuFreeGiftEnable(v == "1") },
+			{ "webDoiThuong", GameUserData.SetWebDoiThuongUrl }
 		};
 
 		public static StaticConfig Instance
