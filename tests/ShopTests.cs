@@ -239,6 +239,9 @@ namespace Tests
 			Assert.Equal(2, cards.childCount);
 			// The MB tab shows only MB cards.
 			Assert.Equal(new[] { true, false }, Enumerable.Range(0, 2).Select(i => cards.GetChild(i).gameObject.activeSelf));
+			DoiThuong.OnDoiTheChangeTab("VT");
+			Assert.Equal(new[] { false, true }, Enumerable.Range(0, 2).Select(i => cards.GetChild(i).gameObject.activeSelf));
+			DoiThuong.OnDoiTheChangeTab("MB");
 
 			cards.GetChild(0).GetComponent<Button>().onClick.Invoke();
 			Assert.Equal("Bạn có chắc chắn muốn dùng 11,000 Xu để đổi thẻ Mobifone mệnh giá 10,000 VND không?", Modal);

@@ -757,7 +757,7 @@ namespace Syrevia
         #endregion
 
         #region đổi thẻ
-        private void OnDoiTheChangeTab(string provider)
+        public void OnDoiTheChangeTab(string provider)
         {
             // An unknown provider falls back to tab index 0.
             int idx = 0;
