@@ -205,6 +205,11 @@ namespace Tests
 			IAPButton.IAPButtonStoreManager.Instance.Catalog.Add("xu.50k");
 			OpenTopUp();
 			NapTien.BtnTab_OnClick(3);
+			// Back on the game list later (from a table): the new dialog binds its own buttons.
+			UnityEngine.SceneManagement.SceneManager.LoadScene("Syrevia Games");
+			Run();
+			NapTien.Show("KMK");
+			NapTien.BtnTab_OnClick(3);
 			Run();
 			IAPButton button = NapTien.btnPurchases[2].GetComponent<IAPButton>();
 			Assert.Equal(("xu.50k", "50,000 xu"), (button.productId, button.titleText.text));
