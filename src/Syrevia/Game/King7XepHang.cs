@@ -164,9 +164,9 @@ namespace Syrevia.Game
                 XepHangGameTypeItem gItem = new XepHangGameTypeItem();
 
                 // Indexes start at 4 because ChangeTab_Click reserves 1 to 3 for the wealth,
-                // period and VIP tabs. The index comes from the server position i, so skipped
-                // zones leave gaps.
-                gItem.index = i + 4;
+                // period and VIP tabs. The index is the tab's position in the list (skipped zones
+                // get none), which is also its button's position in lstButtonGameTypes.
+                gItem.index = lstGameTypes.Count + 4;
                 gItem.name = gameTypeName[i].ToUpper();
                 gItem.zone_name = gameTypeID[i];
 
@@ -556,9 +556,8 @@ namespace Syrevia.Game
             // The 0.4 s wait is longer than the 0.3 s animation, so the data loads only after the
             // panel is fully open.
             yield return new WaitForSeconds(0.4f);
-            btnDaiGia.GetComponentsInChildren<Image>()[1].color = new Color(1.0f, 1.0f, 1.0f, 1.0f);
-            GetLeaderBoard("daigia");
-            PanelRankHolder.SetActive(false);
+            // The wealth tab opens with the general ranking, whichever game tab was left open.
+            ChangeTab(1);
 
 
         }
