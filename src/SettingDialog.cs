@@ -211,7 +211,7 @@ public class SettingDialog : MonoBehaviour
 
     private void LogoutConfirm()
     {
-        StartCoroutine(UserFriends.ChangeState(UserFriends.USER_STATE_OFFLINE, GameUserData.getSfsHost()));
+        StartCoroutine(UserFriends.ChangeState(UserFriends.USER_STATE_OFFLINE, GameUserData.getGameServerId()));
         // Listeners are removed before Disconnect so the disconnection event reaches no handlers.
         // The offline-state coroutine is started first.
         ConnectionManager.Connection.RemoveAllEventListeners();
