@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using UnityEngine.UI;
 
 namespace Example
 {
@@ -16,12 +17,38 @@ namespace Example
 			public Type Script;
 			public string Tag;
 			public (string Field, int Length)[] Arrays = Array.Empty<(string, int)>();
+			// What the scene's object held beyond its placeholders, set before Awake.
+			public Action<Component> Content;
 		}
 
 		public static readonly Dictionary<string, Entry[]> Table = new Dictionary<string, Entry[]>
 		{
-			{ "Login", new[] { new Entry { Script = typeof(Syrevia.Login.GameLoginController) } } }
+			{ "Login", new[] { new Entry { Script = typeof(Syrevia.Login.GameLoginController) } } },
+			{
+				"Syrevia Games", new[]
+				{
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					new Entry { Script = typeof(Syrevia.Game.King7XepHang), Tag = "XepHangDialog", Content = c => Tabs((Syrevia.Game.King7XepHang)c) }
+				}
+			}
 		};
+
+		/// <summary>The settings dialog and its feedback dialog start closed.</summary>
+		private static void Closed(SettingDialog dialog)
+		{
+			dialog.settingDialogObject.SetActive(false);
+			dialog.gopYDialog.gameObject.SetActive(false);
+		}
+
+		/// <summary>Each leaderboard tab button holds its background image and its highlight image.</summary>
+		private static void Tabs(Syrevia.Game.King7XepHang board)
+		{
+			foreach (GameObject tab in new[] { board.btnDaiGia.gameObject, board.btnThanTai.gameObject, board.btnDanhVong.gameObject, board.btnGameTypeEntity })
+			{
+				tab.AddComponent<Image>();
+				new GameObject("highlight").AddComponent<Image>().transform.SetParent(tab.transform, false);
+			}
+		}
 
 		/// <summary>Builds each scene from the table when the engine loads it.</summary>
 		public static void Register()
@@ -44,6 +71,7 @@ namespace Example
 					{
 						Host.FillArray(component, field, length);
 					}
+					entry.Content?.Invoke(component);
 				});
 			}
 		}
