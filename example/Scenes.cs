@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Syrevia;
+using Syrevia.Game;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -18,18 +19,33 @@ namespace Example
 			public Type Script;
 			public string Tag;
 			public (string Field, int Length)[] Arrays = Array.Empty<(string, int)>();
-			// What the scene's object held beyond its placeholders, set before Awake.
-			public Action<Component> Content;
+			// What the scene's object held beyond its placeholders (what starts hidden, the content of
+			// the prefabs its fields hold), set before Awake.
+			public Action<Component> Setup;
 		}
 
 		public static readonly Dictionary<string, Entry[]> Table = new Dictionary<string, Entry[]>
 		{
 			{ "Login", new[] { new Entry { Script = typeof(Syrevia.Login.GameLoginController) } } },
+			// The dialogs come first: the screen's script looks them up as it wakes.
 			{
 				"Syrevia Games", new[]
 				{
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
-					new Entry { Script = typeof(Syrevia.Game.King7XepHang), Tag = "XepHangDialog", Content = c => Tabs((Syrevia.Game.King7XepHang)c) }
+					new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Setup = c => Hide(((King7HopThu)c).PanelHolder) },
+					new Entry { Script = typeof(King7Friends), Tag = "FriendsDialog", Setup = c => Hide(((King7Friends)c).PanelHolder) },
+					new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) } },
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Setup = c => Closed((SettingDialog)c) },
+					new Entry { Script = typeof(King7XepHang), Tag = "XepHangDialog", Setup = c => Tabs((King7XepHang)c) },
+					new Entry { Script = typeof(King7GamesController), Setup = GameList }
+				}
+			},
+			{
+				"Syrevia Lobby", new[]
+				{
+					new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Setup = c => Hide(((King7HopThu)c).PanelHolder) },
+					new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) } },
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Setup = c => Closed((SettingDialog)c) },
+					new Entry { Script = typeof(King7LobbyController), Setup = Lobby }
 				}
 			}
 		};
@@ -41,6 +57,41 @@ namespace Example
 			{ "Prefaps/ModalPanel", prefab => prefab.GetComponent<ModalPanel>().modalPanelObject.SetActive(false) }
 		};
 
+		private static void Hide(params GameObject[] parts)
+		{
+			foreach (GameObject part in parts)
+			{
+				part.SetActive(false);
+			}
+		}
+
+		/// <summary>The game list's panels and badges start hidden.</summary>
+		private static void GameList(Component c)
+		{
+			King7GamesController games = (King7GamesController)c;
+			Hide(games.panelThongBao, games.panelDialogPhone, games.btnNewMember.gameObject, games.imgEmailUnread.gameObject, games.imgFriendRequests.gameObject);
+		}
+
+		/// <summary>
+		/// The lobby's panels start hidden. A table row holds one hidden table picture per table size, 2 to 9
+		/// players, each with a seat image per player.
+		/// </summary>
+		private static void Lobby(Component c)
+		{
+			King7LobbyController lobby = (King7LobbyController)c;
+			Hide(lobby.createTablePanel, lobby.passwordHintPanel, lobby.searchRoomPanel, lobby.leaderboardDialog, lobby.imgEmailUnread.gameObject);
+			RoomEntity row = lobby.gameRoomEntity.GetComponent<RoomEntity>();
+			Host.FillArray(row, "imgTableType", 8);
+			for (int i = 0; i < 8; i++)
+			{
+				for (int seat = 0; seat < i + 2; seat++)
+				{
+					new GameObject("seat" + seat).AddComponent<Image>().transform.SetParent(row.imgTableType[i].transform);
+				}
+				Hide(row.imgTableType[i].gameObject);
+			}
+		}
+
 		/// <summary>The settings dialog and its feedback dialog start closed.</summary>
 		private static void Closed(SettingDialog dialog)
 		{
@@ -49,7 +100,7 @@ namespace Example
 		}
 
 		/// <summary>Each leaderboard tab button holds its background image and its highlight image.</summary>
-		private static void Tabs(Syrevia.Game.King7XepHang board)
+		private static void Tabs(King7XepHang board)
 		{
 			foreach (GameObject tab in new[] { board.btnDaiGia.gameObject, board.btnThanTai.gameObject, board.btnDanhVong.gameObject, board.btnGameTypeEntity })
 			{
@@ -114,7 +165,7 @@ namespace Example
 					{
 						Host.FillArray(component, field, length);
 					}
-					entry.Content?.Invoke(component);
+					entry.Setup?.Invoke(component);
 				});
 			}
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Example;
 using Facebook.Unity;
@@ -68,6 +69,17 @@ namespace Tests
 			Host.RunSeconds(seconds);
 		}
 
+		/// <summary>The user variables the real server sets on the player at login (the game list reads them).</summary>
+		protected static List<UserVariable> PlayerVariables()
+		{
+			return new List<UserVariable>
+			{
+				new SFSUserVariable("UserID", "42"), new SFSUserVariable("DisplayName", "Player One"),
+				new SFSUserVariable("UserCash", 5000.0), new SFSUserVariable("UserCash_S", 100.0),
+				new SFSUserVariable("UserAvatar", "1"), new SFSUserVariable("UserVipName", "VIP 1"), new SFSUserVariable("Star", 2.5)
+			};
+		}
+
 		/// <summary>
 		/// Logs in from the Login scene as a player would, with the account the server stand-in
 		/// accepts (user variables as the real server sets them), and runs until the game list loads.
@@ -78,12 +90,7 @@ namespace Tests
 			Server.LoginHandler = info => new LoginReply
 			{
 				Data = Obj(new object[] { "token", "tk-1", "userID", "42" }.Concat(loginData).ToArray()),
-				Variables =
-				{
-					new SFSUserVariable("UserID", "42"), new SFSUserVariable("DisplayName", "Player One"),
-					new SFSUserVariable("UserCash", 5000.0), new SFSUserVariable("UserCash_S", 100.0),
-					new SFSUserVariable("UserAvatar", "1"), new SFSUserVariable("UserVipName", "VIP 1"), new SFSUserVariable("Star", 2.5)
-				}
+				Variables = PlayerVariables()
 			};
 			Server.Respond("GET_USER_INFO", req => Obj("status", true, "mobile", "0900000000"));
 			SceneManager.LoadScene("Login");

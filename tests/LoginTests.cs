@@ -28,7 +28,7 @@ namespace Tests
 			Server.LoginHandler = info =>
 			{
 				logins.Add(info);
-				return new LoginReply { Data = data() };
+				return new LoginReply { Data = data(), Variables = PlayerVariables() };
 			};
 		}
 

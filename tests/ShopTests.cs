@@ -24,8 +24,6 @@ namespace Tests
 		public ShopTests()
 		{
 			IAPButton.IAPButtonStoreManager.Reset();
-			// SCRATCH until issue-3 lands
-			Scenes.Table["Syrevia Games"] = new[] { new Scenes.Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) } }, new Scenes.Entry { Script = typeof(King7DoiThuong) }, new Scenes.Entry { Script = typeof(King7FreeCash) } };
 			// A player past the review gate: enough games played for the gated features to show.
 			PlayerPrefs.SetInt(Config.SFS_ZONE_TLMN, 5);
 			Server.Respond("GET_CONFIG", req => ConfigReply(req.GetUtfString("configGroupKey")));
@@ -374,8 +372,6 @@ namespace Tests
 		public void DailyLoginPopupMarksTheDayReached()
 		{
 			LoginToGames("player1", "loginDailyCount", 30);
-			// SCRATCH: the game list opens it
-			FreeCash.LoginDaily_Show();
 			Run();
 			Assert.True(FreeCash.LoginDailyPanel.activeSelf);
 			Assert.Equal((false, true), (FreeCash.btnLoginDaily1day.interactable, FreeCash.btnLoginDaily30day.interactable));
