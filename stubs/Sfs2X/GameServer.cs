@@ -1,10 +1,11 @@
 // Stand-in for the SmartFox 2X game server (not library API): an in-process server that a
 // SmartFox client reaches when it connects to one of Hosts. It holds no game rules. It answers
 // the system requests from what they carry (connect, login into a zone, room groups, join/leave,
-// logout), records every extension request, and lets the host or a test push what the server's
-// extensions would send. The server keeps its own User and Room objects (the ones its methods
-// return); each client holds its own copies, updated when it processes the events. Methods
-// taking a User or Room also accept a client's copy (matched by Id). Single-threaded, no sockets.
+// public messages, logout), records every extension request, and lets the host or a test push
+// what the server's extensions would send. The server keeps its own User and Room objects (the
+// ones its methods return); each client holds its own copies, updated when it processes the
+// events. Methods taking a User or Room also accept a client's copy (matched by Id).
+// Single-threaded, no sockets.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -371,6 +372,13 @@ namespace Sfs2X.StandIn
 							: r.Id is string name ? rooms.Find(x => x.Name == name)
 							: FindRoom(r.Id as Room);
 						Join(s, room, r.Password, true, Convert.ToString(r.Id is Room rm ? rm.Name : r.Id));
+					}
+					break;
+				case PublicMessageRequest r:
+					SFSRoom to = FindRoom(r.Room);
+					if (s.User != null && to != null && s.rooms.Contains(to))
+					{
+						PublicMessage(to, s.User, r.Message, r.Params);
 					}
 					break;
 				case LeaveRoomRequest r:

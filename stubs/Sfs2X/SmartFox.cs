@@ -94,6 +94,10 @@ namespace Sfs2X
 			{
 				leave.Room = LastJoinedRoom;
 			}
+			if (request is PublicMessageRequest message && message.Room == null)
+			{
+				message.Room = LastJoinedRoom;
+			}
 			session.Server.Receive(session, request);
 		}
 
@@ -299,6 +303,21 @@ namespace Sfs2X.Requests
 		internal string Cmd { get; }
 		internal ISFSObject Params { get; }
 		internal Room Room { get; }
+	}
+
+	public class PublicMessageRequest : IRequest
+	{
+		// Without a room the message goes to the last joined one.
+		public PublicMessageRequest(string message, ISFSObject parameters = null, Room targetRoom = null)
+		{
+			Message = message;
+			Params = parameters;
+			Room = targetRoom;
+		}
+
+		internal string Message { get; }
+		internal ISFSObject Params { get; }
+		internal Room Room { get; set; }
 	}
 
 	public class JoinRoomRequest : IRequest

@@ -1,5 +1,5 @@
-// Stand-in for Unity's built-in components (UnityEngine): Camera, Canvas, Animator, AudioSource.
-// They keep the values set on them; nothing is rendered, animated or played.
+// Stand-in for Unity's built-in components (UnityEngine): Camera, Canvas, Animator, AudioSource, Renderer,
+// SpriteRenderer. They keep the values set on them; nothing is rendered, animated or played.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -109,5 +109,15 @@ namespace UnityEngine
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 		}
+	}
+
+	public class Renderer : Component
+	{
+		public int sortingOrder { get; set; }
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite { get; set; }
 	}
 }

@@ -1,5 +1,5 @@
 // Stand-in for Unity's platform services (UnityEngine): Time, Debug, PlayerPrefs, Application, Screen, SystemInfo,
-// Handheld, Input, the clipboard (GUIUtility, TextEditor) and the serialization attribute. All plain values, set by Host.
+// Handheld, Input, ScreenCapture, the clipboard (GUIUtility, TextEditor) and the serialization attribute. All plain values, set by Host.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -235,6 +235,15 @@ namespace UnityEngine
 		public static void Vibrate()
 		{
 			Host.Vibrations++;
+		}
+	}
+
+	// Nothing is drawn, so a capture only records the file name (Host.Screenshots).
+	public static class ScreenCapture
+	{
+		public static void CaptureScreenshot(string filename)
+		{
+			Host.Screenshots.Add(filename);
 		}
 	}
 
