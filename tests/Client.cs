@@ -104,6 +104,8 @@ namespace Tests
 					case int n: o.PutInt(key, n); break;
 					case double d: o.PutDouble(key, d); break;
 					case float f: o.PutFloat(key, f); break;
+					case int[] ns: o.PutIntArray(key, ns); break;
+					case string[] ss: o.PutUtfStringArray(key, ss); break;
 					case ISFSArray a: o.PutSFSArray(key, a); break;
 					case ISFSObject c: o.PutSFSObject(key, c); break;
 					default: throw new ArgumentException(key);

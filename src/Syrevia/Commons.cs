@@ -122,5 +122,60 @@ namespace Syrevia
 			int code;
 			return parts.Length > 1 && int.TryParse(parts[1], out code) ? code : 0;
 		}
+
+		/// <summary>The world position of a rectangle's centre.</summary>
+		public static Vector3 CenterPosOfRectTransform(RectTransform rect)
+		{
+			Vector3[] corners = new Vector3[4];
+			rect.GetWorldCorners(corners);
+			return (corners[0] + corners[2]) / 2f;
+		}
+
+		/// <summary>A chat bubble with the message on the target for the given seconds.</summary>
+		public static IEnumerator ShowChat(string message, GameObject target, float seconds)
+		{
+			GameObject bubble = (GameObject)Object.Instantiate(Resources.Load("Prefaps/GameEffect/Chat"), target.transform);
+			bubble.GetComponentInChildren<Text>().text = message;
+			yield return new WaitForSeconds(seconds);
+			Object.Destroy(bubble);
+		}
+
+		/// <summary>A notice at the world position for the given seconds, over the scene's MessageManager.</summary>
+		public static IEnumerator ShowMessage(string message, Vector3 pos, float seconds)
+		{
+			GameObject notice = (GameObject)Object.Instantiate(Resources.Load("Prefaps/GameEffect/Message"), GameObject.FindGameObjectWithTag("MessageManager").transform);
+			notice.GetComponentInChildren<Text>().text = message;
+			notice.transform.position = pos;
+			yield return new WaitForSeconds(seconds);
+			Object.Destroy(notice);
+		}
+
+		/// <summary>After the delay, a text drops from one unit above onto the position; the rest as MoveObjectToPos.</summary>
+		public static IEnumerator TextFallDown(string message, Vector3 pos, Vector3 scale, float time, bool isScale, bool isDestroy, float delay = 0f)
+		{
+			if (delay > 0f)
+			{
+				yield return new WaitForSeconds(delay);
+			}
+			GameObject text = (GameObject)Object.Instantiate(Resources.Load("Prefaps/GameEffect/WonCash"), GameObject.FindGameObjectWithTag("MessageManager").transform);
+			text.GetComponent<Text>().text = message;
+			text.transform.position = new Vector3(pos.x, pos.y + 1, pos.z);
+			yield return MoveObjectToPos(text, pos, scale, time, isScale, isDestroy);
+		}
+
+		/// <summary>Plays a clip of Resources/Sounds on the source; its volume follows the sound setting.</summary>
+		public static void SoundPlay(string clipName, AudioSource source)
+		{
+			source.PlayOneShot(Resources.Load<AudioClip>("Sounds/" + clipName));
+		}
+
+		/// <summary>Vibrates the phone unless the player switched vibration off.</summary>
+		public static void Vibrate()
+		{
+			if (GameUserData.IsVibrateOn())
+			{
+				Handheld.Vibrate();
+			}
+		}
 	}
 }

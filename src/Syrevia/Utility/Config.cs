@@ -23,5 +23,8 @@ namespace Syrevia.Utility
 		public static string SFS_ZONE_CO_TUONG = "CoTuong";
 		public static string SFS_ZONE_CO_UP = "CoUp";
 		public static string SFS_ZONE_TAI_XIU = "TaiXiu";
+
+		// The colour that marks what a result table stresses (the note on each hand).
+		public static Color HIGHLIGHT_COLOR = new Color(1f, 0.84f, 0f);
 	}
 }

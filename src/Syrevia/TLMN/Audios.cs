@@ -1,0 +1,16 @@
+namespace Syrevia.TLMN
+{
+	/// <summary>
+	/// Audio clip names, used as string keys for sounds.
+	/// </summary>
+	public class Audios
+	{
+		public static string AUDIO_CHIA_BAI = "chia_bai";
+		public static string AUDIO_HA_BAI = "ha_bai";
+		public static string AUDIO_LOSE = "lose";
+		/// <summary>
+		/// The value is spelled "winer"; it has to match the clip name exactly.
+		/// </summary>
+		public static string AUDIO_WINNER = "winer";
+	}
+}
