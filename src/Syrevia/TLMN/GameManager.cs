@@ -514,6 +514,8 @@ namespace Syrevia.TLMN
             _noPlayer = pars.GetInt("noPlayer");
             _totalPlayer = pars.GetInt("totalPlayer");
             _totalWaiter = pars.GetInt("totalWaiter");
+            // The pass count is rebuilt from the snapshot below, not added to the old one.
+            _totalBoLuot = 0;
 
             ISFSArray arrPlayerInGame = pars.GetSFSArray("playerInGame");
             for (int i = 0; i < arrPlayerInGame.Count; ++i)
@@ -1207,10 +1209,8 @@ namespace Syrevia.TLMN
                 return new List<int>();
             }
 
-            List<int> tmp = GetListValue(VITRI);
-            // tmp holds values of the indexes themselves, not of the cards. The top-rank check is
-            // applied to that list.
-            if (tmp[tmp.Count - 1] == 15)
+            // A run of pairs cannot reach the top rank.
+            if (cardValue[VITRI[VITRI.Count - 1]] == 15)
             {
                 return new List<int>();
             }
