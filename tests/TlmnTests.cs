@@ -220,6 +220,7 @@ namespace Tests
 
 			Played(1, 2, 9, 10);
 			Assert.Equal(new[] { 20, 30 }, Table._players[0].CardInHand);
+			Assert.True(!CardOf(9).inUser && Table._cards[0].transform.localScale.x == 0.35f);
 			Assert.False(Table._btnDanhBai.activeSelf);
 			Played(2, 3, 13, 14);
 			Passed(3, 1);
