@@ -17,8 +17,8 @@ namespace Example
 			public Type Script;
 			public string Tag;
 			public (string Field, int Length)[] Arrays = Array.Empty<(string, int)>();
-			// What the scene file sets beyond the placeholders (what starts hidden, components beside the script).
-			public Action<Component> Setup;
+			// What the scene's object held beyond its placeholders, set before Awake.
+			public Action<Component> Content;
 		}
 
 		public static readonly Dictionary<string, Entry[]> Table = new Dictionary<string, Entry[]>
@@ -28,13 +28,13 @@ namespace Example
 				// The helpers come first: the GameManager looks them up by tag as it wakes.
 				"Syrevia TLMN", new[]
 				{
-					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Setup = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
 					new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
-					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Setup = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Setup = c => ((SettingDialog)c).settingDialogObject.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => ((SettingDialog)c).settingDialogObject.SetActive(false) },
 					new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
 					new Entry { Script = typeof(Syrevia.TLMN.ButtonManager) },
-					new Entry { Script = typeof(Syrevia.TLMN.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Setup = TlmnTable }
+					new Entry { Script = typeof(Syrevia.TLMN.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = TlmnTable }
 				}
 			}
 		};
@@ -119,7 +119,7 @@ namespace Example
 					{
 						Host.FillArray(component, field, length);
 					}
-					entry.Setup?.Invoke(component);
+					entry.Content?.Invoke(component);
 				});
 			}
 		}
