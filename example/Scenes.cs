@@ -19,9 +19,8 @@ namespace Example
 			public Type Script;
 			public string Tag;
 			public (string Field, int Length)[] Arrays = Array.Empty<(string, int)>();
-			// What the scene's object held beyond its placeholders (what starts hidden, the content of
-			// the prefabs its fields hold), set before Awake.
-			public Action<Component> Setup;
+			// What the scene's object held beyond its placeholders, set before Awake.
+			public Action<Component> Content;
 		}
 
 		public static readonly Dictionary<string, Entry[]> Table = new Dictionary<string, Entry[]>
@@ -31,24 +30,54 @@ namespace Example
 			{
 				"Syrevia Games", new[]
 				{
-					new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Setup = c => Hide(((King7HopThu)c).PanelHolder) },
-					new Entry { Script = typeof(King7Friends), Tag = "FriendsDialog", Setup = c => Hide(((King7Friends)c).PanelHolder) },
+					new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Content = c => Hide(((King7HopThu)c).PanelHolder) },
+					new Entry { Script = typeof(King7Friends), Tag = "FriendsDialog", Content = c => Hide(((King7Friends)c).PanelHolder) },
 					new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) } },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Setup = c => Closed((SettingDialog)c) },
-					new Entry { Script = typeof(King7XepHang), Tag = "XepHangDialog", Setup = c => Tabs((King7XepHang)c) },
-					new Entry { Script = typeof(King7GamesController), Setup = GameList }
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					new Entry { Script = typeof(King7XepHang), Tag = "XepHangDialog", Content = c => Tabs((King7XepHang)c) },
+					new Entry { Script = typeof(King7GamesController), Content = GameList }
 				}
 			},
 			{
 				"Syrevia Lobby", new[]
 				{
-					new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Setup = c => Hide(((King7HopThu)c).PanelHolder) },
+					new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Content = c => Hide(((King7HopThu)c).PanelHolder) },
 					new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) } },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Setup = c => Closed((SettingDialog)c) },
-					new Entry { Script = typeof(King7LobbyController), Setup = Lobby }
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					new Entry { Script = typeof(King7LobbyController), Content = Lobby }
+				}
+			},
+			{
+				// The helpers come first: the GameManager looks them up by tag as it wakes.
+				"Syrevia TLMN", new[]
+				{
+					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
+					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => ((SettingDialog)c).settingDialogObject.SetActive(false) },
+					new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+					new Entry { Script = typeof(Syrevia.TLMN.ButtonManager) },
+					new Entry { Script = typeof(Syrevia.TLMN.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = TlmnTable }
 				}
 			}
 		};
+
+		// Empty seats, the play buttons, dialogs, the card backs and marks start hidden; the table plays its sounds on its own object.
+		private static void TlmnTable(Component c)
+		{
+			Syrevia.TLMN.GameManager table = (Syrevia.TLMN.GameManager)c;
+			table.gameObject.AddComponent<AudioSource>();
+			foreach (GameObject hidden in new[] { table._btnReady, table._btnDanhBai, table._btnBoChon, table._btnBoLuot, table.demLaDialog, table.modalPanel.modalPanelObject })
+			{
+				hidden.SetActive(false);
+			}
+			foreach (Syrevia.TLMN.Player seat in table._players)
+			{
+				seat.cardBack.SetActive(false);
+				seat.imgReady.SetActive(false);
+				seat.gameObject.SetActive(false);
+			}
+		}
 
 		/// <summary>What the prefabs hold where the scripts rely on it, by Resources path.</summary>
 		public static readonly Dictionary<string, Action<GameObject>> Prefabs = new Dictionary<string, Action<GameObject>>
@@ -165,7 +194,7 @@ namespace Example
 					{
 						Host.FillArray(component, field, length);
 					}
-					entry.Setup?.Invoke(component);
+					entry.Content?.Invoke(component);
 				});
 			}
 		}

@@ -51,6 +51,14 @@ namespace Tests
 			Run();
 		}
 
+		/// <summary>A table join the server grants: it seats the player in the table's room, then answers.</summary>
+		protected void JoinGranted()
+		{
+			Server.JoinRoom(Server.Current, Server.CreateRoom("Bàn", "tables", true, 4, null, new SFSRoomVariable("currencyCode", "KMK")));
+			Server.Push("USER_JOIN_ROOM", Obj("status", true));
+			Run();
+		}
+
 		protected static void ClickTile(string zone)
 		{
 			Games.gameObj.First(t => t.name == zone).GetComponent<Button>().onClick.Invoke();
@@ -188,8 +196,7 @@ namespace Tests
 			Run(1f);
 			ExtensionCall join = Server.LastRequest("USER_JOIN_ROOM");
 			Assert.Equal(new object[] { "TaiXiu", -1, "KMK" }, new object[] { join.Session.Zone, join.Params.GetInt("roomid"), join.Params.GetUtfString("currencyCode") });
-			Server.Push("USER_JOIN_ROOM", Obj("status", true));
-			Run();
+			JoinGranted();
 			Assert.Equal("Syrevia TaiXiu", ActiveScene);
 		}
 
@@ -247,6 +254,7 @@ namespace Tests
 		[Fact]
 		public void FriendRequestsShowOnTheBadgeUntilAnswered()
 		{
+			Server.Respond("GET_FRIENDS", req => Obj("status", true, "friends", new SFSArray()));
 			OpenGames(null, "TLMN");
 			Server.Push("FRIEND_REQUEST_NOTIFY", Obj("status", true, "userId", "7", "username", "p2", "displayName", "Player Two", "star", 1f, "avatar", "2", "state", 1));
 			Run();
@@ -296,8 +304,7 @@ namespace Tests
 			Assert.Equal(new[] { "TLMN", "fb-9" }, new[] { login.Zone, login.Params.GetUtfString("socialID") });
 			ExtensionCall join = Server.LastRequest("USER_JOIN_ROOM");
 			Assert.Equal(new object[] { "TLMN", 7, "pw" }, new object[] { join.Session.Zone, join.Params.GetInt("roomid"), join.Params.GetUtfString("password") });
-			Server.Push("USER_JOIN_ROOM", Obj("status", true));
-			Run();
+			JoinGranted();
 			Assert.Equal("Syrevia TLMN", ActiveScene);
 			Assert.Equal("Tiến lên", GameUserData.getEnterGame());
 		}

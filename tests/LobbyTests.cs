@@ -124,8 +124,7 @@ namespace Tests
 			Lobby.ifSearch.text = "12";
 			Lobby.SearchRoom();
 			Assert.Equal(12, LastJoin.GetInt("roomid"));
-			Server.Push("USER_JOIN_ROOM", Obj("status", true));
-			Run();
+			JoinGranted();
 			Assert.Equal("Syrevia TLMN", ActiveScene);
 		}
 
@@ -221,8 +220,7 @@ namespace Tests
 			Run(1f);
 			Assert.Equal(new object[] { "Chan", 3 }, new object[] { Server.LastRequest("USER_JOIN_ROOM").Session.Zone, LastJoin.GetInt("roomid") });
 			Assert.Equal("Chắn", GameUserData.getEnterGame());
-			Server.Push("USER_JOIN_ROOM", Obj("status", true));
-			Run();
+			JoinGranted();
 			Assert.Equal("Syrevia Chan", ActiveScene);
 		}
 

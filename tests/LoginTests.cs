@@ -170,9 +170,16 @@ namespace Tests
 		[Fact]
 		public void ALoginNamingARoomRejoinsThatTable()
 		{
-			AcceptLogins(() => Obj("token", "tk", "zone_name", Config.SFS_ZONE_TLMN, "room_id", 12));
+			// The server seats the user in the table's room before it answers, as the table scene expects.
+			Sfs2X.Entities.Room room = Server.CreateRoom("TLMN 12", "TLMN", true, 4, null,
+				new Sfs2X.Entities.Variables.SFSRoomVariable("currencyCode", "KMK"), new Sfs2X.Entities.Variables.SFSRoomVariable("DemLa", false));
+			AcceptLogins(() => Obj("token", "tk", "zone_name", Config.SFS_ZONE_TLMN, "room_id", room.Id));
 			Server.Respond("GET_USER_INFO", req => Obj("status", true));
-			Server.Respond("USER_JOIN_ROOM", req => Obj("status", true));
+			Server.Respond("USER_JOIN_ROOM", (req, call) =>
+			{
+				Server.JoinRoom(call.Session, room);
+				return Obj("status", true);
+			});
 			GameLoginController login = OpenLogin();
 			login.inputUserName.text = "player1";
 			login.inputPassword.text = "secret";
@@ -180,7 +187,7 @@ namespace Tests
 			Run(1f);
 			Assert.Equal(new[] { Config.SFS_DEFAULT_ZONE, Config.SFS_ZONE_TLMN }, logins.ConvertAll(i => i.Zone));
 			var join = Server.LastRequest("USER_JOIN_ROOM").Params;
-			Assert.Equal(12, join.GetInt("roomid"));
+			Assert.Equal(room.Id, join.GetInt("roomid"));
 			Assert.True(join.GetBool("isreconnect"));
 			Assert.Equal("Syrevia " + Config.SFS_ZONE_TLMN, ActiveScene);
 		}
