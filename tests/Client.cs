@@ -34,10 +34,13 @@ namespace Tests
 			Scenes.Register();
 		}
 
+		/// <summary>A script exception during the test fails it, even where the engine logged it and went on.</summary>
 		public void Dispose()
 		{
+			string exception = Host.Log.Find(line => line.StartsWith("Exception:"));
 			Host.Quit();
 			Host.Reset();
+			Assert.Null(exception);
 		}
 
 		protected static T Find<T>() where T : UnityEngine.Object
@@ -104,6 +107,8 @@ namespace Tests
 					case int n: o.PutInt(key, n); break;
 					case double d: o.PutDouble(key, d); break;
 					case float f: o.PutFloat(key, f); break;
+					case int[] ns: o.PutIntArray(key, ns); break;
+					case string[] ss: o.PutUtfStringArray(key, ss); break;
 					case ISFSArray a: o.PutSFSArray(key, a); break;
 					case ISFSObject c: o.PutSFSObject(key, c); break;
 					default: throw new ArgumentException(key);
