@@ -1,5 +1,4 @@
 using System.Linq;
-using Example;
 using Facebook.Unity;
 using KW.UI.Prefaps;
 using Sfs2X.Entities.Data;
@@ -41,9 +40,10 @@ namespace Tests
 			base.Dispose();
 		}
 
-		private King7NapTien NapTien => Find<King7NapTien>();
-		private King7DoiThuong DoiThuong => Find<King7DoiThuong>();
-		private King7FreeCash FreeCash => Find<King7FreeCash>();
+		private static King7GamesController Games => Find<King7GamesController>();
+		private static King7NapTien NapTien => Find<King7NapTien>();
+		private static King7DoiThuong DoiThuong => Games.king7DoiThuong;
+		private static King7FreeCash FreeCash => Games.king7FreeCash;
 
 		private SFSObject ConfigReply(string group)
 		{
@@ -97,8 +97,7 @@ namespace Tests
 		private void OpenTopUp()
 		{
 			LoginToGames();
-			NapTien.isCanvasOverlay = true;
-			NapTien.Show("KMK");
+			Games.btnNapTien_Click(1);
 			Run();
 		}
 
@@ -206,7 +205,7 @@ namespace Tests
 			// Back on the game list later (from a table): the new dialog binds its own buttons.
 			UnityEngine.SceneManagement.SceneManager.LoadScene("Syrevia Games");
 			Run();
-			NapTien.Show("KMK");
+			Games.btnNapTien_Click(1);
 			NapTien.BtnTab_OnClick(3);
 			Run();
 			IAPButton button = NapTien.btnPurchases[2].GetComponent<IAPButton>();
@@ -229,7 +228,7 @@ namespace Tests
 		{
 			LoginToGames();
 			Server.SetUserVariables(Server.Current, new SFSUserVariable("UserCash", cash));
-			DoiThuong.Show();
+			Games.btnDoiThuong_Click();
 			Run();
 		}
 
@@ -303,7 +302,7 @@ namespace Tests
 			Server.Respond("RECEIVE_GIFT_CODE", req => Obj("status", true, "message", "Bạn nhận được 5,000 Xu", "giftCode", req.GetUtfString("giftCode")));
 			LoginToGames();
 			Assert.Equal(("5,000", "7,000 Xu", " Xu"), (FreeCash.txtCashFBInvite.text, FreeCash.txtLoginDaily7day.text, FreeCash.txtLoginDaily3day.text));
-			FreeCash.GiftCode_Show();
+			Games.btnFreeSiling_Click();
 			Run();
 			Assert.True(FreeCash.giftCodePanel.activeSelf);
 			Assert.Equal("Hết hạn: 01/02/2025", FreeCash.giftCodeContentList.Find("TET2025").GetComponent<GiftEntity>().txtExpiredDate.text);
@@ -317,7 +316,7 @@ namespace Tests
 			Assert.False(FreeCash.giftCodePanel.activeSelf);
 
 			// An empty code only closes the panel.
-			FreeCash.GiftCode_Show();
+			Games.btnFreeSiling_Click();
 			Host.MousePosition = new Vector3(-1, -1, 0);
 			FreeCash.btnGiftCodeInput_Click();
 			Run();
