@@ -101,7 +101,7 @@ namespace Example
 		/// <summary>
 		/// The HUD: a canvas holding the floating menu and, beside it, the hidden mini game panels with
 		/// their managers (Tài Xỉu: seven stake buttons, three dice; poker: three stake buttons, five reels
-		/// and cards, three cards a reel).
+		/// and cards, three cards a reel), and the world chat.
 		/// </summary>
 		private static void HudCanvas(GameObject canvas)
 		{
@@ -127,6 +127,11 @@ namespace Example
 				poker.CardAniQuay[i].transform.GetChild(2);
 				poker.cardNumber[i].transform.GetChild(2);
 			}
+			// The world chat panel the menu opens starts hidden; the popup manager beside it fills the panel's list.
+			ChatPanel chat = hud.ChatPanel.GetComponent<ChatPanel>();
+			chat.ChatPopupManager = hud.chatPopup.gameObject;
+			chat.listMessagePanel = hud.chatPopup.listMessagePanel;
+			hud.ChatPanel.SetActive(false);
 		}
 
 		private static void Build(string sceneName)
