@@ -41,6 +41,11 @@ namespace Tests
 			Server.Respond("GET_USER_INFO", req => Obj("status", true));
 			Server.Respond("USER_JOIN_ROOM", (p, call) =>
 			{
+				// The lobby's own join (on leaving the table) seats no one at a table.
+				if (p.GetBool("islobby"))
+				{
+					return Obj("status", true, "islobby", true);
+				}
 				Server.JoinRoom(call.Session, room);
 				return Obj("status", true);
 			});
