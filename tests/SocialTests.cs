@@ -1,35 +1,160 @@
+using System.Collections.Generic;
 using System.Linq;
+using Sfs2X.Entities.Data;
 using Syrevia;
 using Syrevia.ChatPopup;
+using Syrevia.Game;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>Leaderboard, settings, feedback and world chat, reached as a player opens them.</summary>
-	public class SocialTests : Client
+	public class SocialTests : Screens
 	{
-		/// <summary>Logs in as a player past the review gate (games played), so every menu shows.</summary>
-		private void LoginAsRegular()
+		private static King7XepHang Board => Find<King7XepHang>();
+
+		private static SettingDialog Settings => Find<SettingDialog>();
+
+		/// <summary>The server answers GET_LEADER_BOARD with the given players, echoing the type and game asked for.</summary>
+		private void RanksAnswered(params string[] names)
 		{
-			GameUserData.SetInt("TLMN", 10);
-			LoginToGames();
+			Server.Respond("GET_LEADER_BOARD", req =>
+			{
+				SFSObject reply = Obj("leaderboardType", req.GetUtfString("type"), "leaderboardGame", req.GetUtfString("game_type"), "leaderboardUserName", names,
+					"leaderboardVipName", names.Select(n => "VIP 1").ToArray(), "leaderboardAvatar", names.Select(n => "1").ToArray(),
+					"leaderboardTotalGame", names.Select(n => 20).ToArray(), "leaderboardWinGame", names.Select(n => 7).ToArray());
+				reply.PutDoubleArray("leaderboardAmt_K", names.Select(n => 1500.0).ToArray());
+				reply.PutDoubleArray("leaderboardAmt_S", names.Select(n => 0.0).ToArray());
+				reply.PutDoubleArray("leaderboardStar", names.Select(n => 2.5).ToArray());
+				return reply;
+			});
+		}
+
+		private string[] Asked => Server.RequestsOf("GET_LEADER_BOARD").Select(r => r.Params.GetUtfString("type") + "|" + r.Params.GetUtfString("game_type")).ToArray();
+
+		private static float Lit(Component tab) => tab.GetComponentsInChildren<Image>()[1].color.a;
+
+		private static UserLeaderBoardEntity[] RichRows => Board.transformUserList.GetComponentsInChildren<UserLeaderBoardEntity>();
+
+		[Fact]
+		public void LeaderboardOpensOnTheRichestWithMedalsAndCloses()
+		{
+			ReviewFinished();
+			OpenGames(null, "TLMN");
+			RanksAnswered("An", "Binh", "Chi", "Dung");
+			Games.btnLeaderBoard_Click();
+			Run(1f);
+			Assert.Equal(new[] { "daigia|" }, Asked);
+			Assert.Equal(new[] { "An", "Binh", "Chi", "Dung" }, RichRows.Select(r => r.txtUserName.text));
+			Assert.Equal(new[] { "ppup-xephang-1", "ppup-xephang-2", "ppup-xephang-3" }, RichRows.Take(3).Select(r => r.imgHuyChuong.sprite.name));
+			Assert.False(RichRows[3].imgHuyChuong.gameObject.activeSelf);
+			Assert.Equal(("1,500", false), (RichRows[0].txtAmt_K.text, RichRows[0].starHolder.activeSelf));
+			Assert.Equal(1f, Lit(Board.btnDaiGia));
+			Board.Close_OnClick();
+			Run(1f);
+			Assert.Equal(Vector3.zero, Board.PanelHolder.transform.GetChild(0).localScale);
+		}
+
+		// A game tab after a skipped Xóc Đĩa zone lights its own button; sub-tabs ask per period; re-opening shows the cached richest list.
+		[Fact]
+		public void GameTabsSkipXocDiaLightTheirOwnButtonAndResultsAreCached()
+		{
+			ReviewFinished();
+			OpenGames(null, "TLMN", "XocDia", "SamLoc");
+			RanksAnswered("An", "Binh");
+			Games.btnLeaderBoard_Click();
+			Run(1f);
+			Assert.Equal(new[] { "GAME TLMN", "GAME SAMLOC" }, Board.lstButtonGameTypes.Select(Label));
+			Board.ChangeTab(3);
+			Run();
+			Assert.False(RichRows[0].cashHolder.activeSelf);
+			Board.lstButtonGameTypes[1].onClick.Invoke();
+			Run();
+			Assert.Equal(new[] { 0f, 1f, 0f }, Board.lstButtonGameTypes.Select(Lit).Append(Lit(Board.btnDaiGia)));
+			Assert.Equal(new[] { "7/20", "7/20" }, Board.transformUserList.GetComponentsInChildren<UserLeaderBoardGameEntity>().Select(r => r.txtTotalGame.text));
+			Board.lstRankType[1].GetComponent<Button>().onClick.Invoke();
+			Run();
+			Board.Close_OnClick();
+			Games.btnLeaderBoard_Click();
+			Run(1f);
+			Assert.Equal(new[] { "daigia|", "topvip|", "day|SamLoc", "week|SamLoc" }, Asked);
+			Assert.Equal(new[] { "An", "Binh" }, RichRows.Select(r => r.txtUserName.text));
+			Assert.Equal(new[] { 0f, 0f, 1f }, Board.lstButtonGameTypes.Select(Lit).Append(Lit(Board.btnDaiGia)));
+		}
+
+		[Fact]
+		public void SettingsToggleAndKeepEachSwitchSoundReachesTheTableAndEmptyLinksSaySo()
+		{
+			ReviewFinished();
+			OpenGames(null, "TLMN");
+			AudioSource music = new GameObject("music").AddComponent<AudioSource>();
+			SettingDialog.audioSourceList = new List<AudioSource> { music };
+			GameUserData.SetFanPage("");
+			Games.btnSetting_Click();
+			Settings.btnSound.onClick.Invoke();
+			Settings.btnVibrate.onClick.Invoke();
+			Settings.btnBlockInvite.onClick.Invoke();
+			Assert.Equal((0f, "setting_off", 0, 1), (music.volume, Settings.iconSound.sprite.name, PlayerPrefs.GetInt("syrevia_vibrate"), PlayerPrefs.GetInt("syrevia_blockinvite")));
+			Settings.btnLuatChoi.onClick.Invoke();
+			Assert.Equal("Đang cập nhật nội dung", Modal);
+			Settings.btnDienDan.onClick.Invoke();
+			Assert.Equal("Diễn đàn đang được nâng cấp. Mời bạn ghé thăm sau.", Modal);
+			Settings.btnTroGiup.onClick.Invoke();
+			Assert.Equal("http://cardgame.example/", Host.OpenedUrls.Last());
+			Games.btnSetting_Click();
+			Assert.False(Settings.settingDialogObject.activeSelf);
+		}
+
+		// After choosing a game the player is on that game's server; logging out reports offline for it.
+		[Fact]
+		public void LogoutFromTheLobbyConfirmsReportsOfflineForTheGameServerAndQuits()
+		{
+			OpenGames(null, "TLMN");
+			ClickTile("TLMN");
+			Lobby.SettingClick();
+			Lobby.settingDialog.btnLogout.onClick.Invoke();
+			Assert.Equal("Bạn chắc chắn muốn thoát game ?", Modal);
+			ClickModal();
+			ISFSObject offline = Server.LastRequest("PLAYER_CHANGE_STATE").Params;
+			Assert.Equal((0, "srv-TLMN"), (offline.GetInt("state"), offline.GetUtfString("gameServerId")));
+			Assert.False(Scripts.Network.ConnectionManager.Connection.IsConnected);
+			Assert.True(Host.QuitRequested);
+		}
+
+		[Fact]
+		public void FeedbackNeedsTextThenIsSentClearedAndThanked()
+		{
+			ReviewFinished();
+			OpenGames(null, "TLMN");
+			Games.btnSetting_Click();
+			Settings.btnGopY.onClick.Invoke();
+			GopYDialog feedback = Settings.gopYDialog;
+			Assert.True(feedback.gameObject.activeSelf);
+			feedback.BtnSendClick();
+			Assert.Equal("Bạn chưa nhập nội dung góp ý", Modal);
+			Assert.Null(Server.LastRequest("GUI_GOP_Y"));
+			feedback.txtNoiDung.text = "Thêm bàn Sâm";
+			feedback.BtnSendClick();
+			Run();
+			Assert.Equal("Thêm bàn Sâm", Server.LastRequest("GUI_GOP_Y").Params.GetUtfString("noiDungGopY"));
+			Assert.Equal(("", "Cám ơn bạn đã đóng góp ý kiến cho King 7.", false), (feedback.txtNoiDung.text, Modal, feedback.gameObject.activeSelf));
 		}
 
 		private static string[] ChatRows(ChatPopupManager chat)
 		{
-			return chat.listMessagePanel.GetComponentsInChildren<SmsItem>().Select(row => row.message.text).ToArray();
+			return chat.listMessagePanel.GetComponentsInChildren<Syrevia.SmsItem>().Select(row => row.message.text).ToArray();
 		}
 
 		[Fact]
 		public void WorldChatShowsTheColouredHistorySendsAndCloses()
 		{
-			LoginAsRegular();
+			ReviewFinished();
+			OpenGames(null, "TLMN");
 			Server.Respond("CHAT_HISTORY", req => Obj("message_list", "[{\"Sender\":\"An\",\"Content\":\"Chào\",\"SenderType\":\"vip\"},{\"Sender\":\"Binh\",\"Content\":\"Hi\",\"SenderType\":\"x\"}]",
 				"color", "[{\"type\":\"vip\",\"nameColor\":\"#ff0\",\"textColor\":\"#fff\"}]"));
-			HUDCanvas.Show();
 			HUDCanvas hud = HUDCanvas.Instance;
-			Run();
 			int asked = Server.RequestsOf("CHAT_HISTORY").Count;
 			hud.open_chat_panel();
 			Run();
@@ -41,8 +166,7 @@ namespace Tests
 			Assert.Null(Server.LastRequest("CHAT_SEND_MESS"));
 			chat.txtMessage.text = "xin chào";
 			chat.Send_OnClick();
-			Assert.Equal("xin chào", Server.LastRequest("CHAT_SEND_MESS").Params.GetUtfString("message"));
-			Assert.Equal("", chat.txtMessage.text);
+			Assert.Equal(("xin chào", ""), (Server.LastRequest("CHAT_SEND_MESS").Params.GetUtfString("message"), chat.txtMessage.text));
 			Server.Push("CHAT_SEND_MESS", Obj("userName", "Player One", "message", "xin chào", "userType", "vip", "chatColor", "{}"));
 			Run();
 			Assert.Equal("<color=#ff0>Player One:  </color><color=#fff>xin chào</color>", ChatRows(chat).Last());
