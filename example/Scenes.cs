@@ -54,7 +54,7 @@ namespace Example
 					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
 					new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
 					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => ((SettingDialog)c).settingDialogObject.SetActive(false) },
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
 					new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
 					new Entry { Script = typeof(Syrevia.TLMN.ButtonManager) },
 					new Entry { Script = typeof(Syrevia.TLMN.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = TlmnTable }
@@ -67,15 +67,10 @@ namespace Example
 		{
 			Syrevia.TLMN.GameManager table = (Syrevia.TLMN.GameManager)c;
 			table.gameObject.AddComponent<AudioSource>();
-			foreach (GameObject hidden in new[] { table._btnReady, table._btnDanhBai, table._btnBoChon, table._btnBoLuot, table.demLaDialog, table.modalPanel.modalPanelObject })
-			{
-				hidden.SetActive(false);
-			}
+			Hide(table._btnReady, table._btnDanhBai, table._btnBoChon, table._btnBoLuot, table.demLaDialog, table.modalPanel.modalPanelObject);
 			foreach (Syrevia.TLMN.Player seat in table._players)
 			{
-				seat.cardBack.SetActive(false);
-				seat.imgReady.SetActive(false);
-				seat.gameObject.SetActive(false);
+				Hide(seat.cardBack, seat.imgReady, seat.gameObject);
 			}
 		}
 
