@@ -32,7 +32,7 @@ namespace Example
 				{
 					new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Content = c => Hide(((King7HopThu)c).PanelHolder) },
 					new Entry { Script = typeof(King7Friends), Tag = "FriendsDialog", Content = c => Hide(((King7Friends)c).PanelHolder) },
-					new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) } },
+					new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) }, Content = c => Hide(((King7NapTien)c).PanelHolder, ((King7NapTien)c).PanelNapTheHolder) },
 					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
 					new Entry { Script = typeof(King7XepHang), Tag = "XepHangDialog", Content = c => Tabs((King7XepHang)c) },
 					new Entry { Script = typeof(King7GamesController), Content = GameList }
@@ -42,7 +42,7 @@ namespace Example
 				"Syrevia Lobby", new[]
 				{
 					new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Content = c => Hide(((King7HopThu)c).PanelHolder) },
-					new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) } },
+					new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) }, Content = c => Hide(((King7NapTien)c).PanelHolder, ((King7NapTien)c).PanelNapTheHolder) },
 					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
 					new Entry { Script = typeof(King7LobbyController), Content = Lobby }
 				}
@@ -89,11 +89,17 @@ namespace Example
 			}
 		}
 
-		/// <summary>The game list's panels and badges start hidden.</summary>
+		/// <summary>
+		/// The game list's panels, badges and the panels of its rewards and free-cash dialogs start hidden; its Xu
+		/// balance label is the one the server's cash updates animate.
+		/// </summary>
 		private static void GameList(Component c)
 		{
 			King7GamesController games = (King7GamesController)c;
 			Hide(games.panelThongBao, games.panelDialogPhone, games.btnNewMember.gameObject, games.imgEmailUnread.gameObject, games.imgFriendRequests.gameObject);
+			Hide(games.king7DoiThuong.goMainPanel, games.king7DoiThuong.goMobileCardPanel);
+			Hide(games.king7FreeCash.giftCodePanel, games.king7FreeCash.LoginDailyPanel, games.king7FreeCash.fbInvitePanel);
+			games.btnNapTienK.GetComponentInChildren<Text>().gameObject.tag = "TextUserCash";
 		}
 
 		/// <summary>

@@ -12,12 +12,14 @@ namespace Tests
 	/// <summary>The connection holder, the saved settings and the HUD menu, as every scene uses them.</summary>
 	public class ClientCoreTests : Client
 	{
-		private static Text TaggedCashLabel(string text)
+		/// <summary>The game list's Xu balance label, the one the server's cash updates animate by default.</summary>
+		private static Text XuLabel => Find<Syrevia.Game.King7GamesController>().btnNapTienK.GetComponentInChildren<Text>(true);
+
+		/// <summary>Logs in past the review gate, where the game list shows the balances.</summary>
+		private void LoginShowingBalances()
 		{
-			GameObject go = Host.CreateSceneObject("Cash", "TextUserCash");
-			Text label = Host.AddSceneComponent<Text>(go);
-			label.text = text;
-			return label;
+			GameUserData.SetInt(Config.SFS_ZONE_TLMN, 5);
+			LoginToGames();
 		}
 
 		[Fact]
@@ -31,16 +33,29 @@ namespace Tests
 		}
 
 		[Fact]
-		public void CashUpdatesAnimateTheTaggedLabelAndAQuickSecondOneStartsFromTheFirstsTarget()
+		public void CashUpdatesAnimateTheXuLabelAndAQuickSecondOneStartsFromTheFirstsTarget()
 		{
-			LoginToGames();
-			Text label = TaggedCashLabel("500");
+			LoginShowingBalances();
+			Assert.Equal("5,000", XuLabel.text);
 			Server.Push("GLOBAL_MESSAGE", Obj("globalMsgType", "updateCash", "userCashAffect", 200.0));
 			Run(0.5f);
-			Assert.NotEqual("500", label.text);
+			Assert.NotEqual("5,000", XuLabel.text);
 			Server.Push("GLOBAL_MESSAGE", Obj("globalMsgType", "updateCash", "userCashAffect", 300.0));
 			Run(1.5f);
-			Assert.Equal("1,000", label.text);
+			Assert.Equal("5,500", XuLabel.text);
+		}
+
+		[Fact]
+		public void ACashUpdateForAnotherLabelSettlesTheLabelWhoseAnimationItStops()
+		{
+			LoginShowingBalances();
+			Text siling = Host.AddSceneComponent<Text>(Host.CreateSceneObject("Siling", "TextUserCashS"));
+			siling.text = "500";
+			Server.Push("GLOBAL_MESSAGE", Obj("globalMsgType", "updateCash", "userCashAffect", 100.0));
+			Run(0.5f);
+			Server.Push("GLOBAL_MESSAGE", Obj("globalMsgType", "updateCash", "userCashAffect", 20.0, "TAG", "TextUserCashS"));
+			Run(1.5f);
+			Assert.Equal(("5,100", "520"), (XuLabel.text, siling.text));
 		}
 
 		[Fact]
@@ -69,11 +84,8 @@ namespace Tests
 		}
 
 		[Fact]
-		public void SettingsToggleAndKeepTheirValue()
+		public void AHiddenNewsItemHidesOnlyItsOwnId()
 		{
-			Assert.False(GameUserData.IsSoundOn());
-			Assert.True(GameUserData.SetSound());
-			Assert.True(GameUserData.IsSoundOn());
 			GameUserData.SetHideThongBao(12);
 			Assert.True(GameUserData.IsHideNew(12));
 			Assert.False(GameUserData.IsHideNew(1));

@@ -86,6 +86,11 @@ namespace Tests
 			GameUserData.setLastJoinZone("Chan");
 			OpenGames(null, "TLMN", "Chan", "Lieng");
 			Assert.Equal(new[] { "Chan", "Lieng", "TLMN" }, Games.gameObj.Select(t => t.name));
+			// No dialog shows before the player opens one.
+			King7NapTien napTien = Find<King7NapTien>();
+			GameObject[] dialogs = { napTien.PanelHolder, napTien.PanelNapTheHolder, Games.king7DoiThuong.goMainPanel, Games.king7DoiThuong.goMobileCardPanel,
+				Games.king7FreeCash.giftCodePanel, Games.king7FreeCash.LoginDailyPanel, Games.king7FreeCash.fbInvitePanel };
+			Assert.DoesNotContain(dialogs, dialog => dialog.activeSelf);
 			Assert.Equal("Player One - 42", Games.txtPlayerName.text);
 			Assert.Equal(new[] { "5,000", "100", "VIP 1" }, new[] { Label(Games.btnNapTienK), Label(Games.btnNapTienS), Games.txtVipName.text });
 			float[] stars = Enumerable.Range(0, 5).Select(i => Games.StarHolder.transform.GetChild(i).GetChild(0).GetComponent<Image>().fillAmount).ToArray();

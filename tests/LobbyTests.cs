@@ -241,7 +241,9 @@ namespace Tests
 		[Fact]
 		public void LobbyButtonsOpenMailSettingsAndHelp()
 		{
+			ReviewFinished();
 			OpenLobby();
+			Assert.False(Find<King7NapTien>().PanelHolder.activeSelf);
 			Server.Push("GET_COUNT_EMAIL_UNREAD", Obj("status", true, "countEmailUnread", 2));
 			Server.Push("GET_COUNT_EMAIL_UNREAD", Obj("status", true, "countEmailUnread", 0));
 			Run();
@@ -251,7 +253,7 @@ namespace Tests
 			Lobby.SettingClick();
 			Assert.True(Find<SettingDialog>().settingDialogObject.activeSelf);
 			Lobby.btnHuongDan_Click();
-			Assert.Equal("Đang cập nhật nội dung", Modal);
+			Assert.Equal("http://cardgame.example/huongdan/tlmn", Host.OpenedUrls.Last());
 		}
 	}
 }

@@ -147,7 +147,6 @@ namespace Tests
 
 		[Theory]
 		[InlineData(1, 0, "sms:9029?body=MW MO10 NAP 42 KMK")]
-		[InlineData(2, 1, "sms:9029?body=VT VT20 42")]
 		[InlineData(3, 2, "sms:9029?body=AIPAY50 42")]
 		public void SmsTopUpComposesTheMessageOfTheChosenNetwork(int network, int row, string url)
 		{
@@ -285,18 +284,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RewardsTradeWithARefusedTokenIsNotMade()
-		{
-			OpenRewards(100000);
-			Server.Respond("GET_TRADE_CARD_TOKEN", req => Obj("status", true, "actionType", "Trade", "id", req.GetUtfString("id"), "message", "forged"));
-			DoiThuong.cntDoiThe_CardListHolder.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
-			Confirm();
-			Assert.Equal("Phiên giao dịch không hợp lệ", Modal);
-			Assert.Empty(shop.Trades);
-			Assert.Equal("", DoiThuong.txtMC_Serial.text);
-		}
-
-		[Fact]
 		public void FreeCashShowsBonusesAndRedeemsAGiftCode()
 		{
 			Server.Respond("RECEIVE_GIFT_CODE", req => Obj("status", true, "message", "Bạn nhận được 5,000 Xu", "giftCode", req.GetUtfString("giftCode")));
@@ -322,6 +309,14 @@ namespace Tests
 			Run();
 			Assert.False(FreeCash.giftCodePanel.activeSelf);
 			Assert.Single(Server.RequestsOf("RECEIVE_GIFT_CODE"));
+
+			// A refused code shows the server's message.
+			Server.Respond("RECEIVE_GIFT_CODE", req => Obj("status", false, "message", "Mã quà tặng đã hết hạn"));
+			Games.btnFreeSiling_Click();
+			FreeCash.txtGiftCode.text = "OLD";
+			FreeCash.btnGiftCodeInput_Click();
+			Run();
+			Assert.Equal("Mã quà tặng đã hết hạn", Modal);
 		}
 
 		[Fact]

@@ -70,16 +70,18 @@ namespace Tests
 			Board.ChangeTab(3);
 			Run();
 			Assert.False(RichRows[0].cashHolder.activeSelf);
+			// Pressed twice before the reply: both replies are taken.
+			Board.lstButtonGameTypes[1].onClick.Invoke();
 			Board.lstButtonGameTypes[1].onClick.Invoke();
 			Run();
 			Assert.Equal(new[] { 0f, 1f, 0f }, Board.lstButtonGameTypes.Select(Lit).Append(Lit(Board.btnDaiGia)));
-			Assert.Equal(new[] { "7/20", "7/20" }, Board.transformUserList.GetComponentsInChildren<UserLeaderBoardGameEntity>().Select(r => r.txtTotalGame.text));
+			Assert.All(Board.transformUserList.GetComponentsInChildren<UserLeaderBoardGameEntity>(), row => Assert.Equal("7/20", row.txtTotalGame.text));
 			Board.lstRankType[1].GetComponent<Button>().onClick.Invoke();
 			Run();
 			Board.Close_OnClick();
 			Games.btnLeaderBoard_Click();
 			Run(1f);
-			Assert.Equal(new[] { "daigia|", "topvip|", "day|SamLoc", "week|SamLoc" }, Asked);
+			Assert.Equal(new[] { "daigia|", "topvip|", "day|SamLoc", "day|SamLoc", "week|SamLoc" }, Asked);
 			Assert.Equal(new[] { "An", "Binh" }, RichRows.Select(r => r.txtUserName.text));
 			Assert.Equal(new[] { 0f, 0f, 1f }, Board.lstButtonGameTypes.Select(Lit).Append(Lit(Board.btnDaiGia)));
 		}
@@ -155,12 +157,13 @@ namespace Tests
 			Server.Respond("CHAT_HISTORY", req => Obj("message_list", "[{\"Sender\":\"An\",\"Content\":\"Chào\",\"SenderType\":\"vip\"},{\"Sender\":\"Binh\",\"Content\":\"Hi\",\"SenderType\":\"x\"}]",
 				"color", "[{\"type\":\"vip\",\"nameColor\":\"#ff0\",\"textColor\":\"#fff\"}]"));
 			HUDCanvas hud = HUDCanvas.Instance;
-			int asked = Server.RequestsOf("CHAT_HISTORY").Count;
+			Assert.Empty(Server.RequestsOf("CHAT_HISTORY"));
 			hud.open_chat_panel();
 			Run();
 			ChatPopupManager chat = hud.chatPopup;
-			Assert.Equal(asked + 1, Server.RequestsOf("CHAT_HISTORY").Count);
-			Assert.Equal(new[] { "<color=#ff0>An:  </color><color=#fff>Chào</color>", "Binh: Hi" }, ChatRows(chat));
+			Assert.Single(Server.RequestsOf("CHAT_HISTORY"));
+			string[] history = { "<color=#ff0>An:  </color><color=#fff>Chào</color>", "Binh: Hi" };
+			Assert.Equal(history, ChatRows(chat));
 
 			chat.Send_OnClick();
 			Assert.Null(Server.LastRequest("CHAT_SEND_MESS"));
@@ -175,6 +178,13 @@ namespace Tests
 			Run();
 			Assert.NotNull(Server.LastRequest("CHAT_DEACTIVED"));
 			Assert.Equal(Vector3.zero, chat.transform.localScale);
+
+			// Opened again: shown, with the history asked anew.
+			hud.open_chat_panel();
+			Run();
+			Assert.Equal(2, Server.RequestsOf("CHAT_HISTORY").Count);
+			Assert.Equal(Vector3.one, chat.transform.localScale);
+			Assert.Equal(history, ChatRows(chat));
 		}
 
 		// No screen fills these rows in the scripts; a top-winner row shows the stake and the win, a jackpot win on two lines.

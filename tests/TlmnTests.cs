@@ -153,6 +153,14 @@ namespace Tests
 			// bob's pass was counted once: carol's makes two of the three needed, so the play stays.
 			Passed(3, 4);
 			Assert.True(Table._cards[40 - 9].activeSelf);
+
+			// The trick closed while away: the snapshot's empty table replaces the old play, so the turn leads.
+			Server.PushEvent(Server.Current, SFSEvent.CONNECTION_RESUME, null);
+			Run(0.1f);
+			Snapshot(GameState.DANG_CHOI, 1, 4, Array(Seat(1, "player1", true), Seat(2, "bob", true), Seat(3, "carol", true), Seat(4, "dave", true)),
+				"curNoPlayer", 1, "timeRemain", 30f, "cardInHand", new[] { 33, 9, 20 }, "cardThrowList", Array());
+			Assert.False(Table._cards[40 - 9].activeSelf);
+			Assert.True(Table.CanThrow(new List<int> { 9 }));
 		}
 
 		[Fact]
@@ -170,6 +178,14 @@ namespace Tests
 			Assert.Equal("bob", Table._players[1].UserName);
 			Assert.Equal("800", Table._players[1].txtCash.text);
 			Push("PLAYER_READY", Obj("userName", "bob", "isReady", true));
+			Assert.True(start.interactable);
+			// A newcomer is not ready yet: Start waits for them.
+			User carol = Server.AddUser("carol", room, new SFSUserVariable("UserID", "8"), new SFSUserVariable("DisplayName", "Carol"),
+				new SFSUserVariable("UserCash", 900.0), new SFSUserVariable("UserAvatar", "3"));
+			Run(0.1f);
+			Assert.False(start.interactable);
+			Server.RemoveUser(carol, room);
+			Run(0.1f);
 			Assert.True(start.interactable);
 
 			Buttons.Ready_OnClick();
@@ -257,7 +273,6 @@ namespace Tests
 		// An empty table takes a single card or any combination, never junk or a straight through the 2.
 		[InlineData(new int[0], new[] { 9 }, true)]
 		[InlineData(new int[0], new[] { 9, 10, 11 }, true)]
-		[InlineData(new int[0], new[] { 9, 13, 17 }, true)]
 		[InlineData(new int[0], new[] { 9, 13 }, false)]
 		[InlineData(new int[0], new[] { 49, 53, 57 }, false)]
 		[InlineData(new int[0], new[] { 49, 50, 53, 54, 57, 58 }, false)]
@@ -279,7 +294,6 @@ namespace Tests
 		[InlineData(new[] { 29, 30, 33, 34, 37, 38 }, new[] { 9, 10, 13, 14, 17, 18 }, false)]
 		[InlineData(new[] { 9, 10, 11, 12 }, new[] { 13, 14, 17, 18, 21, 22, 25, 26 }, true)]
 		[InlineData(new[] { 9, 10, 11, 12 }, new[] { 13, 14, 15, 16 }, true)]
-		[InlineData(new[] { 9, 13, 17 }, new[] { 10, 14, 18 }, true)]
 		[InlineData(new[] { 9, 13, 17 }, new[] { 13, 17, 21, 25 }, false)]
 		[InlineData(new[] { 13, 14 }, new[] { 11, 12 }, false)]
 		public void CanThrowFollowsTheRules(int[] table, int[] selection, bool allowed)

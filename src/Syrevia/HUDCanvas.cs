@@ -150,8 +150,14 @@ namespace Syrevia
             MiniGameBackgroundPanel.localScale = new Vector3(0f, 0f);
         }
 
+        /// <summary>
+        /// A closed chat keeps its panel active with the popup scaled to zero, so the popup is shown
+        /// again and the panel re-enabled: each opening asks the history anew.
+        /// </summary>
         public void open_chat_panel()
         {
+            chatPopup.transform.localScale = Vector3.one;
+            ChatPanel.SetActive(false);
             ChatPanel.SetActive(true);
         }
 

@@ -138,8 +138,11 @@ namespace Syrevia
 			string cmd = (string) evt.Params ["cmd"];
 			SFSObject pars = (SFSObject) evt.Params ["params"];
 
-			// A reply whose status is false is dropped without any message to the player.
+			// A refused gift code shows the server's message; other refusals are dropped.
 			if (!pars.GetBool ("status")) {
+				if (cmd == "RECEIVE_GIFT_CODE") {
+					ModalPanel.Instance().Show (pars.GetUtfString ("message"));
+				}
 				return;
 			}
 

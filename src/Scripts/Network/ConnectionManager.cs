@@ -146,6 +146,7 @@ namespace Scripts.Network
 
 		static Coroutine coroutineUpdateCash;
 		static double lastUpdateTotalCash = 0;
+		static GameObject goLastUpdateCash;
 		private static void OnResponse(BaseEvent evt)
 		{
 			var cmd = evt.Params["cmd"] as String;
@@ -189,17 +190,18 @@ namespace Scripts.Network
 								{
 									// lastUpdateTotalCash is reset to 0 when an animation ends, so
 									// a nonzero value means one may still be running; it is
-									// stopped and the label set before the next one starts.
+									// stopped and its own label set before the next one starts.
 									if (coroutineUpdateCash != null && lastUpdateTotalCash != 0)
 									{
 										mInstance.StopCoroutine(coroutineUpdateCash);
 										if (lastUpdateTotalCash > 0)
 										{
-											var txtUserCash = goUserCash.GetComponent<UnityEngine.UI.Text>();
+											var txtUserCash = goLastUpdateCash.GetComponent<UnityEngine.UI.Text>();
 											txtUserCash.text = Syrevia.Commons.GetFriendlyNumber(lastUpdateTotalCash);
 										}
 									}
 									lastUpdateTotalCash = totalCash;
+									goLastUpdateCash = goUserCash;
 									coroutineUpdateCash = mInstance.StartCoroutine(UpdateCurrencyTextBox(goUserCash, changeCash, totalCash, delayTime));
 								}
 							}

@@ -29,14 +29,16 @@ namespace Syrevia.ChatPopup
         {
             Application.runInBackground = true;
         }
+        /// <summary>
+        /// Clears the list; the history is asked when the chat panel opens (ChatPanel), not when the
+        /// HUD holding the popup is created.
+        /// </summary>
         private void OnEnable()
         {
             foreach (Transform child in listMessagePanel.transform)
             {
                 Destroy(child.gameObject);
             }
-
-            ShowPopup();
         }
         private void OnDisable()
         {

@@ -114,10 +114,9 @@ namespace Syrevia.Game
                 // way from currentZoneName, so the server must echo back the same type and game it
                 // was sent.
                 string key = leaderboardType + "|" + leaderboardGame;
-                // Dictionary.Add throws if the key already exists. Each type and zone pair is
-                // expected to arrive only once, because GetLeaderBoard asks the server only when
-                // the key is missing.
-                dicTop.Add(key, pms);
+                // GetLeaderBoard asks the server only when the key is missing, but a second press
+                // before the reply asks again: the later reply replaces the cached one.
+                dicTop[key] = pms;
 
                 // An empty game name means a general ranking (wealth, VIP, star, period). Any
                 // other value means win records for one game type.

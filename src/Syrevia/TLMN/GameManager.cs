@@ -349,6 +349,12 @@ namespace Syrevia.TLMN
                     break;
                 }
             }
+
+            // A newcomer is not ready: the owner's Start is re-evaluated as on a leave.
+            if (sfs.MySelf.ContainsVariable("Owner") && sfs.MySelf.GetVariable("Owner").GetBoolValue())
+            {
+                _btnReady.GetComponent<Button>().interactable = canStart();
+            }
         }
 
         private void OnUserExitRoom(BaseEvent evt)
@@ -516,6 +522,12 @@ namespace Syrevia.TLMN
             _totalWaiter = pars.GetInt("totalWaiter");
             // The pass count is rebuilt from the snapshot below, not added to the old one.
             _totalBoLuot = 0;
+            // So are the played cards: the snapshot's table replaces the old one.
+            foreach (List<int> cardThrow in _cardThrowList)
+            {
+                cardThrow.ForEach(card => _cards[card - 9].SetActive(false));
+            }
+            _cardThrowList.Clear();
 
             ISFSArray arrPlayerInGame = pars.GetSFSArray("playerInGame");
             for (int i = 0; i < arrPlayerInGame.Count; ++i)

@@ -9,7 +9,7 @@ namespace Syrevia.Utility
 {
 	public static class Util
 	{
-		private static readonly string[] gameZones =
+		internal static readonly string[] gameZones =
 		{
 			Config.SFS_ZONE_TLMN, Config.SFS_ZONE_SAM_LOC, Config.SFS_ZONE_CHAN, Config.SFS_ZONE_LIENG, Config.SFS_ZONE_XI_TO,
 			Config.SFS_ZONE_XOC_DIA, Config.SFS_ZONE_XOC_DIA_NEW, Config.SFS_ZONE_CO_TUONG, Config.SFS_ZONE_CO_UP, Config.SFS_ZONE_TAI_XIU

@@ -33,8 +33,39 @@ namespace Syrevia.Utility.UI
 			{ "chatPopupEnable", v => GameUserData.SetChatPopupEnable(v == "1") },
 			{ "onlineGiftEnable", v => GameUserData.SetOnlineGiftEnable(v == "1") },
 			{ "menuFreeGiftEnable", v => GameUserData.SetMenuFreeGiftEnable(v == "1") },
-			{ "webDoiThuong", GameUserData.SetWebDoiThuongUrl }
+			{ "webDoiThuong", GameUserData.SetWebDoiThuongUrl },
+			{ "videoHelpUrl", SetVideoHelpUrls },
+			{ "maxRoom", v => GameUserData.SetMaxRoom(int.Parse(v)) },
+			{ "quickSmsVT", GameUserData.SetQuickSmsVT },
+			{ "quickSmsVN", GameUserData.SetQuickSmsVN },
+			{ "quickSmsMB", GameUserData.SetQuickSmsMB },
+			{ "quickSmsNumber", GameUserData.SetQuickSmsNumber },
+			{ "forgotPasswordGuide", GameUserData.SetForgotPasswordGuide },
+			{ "registerLimitMessage", GameUserData.SetRegisterLimitMessage },
+			{ "notificationScreenGameList", GameUserData.SetNotificationScreenGameList },
+			{ "activeNapTienSms", v => GameUserData.SetActiveNapTienSms(v == "1") },
+			{ "activeNapTienCard", v => GameUserData.SetActiveNapTienCard(v == "1") },
+			{ "activeNapTienInApp", v => GameUserData.SetActiveNapTienInApp(v == "1") },
+			// Empty while Siling top-up is open; otherwise the message shown while it is closed.
+			{ "activeNapSiling", GameUserData.SetActiveNapSiling },
+			{ "fbShareLink", GameUserData.SetFBShareLink },
+			{ "fbIcon", GameUserData.SetFBIcon },
+			{ "fbInviteTitle", GameUserData.SetFBInviteTitle },
+			{ "fbInviteMessage", GameUserData.SetFBInviteMessage }
 		};
+
+		/// <summary>The rules-video link of each game, by zone name.</summary>
+		private static void SetVideoHelpUrls(string urls)
+		{
+			JSONObject byZone = new JSONObject(urls);
+			foreach (string zone in Util.gameZones)
+			{
+				if (byZone.HasField(zone))
+				{
+					GameUserData.SetVideoHelpUrl(zone, byZone[zone].ToString().Trim('"'));
+				}
+			}
+		}
 
 		public static StaticConfig Instance
 		{
