@@ -59,8 +59,36 @@ namespace Example
 					new Entry { Script = typeof(Syrevia.TLMN.ButtonManager) },
 					new Entry { Script = typeof(Syrevia.TLMN.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = TlmnTable }
 				}
+			},
+			{
+				// As the TLMN table, with the deck the cards are dealt from.
+				"Syrevia Lieng", new[]
+				{
+					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
+					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+					new Entry { Script = typeof(Image), Tag = "Stilt" },
+					new Entry { Script = typeof(Syrevia.Lieng.ButtonManager) },
+					new Entry { Script = typeof(Syrevia.Lieng.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = LiengTable }
+				}
 			}
 		};
+
+		// Three cards a seat; empty seats, the action buttons, the raise panel and the seat labels start hidden.
+		private static void LiengTable(Component c)
+		{
+			Syrevia.Lieng.GameManager table = (Syrevia.Lieng.GameManager)c;
+			table.gameObject.AddComponent<AudioSource>();
+			Hide(table._btnReady.gameObject, table._btnLat3La.gameObject, table._btnTo.gameObject, table._btnTheo.gameObject, table._btnUpBo.gameObject,
+				table.betPanel.gameObject, table.gameInfoTable);
+			foreach (Syrevia.Lieng.Player seat in table._players)
+			{
+				Host.FillArray(seat, "cardsArray", 3);
+				Hide(seat.imgReady, seat.imgAction.gameObject, seat.txtScore.gameObject, seat.TotalBet, seat.gameObject);
+			}
+		}
 
 		// Empty seats, the play buttons, dialogs, the card backs and marks start hidden; the table plays its sounds on its own object.
 		private static void TlmnTable(Component c)

@@ -32,12 +32,21 @@ namespace Syrevia
 
 		public string UserName { get; protected set; }
 
+		public string UserAvatar { get; protected set; }
+
 		/// <summary>The table's currency: "KMK" cash is the UserCash variable, any other UserCash_S.</summary>
 		public string CurrencyCode { get; set; }
 
+		private double userCash;
+
 		public double UserCash
 		{
-			set { txtCash.text = Commons.GetFriendlyNumber(value); }
+			get { return userCash; }
+			set
+			{
+				userCash = value;
+				txtCash.text = Commons.GetFriendlyNumber(value);
+			}
 		}
 
 		public bool IsReady
@@ -76,6 +85,7 @@ namespace Syrevia
 		public void SetPlayerInfo(string userId, string userName, string displayName, double cash, string avatar, int sex, int vipId, double star, bool isReady)
 		{
 			UserName = userName;
+			UserAvatar = avatar;
 			txtDisplayName.text = displayName;
 			UserCash = cash;
 			IsReady = isReady;

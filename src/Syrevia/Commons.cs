@@ -34,6 +34,16 @@ namespace Syrevia
 			return friendly ? GetFriendlyNumber(value) : System.Math.Round(value).ToString(CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>
+		/// The coin pile for a stake, by its ratio to the table's base stake: one pile up to twice the base,
+		/// then two, three and four up to 5, 10 and 20 times, five above.
+		/// </summary>
+		public static Sprite GetCoinSprite(double ratio)
+		{
+			int pile = ratio <= 2 ? 1 : ratio <= 5 ? 2 : ratio <= 10 ? 3 : ratio <= 20 ? 4 : 5;
+			return Resources.Load<Sprite>("Sprites/Game/coin" + pile);
+		}
+
 		/// <summary>Fills the timer image with the share of the phase that remains.</summary>
 		public static void TimerCountDown(Image timer, float total, float remain)
 		{
@@ -141,7 +151,7 @@ namespace Syrevia
 		}
 
 		/// <summary>A notice at the world position for the given seconds, over the scene's MessageManager.</summary>
-		public static IEnumerator ShowMessage(string message, Vector3 pos, float seconds)
+		public static IEnumerator ShowMessage(string message, Vector3 pos, float seconds = 3f)
 		{
 			GameObject notice = (GameObject)Object.Instantiate(Resources.Load("Prefaps/GameEffect/Message"), GameObject.FindGameObjectWithTag("MessageManager").transform);
 			notice.GetComponentInChildren<Text>().text = message;
@@ -151,7 +161,7 @@ namespace Syrevia
 		}
 
 		/// <summary>After the delay, a text drops from one unit above onto the position; the rest as MoveObjectToPos.</summary>
-		public static IEnumerator TextFallDown(string message, Vector3 pos, Vector3 scale, float time, bool isScale, bool isDestroy, float delay = 0f)
+		public static IEnumerator TextFallDown(string message, Vector3 pos, Vector3 scale, float time = 1f, bool isScale = true, bool isDestroy = true, float delay = 0f)
 		{
 			if (delay > 0f)
 			{

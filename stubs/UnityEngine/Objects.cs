@@ -283,8 +283,9 @@ namespace UnityEngine
 		public Component GetComponentInChildren(Type type, bool includeInactive = false)
 		{
 			Component c = Tree(includeInactive).SelectMany(g => g.comps).FirstOrDefault(x => !x.dead && type.IsInstanceOfType(x));
-			// What a placeholder's children would have held goes on a new placeholder child.
-			return c ?? (placeholder ? Host.AutoAdd(Host.NewPlaceholder(type.Name, transform), type) : null);
+			// What a placeholder's children would have held goes on a new placeholder child, made once.
+			return c ?? (placeholder ? Tree().SelectMany(g => g.comps).FirstOrDefault(x => !x.dead && type.IsInstanceOfType(x))
+				?? Host.AutoAdd(Host.NewPlaceholder(type.Name, transform), type) : null);
 		}
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)

@@ -250,6 +250,11 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static Vector3 mousePosition => Host.MousePosition;
+
+		// No mouse button is held: the host clicks objects through Host.Click.
+		public static bool GetMouseButtonDown(int button) => false;
+		public static bool GetMouseButton(int button) => false;
+		public static bool GetMouseButtonUp(int button) => false;
 	}
 
 	public static class GUIUtility

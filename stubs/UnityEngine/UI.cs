@@ -61,6 +61,12 @@ namespace UnityEngine.UI
 		}
 	}
 
+	// The outline effect on a text: it keeps its colour.
+	public class Outline : MonoBehaviour
+	{
+		public Color effectColor { get; set; } = Color.black;
+	}
+
 	public class Selectable : MonoBehaviour
 	{
 		Graphic target;

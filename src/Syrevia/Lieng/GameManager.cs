@@ -218,6 +218,7 @@ namespace Syrevia.Lieng
 
 		private void ResponseReceived(BaseEvent evt)
 		{
+			Waiting.Stop();
 			var cmd = (string) evt.Params["cmd"];
 			var pars = (SFSObject) evt.Params["params"];
 			var success = pars.GetBool("status");
@@ -1230,7 +1231,7 @@ namespace Syrevia.Lieng
 			var curPos = expText.transform.localPosition;
 			var newPos = new Vector3(curPos.x, expText.transform.localPosition.y + 40);
 			expText.transform.localScale = new Vector3(1, 1, 1);
-			StartCoroutine(Commons.MoveObjectToLocalPos(expText, newPos, new Vector3(1, 1), 2f, true));
+			StartCoroutine(Commons.MoveObjectToLocalPos(expText, newPos, new Vector3(1, 1), 2f, true, true));
 			var isLevelUp = pars.GetBool("isLevelUp");
 			if (!isLevelUp)
 			{

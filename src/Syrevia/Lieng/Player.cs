@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Syrevia.BaCay;
 
 namespace Syrevia.Lieng
 {
@@ -108,7 +109,7 @@ namespace Syrevia.Lieng
                     ActionType nextAction = gameManager._players[noVao].actionType;
                     // Seat 0, or a next seat with no move yet, decides which of the two labels is
                     // shown.
-                    if (noVao == 0 || nextAction == ActionType.UNKNOW) // next dep bai
+                    if (noVao == 0 || nextAction == ActionType.CHUA_LAM_GI) // next dep bai
                     {
                         Action = "NHƯỜNG TỐ";
                     }
@@ -148,6 +149,7 @@ namespace Syrevia.Lieng
 
         public override void Leave()
         {
+            NoPlayer = -1;
             ClearGameInfo();
             base.Leave();
         }

@@ -3,6 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using Syrevia.BaCay;
+using Syrevia.Lieng;
 namespace Syrevia.XiTo
 {
     public class Player : BasePlayer

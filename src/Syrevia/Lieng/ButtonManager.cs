@@ -1,0 +1,88 @@
+using System;
+using Scripts.Network;
+using Sfs2X;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
+using UnityEngine;
+
+namespace Syrevia.Lieng
+{
+	/// <summary>
+	/// Handlers for the table's buttons. Each finds its target by tag on every click; the moves go to
+	/// the last joined room, as the table's own automatic fold does.
+	/// </summary>
+	public class ButtonManager : MonoBehaviour
+	{
+		public void Back_OnClick()
+		{
+			GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+			gameManager.PlayerLeaveRoom();
+		}
+
+		public void Chat_OnClick()
+		{
+			ChatManager chatManager = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
+			chatManager.Show();
+		}
+
+		public void Camera_OnClick()
+		{
+			CaptureScreen captureScreen = GameObject.FindGameObjectWithTag("CaptureDialog").GetComponent<CaptureScreen>();
+			captureScreen.filename = string.Format("Lieng_{0}.png", DateTime.Now.ToString("yyyyMMddHHmmss"));
+			captureScreen.Show();
+		}
+
+		public void NapTien_OnClick()
+		{
+			QuickSMS.Show();
+		}
+
+		public void Setting_OnClick()
+		{
+			SettingDialog settingDialog = GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>();
+			settingDialog.Show();
+		}
+
+		public void Ready_OnClick()
+		{
+			GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+			// Hidden before sending so it cannot be pressed again while the request is in flight.
+			gameManager._btnReady.gameObject.SetActive(false);
+
+			// The opposite of this seat's ready flag, so the button toggles it.
+			ISFSObject pars = SFSObject.NewInstance();
+			pars.PutBool("isReady", !gameManager._players[0].IsReady);
+			Send("PLAYER_READY", pars);
+		}
+
+		/// <summary>Opens the raise panel; the pick there sends the raise.</summary>
+		public void To_OnClick()
+		{
+			GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+			gameManager.ActiveBetButton();
+		}
+
+		/// <summary>Calls (or passes the raise, or asks to show hands, as the button reads).</summary>
+		public void Theo_OnClick()
+		{
+			GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+			gameManager.DisActiveButton();
+			gameManager.betPanel.Hide();
+			Send("PLAYER_THEO", SFSObject.NewInstance());
+		}
+
+		public void UpBo_OnClick()
+		{
+			GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+			gameManager.DisActiveButton();
+			gameManager.betPanel.Hide();
+			Send("PLAYER_UP_BO", SFSObject.NewInstance());
+		}
+
+		private static void Send(string cmd, ISFSObject pars)
+		{
+			SmartFox sfs = ConnectionManager.Connection;
+			sfs.Send(new ExtensionRequest(cmd, pars, sfs.LastJoinedRoom));
+		}
+	}
+}
