@@ -159,7 +159,7 @@ namespace UnityEngine
 		public static Color black => new Color(0, 0, 0, 1);
 		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color green => new Color(0, 1, 0, 1);
-		public static Color yellow => new Color(1, 0.92156863f, 0.015686275f, 1);
+		public static Color yellow => new Color(1, 1, 0, 1);
 
 		public static bool operator ==(Color p, Color q) => p.r == q.r && p.g == q.g && p.b == q.b && p.a == q.a;
 		public static bool operator !=(Color p, Color q) => !(p == q);
