@@ -59,6 +59,18 @@ namespace Example
 					new Entry { Script = typeof(Syrevia.TLMN.ButtonManager) },
 					new Entry { Script = typeof(Syrevia.TLMN.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = TlmnTable }
 				}
+			},
+			{
+				"Syrevia SamLoc", new[]
+				{
+					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
+					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+					new Entry { Script = typeof(Syrevia.SamLoc.ButtonManager) },
+					new Entry { Script = typeof(Syrevia.SamLoc.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = SamTable }
+				}
 			}
 		};
 
@@ -69,6 +81,18 @@ namespace Example
 			table.gameObject.AddComponent<AudioSource>();
 			Hide(table._btnReady, table._btnDanhBai, table._btnBoChon, table._btnBoLuot, table.demLaDialog, table.modalPanel.modalPanelObject);
 			foreach (Syrevia.TLMN.Player seat in table._players)
+			{
+				Hide(seat.cardBack, seat.imgReady, seat.gameObject);
+			}
+		}
+
+		// As the TLMN table, with the Sâm declaration buttons hidden too.
+		private static void SamTable(Component c)
+		{
+			Syrevia.SamLoc.GameManager table = (Syrevia.SamLoc.GameManager)c;
+			table.gameObject.AddComponent<AudioSource>();
+			Hide(table._btnReady, table._btnSam, table._btnKhongSam, table._btnDanhBai, table._btnBoChon, table._btnBoLuot, table.modalPanel.modalPanelObject);
+			foreach (Syrevia.SamLoc.Player seat in table._players)
 			{
 				Hide(seat.cardBack, seat.imgReady, seat.gameObject);
 			}

@@ -114,6 +114,9 @@ namespace UnityEngine
 	public class Renderer : Component
 	{
 		public int sortingOrder { get; set; }
+
+		// No art is drawn: a renderer covers a one-unit square around its object, scaled with it.
+		public Bounds bounds => new Bounds(transform.position, transform.lossyScale);
 	}
 
 	public class SpriteRenderer : Renderer

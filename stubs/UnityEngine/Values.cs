@@ -1,4 +1,4 @@
-// Stand-in for Unity's value types and math helpers (UnityEngine): Vector2, Vector3, Quaternion, Color, Rect, Mathf, Random.
+// Stand-in for Unity's value types and math helpers (UnityEngine): Vector2, Vector3, Quaternion, Color, Rect, Bounds, Mathf, Random.
 using System;
 
 namespace UnityEngine
@@ -188,6 +188,23 @@ namespace UnityEngine
 
 		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
 		public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
+	}
+
+	public struct Bounds
+	{
+		private Vector3 min, max;
+
+		public Bounds(Vector3 center, Vector3 size)
+		{
+			min = center - size / 2;
+			max = center + size / 2;
+		}
+
+		/// <summary>True when the two boxes overlap or touch on every axis.</summary>
+		public bool Intersects(Bounds other)
+		{
+			return min.x <= other.max.x && max.x >= other.min.x && min.y <= other.max.y && max.y >= other.min.y && min.z <= other.max.z && max.z >= other.min.z;
+		}
 	}
 
 	public static class Mathf

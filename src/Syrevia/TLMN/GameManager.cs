@@ -14,6 +14,7 @@ using Scripts.Network;
 using System;
 using System.Linq;
 using Syrevia.TLMN;
+using Audios = Syrevia.SamLoc.Audios;
 
 namespace Syrevia.TLMN
 {

@@ -1,0 +1,115 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Scripts.Network;
+using Sfs2X;
+using Sfs2X.Entities.Data;
+using Sfs2X.Requests;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Syrevia.SamLoc
+{
+    /// <summary>
+    /// Handlers for the table's buttons. Each finds its target by tag on every click; the plays and
+    /// declarations go to the last joined room, as the table's own automatic moves do.
+    /// </summary>
+    public class ButtonManager : MonoBehaviour
+    {
+        public void Back_OnClick()
+        {
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            gameManager.PlayerLeaveRoom();
+        }
+
+        public void Chat_OnClick()
+        {
+            ChatManager chatManager = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
+            chatManager.Show();
+        }
+
+        public void Camera_OnClick()
+        {
+            CaptureScreen captureScreen = GameObject.FindGameObjectWithTag("CaptureDialog").GetComponent<CaptureScreen>();
+            captureScreen.filename = string.Format("SamLoc_{0}.png", DateTime.Now.ToString("yyyyMMddHHmmss"));
+            captureScreen.Show();
+        }
+
+        public void NapTien_OnClick()
+        {
+            QuickSMS.Show();
+        }
+
+        public void Setting_OnClick()
+        {
+            SettingDialog settingDialog = GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>();
+            settingDialog.Show();
+            settingDialog.transform.GetChild(0).gameObject.SetActive(true);
+        }
+
+        public void Ready_OnClick()
+        {
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            // Hidden before sending so it cannot be pressed again while the request is in flight.
+            gameManager._btnReady.SetActive(false);
+
+            // The opposite of this seat's ready flag, so the button toggles it (the owner's starts the round).
+            ISFSObject pars = SFSObject.NewInstance();
+            pars.PutBool("isReady", !gameManager._players[0].IsReady);
+            Send("PLAYER_READY", pars);
+        }
+
+        public void BaoSam_OnClick()
+        {
+            Send("PLAYER_BAO_SAM", SFSObject.NewInstance());
+        }
+
+        public void KhongSam_OnClick()
+        {
+            Send("PLAYER_KHONG_SAM", SFSObject.NewInstance());
+        }
+
+        /// <summary>Plays the selected cards when the rules allow them; otherwise nothing is sent.</summary>
+        public void DanhBai_OnClick()
+        {
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            List<int> cardThrow = gameManager._players[0].CardInHand.Where(c => CardOf(gameManager, c).wasSelected).ToList();
+            if (!gameManager.CanThrow(cardThrow))
+            {
+                return;
+            }
+
+            ISFSObject pars = SFSObject.NewInstance();
+            pars.PutIntArray("cardThrow", cardThrow.ToArray());
+            Send("PLAYER_DANH_BAI", pars);
+        }
+
+        public void BoChon_OnClick()
+        {
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            foreach (int card in gameManager._players[0].CardInHand)
+            {
+                CardOf(gameManager, card).wasSelected = false;
+            }
+            gameManager.MoveUserCardToPos(0);
+            gameManager._btnBoChon.SetActive(false);
+            gameManager._btnDanhBai.GetComponent<Button>().interactable = false;
+        }
+
+        public void BoLuot_OnClick()
+        {
+            Send("PLAYER_BO_LUOT", SFSObject.NewInstance());
+        }
+
+        private static Card CardOf(GameManager gameManager, int cardNumber)
+        {
+            return gameManager._cards[cardNumber - 9].GetComponent<Card>();
+        }
+
+        private static void Send(string cmd, ISFSObject pars)
+        {
+            SmartFox sfs = ConnectionManager.Connection;
+            sfs.Send(new ExtensionRequest(cmd, pars, sfs.LastJoinedRoom));
+        }
+    }
+}
