@@ -153,7 +153,7 @@ namespace Syrevia.SamLoc
         /// Selection is blocked while the chat panel is open. The flag is recomputed on every
         /// press, so the drag and release handlers follow the state captured at the press.
         /// </summary>
-        private void MouseDown()
+        private void OnMouseDown()
         {
             ChatManager t = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
             if (t._panelContent.activeSelf == true) { 
@@ -176,7 +176,7 @@ namespace Syrevia.SamLoc
             offset = gameObject.transform.position - Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z));
         }
 
-        private void MouseDrag()
+        private void OnMouseDrag()
         {
             if (inUser == false || CanSelect == false)
             {
@@ -196,7 +196,7 @@ namespace Syrevia.SamLoc
             transform.position = curPosition;
         }
 
-        private void MouseUp()
+        private void OnMouseUp()
         {
             if (inUser == false || CanSelect == false)
             {

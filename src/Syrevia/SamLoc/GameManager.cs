@@ -187,8 +187,9 @@ namespace Syrevia.SamLoc
                     // -1 is the sentinel for "auto action already sent". Later frames fall below
                     // -1 and never pass the clamp window again.
                     _timeRemain = -1;
-                    //Nếu đến lượt mình chơi
-                    if (_noPlayer == _curNoPlayer)
+                    // A play or pass on this seat's turn; the declaration has no turn, every seat
+                    // in the hand that has not declared says "Không Sâm".
+                    if (_noPlayer == _curNoPlayer || _gameState == GameState.CHO_BAO_SAM)
                     {
                         //Đang chơi
                         if (_gameState == GameState.DANG_CHOI)
@@ -208,7 +209,7 @@ namespace Syrevia.SamLoc
                             }
                         }
                         //Chờ báo sâm | Từ chối sâm
-                        else if (_gameState == GameState.CHO_BAO_SAM)
+                        else if (_players[0].IsConfirm == false && _noPlayer <= _totalPlayer)
                         {
                             PlayerAutoKhongSam();
                         }
@@ -370,6 +371,12 @@ namespace Syrevia.SamLoc
                     _totalWaiter++;
                     break;
                 }
+            }
+
+            // A newcomer is not ready: the owner's Start is re-evaluated as on a leave.
+            if (sfs.MySelf.ContainsVariable("Owner") && sfs.MySelf.GetVariable("Owner").GetBoolValue())
+            {
+                _btnReady.GetComponent<Button>().interactable = canStart();
             }
         }
 
@@ -555,6 +562,12 @@ namespace Syrevia.SamLoc
             _totalPlayer = pars.GetInt("totalPlayer");
             _totalWaiter = pars.GetInt("totalWaiter");
             _totalBoLuot = 0;
+            // The snapshot's table replaces the old one: its played cards are taken off first.
+            foreach (List<int> cardThrow in _cardThrowList)
+            {
+                cardThrow.ForEach(card => _cards[card - 9].SetActive(false));
+            }
+            _cardThrowList.Clear();
 
             ISFSArray playerInGameArray = pars.GetSFSArray("playerInGame");
             for (int i = 0; i < playerInGameArray.Count; i++)
@@ -803,23 +816,26 @@ namespace Syrevia.SamLoc
 
         /// <summary>
         /// Picks the lowest card whose removal still leaves at least one card that is not a 2 (id
-        /// &lt;= 56, value below 15). This matches the rule in CanThrow. The hand must be sorted
-        /// and non-empty. Example: hand [12, 30, 58] plays 12. If no card qualifies, the loop ends
+        /// &lt;= 56, value below 15). This matches the rule in CanThrow. The hand is read in
+        /// sorted order (a drag may have reordered it) and must be non-empty. Examples: hand
+        /// [12, 30, 58] plays 12, [12, 58, 59] plays 58. If no card qualifies, the loop ends
         /// holding the highest card. A single card is always played.
         /// </summary>
         private void PlayerAutoDanhBai()
         {
+            List<int> hand = new List<int>(_players[0].CardInHand);
+            hand.Sort();
             List<int> cardThrow = new List<int>();
             int index = 0;
             while (cardThrow.Count == 0)
             {
                 // When an earlier index is skipped, cardThrow was cleared, so it holds only this
                 // candidate.
-                cardThrow.Add(_players[0].CardInHand[index]);
+                cardThrow.Add(hand[index]);
                 bool flag = true;
-                for (int i = index + 1; i < _players[0].CardInHand.Count; i++)
+                for (int i = 0; i < hand.Count; i++)
                 {
-                    if (_players[0].CardInHand[i] <= 56)
+                    if (i != index && hand[i] <= 56)
                     {
                         flag = false;
                         break;
@@ -828,7 +844,7 @@ namespace Syrevia.SamLoc
                 if (flag)
                 {
                     index++;
-                    if (index == _players[0].CardInHand.Count)
+                    if (index == hand.Count)
                     {
                         break;
                     }
@@ -1233,7 +1249,6 @@ namespace Syrevia.SamLoc
                             if (indexBegin >= 0)
                             {
                                 int indexCheck = -1;
-                                listChoose.AddRange(new List<int>() { indexBegin, indexBegin + 1, indexBegin + 2, indexBegin + 3 });
 
                                 // The second four of a kind is searched only after the first one,
                                 // so the two never overlap.
@@ -1245,8 +1260,10 @@ namespace Syrevia.SamLoc
                                         break;
                                     }
                                 }
+                                // One four of a kind alone is no answer: nothing is suggested.
                                 if (indexCheck > indexBegin)
                                 {
+                                    listChoose.AddRange(new List<int>() { indexBegin, indexBegin + 1, indexBegin + 2, indexBegin + 3 });
                                     listChoose.AddRange(new List<int>() { indexCheck, indexCheck + 1, indexCheck + 2, indexCheck + 3 });
                                 }
                             }
