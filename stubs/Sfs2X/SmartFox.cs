@@ -80,6 +80,15 @@ namespace Sfs2X
 			Deliver(() => new SFSEvent(SFSEvent.CONNECTION_LOST, new Hashtable { ["reason"] = "manual" }));
 		}
 
+		// An abrupt loss of the connection, for tests and simulations: as if the server had dropped it.
+		public void KillConnection()
+		{
+			if (session != null)
+			{
+				session.Server.Drop(session);
+			}
+		}
+
 		public void Send(IRequest request)
 		{
 			if (session == null)

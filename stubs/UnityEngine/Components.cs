@@ -121,3 +121,11 @@ namespace UnityEngine
 		public Sprite sprite { get; set; }
 	}
 }
+
+// The audio mixer's namespace, which scripts import without using: the mixer asset only, nothing mixes.
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+	}
+}

@@ -250,6 +250,11 @@ namespace UnityEngine
 	public static class Input
 	{
 		public static Vector3 mousePosition => Host.MousePosition;
+
+		// Only the left button (0) is held, through Host.MouseButton.
+		public static bool GetMouseButton(int button) => button == 0 && Host.MouseButton;
+		public static bool GetMouseButtonDown(int button) => button == 0 && Host.MouseButton && !Host.mouseButtonBefore;
+		public static bool GetMouseButtonUp(int button) => button == 0 && !Host.MouseButton && Host.mouseButtonBefore;
 	}
 
 	public static class GUIUtility
