@@ -38,7 +38,7 @@ namespace Syrevia.BaCay
         /// </summary>
         public IEnumerator Hide()
         {
-            PanelContent.transform.localScale = Vector3.one;
+            PanelContent.transform.GetChild(0).localScale = Vector3.one;
 
             StartCoroutine(Commons.MoveObjectToPos(PanelContent.transform.GetChild(0).gameObject,
                                                PanelContent.transform.GetChild(0).position, Vector3.zero, 0.3f, true, false));
