@@ -59,8 +59,59 @@ namespace Example
 					new Entry { Script = typeof(Syrevia.TLMN.ButtonManager) },
 					new Entry { Script = typeof(Syrevia.TLMN.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = TlmnTable }
 				}
+			},
+			{
+				// The helpers the buttons find by tag at each click, and the table.
+				"Syrevia BaCay", new[]
+				{
+					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					new Entry { Script = typeof(Syrevia.BaCay.ButtonManager) },
+					new Entry { Script = typeof(Syrevia.BaCay.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 8) }, Content = BaCayTable }
+				}
+			},
+			{
+				// The buttons find the table as they wake, so they come after it.
+				"Syrevia XocDiaNew", new[]
+				{
+					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					new Entry { Script = typeof(Syrevia.InviteManager), Tag = "InviteManager", Content = c => ((Syrevia.InviteManager)c).panelInvite.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.XocDiaNew.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 8), ("_btnMucCuoc", 5) }, Content = XocDiaTable },
+					new Entry { Script = typeof(Syrevia.XocDiaNew.ButtonManager) }
+				}
 			}
 		};
+
+		// The deck (tag "Stilt") holds the card drawn for the banker; one stake table row a seat. Empty seats, the turn's
+		// actions, the stake picker and the stake table start hidden.
+		private static void BaCayTable(Component c)
+		{
+			Syrevia.BaCay.GameManager table = (Syrevia.BaCay.GameManager)c;
+			table.stilt.tag = "Stilt";
+			Host.FillArray(table.BetInfoManager, "Rows", table._players.Length);
+			Hide(table._btnReady.gameObject, table._btnDatCuoc.gameObject, table._btnNguaBai.gameObject, table._btnUpBo.gameObject,
+				table.betPanel.gameObject, table.BetInfoManager.PanelContent);
+			foreach (BasePlayer seat in table._players)
+			{
+				Hide(seat.imgReady, seat.gameObject);
+			}
+		}
+
+		// Empty seats, the stake picker and the choices of the banker's phase start hidden.
+		private static void XocDiaTable(Component c)
+		{
+			Syrevia.XocDiaNew.GameManager table = (Syrevia.XocDiaNew.GameManager)c;
+			Hide(table.betPanel.gameObject, table.btnBanChan.gameObject, table.btnBanLe.gameObject, table.btnThuaChan.gameObject, table.btnThuaLe.gameObject,
+				table.btnMoBat.gameObject, table.btnCanCua.gameObject, table.btnMuaChan.gameObject, table.btnMuaLe.gameObject, table.btnThemChan.gameObject,
+				table.btnThemLe.gameObject);
+			foreach (BasePlayer seat in table._players)
+			{
+				Hide(seat.imgReady, seat.gameObject);
+			}
+		}
 
 		// Empty seats, the play buttons, dialogs, the card backs and marks start hidden; the table plays its sounds on its own object.
 		private static void TlmnTable(Component c)

@@ -35,9 +35,16 @@ namespace Syrevia
 		/// <summary>The table's currency: "KMK" cash is the UserCash variable, any other UserCash_S.</summary>
 		public string CurrencyCode { get; set; }
 
+		private double userCash;
+
 		public double UserCash
 		{
-			set { txtCash.text = Commons.GetFriendlyNumber(value); }
+			get { return userCash; }
+			set
+			{
+				userCash = value;
+				txtCash.text = Commons.GetFriendlyNumber(value);
+			}
 		}
 
 		public bool IsReady
