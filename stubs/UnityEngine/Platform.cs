@@ -251,10 +251,10 @@ namespace UnityEngine
 	{
 		public static Vector3 mousePosition => Host.MousePosition;
 
-		// No mouse button is held: the host clicks objects through Host.Click.
-		public static bool GetMouseButtonDown(int button) => false;
-		public static bool GetMouseButton(int button) => false;
-		public static bool GetMouseButtonUp(int button) => false;
+		// Only the left button (0) is held, through Host.MouseButton.
+		public static bool GetMouseButton(int button) => button == 0 && Host.MouseButton;
+		public static bool GetMouseButtonDown(int button) => button == 0 && Host.MouseButton && !Host.mouseButtonBefore;
+		public static bool GetMouseButtonUp(int button) => button == 0 && !Host.MouseButton && Host.mouseButtonBefore;
 	}
 
 	public static class GUIUtility
