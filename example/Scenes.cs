@@ -59,8 +59,46 @@ namespace Example
 					new Entry { Script = typeof(Syrevia.TLMN.ButtonManager) },
 					new Entry { Script = typeof(Syrevia.TLMN.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = TlmnTable }
 				}
-			}
+			},
+			{ "Syrevia CoTuong", ChessTable(typeof(Syrevia.CoTuong.ButtonManager), typeof(Syrevia.CoTuong.GameManager), CoTuongTable) },
+			{ "Syrevia CoUp", ChessTable(typeof(Syrevia.CoUp.ButtonManager), typeof(Syrevia.CoUp.GameManager), CoUpTable) }
 		};
+
+		/// <summary>A chess table: the helpers first, as the GameManager looks them up by tag as it wakes; two seats.</summary>
+		private static Entry[] ChessTable(Type buttons, Type game, Action<Component> content)
+		{
+			return new[]
+			{
+				new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
+				new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
+				new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
+				new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+				new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+				new Entry { Script = buttons },
+				new Entry { Script = game, Tag = "GameManager", Arrays = new[] { ("_players", 2) }, Content = content }
+			};
+		}
+
+		// Empty seats, turn marks, the ready, draw and resign buttons and the message box start hidden.
+		private static void CoTuongTable(Component c)
+		{
+			Syrevia.CoTuong.GameManager table = (Syrevia.CoTuong.GameManager)c;
+			Hide(table._btnReady, table._xinHoaButtonHolder, table._xinThuaButtonHolder, table.modalPanel.modalPanelObject);
+			foreach (Syrevia.CoTuong.Player seat in table._players)
+			{
+				Hide(seat.turnActive, seat.imgReady, seat.gameObject);
+			}
+		}
+
+		private static void CoUpTable(Component c)
+		{
+			Syrevia.CoUp.GameManager table = (Syrevia.CoUp.GameManager)c;
+			Hide(table._btnReady, table._btnXinHoa.gameObject, table._btnXinThua.gameObject, table.modalPanel.modalPanelObject);
+			foreach (Syrevia.CoUp.Player seat in table._players)
+			{
+				Hide(seat.turnActive, seat.imgReady, seat.gameObject);
+			}
+		}
 
 		// Empty seats, the play buttons, dialogs, the card backs and marks start hidden; the table plays its sounds on its own object.
 		private static void TlmnTable(Component c)

@@ -163,6 +163,20 @@ namespace Syrevia
 			yield return MoveObjectToPos(text, pos, scale, time, isScale, isDestroy);
 		}
 
+		/// <summary>After the delay, a text grows from nothing on the position to the scale; the rest as MoveObjectToPos.</summary>
+		public static IEnumerator TextPopUp(string message, Vector3 pos, Vector3 scale, float time, bool isScale, bool isDestroy, float delay = 0f)
+		{
+			if (delay > 0f)
+			{
+				yield return new WaitForSeconds(delay);
+			}
+			GameObject text = (GameObject)Object.Instantiate(Resources.Load("Prefaps/GameEffect/WonCash"), GameObject.FindGameObjectWithTag("MessageManager").transform);
+			text.GetComponent<Text>().text = message;
+			text.transform.position = pos;
+			text.transform.localScale = Vector3.zero;
+			yield return MoveObjectToPos(text, pos, scale, time, isScale, isDestroy);
+		}
+
 		/// <summary>Plays a clip of Resources/Sounds on the source; its volume follows the sound setting.</summary>
 		public static void SoundPlay(string clipName, AudioSource source)
 		{

@@ -4,7 +4,7 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
 using Sfs2X.Requests;
 using Sfs2X;
-using Syrevia.Scripts.Network;
+using Scripts.Network;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using UnityEngine.Events;
@@ -114,6 +114,8 @@ namespace Syrevia.CoTuong
 
             var userInfoInGame = GameObject.FindGameObjectWithTag("UserInfoInGame").GetComponent<GetUserInfoInGame>();
             userInfoInGame.GameName = Config.SFS_ZONE_CO_TUONG;
+
+            StartCoroutine(ScaleBoard());
 
             // The board must be initialized before PLAYER_ENTER_ROOM is sent, since the GAME_STATE
             // reply places pieces through BanCo.
@@ -497,6 +499,11 @@ namespace Syrevia.CoTuong
 
             if (_gameState == GameState.DANG_CHOI)
             {
+                // A snapshot after a resumed connection replaces the board, trays and clocks held.
+                BanCo.ResetBanCo();
+                _players[0].ClearGameInfo();
+                _players[1].ClearGameInfo();
+
                 // Remaining game time comes by color, not by seat. When the local seat is black,
                 // red's time belongs to slot 1.
                 if (_players[0].Phe == ePhe.DEN)
@@ -713,7 +720,7 @@ namespace Syrevia.CoTuong
 
                 // The target square must be read before the move, while it still holds the
                 // captured piece. The capture is credited to the mover's seat.
-                if (BanCo.ViTri[cot, hang].TenQuanCo != eQuanCo.BLANK)
+                if (BanCo.ViTri[cot, hang].TenQuanCo != eQuanCo.KHONG_CO)
                 {
                     _players[index].AddQuanAn(BanCo.ViTri[cot, hang].TenQuanCo);
                 }
@@ -1001,7 +1008,7 @@ namespace Syrevia.CoTuong
         {
             if (_players[0].IsReady)
             {
-                GameUserData.SetInt(sfs.CurrentZone, GameUserData.GetInt(sfs.CurrentZone) + 1);
+                GameUserData.SetInt(sfs.CurrentZone, GameUserData.GetInt(sfs.CurrentZone, 0) + 1);
             }
 
             _xinHoaButtonHolder.SetActive(false);
@@ -1016,8 +1023,8 @@ namespace Syrevia.CoTuong
             {
                 if (BanCo.playPhe == ePhe.KHONG_CO)
                 {
-                    // While spectating the result is named by color. Red gives "ĐỎ" plus "THẮNG".
-                    StartCoroutine(Commons.TextFallDown(((phe == ePhe.DO) ? "ĐỎ" : "ĐEN") + "THẮNG", Commons.CenterPosOfRectTransform(_board.GetComponent<RectTransform>()), new Vector3(3f, 3f), 1f, true, true, 1f));
+                    // While spectating the result is named by color: "ĐỎ THẮNG" when red wins.
+                    StartCoroutine(Commons.TextFallDown(((phe == ePhe.DO) ? "ĐỎ" : "ĐEN") + " THẮNG", Commons.CenterPosOfRectTransform(_board.GetComponent<RectTransform>()), new Vector3(3f, 3f), 1f, true, true, 1f));
 
                 }
                 else if (BanCo.playPhe == phe)

@@ -29,15 +29,15 @@ namespace Syrevia.CoUp
         public static cPhe PheDen = new cPhe();
         public static QuanCo QuanCoSelected = null;
         /// <summary>
-        /// KHONG_CO marks a spectator, and ButtonManager refuses draw offers and resignations in
-        /// that case.
+        /// XEM marks a spectator, and ButtonManager refuses draw offers and resignations in that
+        /// case.
         /// </summary>
         public static ePhe playPhe = ePhe.DO; // Phe do KTV sau khi bắt đầu xếp bàn cờ là thuộc về ai
         public static ePhe curPhe = ePhe.DO;  // Lượt của phe nào?
         public static float timePlayer = 0f; // Time chơi của mỗi bên
         /// <summary>
-        /// While this is nonzero a new draw offer is refused. It is set to 5 after an offer and
-        /// cleared to 0 by ResetBanCo.
+        /// While this is nonzero a new draw offer is refused. It is set to 5 after an offer, counts
+        /// down one per move and is cleared to 0 by ResetBanCo.
         /// </summary>
         public static int moveToDrawRequest = 0; // move đếm để DrawRequest
 

@@ -3,7 +3,6 @@ using Sfs2X;
 using Sfs2X.Entities.Data;
 using Sfs2X.Requests;
 using System.Collections;
-using Syrevia.Tienlen;
 using UnityEngine;
 using UnityEngine.UI;
 using Syrevia.CoTuong;
@@ -79,7 +78,7 @@ namespace Syrevia.CoUp
         public void XinHoa_OnClick()
         {
             GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
-            if (BanCo.playPhe == ePhe.KHONG_CO)
+            if (BanCo.playPhe == ePhe.XEM)
             {
                 gameManager.modalPanel.Show("Bạn là người xem");
                 return;
@@ -104,7 +103,7 @@ namespace Syrevia.CoUp
 
             gameManager.PublicMessage("Đã gửi yêu cầu xin hòa.");
 
-            // Blocks further offers until the counter is cleared.
+            // Blocks further offers for the next five moves.
             BanCo.moveToDrawRequest = 5; // cách 5 nước đến lần mời tiếp theo
         }
 
@@ -118,7 +117,7 @@ namespace Syrevia.CoUp
         public void XinThua_OnClick()
         {
             GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
-            if (BanCo.playPhe == ePhe.KHONG_CO)
+            if (BanCo.playPhe == ePhe.XEM)
             {
                 gameManager.modalPanel.Show("Bạn là người xem");
                 return;

@@ -403,6 +403,11 @@ namespace Syrevia.CoUp
 
 			if (_gameState == GameState.DANG_CHOI)
 			{
+				// A snapshot after a resumed connection replaces the board, trays and clocks held.
+				BanCo.ResetBanCo();
+				_players[0].ClearGameInfo();
+				_players[1].ClearGameInfo();
+
 				if (_players[0].Phe == ePhe.DEN) //few CASE
 				{
 					_players[1].TimePlay = pars.GetFloat("timeRemainDo");
@@ -748,6 +753,12 @@ namespace Syrevia.CoUp
             {
 				Commons.Vibrate();
             }
+
+			// One move nearer the next draw offer.
+			if (BanCo.moveToDrawRequest > 0)
+			{
+				BanCo.moveToDrawRequest--;
+			}
 		}
 
 		void PlayerXinHoa() //rec
@@ -958,7 +969,7 @@ namespace Syrevia.CoUp
 			else if (BanCo.playPhe == ePhe.XEM)
 			{
 				StartCoroutine(Commons.TextFallDown(
-					(winPhe == ePhe.DO ? "ĐỎ" : "ĐEN") + "THẮNG",
+					(winPhe == ePhe.DO ? "ĐỎ" : "ĐEN") + " THẮNG",
 					Commons.CenterPosOfRectTransform(_board.GetComponent<RectTransform>()),
 					new Vector3(3f, 3f), 1, true, true));
 			}
