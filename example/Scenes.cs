@@ -79,10 +79,12 @@ namespace Example
 			};
 		}
 
-		// Empty seats, turn marks, the ready, draw and resign buttons and the message box start hidden.
+		// Empty seats, turn marks, the ready, draw and resign buttons and the message box start hidden;
+		// the board, 440 by 484 with its layer of cells, lies in a table of 1280 by 720.
 		private static void CoTuongTable(Component c)
 		{
 			Syrevia.CoTuong.GameManager table = (Syrevia.CoTuong.GameManager)c;
+			Board(table.transform, table._board, table._boardCanMove);
 			Hide(table._btnReady, table._xinHoaButtonHolder, table._xinThuaButtonHolder, table.modalPanel.modalPanelObject);
 			foreach (Syrevia.CoTuong.Player seat in table._players)
 			{
@@ -90,9 +92,16 @@ namespace Example
 			}
 		}
 
+		private static void Board(Transform table, GameObject board, GameObject cells)
+		{
+			((RectTransform)table).sizeDelta = new Vector2(1280, 720);
+			((RectTransform)board.transform).sizeDelta = ((RectTransform)cells.transform).sizeDelta = new Vector2(440, 484);
+		}
+
 		private static void CoUpTable(Component c)
 		{
 			Syrevia.CoUp.GameManager table = (Syrevia.CoUp.GameManager)c;
+			Board(table.transform, table._board, table._boardCanMove);
 			Hide(table._btnReady, table._btnXinHoa.gameObject, table._btnXinThua.gameObject, table.modalPanel.modalPanelObject);
 			foreach (Syrevia.CoUp.Player seat in table._players)
 			{

@@ -187,6 +187,8 @@ namespace Tests
 			Snapshot(Playing, ePhe.DEN, ePhe.DEN, board, taken);
 
 			Assert.Equal("Cờ tướng - B" + room.Id + " - Nhanh - cược 500", Table._txtTableName.text);
+			// The board is fitted to the table's height.
+			Assert.Equal(720f / 484, Table._boardCanMove.transform.localScale.x, 4);
 			Syrevia.CoTuong.Player me = Table._players[0], bob = Table._players[1];
 			Assert.Equal(new[] { "player1", "bob" }, new[] { me.UserName, bob.UserName });
 			// Black's view is turned around: red's general stands at the top, black's horse at the bottom right.
@@ -397,6 +399,102 @@ namespace Tests
 			Run(1f);
 			Assert.Empty(Server.Current.Rooms);
 			Assert.Equal("Syrevia Lobby", ActiveScene);
+		}
+	}
+	public class CoUpTests : ChessClient
+	{
+		protected override string Zone => Config.SFS_ZONE_CO_UP;
+
+		private static Syrevia.CoUp.GameManager Table => Find<Syrevia.CoUp.GameManager>();
+		private static Syrevia.CoUp.ButtonManager Buttons => Find<Syrevia.CoUp.ButtonManager>();
+		private static Syrevia.CoUp.cPhe Do => Syrevia.CoUp.BanCo.PheDo;
+		private static Syrevia.CoUp.cPhe Den => Syrevia.CoUp.BanCo.PheDen;
+
+		// Each side's fifteen slots: advisors 0-1, elephants 2-3, chariots 4-5, cannons 6-7, horses 8-9, soldiers 10-14.
+		private static int Slot(eQuanCo ten, int nth) => new Dictionary<eQuanCo, int>
+		{
+			{ eQuanCo.TUONG, 0 }, { eQuanCo.SY, 0 }, { eQuanCo.TINH, 2 }, { eQuanCo.XE, 4 }, { eQuanCo.PHAO, 6 }, { eQuanCo.MA, 8 }, { eQuanCo.TOT, 10 }
+		}[ten] + nth;
+
+		private void Start()
+		{
+			Push("GAME_START", Obj("phe", (int)ePhe.DO, "curPhe", (int)ePhe.DO, "timeRemainDo", 600f, "timeRemainDen", 600f, "timeRemain", 60f, "banCo", Opening(Slot)));
+		}
+
+		[Fact]
+		public void EveryPieceButTheGeneralsStartsFaceDownShowsItselfOnItsFirstMoveAndIsTakenUnseen()
+		{
+			EnterTable();
+			Assert.Equal("Syrevia CoUp", ActiveScene);
+			Snapshot(Ready, ePhe.DO);
+			Start();
+			Assert.False(Do.qTuong.IsUp || Den.qTuong.IsUp);
+			Assert.True(Do.qCo.Concat(Den.qCo).All(q => q.IsUp && q.gameObject.activeSelf));
+
+			// The face-down piece in the corner goes as the chariot that starts there, on the Cờ Úp board.
+			Host.Click(Do.qCo[4].gameObject);
+			Assert.Equal("0,1 0,2", Hints(Syrevia.CoUp.BanCo.ViTri, false));
+			Host.Click(Syrevia.CoUp.BanCo.ViTri[0, 2].gameObject);
+			ISFSObject request = Server.LastRequest("PLAYER_MOVE").Params;
+			Assert.Equal(new[] { (int)eQuanCo.XE, 4, 0, 2 }, new[] { "quanCo", "thuTu", "toCot", "toHang" }.Select(request.GetInt));
+
+			Push("PLAYER_MOVE", Move(ePhe.DO, eQuanCo.MA, 4, 0, 2));
+			Syrevia.QuanCo revealed = Do.qCo[4];
+			Assert.True(revealed is Syrevia.Ma && !revealed.IsUp && revealed.name == "MA");
+			Assert.Equal((0, 2, eQuanCo.MA), (revealed.Cot, revealed.Hang, Syrevia.CoUp.BanCo.ViTri[0, 2].TenQuanCo));
+			Assert.Single(revealed.GetComponents<Syrevia.QuanCo>());
+
+			// Black's cannon takes a face-down horse: black is not shown what it was.
+			Push("PLAYER_MOVE", Move(ePhe.DEN, eQuanCo.PHAO, 6, 1, 0, "quanCoBiAn", (int)eQuanCo.SY, "isUp", true));
+			Assert.True(Do.qCo[8].IsDead && !Den.qCo[6].IsUp);
+			Assert.Equal(new[] { "KHONG_CO" }, Tray(Table._players[1]));
+			// This client's cannon, shown to be a soldier, takes a face-down horse and is shown what it was.
+			Push("PLAYER_MOVE", Move(ePhe.DO, eQuanCo.TOT, 7, 7, 9, "quanCoBiAn", (int)eQuanCo.XE, "isUp", true));
+			Assert.True(Do.qCo[7] is Syrevia.Tot && Den.qCo[9].IsDead);
+			Assert.Equal(new[] { "XE" }, Tray(Table._players[0]));
+		}
+
+		[Fact]
+		public void AnAdvisorOrElephantFaceUpLeavesItsPalaceOrHalfAndAFaceDownOneKeepsToIt()
+		{
+			EnterTable();
+			SFSArray board = Array(Piece(ePhe.DO, eQuanCo.TUONG, 0, 4, 0), Piece(ePhe.DEN, eQuanCo.TUONG, 0, 3, 9), Piece(ePhe.DO, eQuanCo.SY, 0, 1, 3),
+				Piece(ePhe.DO, eQuanCo.SY, 1, 5, 0, true), Piece(ePhe.DO, eQuanCo.TINH, 2, 6, 4));
+			Snapshot(Playing, ePhe.DO, ePhe.DO, board);
+			Host.Click(Do.qCo[0].gameObject);
+			Assert.Equal("0,2 0,4 2,2 2,4", Hints(Syrevia.CoUp.BanCo.ViTri, false));
+			Host.Click(Do.qCo[1].gameObject);
+			Assert.Equal("4,1", Hints(Syrevia.CoUp.BanCo.ViTri, false));
+			Host.Click(Do.qCo[2].gameObject);
+			Assert.Equal("4,2 4,6 8,2 8,6", Hints(Syrevia.CoUp.BanCo.ViTri, false));
+		}
+
+		[Fact]
+		public void ASpectatorMayNotOfferADrawOrResignAndAPlayersOfferComesBackAfterFiveMoves()
+		{
+			EnterTable();
+			Snapshot(Playing, ePhe.XEM, ePhe.DO, Array(Piece(ePhe.DO, eQuanCo.TUONG, 0, 4, 0), Piece(ePhe.DEN, eQuanCo.TUONG, 0, 4, 9)));
+			Assert.Equal(new[] { "alice", "bob" }, Table._players.Select(p => p.UserName));
+			Assert.False(Table._btnXinHoa.gameObject.activeSelf);
+			Buttons.XinHoa_OnClick();
+			Assert.Equal("Bạn là người xem", Modal);
+			Buttons.XinThua_OnClick();
+			Assert.Equal("Bạn là người xem", Modal);
+			Push("GAME_FINISH", Obj("phe", (int)ePhe.DEN));
+			Assert.Contains("ĐEN THẮNG", Messages());
+
+			Push("GAME_WAITING", Obj("phe", (int)ePhe.DO, "playerList", Seats(ePhe.DO)));
+			Start();
+			Push("PLAYER_MOVE", Move(ePhe.DO, eQuanCo.TOT, 10, 0, 4));
+			Buttons.XinHoa_OnClick();
+			Buttons.XinHoa_OnClick();
+			Assert.Equal("Bạn vừa xin hòa xong", Modal);
+			for (int i = 0; i < 5; i++)
+			{
+				Push("PLAYER_MOVE", Move(i % 2 == 0 ? ePhe.DEN : ePhe.DO, eQuanCo.XE, 4, 0, new[] { 8, 1, 9, 0, 8 }[i]));
+			}
+			Buttons.XinHoa_OnClick();
+			Assert.Equal(2, Server.RequestsOf("PLAYER_XIN_HOA").Count);
 		}
 	}
 }
