@@ -229,6 +229,10 @@ namespace Tests
 			Run(0.5f);
 			Assert.False(Table._players[1].IsActive());
 			Assert.StartsWith("Chờ thêm người để chơi", Table._txtWaitPlayer.text);
+			Server.AddUser("carol", room, new SFSUserVariable("UserID", "9"), new SFSUserVariable("DisplayName", "Carol"),
+				new SFSUserVariable("UserCash", 800.0), new SFSUserVariable("UserAvatar", "2"));
+			Run(0.1f);
+			Assert.Equal(("carol", "800"), (Table._players[1].UserName, Table._players[1].txtCash.text));
 
 			Push("GAME_WAITING", Obj("phe", (int)ePhe.KHONG_CO, "playerList", Seats(ePhe.KHONG_CO)));
 			Assert.Equal(new[] { "alice", "bob" }, Table._players.Select(p => p.UserName));
