@@ -108,7 +108,9 @@ namespace Example
 					new Entry { Script = typeof(Syrevia.XocDiaNew.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 8), ("_btnMucCuoc", 5) }, Content = XocDiaTable },
 					new Entry { Script = typeof(Syrevia.XocDiaNew.ButtonManager) }
 				}
-			}
+			},
+			{ "Syrevia CoTuong", ChessTable(typeof(Syrevia.CoTuong.ButtonManager), typeof(Syrevia.CoTuong.GameManager), CoTuongTable) },
+			{ "Syrevia CoUp", ChessTable(typeof(Syrevia.CoUp.ButtonManager), typeof(Syrevia.CoUp.GameManager), CoUpTable) }
 		};
 
 		// Three cards a seat; empty seats, the action buttons, the raise panel and the seat labels start hidden.
@@ -174,6 +176,51 @@ namespace Example
 			foreach (Syrevia.SamLoc.Player seat in table._players)
 			{
 				Hide(seat.cardBack, seat.imgReady, seat.gameObject);
+			}
+		}
+
+		/// <summary>A chess table: the helpers first, as the GameManager looks them up by tag as it wakes; two seats.</summary>
+		private static Entry[] ChessTable(Type buttons, Type game, Action<Component> content)
+		{
+			return new[]
+			{
+				new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
+				new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
+				new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
+				new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+				new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+				new Entry { Script = buttons },
+				new Entry { Script = game, Tag = "GameManager", Arrays = new[] { ("_players", 2) }, Content = content }
+			};
+		}
+
+		// Empty seats, turn marks, the ready, draw and resign buttons and the message box start hidden;
+		// the board, 440 by 484 with its layer of cells, lies in a table of 1280 by 720.
+		private static void CoTuongTable(Component c)
+		{
+			Syrevia.CoTuong.GameManager table = (Syrevia.CoTuong.GameManager)c;
+			Board(table.transform, table._board, table._boardCanMove);
+			Hide(table._btnReady, table._xinHoaButtonHolder, table._xinThuaButtonHolder, table.modalPanel.modalPanelObject);
+			foreach (Syrevia.CoTuong.Player seat in table._players)
+			{
+				Hide(seat.turnActive, seat.imgReady, seat.gameObject);
+			}
+		}
+
+		private static void Board(Transform table, GameObject board, GameObject cells)
+		{
+			((RectTransform)table).sizeDelta = new Vector2(1280, 720);
+			((RectTransform)board.transform).sizeDelta = ((RectTransform)cells.transform).sizeDelta = new Vector2(440, 484);
+		}
+
+		private static void CoUpTable(Component c)
+		{
+			Syrevia.CoUp.GameManager table = (Syrevia.CoUp.GameManager)c;
+			Board(table.transform, table._board, table._boardCanMove);
+			Hide(table._btnReady, table._btnXinHoa.gameObject, table._btnXinThua.gameObject, table.modalPanel.modalPanelObject);
+			foreach (Syrevia.CoUp.Player seat in table._players)
+			{
+				Hide(seat.turnActive, seat.imgReady, seat.gameObject);
 			}
 		}
 
