@@ -59,6 +59,21 @@ namespace Example
 					new Entry { Script = typeof(Syrevia.TLMN.ButtonManager) },
 					new Entry { Script = typeof(Syrevia.TLMN.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = TlmnTable }
 				}
+			},
+			{
+				"Syrevia Chan", new[]
+				{
+					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
+					new Entry { Script = typeof(Syrevia.InviteManager), Tag = "InviteManager", Content = c => ((Syrevia.InviteManager)c).panelInvite.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
+					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+					new Entry { Script = typeof(Syrevia.Register.XuongU_Manager), Tag = "XuongUManager" },
+					new Entry { Script = typeof(Syrevia.Chan.ResultDialog), Tag = "ResultDialog", Content = c => ((Syrevia.Chan.ResultDialog)c).panel.SetActive(false) },
+					new Entry { Script = typeof(Syrevia.Chan.ButtonManager) },
+					new Entry { Script = typeof(Syrevia.Chan.GameManager), Tag = "GameManager", Arrays = new[] { ("ListPlayers", 4) }, Content = ChanTable }
+				}
 			}
 		};
 
@@ -71,6 +86,21 @@ namespace Example
 			foreach (Syrevia.TLMN.Player seat in table._players)
 			{
 				Hide(seat.cardBack, seat.imgReady, seat.gameObject);
+			}
+		}
+
+		// Each seat lays its taken pairs and its thrown cards at two places; the play buttons, the
+		// winner's and the pot's parts start hidden; the table plays its sounds on its own object.
+		private static void ChanTable(Component c)
+		{
+			Syrevia.Chan.GameManager table = (Syrevia.Chan.GameManager)c;
+			table.gameObject.AddComponent<AudioSource>();
+			Hide(table._btnReady, table._btnBocBai, table._btnAnBai, table._btnDanhBai, table._btnDuoi, table._btnChiu, table._btnBoChiu, table._btnU,
+				table._btnBoU, table._btnXuongTuDong, table._btnXemNoc, table.ChooseResultDialog, table._txtCardRemain.gameObject, table._txtGa.gameObject,
+				table._imgGa.gameObject);
+			foreach (Syrevia.Chan.Player seat in table.ListPlayers)
+			{
+				Host.FillArray(seat, "CardHolderBackground", 2);
 			}
 		}
 

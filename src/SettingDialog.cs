@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Syrevia;
+using Syrevia.Utility;
 using Scripts.Network;
 using Sfs2X;
 using UnityEngine;

@@ -169,6 +169,28 @@ namespace Syrevia
 			source.PlayOneShot(Resources.Load<AudioClip>("Sounds/" + clipName));
 		}
 
+		/// <summary>Plays a clip of Resources/Sounds on the source through the host, as the list form does.</summary>
+		public static void SoundPlay(MonoBehaviour host, string clipName, AudioSource source)
+		{
+			SoundPlay(host, new[] { clipName }, source);
+		}
+
+		/// <summary>Plays clips of Resources/Sounds on the source one after another, the host running the sequence.</summary>
+		public static void SoundPlay(MonoBehaviour host, string[] clipNames, AudioSource source)
+		{
+			host.StartCoroutine(PlayInTurn(clipNames, source));
+		}
+
+		private static IEnumerator PlayInTurn(string[] clipNames, AudioSource source)
+		{
+			foreach (string clipName in clipNames)
+			{
+				AudioClip clip = Resources.Load<AudioClip>("Sounds/" + clipName);
+				source.PlayOneShot(clip);
+				yield return new WaitForSeconds(clip.length);
+			}
+		}
+
 		/// <summary>Vibrates the phone unless the player switched vibration off.</summary>
 		public static void Vibrate()
 		{

@@ -1,15 +1,19 @@
+using Syrevia.Utility;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-namespace Syrevia
+namespace Syrevia.Utility
 {
 	public enum ModelStyle
 	{
 		DEFAULT,
 		MAU_XAM
 	}
+}
 
+namespace Syrevia
+{
 	/// <summary>
 	/// The scene's message box: a text, an optional title and one or two buttons; a click closes it
 	/// and then runs that button's action.

@@ -136,5 +136,8 @@ namespace UnityEngine
 		AudioClip()
 		{
 		}
+
+		// Seconds; a blank clip has none.
+		public float length => 0f;
 	}
 }

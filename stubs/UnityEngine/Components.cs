@@ -87,6 +87,9 @@ namespace UnityEngine
 		public bool loop { get; set; }
 		public bool isPlaying { get; private set; }
 
+		// Stand-in only: the names of the clips played with PlayOneShot, in order.
+		public List<string> Played { get; } = new List<string>();
+
 		public void Play()
 		{
 			isPlaying = true;
@@ -104,6 +107,7 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip clip)
 		{
+			Played.Add(clip.name);
 		}
 
 		public void PlayOneShot(AudioClip clip, float volumeScale)

@@ -22,6 +22,9 @@ namespace UnityEngine
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public int childCount => children.Count;
 
+		[Obsolete("use childCount")]
+		public int GetChildCount() => children.Count;
+
 		public Transform parent
 		{
 			get { return parentT; }
@@ -69,6 +72,12 @@ namespace UnityEngine
 		public void Translate(float x, float y, float z)
 		{
 			Translate(new Vector3(x, y, z));
+		}
+
+		// Euler angles in degrees, about the object's own axes.
+		public void Rotate(Vector3 eulers)
+		{
+			localRotation = localRotation * Quaternion.Euler(eulers);
 		}
 
 		public void SetParent(Transform p)

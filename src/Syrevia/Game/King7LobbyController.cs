@@ -13,6 +13,7 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
 using UnityEngine.UI;
 using Utility = Syrevia.Utility;
+using Syrevia.Utility;
 using Scripts.Network;
 
 namespace Syrevia.Game{
