@@ -30,7 +30,7 @@ namespace Tests
 		/// </summary>
 		private void EnterTable()
 		{
-			room = Server.CreateRoom("Chan 3", "Chan", true, 4, null, new SFSRoomVariable("currencyCode", "KMK"));
+			room = Server.CreateRoom("Chan 3", "Chan", true, 8, null, new SFSRoomVariable("currencyCode", "KMK"));
 			Server.LoginHandler = info => new LoginReply
 			{
 				Data = Obj("token", "tk-1", "userID", "42", "zone_name", Config.SFS_ZONE_CHAN, "room_id", room.Id),
@@ -104,16 +104,304 @@ namespace Tests
 			Run(1.5f);
 		}
 
+		private static string[] Names()
+		{
+			return Table.ListPlayers.Select(p => p.IsActive() ? p.UserName : "").ToArray();
+		}
+
+		private User Joins(string name)
+		{
+			User user = Server.AddUser(name, room, new SFSUserVariable("UserID", "id-" + name), new SFSUserVariable("DisplayName", name.ToUpper()),
+				new SFSUserVariable("UserCash", 800.0), new SFSUserVariable("UserAvatar", "2"), new SFSUserVariable("Sex", 0), new SFSUserVariable("UserVipID", 0));
+			Run(0.1f);
+			return user;
+		}
+
+		private void Leaves(User user)
+		{
+			Server.RemoveUser(user, room);
+			Run(0.1f);
+		}
+
 		[Fact]
-		public void EnteringBuildsTheTableFromTheSnapshot()
+		public void SeatsArePlacedAroundTheTableAndReplacedAsPlayersComeAndGo()
 		{
 			EnterTable();
 			Assert.Equal("Syrevia Chan", ActiveScene);
 			Assert.NotNull(Server.LastRequest("PLAYER_ENTER_ROOM"));
-			Snapshot(GameState.WAITING, Seats(Seat(0, "player1"), Seat(1, "bob")), "coGa", true, "u417", true);
+			// The rows go round the table after the local one: carol next, then bob, and the top seat stays empty for three.
+			Snapshot(GameState.WAITING, Seats(Seat(0, "bob"), Seat(1, "player1"), Seat(2, "carol")), "coGa", true, "u417", true);
 			Assert.Equal("Bàn: " + room.Id + " [nuôi gà, ù 4-17 ]", Table._txtTableInf.text);
-			Assert.Equal("bob", Table.ListPlayers[2].UserName);
-			Assert.True(Table._btnReady.activeSelf);
+			Assert.Equal("Cược: $500", Table._txtGameCash.text);
+			Assert.True(Table._txtGa.gameObject.activeSelf && Table._btnReady.activeSelf);
+			Assert.Equal(new[] { "player1", "carol", "", "bob" }, Names());
+			User bob = Joins("bob"), carol = Joins("carol");
+
+			User dave = Joins("dave");
+			Assert.Equal(new[] { "player1", "carol", "dave", "bob" }, Names());
+			Assert.Equal(new[] { 1, 2, 3, 0 }, Table.ListPlayers.Select(p => p.Index));
+
+			Leaves(carol);
+			Assert.Equal(new[] { "player1", "dave", "", "bob" }, Names());
+			Assert.Equal(2, Table.ListPlayers[1].Index);
+			Leaves(bob);
+			Assert.Equal(new[] { "player1", "", "dave", "" }, Names());
+			Assert.Equal(new[] { 0, -1, 1, -1 }, Table.ListPlayers.Select(p => p.Index));
+
+			Buttons.Ready_OnClick();
+			Assert.True(Server.LastRequest("PLAYER_READY").Params.GetBool("isReady"));
+			Button back = Table._btnBack.GetComponent<Button>();
+			Assert.False(back.interactable);
+			Push("PLAYER_READY", Obj("userName", "player1", "isReady", true, "playerIndex", 0));
+			Assert.Equal("HUỶ SẴN SÀNG", Table._btnReady.GetComponentInChildren<Text>().text);
+			Run(1.5f);
+			Assert.True(back.interactable);
+			Push("PLAYER_READY", Obj("userName", "dave", "isReady", true, "playerIndex", 1));
+			Assert.True(Table.ListPlayers[2].IsReady);
+
+			Leaves(dave);
+			Assert.False(Table._btnReady.activeSelf);
+		}
+
+		[Fact]
+		public void ARefusedEntryGoesBackToTheGameList()
+		{
+			EnterTable();
+			Push("PLAYER_ENTER_ROOM", Obj("message", "Bàn đã đủ người"), status: false);
+			Run(1f);
+			Assert.Equal("Syrevia Games", ActiveScene);
+		}
+
+		private static object[] Piles(params int[] hand)
+		{
+			return new object[] { "cardInHand", hand, "cardLeft", new int[0], "cardLeftChiu", new int[0], "cardRight", new int[0] };
+		}
+
+		/// <summary>A round in play between player1 (server seat 0) and bob (1); the turn, its state and more keys as given.</summary>
+		private void Playing(int[] hand, PLAYER_STATE state = PLAYER_STATE.TURN, int current = 0, params object[] more)
+		{
+			EnterTable();
+			object[] round = { "currentPlayer", current, "playerState", (int)state, "turningCard", 99, "cardsRemain", 20, "timeRemain", 20f };
+			Snapshot(GameState.PLAYING, Seats(Seat(0, "player1", true, Piles(hand)), Seat(1, "bob", true, Piles())), round.Concat(more).ToArray());
+		}
+
+		private void Next(PLAYER_STATE state, int current)
+		{
+			Push("NEXT_PLAYER", Obj("timeRemain", 20f, "playerState", (int)state, "currentPlayer", current));
+		}
+
+		/// <summary>The play buttons shown, in a fixed order.</summary>
+		private static string Shown()
+		{
+			GameManager t = Table;
+			(string, GameObject)[] buttons =
+			{
+				("BocBai", t._btnBocBai), ("AnBai", t._btnAnBai), ("DanhBai", t._btnDanhBai), ("Duoi", t._btnDuoi), ("Chiu", t._btnChiu),
+				("BoChiu", t._btnBoChiu), ("U", t._btnU), ("BoU", t._btnBoU)
+			};
+			return string.Join(" ", buttons.Where(b => b.Item2.activeSelf).Select(b => b.Item1));
+		}
+
+		private static Card CardOf(int id)
+		{
+			return Table.ListCards[id].GetComponent<Card>();
+		}
+
+		private static int[] Selected()
+		{
+			return Table.ListPlayers[0].CardInHand.Where(id => CardOf(id).WasSelected).ToArray();
+		}
+
+		private static IEnumerable<string> Messages()
+		{
+			return GameObject.FindGameObjectWithTag("MessageManager").GetComponentsInChildren<Text>().Select(t => t.text);
+		}
+
+		private static List<string> Sounds()
+		{
+			return Table.GetComponent<AudioSource>().Played;
+		}
+
+		[Fact]
+		public void JoiningARoundInPlayWatchesItWithoutItsButtons()
+		{
+			EnterTable();
+			SFSArray rows = Seats(Seat(0, "bob", true, Piles()), Seat(1, "carol", true, Piles()), Seat(2, "dave", true, Piles()), Seat(3, "player1", false, Piles()));
+			Snapshot(GameState.PLAYING, rows, "currentPlayer", 0, "playerState", (int)PLAYER_STATE.CHO_U, "turningCard", 9, "cardsRemain", 20, "timeRemain", 20f);
+			Assert.Equal(new[] { "player1", "bob", "carol", "dave" }, Names());
+			Assert.Contains("Hãy chờ kết thúc ván đấu để tham gia!", Messages());
+			// The turn is bob's: no button of his, and the seats were known, so the state is not asked again.
+			Assert.Equal("", Shown());
+			Assert.Single(Server.RequestsOf("PLAYER_ENTER_ROOM"));
+			Assert.True(Table.Dock.activeSelf && Table._txtCardRemain.gameObject.activeSelf);
+
+			// One more watcher finds no seat, and leaving changes no seat's number.
+			Leaves(Joins("eve"));
+			Assert.Equal(new[] { 3, 0, 1, 2 }, Table.ListPlayers.Select(p => p.Index));
+		}
+
+		[Fact]
+		public void TheDealFansTheHandAndEachTurnShowsTheButtonsOfItsState()
+		{
+			EnterTable();
+			Snapshot(GameState.WAITING, Seats(Seat(0, "player1", true), Seat(1, "bob", true)));
+			int[] hand = Enumerable.Range(0, 19).Select(i => i * 5).ToArray();
+			Push("GAME_START", Obj("gameState", (int)GameState.PLAYING, "listPlayer", Seats(Seat(0, "player1", true, Piles()), Seat(1, "bob", true, Piles())),
+				"gameCash", 500.0, "huongDan", false, "coGa", false, "u417", false, "gopGa", 0.0, "timeWaiting", 20, "playerState", (int)PLAYER_STATE.TURN,
+				"totalPlayer", 2, "currentPlayer", 0, "lastWinner", 1, "turningCard", 99, "cardsRemain", 23, "cardInHand", hand, "timeRemain", 20f));
+			Run(10f);
+			Assert.False(Table._btnReady.activeSelf);
+			Assert.Equal(hand, Table.ListPlayers[0].CardInHand);
+			Assert.True(hand.All(id => Table.ListCards[id].activeSelf && CardOf(id).CanSelect));
+			// 19 cards fan 12.2 degrees apart around the middle one.
+			Assert.Equal(new[] { 109.8f, 0f, 250.2f }, new[] { 0, 9, 18 }.Select(i => Table.ListCards[hand[i]].transform.localEulerAngles.z % 360f), new FloatComparer());
+			Assert.Equal("23", Table._txtCardRemain.text);
+			Assert.Equal("DanhBai", Shown());
+
+			Next(PLAYER_STATE.GET, 1);
+			Assert.Equal("", Shown());
+			Next(PLAYER_STATE.GET, 0);
+			Assert.Equal("BocBai AnBai", Shown());
+			Next(PLAYER_STATE.GET, 1);
+			Next(PLAYER_STATE.OPEN, 0);
+			Assert.Equal("AnBai Duoi", Shown());
+			Next(PLAYER_STATE.CHIU, 0);
+			Assert.Equal("Chiu BoChiu", Shown());
+			Next(PLAYER_STATE.TURN, 0);
+			Assert.Equal("DanhBai", Shown());
+
+			// With the stock's last card drawn there is nothing to let go.
+			Next(PLAYER_STATE.GET, 1);
+			Push("OPEN_CARD", Obj("timeRemain", 20f, "cardsRemain", 1, "playerState", (int)PLAYER_STATE.OPEN, "currentPlayer", 1, "turningCard", 98, "cardRight", new[] { 98 }));
+			Next(PLAYER_STATE.OPEN, 0);
+			Assert.Equal("", Shown());
+		}
+
+		[Fact]
+		public void ADrawnCardIsTakenOrLetGoAndTheSelectedCardThrown()
+		{
+			int[] hand = { 0, 10, 20, 30, 41 };
+			Playing(hand, PLAYER_STATE.GET);
+			Assert.Equal("BocBai AnBai", Shown());
+			Buttons.BocBai_OnClick();
+			Assert.NotNull(Server.LastRequest("OPEN_CARD"));
+			Push("OPEN_CARD", Obj("timeRemain", 20f, "cardsRemain", 19, "playerState", (int)PLAYER_STATE.OPEN, "currentPlayer", 0, "turningCard", 40, "cardRight", new[] { 40 }));
+			Push("GAME_CONTINUE", Obj("lastCmd", "OPEN_CARD", "currentPlayer", 0));
+			Assert.True(Table.ListCards[40].activeSelf);
+			Assert.Equal("AnBai Duoi", Shown());
+			Buttons.Duoi_OnClick();
+			Assert.NotNull(Server.LastRequest("NEXT_PLAYER"));
+
+			Buttons.AnBai_OnClick();
+			Assert.NotNull(Server.LastRequest("PLAYER_EAT_CARD"));
+			Assert.Equal("", Shown());
+			Push("PLAYER_EAT_CARD", Obj("message", "Không ăn được"), status: false);
+			Assert.Equal("AnBai Duoi", Shown());
+			Assert.Contains("Không ăn được", Messages());
+			Buttons.AnBai_OnClick();
+			Push("PLAYER_EAT_CARD", Obj("playerState", (int)PLAYER_STATE.TURN, "currentPlayer", 0, "timeRemain", 20f, "cardInHand", new[] { 0, 10, 20, 30 },
+				"cardLeft", new[] { 40, 41 }, "cardLeftChiu", new int[0], "cardRight", new int[0], "turningCard", 40, "prePlayer", 0));
+			Assert.Equal(new[] { 0, 10, 20, 30 }, Table.ListPlayers[0].CardInHand);
+			Assert.Equal(new[] { 40, 41 }, Table.ListPlayers[0].CardLeft);
+			Assert.False(CardOf(41).CanSelect);
+			Assert.Equal("DanhBai", Shown());
+
+			// Nothing is thrown without a selected card; a refused throw gives the button back.
+			Buttons.DanhBai_OnClick();
+			Assert.Null(Server.LastRequest("PLAYER_THROW_CARD"));
+			Host.Click(Table.ListCards[10]);
+			Host.Click(Table.ListCards[20]);
+			Assert.Equal(new[] { 20 }, Selected());
+			Buttons.DanhBai_OnClick();
+			Assert.Equal(20, Server.LastRequest("PLAYER_THROW_CARD").Params.GetInt("turningCard"));
+			Assert.Equal("", Shown());
+			Push("PLAYER_THROW_CARD", Obj(), status: false);
+			Assert.Equal("DanhBai", Shown());
+			Push("PLAYER_THROW_CARD", Obj("currentPlayer", 0, "turningCard", 20, "cardRight", new[] { 20 }));
+			Assert.Equal(new[] { 0, 10, 30 }, Table.ListPlayers[0].CardInHand);
+			Assert.False(CardOf(20).WasSelected);
+
+			// The next throw is the one card then selected.
+			Next(PLAYER_STATE.TURN, 0);
+			Host.Click(Table.ListCards[30]);
+			Buttons.DanhBai_OnClick();
+			Assert.Equal(30, Server.LastRequest("PLAYER_THROW_CARD").Params.GetInt("turningCard"));
+		}
+
+		[Fact]
+		public void AClaimLocksTheHandOnTheSameCardsAndAWinningHandIsDeclaredOrLetGo()
+		{
+			int[] hand = { 1, 20, 21, 22, 50 };
+			Playing(hand, PLAYER_STATE.GET, 1, "huongDan", true);
+			Push("PLAYER_CHO_CHIU", Obj("playerState", (int)PLAYER_STATE.CHIU, "turningCard", 23, "currentPlayer", 0));
+			Assert.Equal(new[] { 20, 21, 22 }, Selected());
+			Assert.True(hand.All(id => !CardOf(id).CanSelect));
+			Assert.Equal("Chiu BoChiu", Shown());
+			Buttons.BoChiu_OnClick();
+			Assert.NotNull(Server.LastRequest("PLAYER_HUY_CHIU"));
+			Assert.Equal("", Shown());
+			Push("PLAYER_HUY_CHIU", Obj("currentPlayer", 0));
+			Assert.Empty(Selected());
+			Assert.True(hand.All(id => CardOf(id).CanSelect));
+
+			Push("PLAYER_CHO_CHIU", Obj("playerState", (int)PLAYER_STATE.CHIU, "turningCard", 23, "currentPlayer", 0));
+			Buttons.Chiu_OnClick();
+			Assert.NotNull(Server.LastRequest("PLAYER_CHIU"));
+			Push("PLAYER_CHIU", Obj("playerState", (int)PLAYER_STATE.TURN, "currentPlayer", 0, "timeRemain", 20f, "cardInHand", new[] { 1, 50 },
+				"cardLeft", new[] { 20, 21, 22, 23 }, "cardLeftChiu", new[] { 23 }, "cardRight", new int[0], "turningCard", 23, "prePlayer", 1));
+			Run(0.5f);
+			// The claimed set lies as one column of four, the grid raised to make room.
+			Vector3 origin = Table.ListPlayers[0].CardHolderBackground[0].transform.position;
+			Assert.Equal(new[] { 1.2f, 0.52f, -0.16f, -0.84f }, new[] { 20, 21, 22, 23 }.Select(id => Table.ListCards[id].transform.position.y - origin.y),
+				new FloatComparer());
+			Assert.Equal("DanhBai", Shown());
+
+			// Waiting for a win: with hints on, the cards named like the one in play are picked.
+			Push("PLAYER_CHO_U", Obj("playerState", (int)PLAYER_STATE.CHO_U, "turningCard", 2, "currentPlayer", 1, "listPlayer", new[] { 0 }));
+			Assert.Equal(new[] { 1 }, Selected());
+			Assert.Equal("U BoU", Shown());
+			Buttons.U_OnClick();
+			Assert.NotNull(Server.LastRequest("PLAYER_U"));
+			Buttons.BoU_OnClick();
+			Assert.NotNull(Server.LastRequest("PLAYER_BO_U"));
+			Next(PLAYER_STATE.GET, 1);
+			Assert.Equal("", Shown());
+		}
+
+		private class FloatComparer : IEqualityComparer<float>
+		{
+			public bool Equals(float a, float b) => System.Math.Abs(a - b) < 0.01f;
+
+			public int GetHashCode(float f) => 0;
+		}
+
+		[Theory]
+		// The last card named like the one in play, alone.
+		[InlineData(new[] { 4, 9, 5 }, 6, new[] { 5 })]
+		// Else every card of its numeral in another suit, but not one already paired with its neighbour.
+		[InlineData(new[] { 8, 17, 13, 16 }, 6, new[] { 8, 13 })]
+		[InlineData(new[] { 8, 13, 17 }, 6, new int[0])]
+		public void OnItsTurnTheHintPicksTheCardsToTakeWith(int[] hand, int turning, int[] picked)
+		{
+			Playing(hand, PLAYER_STATE.TURN, 1, "huongDan", true, "turningCard", turning);
+			Next(PLAYER_STATE.GET, 0);
+			Assert.Equal(picked, Selected());
+		}
+
+		[Fact]
+		public void AFaultBlocksThePlayersButtonsUntilTheRoundEnds()
+		{
+			Playing(new[] { 0, 10 }, PLAYER_STATE.GET, 1);
+			Push("PLAYER_ERROR", Obj("errorPlayer", 0, "message", "Dưới nọc sai luật"), status: false);
+			Assert.Contains("Dưới nọc sai luật", Messages());
+			Assert.Equal("Dưới nọc sai luật", Table.ListPlayers[0].txtMessage.text);
+			Next(PLAYER_STATE.GET, 0);
+			Assert.Equal("", Shown());
+
+			Push("GAME_FINISH", Obj("listPlayer", Seats(Seat(0, "player1"), Seat(1, "bob"))));
+			Run(0.5f);
+			Assert.False(Table.ListPlayers[0].LoiDuoiNoc);
+			Assert.Equal("", Table.ListPlayers[0].txtMessage.text);
 		}
 	}
 }

@@ -605,6 +605,7 @@ namespace Syrevia.Chan
 
         private void OnConnectionResume(BaseEvent evt)
         {
+            Waiting.Stop();
             // After a resume, the room state is requested again so the client re-syncs with the
             // server.
             PlayerEnterRoom();
@@ -835,7 +836,7 @@ namespace Syrevia.Chan
                 // (for example 0,1,3 becomes 0,1,2).
                 for (int i = 0; i < 4; i++)
                 {
-                    if (ListPlayers[i].Index > pIndex) ListPlayers[i].Index--;
+                    if (pIndex >= 0 && ListPlayers[i].Index > pIndex) ListPlayers[i].Index--;
                 }
 
                 //Xep lai vi tri player
@@ -2120,12 +2121,11 @@ namespace Syrevia.Chan
             XuongU_Manager xuongUManager = GameObject.FindGameObjectWithTag("XuongUManager").GetComponent<XuongU_Manager>();
             xuongUManager.LoadListItems(pars.GetIntArray(Constants.PARS_LIST_CUOC_ID).ToList(), pars.GetUtfStringArray(Constants.PARS_LIST_CUOC_TITLE).ToList(),
                 pars.GetIntArray(Constants.PARS_LIST_CUOC_MAX_COUNT).ToList(), pars.GetIntArray(Constants.PARS_LIST_CUOC_ORDER).ToList());
-            // The turn, turning card and state are restored before XepDanhSachPlayer, so the seat
-            // lookups and layout use the current round.
+            // The turning card and state are restored before XepDanhSachPlayer, so the layout
+            // uses the current round; the turn is set once the seats are placed, after the state,
+            // so the seat lookup and the buttons it chooses are the round's.
             if (_gameState != GameState.WAITING)
             {
-                //Xac dinh turn nguoi choi
-                CurrentPlayer = pars.GetInt(Constants.PARS_CURRENT_PLAYER);
                 turningCard = pars.GetInt(Constants.PARS_TURNING_CARD);
                 PlayerState = (PLAYER_STATE)pars.GetInt(Constants.PARS_PLAYER_STATE);
 
@@ -2133,6 +2133,14 @@ namespace Syrevia.Chan
                 {
                     ListDockCard = pars.GetIntArray(Constants.PARS_LIST_NOC);
                 }
+            }
+
+            XepDanhSachPlayer(pars.GetSFSArray(Constants.PARS_LIST_PLAYER));
+
+            if (_gameState != GameState.WAITING)
+            {
+                //Xac dinh turn nguoi choi
+                CurrentPlayer = pars.GetInt(Constants.PARS_CURRENT_PLAYER);
 
                 if (_currentPlayerClient == 0)
                 {
@@ -2178,8 +2186,6 @@ namespace Syrevia.Chan
                 }
             }
 
-            XepDanhSachPlayer(pars.GetSFSArray(Constants.PARS_LIST_PLAYER));
-
             if(_gameState == GameState.WAITING)
             {
                 if (NumberOfActivePlayer > 1 && !_btnReady.gameObject.activeSelf)
@@ -2199,8 +2205,8 @@ namespace Syrevia.Chan
                     DockCard.SetActive(true);
                     _txtCardRemain.gameObject.SetActive(true);
                     TimeWaiting = pars.GetFloat(Constants.PARS_TIME_REMAIN);
-                    CurrentPlayer = pars.GetInt(Constants.PARS_CURRENT_PLAYER);
                     CardsRemain = pars.GetInt(Constants.PARS_CARDS_REMAIN);
+                    CurrentPlayer = pars.GetInt(Constants.PARS_CURRENT_PLAYER);
                 }
 
                 if (PlayerState == PLAYER_STATE.WAIT_RESULT)
@@ -2349,6 +2355,11 @@ namespace Syrevia.Chan
             if (_btnDanhBai.activeSelf) _btnDanhBai.SetActive(false);
             int preTurning = turningCard;
             turningCard = pars.GetInt(Constants.PARS_TURNING_CARD);
+            // This client's thrown card leaves the hand for the pile.
+            if (_currentPlayerClient == 0 && ListPlayers[0].CardInHand.Remove(turningCard))
+            {
+                ListCards[turningCard].GetComponent<Card>().WasSelected = false;
+            }
             Commons.SoundPlay(this, Audios.AUDIO_DANH_BAI, mainAudioSource);
             ListPlayers[_currentPlayerClient].CardRight = new List<int>(pars.GetIntArray(Constants.PARS_CARD_RIGHT));
             XepBaiDuoiChieu();
@@ -2897,6 +2908,11 @@ namespace Syrevia.Chan
                     }
                 }
             }
+            if (ListPlayers[0].IsReady)
+            {
+                // Counts rounds played per zone, only for a local user who took part.
+                GameUserData.SetInt(sfs.CurrentZone, GameUserData.GetInt(sfs.CurrentZone, 0) + 1);
+            }
             // The local ready state is cleared, so the user must press ready again for the next
             // round.
             ListPlayers[0].IsReady = false;
@@ -2935,11 +2951,6 @@ namespace Syrevia.Chan
 
         IEnumerator GameFinished(SFSObject pars)
         {
-            if (ListPlayers[0].IsReady)
-            {
-                // Counts rounds played per zone, only for a local user who took part.
-                GameUserData.SetInt(sfs.CurrentZone, GameUserData.GetInt(sfs.CurrentZone, 0) + 1);
-            }
             // Waits for result and card-reveal animations to end before resetting the table.
             while(_gameState == GameState.ANIMATION)
             {
@@ -2958,7 +2969,8 @@ namespace Syrevia.Chan
                 // Players marked as leaving during the round are removed now.
                 if (ListPlayers[i].IsLeave)
                 {
-                    ListPlayers[i].Leave();
+                    ListPlayers[i].LeaveRoom();
+                    _numberOfPlayer--;
                 }
             }
             XepDanhSachPlayer(pars.GetSFSArray(Constants.PARS_LIST_PLAYER));
@@ -3091,8 +3103,7 @@ namespace Syrevia.Chan
         /// <returns></returns>
         private int GetPlayerIndex(string username, bool readyOnly)
         {
-            // 999 marks "none found". If no player matches and none qualifies, the method returns
-            // 0, the local seat.
+            // -1 marks a name that is not seated, as a public message's sender may be.
             int pIndex = 999;
             for (int i = 0; i < ListPlayers.Length; i++)
             {
@@ -3139,15 +3150,7 @@ namespace Syrevia.Chan
                     }
                 }
             }
-            // Fallback: the seat with the lowest server index among the candidates.
-            for (int i = 0; i < ListPlayers.Length; i++)
-            {
-                if (ListPlayers[i].Index == pIndex)
-                {
-                    return i;
-                }
-            }
-            return 0;
+            return -1;
         }
 
         private int GetPlayerIndex(int indexServer, bool readyOnly)
