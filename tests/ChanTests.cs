@@ -161,6 +161,33 @@ namespace Tests
 
 			Leaves(dave);
 			Assert.False(Table._btnReady.activeSelf);
+
+			// A dropped connection shows the spinner until it is back; then the table asks for the state again.
+			Server.PushEvent(Server.Current, SFSEvent.CONNECTION_RETRY, null);
+			Run(0.1f);
+			Assert.NotNull(GameObject.Find("Waiting"));
+			Server.PushEvent(Server.Current, SFSEvent.CONNECTION_RESUME, null);
+			Run(0.1f);
+			Assert.Null(GameObject.Find("Waiting"));
+			Assert.Equal(2, Server.RequestsOf("PLAYER_ENTER_ROOM").Count);
+		}
+
+		[Fact]
+		public void APlayerWhoLeavesARoundIsRemovedWhenItEnds()
+		{
+			EnterTable();
+			Snapshot(GameState.PLAYING, Seats(Seat(0, "player1", true, Piles(0)), Seat(1, "bob", true, Piles()), Seat(2, "carol", true, Piles())),
+				"currentPlayer", 1, "playerState", (int)PLAYER_STATE.GET, "turningCard", 99, "cardsRemain", 20, "timeRemain", 20f);
+			Joins("bob");
+			Leaves(Joins("carol"));
+			Assert.Equal("carol", Table.ListPlayers[3].UserName);
+
+			Push("GAME_FINISH", Obj("listPlayer", Seats(Seat(0, "player1"), Seat(1, "bob"))));
+			Run(0.5f);
+			Assert.False(Table.ListPlayers[3].IsActive());
+			// Her seat keeps no number, so the next player to come takes the one after bob's.
+			Joins("dave");
+			Assert.Contains(Table.ListPlayers, p => p.UserName == "dave" && p.Index == 2);
 		}
 
 		[Fact]
@@ -402,6 +429,159 @@ namespace Tests
 			Run(0.5f);
 			Assert.False(Table.ListPlayers[0].LoiDuoiNoc);
 			Assert.Equal("", Table.ListPlayers[0].txtMessage.text);
+		}
+
+		private static SFSObject Result(string name, double cashAffect, double cash)
+		{
+			return Obj("userName", name, "userCashAffect", cashAffect, "userCash", cash);
+		}
+
+		[Fact]
+		public void AWinIsLaidDownThenTheResultPaysAndTheRoundEnds()
+		{
+			Playing(new[] { 0, 1, 4, 5, 8, 12, 16 }, PLAYER_STATE.CHO_U, 1, "coGa", true, "gopGa", 300.0);
+			Push("PLAYER_FULL_WIN", Obj("currentPlayer", 0, "listNoc", new[] { 90, 91, 92 }, "timeRemain", 30f, "message", "PLAYER1 ù",
+				"listChan", new[] { 0, 1, 4, 5 }, "listCa", new[] { 8, 12 }, "listU", new[] { 16 }));
+			Assert.Contains("PLAYER1 ù", Messages());
+			Assert.Contains("u_roi", Sounds());
+			Run(6f);
+			// The winning hand lies in rows under the top seat: the pairs, then the cạ, then the rest.
+			Assert.Equal(new[] { -1.175f, -0.7f, -0.4f, -1.9f, 0.375f, -3.1f }, new[] { 0, 8, 16 }.SelectMany(id =>
+				new[] { Table.ListCards[id].transform.position.x, Table.ListCards[id].transform.position.y }), new FloatComparer());
+			Assert.True(Table.ChooseResultDialog.activeSelf);
+			Assert.Equal(new[] { "Chì", "Thông" }, Find<Syrevia.Register.XuongU_Manager>().panelItems.GetComponentsInChildren<Text>().Select(t => t.text));
+
+			Push("GAME_RESULT", Obj("anGa", true, "tienGa", 300.0, "gameFinishType", (int)GAME_FINISH_TYPE.U, "message", "PLAYER1 ù thông", "audioList", new[] { "u_thong" },
+				"errorMessage", "", "listPlayer", Seats(Result("player1", 600.0, 1600.0), Result("bob", -600.0, 400.0))));
+			ResultDialog result = Find<ResultDialog>();
+			Assert.False(Table.ChooseResultDialog.activeSelf);
+			Assert.True(result.panel.activeSelf);
+			Assert.Equal("PLAYER1 ù thông", result.txtMessage.text);
+			Assert.Contains("u_thong", Sounds());
+			Run(7.2f);
+			Assert.False(result.panel.activeSelf);
+			Player me = Table.ListPlayers[0], bob = Table.ListPlayers[2];
+			Assert.Equal(new[] { "Thắng", "1,600", "+600", "Thua", "400", "-600" },
+				new[] { me.txtAffect.text, me.txtCash.text, me.txtCashAffect.text, bob.txtAffect.text, bob.txtCash.text, bob.txtCashAffect.text });
+			Assert.Equal("$0", Table._txtGa.text);
+			Run(3.5f);
+			Assert.True(Table._btnXemNoc.activeSelf);
+
+			Push("GAME_FINISH", Obj("listPlayer", Seats(Seat(0, "player1"), Seat(1, "bob"))));
+			Run(0.5f);
+			Assert.Equal(1, GameUserData.GetInt(Config.SFS_ZONE_CHAN, 0));
+			Assert.True(Table._btnReady.activeSelf);
+			Assert.Equal("SẴN SÀNG", Table._btnReady.GetComponentInChildren<Text>().text);
+			Assert.Empty(me.CardInHand);
+
+			// The stock the server showed at the win is laid out in a row by the button for three seconds.
+			Buttons.XemNoc_OnClick();
+			Button xemNoc = Table._btnXemNoc.GetComponent<Button>();
+			Assert.False(xemNoc.interactable);
+			Assert.NotNull(Server.LastRequest("XEM_NOC"));
+			Push("XEM_NOC", Obj("listNoc", new int[0]));
+			Assert.True(new[] { 90, 91, 92 }.All(id => Table.ListCards[id].activeSelf));
+			Assert.Equal(Table._btnXemNoc.transform.position.x + 1.12f, Table.ListCards[91].transform.position.x, 3);
+			Run(3.2f);
+			Assert.False(Table.ListCards[91].activeSelf);
+			Assert.True(xemNoc.interactable);
+		}
+
+		[Fact]
+		public void TheSidePotGrowsAndIsSharedAndARunOutStockIsADraw()
+		{
+			Playing(new[] { 0, 10 }, PLAYER_STATE.GET, 1, "coGa", true, "gopGa", 300.0);
+			Assert.Equal("$300", Table._txtGa.text);
+			Push("GOP_GA", Obj("message", "Góp gà", "listPlayer", Seats(Result("bob", 100.0, 900.0))));
+			Assert.Contains("Góp gà", Messages());
+			Run(4.5f);
+			Assert.Equal("900", Table.ListPlayers[2].txtCash.text);
+			Assert.Equal("$400", Table._txtGa.text);
+			Push("CHIA_GA", Obj("message", "Chia gà", "userCashAffect", 200.0, "tienGa", 100.0));
+			Run(2.5f);
+			Assert.Equal("$100", Table._txtGa.text);
+
+			Push("GAME_RESULT", Obj("gameFinishType", (int)GAME_FINISH_TYPE.HET_NOC, "message", "Hết nọc, hòa cả làng"));
+			Run(2.5f);
+			Assert.Contains("Hết nọc, hòa cả làng", Messages());
+		}
+
+		[Fact]
+		public void DrawnAndThrownCardsAreCalledOutWithTheirSayings()
+		{
+			Playing(new[] { 0, 10 }, PLAYER_STATE.GET, 1);
+			Push("OPEN_CARD", Obj("timeRemain", 20f, "cardsRemain", 19, "playerState", (int)PLAYER_STATE.OPEN, "currentPlayer", 1, "turningCard", 4, "cardRight", new[] { 4 }));
+			Assert.Equal(new[] { "boc_bai", "nhi_vawn" }, Sounds().TakeLast(2));
+			Next(PLAYER_STATE.TURN, 1);
+			Push("PLAYER_THROW_CARD", Obj("currentPlayer", 1, "turningCard", 21, "cardRight", new[] { 4, 21 }));
+			Assert.Equal(new[] { "danh_bai", "tam_vajn", "bo_tom_om_leo" }, Sounds().TakeLast(3));
+			Push("PLAYER_THROW_CARD", Obj("currentPlayer", 1, "turningCard", 97, "cardRight", new[] { 4, 21, 97 }));
+			Assert.Equal(new[] { "cuu_sach", "tay_do" }, Sounds().TakeLast(2));
+		}
+
+		[Fact]
+		public void ChatsAndEmotesShowOnTheSeatsAndOthersAsABanner()
+		{
+			EnterTable();
+			Snapshot(GameState.WAITING, Seats(Seat(0, "player1"), Seat(1, "bob")));
+			User bob = Joins("bob");
+			Buttons.Chat_OnClick();
+			ChatManager chat = Find<ChatManager>();
+			Assert.True(chat._panelContent.activeSelf);
+			chat._panelQuickChatList.transform.GetChild(1).GetComponent<Button>().onClick.Invoke();
+			Run(0.1f);
+			Assert.Contains(Table.ListPlayers[0].GetComponentsInChildren<Text>(), t => t.text == "Nhanh lên");
+
+			Server.PublicMessage(room, bob, "cuoi", Obj("isIcon", true));
+			Run(0.1f);
+			Assert.Contains("SetTrigger(cuoi)", Table._animator.Calls);
+			Server.PublicMessage(room, Server.AddUser("eve", Server.CreateRoom("Sảnh", "lobby", false)), "Chào cả bàn", Obj("isIcon", false));
+			Run(0.1f);
+			Assert.Contains("Chào cả bàn", Messages());
+			Assert.DoesNotContain(Table.ListPlayers.SelectMany(p => p.GetComponentsInChildren<Text>()), t => t.text == "Chào cả bàn");
+		}
+
+		[Fact]
+		public void OnlineFriendsAreListedAndInvitedToTheTable()
+		{
+			Playing(new[] { 0 });
+			foreach ((string id, int state) in new[] { ("71", UserFriends.USER_STATE_ONLINE), ("72", UserFriends.USER_STATE_OFFLINE) })
+			{
+				Push("FRIEND_REQUEST_NOTIFY", Obj("userId", id, "username", "u" + id, "displayName", "Bạn " + id, "star", 1f, "avatar", "3", "state", state));
+				Push("USER_RELATIONSHIP_UPDATE", Obj("userId", id, "action", UserFriends.RELATION_TYPE_FRIEND));
+			}
+			Buttons.Invite_OnClick();
+			InviteManager invite = Find<InviteManager>();
+			Assert.True(invite.panelInvite.activeSelf);
+			Text[] rows = invite.panelFriends.GetComponentsInChildren<Text>();
+			Assert.DoesNotContain(rows, t => t.text == "Bạn 72");
+			rows.First(t => t.text == "Bạn 71").GetComponentInParent<Button>().onClick.Invoke();
+			ISFSObject sent = Server.LastRequest("FRIEND_REQUEST_INVITE_GAME").Params;
+			Assert.Equal(new object[] { "71", room.Id, "Chan", "Chan" },
+				new object[] { sent.GetUtfString("userId"), sent.GetInt("roomID"), sent.GetUtfString("gameName"), sent.GetUtfString("zone_name") });
+		}
+
+		[Fact]
+		public void LeavingInARoundIsRegisteredAndDoneWhenItEnds()
+		{
+			Playing(new[] { 0 });
+			Buttons.Back_OnClick();
+			Assert.Equal("Bạn muốn rời khỏi bàn khi hết ván?", Modal);
+			Find<ModalPanel>().cancelButton.onClick.Invoke();
+			Assert.False(Server.LastRequest("PLAYER_LEAVE").Params.GetBool("isLeave"));
+			Buttons.Back_OnClick();
+			Find<ModalPanel>().okButton.onClick.Invoke();
+			Assert.True(Server.LastRequest("PLAYER_LEAVE").Params.GetBool("isLeave"));
+			Push("PLAYER_LEAVE", Obj("isLeave", true));
+			Assert.Equal("Syrevia Chan", ActiveScene);
+
+			// Between rounds the leave is sent at once, the back button held until the answer.
+			Push("GAME_FINISH", Obj("listPlayer", Seats(Seat(0, "player1"), Seat(1, "bob"))));
+			Assert.Equal(2, Server.RequestsOf("PLAYER_LEAVE").Count(r => r.Params.GetBool("isLeave")));
+			Assert.False(Table._btnBack.GetComponent<Button>().interactable);
+			Push("PLAYER_LEAVE", Obj("isLeave", true));
+			Run(1f);
+			Assert.Equal("Syrevia Lobby", ActiveScene);
 		}
 	}
 }
