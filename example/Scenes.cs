@@ -23,6 +23,17 @@ namespace Example
 			public Action<Component> Content;
 		}
 
+		// The game list's and the lobby's inbox and top-up dialogs (three purchase buttons), closed.
+		private static readonly Entry Inbox = new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Content = c => Hide(((King7HopThu)c).PanelHolder) };
+		private static readonly Entry TopUp = new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) }, Content = c => Hide(((King7NapTien)c).PanelHolder, ((King7NapTien)c).PanelNapTheHolder) };
+		// The tables' helpers, found by tag: chat, player info, capture, settings, messages, invitations (closed).
+		private static readonly Entry Chat = new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) };
+		private static readonly Entry UserInfo = new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" };
+		private static readonly Entry Capture = new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) };
+		private static readonly Entry Settings = new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) };
+		private static readonly Entry Messages = new Entry { Script = typeof(Canvas), Tag = "MessageManager" };
+		private static readonly Entry Invite = new Entry { Script = typeof(Syrevia.InviteManager), Tag = "InviteManager", Content = c => ((Syrevia.InviteManager)c).panelInvite.SetActive(false) };
+
 		public static readonly Dictionary<string, Entry[]> Table = new Dictionary<string, Entry[]>
 		{
 			{ "Login", new[] { new Entry { Script = typeof(Syrevia.Login.GameLoginController) } } },
@@ -30,10 +41,10 @@ namespace Example
 			{
 				"Syrevia Games", new[]
 				{
-					new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Content = c => Hide(((King7HopThu)c).PanelHolder) },
+					Inbox,
 					new Entry { Script = typeof(King7Friends), Tag = "FriendsDialog", Content = c => Hide(((King7Friends)c).PanelHolder) },
-					new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) }, Content = c => Hide(((King7NapTien)c).PanelHolder, ((King7NapTien)c).PanelNapTheHolder) },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					TopUp,
+					Settings,
 					new Entry { Script = typeof(King7XepHang), Tag = "XepHangDialog", Content = c => Tabs((King7XepHang)c) },
 					new Entry { Script = typeof(King7GamesController), Content = GameList }
 				}
@@ -41,9 +52,9 @@ namespace Example
 			{
 				"Syrevia Lobby", new[]
 				{
-					new Entry { Script = typeof(King7HopThu), Tag = "InboxDialog", Content = c => Hide(((King7HopThu)c).PanelHolder) },
-					new Entry { Script = typeof(King7NapTien), Tag = "NapTienDialog", Arrays = new[] { ("btnPurchases", 3) }, Content = c => Hide(((King7NapTien)c).PanelHolder, ((King7NapTien)c).PanelNapTheHolder) },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					Inbox,
+					TopUp,
+					Settings,
 					new Entry { Script = typeof(King7LobbyController), Content = Lobby }
 				}
 			},
@@ -51,11 +62,7 @@ namespace Example
 				// The helpers come first: the GameManager looks them up by tag as it wakes.
 				"Syrevia TLMN", new[]
 				{
-					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
-					new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
-					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
-					new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+					Chat, UserInfo, Capture, Settings, Messages,
 					new Entry { Script = typeof(Syrevia.TLMN.ButtonManager) },
 					new Entry { Script = typeof(Syrevia.TLMN.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = TlmnTable }
 				}
@@ -64,11 +71,7 @@ namespace Example
 				// As the TLMN table, with the deck the cards are dealt from.
 				"Syrevia Lieng", new[]
 				{
-					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
-					new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
-					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
-					new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+					Chat, UserInfo, Capture, Settings, Messages,
 					new Entry { Script = typeof(Image), Tag = "Stilt" },
 					new Entry { Script = typeof(Syrevia.Lieng.ButtonManager) },
 					new Entry { Script = typeof(Syrevia.Lieng.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = LiengTable }
@@ -77,11 +80,7 @@ namespace Example
 			{
 				"Syrevia SamLoc", new[]
 				{
-					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
-					new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
-					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
-					new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+					Chat, UserInfo, Capture, Settings, Messages,
 					new Entry { Script = typeof(Syrevia.SamLoc.ButtonManager) },
 					new Entry { Script = typeof(Syrevia.SamLoc.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 4) }, Content = SamTable }
 				}
@@ -90,9 +89,7 @@ namespace Example
 				// The helpers the buttons find by tag at each click, and the table.
 				"Syrevia BaCay", new[]
 				{
-					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
-					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
+					Chat, Capture, Settings,
 					new Entry { Script = typeof(Syrevia.BaCay.ButtonManager) },
 					new Entry { Script = typeof(Syrevia.BaCay.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 8) }, Content = BaCayTable }
 				}
@@ -101,10 +98,7 @@ namespace Example
 				// The buttons find the table as they wake, so they come after it.
 				"Syrevia XocDiaNew", new[]
 				{
-					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
-					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
-					new Entry { Script = typeof(Syrevia.InviteManager), Tag = "InviteManager", Content = c => ((Syrevia.InviteManager)c).panelInvite.SetActive(false) },
+					Chat, Capture, Settings, Invite,
 					new Entry { Script = typeof(Syrevia.XocDiaNew.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 8), ("_btnMucCuoc", 5) }, Content = XocDiaTable },
 					new Entry { Script = typeof(Syrevia.XocDiaNew.ButtonManager) }
 				}
@@ -114,12 +108,7 @@ namespace Example
 			{
 				"Syrevia Chan", new[]
 				{
-					new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
-					new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
-					new Entry { Script = typeof(Syrevia.InviteManager), Tag = "InviteManager", Content = c => ((Syrevia.InviteManager)c).panelInvite.SetActive(false) },
-					new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
-					new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
-					new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+					Chat, UserInfo, Invite, Capture, Settings, Messages,
 					new Entry { Script = typeof(Syrevia.Register.XuongU_Manager), Tag = "XuongUManager" },
 					new Entry { Script = typeof(Syrevia.Chan.ResultDialog), Tag = "ResultDialog", Content = c => ((Syrevia.Chan.ResultDialog)c).panel.SetActive(false) },
 					new Entry { Script = typeof(Syrevia.Chan.ButtonManager) },
@@ -199,11 +188,7 @@ namespace Example
 		{
 			return new[]
 			{
-				new Entry { Script = typeof(Syrevia.ChatManager), Tag = "ChatManager", Content = c => ((Syrevia.ChatManager)c)._panelContent.SetActive(false) },
-				new Entry { Script = typeof(Syrevia.GetUserInfoInGame), Tag = "UserInfoInGame" },
-				new Entry { Script = typeof(Syrevia.CaptureScreen), Tag = "CaptureDialog", Content = c => ((Syrevia.CaptureScreen)c).captureDialog.SetActive(false) },
-				new Entry { Script = typeof(SettingDialog), Tag = "SettingControl", Content = c => Closed((SettingDialog)c) },
-				new Entry { Script = typeof(Canvas), Tag = "MessageManager" },
+				Chat, UserInfo, Capture, Settings, Messages,
 				new Entry { Script = buttons },
 				new Entry { Script = game, Tag = "GameManager", Arrays = new[] { ("_players", 2) }, Content = content }
 			};
