@@ -179,8 +179,9 @@ namespace Example
 
 		/// <summary>
 		/// The HUD: a canvas holding the floating menu and, beside it, the hidden mini game panels with
-		/// their managers (Tài Xỉu: seven stake buttons, three dice; poker: three stake buttons, five reels
-		/// and cards, three cards a reel), and the world chat.
+		/// their managers (Tài Xỉu: seven stake buttons and the cancel button, three dice, ten marks in the
+		/// history strip and twenty in the list; poker: three stake buttons, five reels and cards, three
+		/// cards a reel), and the world chat.
 		/// </summary>
 		private static void HudCanvas(GameObject canvas)
 		{
@@ -193,8 +194,10 @@ namespace Example
 			}
 			hud.obj3CayMini.GetComponent<Mini3CayCardManager>();
 			MiniTaiXiuController taiXiu = hud.TaixiuMini.GetComponent<MiniTaiXiuController>();
-			Host.FillArray(taiXiu, "ListBtnCuoc", 7);
+			Host.FillArray(taiXiu, "ListBtnCuoc", 8);
 			Host.FillArray(taiXiu, "ScoreAnimation", 3);
+			Host.FillArray(taiXiu, "ListHistory", 10);
+			Host.FillArray(taiXiu, "listLichSuShow", 20);
 			MiniPokerCardManager poker = hud.objPokerMini.GetComponent<MiniPokerCardManager>();
 			PokerPriceButton prices = hud.objPokerMini.transform.Find("Prices").GetComponent<PokerPriceButton>();
 			Host.FillArray(prices, "ListButton", 3);
@@ -206,11 +209,44 @@ namespace Example
 				poker.CardAniQuay[i].transform.GetChild(2);
 				poker.cardNumber[i].transform.GetChild(2);
 			}
+			MiniGameParts(hud, taiXiu, poker);
 			// The world chat panel the menu opens starts hidden; the popup manager beside it fills the panel's list.
 			ChatPanel chat = hud.ChatPanel.GetComponent<ChatPanel>();
 			chat.ChatPopupManager = hud.chatPopup.gameObject;
 			chat.listMessagePanel = hud.chatPopup.listMessagePanel;
 			hud.ChatPanel.SetActive(false);
+		}
+
+		/// <summary>
+		/// What the mini game panels hold beyond placeholders: the menu they show again on closing, the Tài and Xỉu marks, the guide,
+		/// statistics and top-winner panels (hidden), a top-winner row of four texts (time, name, amount,
+		/// result), and the poker reels: three cards one card height (186) apart, the resting card in
+		/// the middle, ten cards turned a spin, each reel starting a little after the one before.
+		/// </summary>
+		private static void MiniGameParts(HUDCanvas hud, MiniTaiXiuController taiXiu, MiniPokerCardManager poker)
+		{
+			taiXiu.HUDManager = poker.HUDManager = hud.gameObject;
+			taiXiu.taiImage = Sprite.Create(new Texture2D(1, 1) { name = "tai" }, new Rect(0, 0, 1, 1), Vector2.zero);
+			taiXiu.xiuImage = Sprite.Create(new Texture2D(1, 1) { name = "xiu" }, new Rect(0, 0, 1, 1), Vector2.zero);
+			Hide(taiXiu.Guide, taiXiu.ThongKeTaiXiu, taiXiu.ThanhTich, poker.ThanhTich, poker.HuongDan);
+			foreach (GameObject row in new[] { taiXiu.XepHangUser, poker.XepHangUser })
+			{
+				for (int i = 0; i < 4; i++)
+				{
+					new GameObject("text" + i).AddComponent<Text>().transform.SetParent(row.transform, false);
+				}
+			}
+			for (int i = 0; i < poker.CardAniQuay.Length; i++)
+			{
+				Mini3CayCardAnimation reel = poker.CardAniQuay[i];
+				reel.speedCard = 1860f;
+				reel.timeToLoop = 10;
+				reel.delayTime = 0.1f * i;
+				for (int card = 0; card < 3; card++)
+				{
+					reel.transform.GetChild(card).localPosition = new Vector3(0f, 186f * (card - 2), 0f);
+				}
+			}
 		}
 
 		private static void Build(string sceneName)

@@ -199,9 +199,10 @@ public class MiniPokerCardManager : MonoBehaviour
             {
                 StartCoroutine(NotificationShowInstance.Init().ShowNoti(string.Empty, "Số xu còn lại của bạn không đủ!\nVui lòng nạp thêm xu để tiếp tục chơi!"));
                 // A finished enumerator cannot run again, so a fresh one is stored for the next
-                // toggle.
+                // toggle, and the toggle is off again.
                 ie = AutoSpin();
                 checkAuto.SetActive(false);
+                checkAutoSpin = false;
                 yield break;
             }
             Quay();

@@ -308,8 +308,10 @@ public class MiniTaiXiuController : MonoBehaviour
         GAME_STATE_Cur = "Load State";
         string message;
         int i;
-        // This block runs before gameState is updated from this message, so it acts on the state
-        // left by the previous message. The same block runs again below, after any ResetInfo.
+        // gameState is taken from the integer sent by the server, using the enum order STARTING=0,
+        // PLAYING=1, FINISHING=2, PREPARING=3. This block and the same one below, after any
+        // ResetInfo, act on the state of this message.
+        gameState = (GAME_STATE)pars.GetInt("gameState");
         if (gameState != GAME_STATE.PLAYING)
         {
             if (soTienDatCuaTai > soTienDatCuaXiu)
@@ -577,9 +579,6 @@ public class MiniTaiXiuController : MonoBehaviour
             print(soTienDatCuaTai);
             print(soTienDatCuaXiu);
         }
-        // gameState is taken from the integer sent by the server, using the enum order STARTING=0,
-        // PLAYING=1, FINISHING=2, PREPARING=3.
-        gameState = (GAME_STATE)pars.GetInt("gameState");
         if (pars.ContainsKey("topWinner"))
         {
             topWinnerJson = pars.GetUtfString("topWinner");
@@ -744,14 +743,6 @@ public class MiniTaiXiuController : MonoBehaviour
             mucCuoc = 0;
             soTienUserDatCuaTemp = totalBet;
             Debug.Log("total bet huy cuoc  " + totalBet);
-            if (totalBet == 0)
-            {
-                checkCuocIndex = 0;
-                btnCuocTai.GetComponent<Image>().sprite = btnTai_off;
-                btnCuocXiu.GetComponent<Image>().sprite = btnXiu_off;
-                btnCuocTai.interactable = true;
-                btnCuocXiu.interactable = true;
-            }
             if (checkCuocIndex == (int)DAT_CUA.TAI)
             {
                 StartCoroutine(Syrevia.Commons.CurrencyChange(SoTienUserBetTaiTxt, double.Parse(SoTienUserBetTaiTxt.text), totalBet, 0.5f, true));
@@ -759,6 +750,14 @@ public class MiniTaiXiuController : MonoBehaviour
             else
             {
                 StartCoroutine(Syrevia.Commons.CurrencyChange(SoTienUserBetXiuTxt, double.Parse(SoTienUserBetXiuTxt.text), totalBet, 0.5f, true));
+            }
+            if (totalBet == 0)
+            {
+                checkCuocIndex = 0;
+                btnCuocTai.GetComponent<Image>().sprite = btnTai_off;
+                btnCuocXiu.GetComponent<Image>().sprite = btnXiu_off;
+                btnCuocTai.interactable = true;
+                btnCuocXiu.interactable = true;
             }
         }
     }
@@ -981,7 +980,6 @@ public class MiniTaiXiuController : MonoBehaviour
             else
             {
                 message = "XỈU";
-                StartCoroutine(AniImage(XiuLogoIma));
                 IEnumerator xiuAnim = AniImage(XiuLogoIma);
                 StartCoroutine(xiuAnim);
                 listCo.Add(xiuAnim);
@@ -1077,8 +1075,8 @@ public class MiniTaiXiuController : MonoBehaviour
 
 
     /// <summary>
-    /// This moves the fill linearly from orgNum to desNum over timePlay seconds. It ends when the
-    /// clamped step lands exactly on desNum, and the clamp at 1 makes sure that happens.
+    /// This moves the fill linearly from orgNum to desNum over timePlay seconds. It ends with the
+    /// clamped step at 1, where the fill has reached desNum.
     /// </summary>
     public static IEnumerator LoadBar_TaiXiuChange(Image loadBar, float orgNum, float desNum, float timePlay, bool DisplayZero)
     {
@@ -1094,7 +1092,7 @@ public class MiniTaiXiuController : MonoBehaviour
             float curNum = (desNum - orgNum) * percentageComplete + orgNum;
             loadBar.fillAmount = curNum;
 
-            if (curNum == desNum)
+            if (percentageComplete == 1f)
             {
                 yield break;
             }

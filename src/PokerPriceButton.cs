@@ -17,8 +17,13 @@ public class PokerPriceButton : MonoBehaviour {
     {
         // Instance points at whichever button panel was enabled most recently.
         Instance = this;
-        // Each enable resets the stake to 200.
+        // Each enable resets the stake to 200, and the jackpot label's tag with it (Start tags it
+        // on the first enable).
         MucDatCuoc = 200;
+        if (poker != null)
+        {
+            poker.HuTxt.tag = "txtHuMiniPoker_200";
+        }
 
         SetColor();
     }
