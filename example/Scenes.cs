@@ -218,10 +218,11 @@ namespace Example
 		}
 
 		/// <summary>
-		/// What the mini game panels hold beyond placeholders: the menu they show again on closing, the Tài and Xỉu marks, the guide,
-		/// statistics and top-winner panels (hidden), a top-winner row of four texts (time, name, amount,
-		/// result), and the poker reels: three cards one card height (186) apart, the resting card in
-		/// the middle, ten cards turned a spin, each reel starting a little after the one before.
+		/// What the mini game panels hold beyond placeholders: the menu they show again on closing, the
+		/// Tài and Xỉu marks, the guide, statistics and top-winner panels (hidden), a top-winner row of
+		/// four texts (time, name, amount, result), and the poker reels: three cards one card height (186)
+		/// apart, the resting card in the middle, ten cards turned a spin, each reel starting a little
+		/// after the one before.
 		/// </summary>
 		private static void MiniGameParts(HUDCanvas hud, MiniTaiXiuController taiXiu, MiniPokerCardManager poker)
 		{

@@ -101,7 +101,8 @@ public class Mini3CayCardAnimation : MonoBehaviour
         CardMove(pos1);
         CardMove(pos2);
         CardMove(pos3);
-        RectTransform temp = pos2;
+        // The middle card of this cycle: cards 2, 3 and 1 in turn, as each swap moves the bottom card up.
+        RectTransform temp = SwapCard == 1 ? pos2 : SwapCard == 2 ? pos3 : pos1;
         // When the middle card drops past one gap, the card that went off the bottom wraps to the
         // top; swaps cycle 1 to 3, each costing one time step.
         if (temp.localPosition.y < pos.y - offset)

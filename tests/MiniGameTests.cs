@@ -1,5 +1,6 @@
 using System.Linq;
 using KW.UI.Prefaps;
+using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
 using Syrevia;
 using UnityEngine;
@@ -78,7 +79,7 @@ namespace Tests
 			// 100,500 asked, the player's 5,000 taken; Xỉu locked.
 			Assert.Equal(("5,000", false), (tx.SoTienUserBetTaiTxt.text, tx.btnCuocXiu.interactable));
 			tx.btn_XacNhanOnClick();
-			Sfs2X.Entities.Data.ISFSObject bet = Server.LastRequest("MINI_TAI_XIU_DAT_CUOC").Params;
+			ISFSObject bet = Server.LastRequest("MINI_TAI_XIU_DAT_CUOC").Params;
 			Assert.Equal((5000.0, 1), (bet.GetDouble("mucCuoc"), bet.GetInt("kieuCuoc")));
 			Push("MINI_TAI_XIU_DAT_CUOC", "kieuCuoc", 1, "totalBet", 5000.0);
 
@@ -132,5 +133,144 @@ namespace Tests
 			TaiXiuState(2);
 			Assert.False(tx.ListBtnCuoc[0].interactable || tx.btnCuocTai.interactable || tx.btnCuocXiu.interactable);
 		}
+
+		private MiniPokerCardManager OpenPoker()
+		{
+			HUDCanvas hud = Hud();
+			hud.Poker_OnClick();
+			Run();
+			return hud.objPokerMini.GetComponent<MiniPokerCardManager>();
+		}
+
+		/// <summary>The poker state at a stake: the three stakes, the jackpot of that stake, the top winners.</summary>
+		private void PokerState(double stake, double jackpot)
+		{
+			Push("MINI_POKER_GET_STATE", "message", "", "dsMucCuoc", new[] { 200, 1000, 2000 }, "mucCuoc", stake, "jackpotBanker", jackpot, "topWinner", TopWinners);
+			Run(0.5f);
+		}
+
+		private void Cash(double cash)
+		{
+			Server.SetUserVariables(Server.Current, new SFSUserVariable("UserCash", cash));
+			Run(0.1f);
+		}
+
+		/// <summary>The card sheet the engine loads: values, suits (small and large) and the court portraits.</summary>
+		private static Sprite[] CardSheet()
+		{
+			string[] faces = { "at", "2", "3", "4", "5", "6", "7", "8", "9", "10", "j", "q", "k" };
+			string[] suits = { "bich", "tep", "co", "ro" };
+			return faces.SelectMany(f => new[] { f + "den", f + "do" }).Concat(suits.SelectMany(s => new[] { s + "be", s + "to" }))
+				.Concat(faces.Skip(10).SelectMany(f => new[] { "quan" + f + "den", "quan" + f + "do" }))
+				.Select(name => Sprite.Create(new Texture2D(1, 1) { name = name }, new Rect(0, 0, 1, 1), Vector2.zero)).ToArray();
+		}
+
+		[Fact]
+		public void MiniPokerSpinsAtTheChosenStakeAndShowsTheFiveCardsAndTheWin()
+		{
+			MiniPokerCardManager poker = OpenPoker();
+			PokerPriceButton prices = PokerPriceButton.Instance;
+			Assert.Equal(200.0, Server.LastRequest("MINI_POKER_GET_STATE").Params.GetDouble("mucCuoc"));
+			PokerState(200, 500000);
+			Assert.Equal(("500000", "txtHuMiniPoker_200"), (poker.HuTxt.text, poker.HuTxt.tag));
+			prices.BtnMucTien(1);
+			Run();
+			Assert.Equal(1000.0, Server.LastRequest("MINI_POKER_GET_STATE").Params.GetDouble("mucCuoc"));
+			PokerState(1000, 2000000);
+			Assert.Equal(("2000000", "txtHuMiniPoker_1000"), (poker.HuTxt.text, poker.HuTxt.tag));
+			Assert.Equal(new[] { false, true, false }, prices.ListPrice.Select(mark => mark.activeSelf));
+
+			poker.PokerCard = CardSheet();
+			poker.Quay();
+			Assert.Equal(1000.0, Server.LastRequest("MINI_POKER_QUAY").Params.GetDouble("mucCuoc"));
+			Push("MINI_POKER_KQ", "MiniPokerCards", new[] { 0, 41, 58, 50, 47 }, "cash", 8000.0, "userCash", 12000.0, "mucCuoc", 1000.0, "jackpotBanker", 2001000.0, "message", "");
+			Assert.Equal(new[] { "atden", "jden", "2do", "kdo", "qdo" }, poker.cardNumber.Select(card => card.GiaTri.sprite.name));
+			Assert.Equal(new[] { "bichbe", "tepbe", "cobe", "cobe", "robe" }, poker.cardNumber.Select(card => card.Chat.sprite.name));
+			Assert.Equal(new[] { "bichto", "quanjden", "coto", "quankdo", "quanqdo" }, poker.cardNumber.Select(card => card.HinhDaiDien.sprite.name));
+			// The win rises as the last reel turns its last card.
+			Assert.True(poker.DangQuay);
+			Run(1.5f);
+			Assert.Equal(("+8,000", true, "2001000", false), (poker.coinReceived.text, poker.coinReceived.gameObject.activeSelf, poker.HuTxt.text, poker.DangQuay));
+
+			poker.Btn_ThanhTichOnclick(poker.ThanhTich);
+			Assert.Equal(new[] { "12:30", "An", "25,000 Xu", "Tài" }, Texts(poker.lsXepHang.Single()));
+			Cash(500);
+			poker.Quay();
+			Assert.Single(Server.RequestsOf("MINI_POKER_QUAY"));
+			Assert.Equal("Số xu còn lại của bạn không đủ!\nVui lòng nạp thêm xu để tiếp tục chơi!", NotificationShowInstance.Instance.txtMessage.text);
+		}
+
+		[Fact]
+		public void MiniPokerAutoSpinsEveryThreeSecondsUntilTheCashRunsShort()
+		{
+			MiniPokerCardManager poker = OpenPoker();
+			PokerState(200, 500000);
+			poker.AutoBtn(poker.checkAuto);
+			Run(0.1f);
+			Assert.Single(Server.RequestsOf("MINI_POKER_QUAY"));
+			Run(3f);
+			Assert.Equal(2, Server.RequestsOf("MINI_POKER_QUAY").Count);
+			Cash(100);
+			Run(3f);
+			Assert.Equal(2, Server.RequestsOf("MINI_POKER_QUAY").Count);
+			Assert.False(poker.checkAuto.activeSelf);
+			Assert.True(NotificationShowInstance.Instance.panel.activeSelf);
+			// Topped up: one click starts it again.
+			Cash(5000);
+			poker.AutoBtn(poker.checkAuto);
+			Run(0.1f);
+			Assert.Equal(3, Server.RequestsOf("MINI_POKER_QUAY").Count);
+			Assert.True(poker.checkAuto.activeSelf);
+		}
+
+		[Fact]
+		public void ThreeCayOpensFromTheMenu()
+		{
+			HUDCanvas hud = Hud();
+			hud.BaCay_OnClick();
+			Run();
+			Assert.True(hud.obj3CayMini.activeSelf);
+			Assert.False(hud.gameObject.activeSelf);
+		}
+
+		[Fact]
+		public void AReelKeepsACardInItsWindowWhileTurningAndRestsOnTheMiddleCard()
+		{
+			MiniPokerCardManager poker = OpenPoker();
+			PokerState(200, 500000);
+			Mini3CayCardAnimation reel = poker.CardAniQuay[0];
+			Transform[] cards = Enumerable.Range(0, 3).Select(reel.transform.GetChild).ToArray();
+			poker.Quay();
+			for (int frame = 0; reel.time > 0; frame++)
+			{
+				Assert.True(frame < 100);
+				Host.RunFrames(1);
+				// The window is one card high around the resting place (y -186).
+				Assert.Contains(cards, card => Mathf.Abs(card.localPosition.y + 186f) <= 93f);
+			}
+			Run(0.1f);
+			Assert.Equal(new[] { false, true, false }, cards.Select(card => card.gameObject.activeSelf));
+			Assert.Equal(-186f, cards[1].localPosition.y);
+		}
+
+		[Fact]
+		public void JackpotPushesFeedTheLabelOfTheStakeShownAndReopeningTagsItForTwoHundred()
+		{
+			MiniPokerCardManager poker = OpenPoker();
+			PokerState(200, 500000);
+			PokerPriceButton.Instance.BtnMucTien(1);
+			Run();
+			PokerState(1000, 2000000);
+			Server.Push("GLOBAL_MESSAGE", Obj("globalMsgType", "updateCash", "userCashAffect", 500.0, "TAG", "txtHuMiniPoker_1000"));
+			Run(1.5f);
+			Assert.Equal("2,000,500", poker.HuTxt.text);
+
+			poker.BtnCloseClick();
+			Run();
+			HUDCanvas.Instance.Poker_OnClick();
+			Run();
+			Assert.Equal(("txtHuMiniPoker_200", 200.0), (poker.HuTxt.tag, Server.LastRequest("MINI_POKER_GET_STATE").Params.GetDouble("mucCuoc")));
+		}
+
 	}
 }
