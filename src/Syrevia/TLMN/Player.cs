@@ -28,7 +28,7 @@ namespace Syrevia.TLMN
 		}
 
 		/// <summary>Forgets the round: hand, pass, timer and card back.</summary>
-		public void ClearGameInfo()
+		public virtual void ClearGameInfo()
 		{
 			CardInHand = new List<int>();
 			BoLuot = false;
