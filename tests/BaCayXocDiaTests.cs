@@ -1,10 +1,6 @@
 using System.Linq;
-using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
-using Sfs2X.Entities.Variables;
-using Sfs2X.StandIn;
 using Syrevia;
-using Syrevia.Login;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -12,40 +8,12 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>A Ba Cây or Xóc Đĩa table, entered as the player rejoins it from the Login scene.</summary>
-	public abstract class BetTableClient : Client
+	public abstract class BetTableClient : TableClient
 	{
-		protected Room room;
-
-		/// <summary>
-		/// Logs in as player1 whose account names a table of the zone to rejoin: the client logs into the
-		/// zone, joins the room and loads the zone's table scene.
-		/// </summary>
+		/// <summary>Enters the zone's table, whose scene must have loaded.</summary>
 		protected void EnterTable(string zone)
 		{
-			room = Server.CreateRoom(zone + " 3", zone, true, 8, null, new SFSRoomVariable("currencyCode", "KMK"));
-			Server.LoginHandler = info => new LoginReply
-			{
-				Data = Obj("token", "tk-1", "userID", "42", "zone_name", zone, "room_id", room.Id),
-				Variables = PlayerVariables()
-			};
-			Server.Respond("GET_USER_INFO", req => Obj("status", true));
-			Server.Respond("USER_JOIN_ROOM", (p, call) =>
-			{
-				// The lobby's own join (on leaving the table) seats no one at a table.
-				if (p.GetBool("islobby"))
-				{
-					return Obj("status", true, "islobby", true);
-				}
-				Server.JoinRoom(call.Session, room);
-				return Obj("status", true);
-			});
-			UnityEngine.SceneManagement.SceneManager.LoadScene("Login");
-			Run();
-			GameLoginController login = Find<GameLoginController>();
-			login.inputUserName.text = "player1";
-			login.inputPassword.text = "secret";
-			login.LoginClickEvent();
-			Run(1.5f);
+			EnterTable(zone, 8);
 			Assert.Equal("Syrevia " + zone, ActiveScene);
 		}
 

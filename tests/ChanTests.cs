@@ -4,62 +4,24 @@ using Sfs2X.Core;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
-using Sfs2X.StandIn;
 using Syrevia;
 using Syrevia.Chan;
-using Syrevia.Login;
 using Syrevia.Utility;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
-	public class ChanTests : Client
+	public class ChanTests : TableClient
 	{
-		private Room room;
-
 		private static GameManager Table => Find<GameManager>();
 
 		private static ButtonManager Buttons => Find<ButtonManager>();
 
-		/// <summary>
-		/// Logs in as player1 whose account names a Chắn table to rejoin: the client logs into the
-		/// Chắn zone, joins the room and loads the table scene through the scene table.
-		/// </summary>
 		private void EnterTable()
 		{
-			room = Server.CreateRoom("Chan 3", "Chan", true, 8, null, new SFSRoomVariable("currencyCode", "KMK"));
-			Server.LoginHandler = info => new LoginReply
-			{
-				Data = Obj("token", "tk-1", "userID", "42", "zone_name", Config.SFS_ZONE_CHAN, "room_id", room.Id),
-				Variables = PlayerVariables()
-			};
-			Server.Respond("GET_USER_INFO", req => Obj("status", true));
-			Server.Respond("USER_JOIN_ROOM", (p, call) =>
-			{
-				if (p.GetBool("islobby"))
-				{
-					return Obj("status", true, "islobby", true);
-				}
-				Server.JoinRoom(call.Session, room);
-				return Obj("status", true);
-			});
-			SceneManager.LoadScene("Login");
-			Run();
-			GameLoginController login = Find<GameLoginController>();
-			login.inputUserName.text = "player1";
-			login.inputPassword.text = "secret";
-			login.LoginClickEvent();
-			Run(1.5f);
-		}
-
-		private void Push(string cmd, SFSObject pars, bool status = true)
-		{
-			pars.PutBool("status", status);
-			Server.Push(cmd, pars);
-			Run(0.1f);
+			EnterTable(Config.SFS_ZONE_CHAN, 8);
 		}
 
 		private static SFSObject Seat(int index, string name, bool ready = false, params object[] more)
@@ -70,16 +32,6 @@ namespace Tests
 				"sex", 0, "vipID", 0, "star", 0.0, "isReady", ready, "playerGopGa", 0.0
 			};
 			return Obj(usual.Concat(more).ToArray());
-		}
-
-		private static SFSArray Seats(params SFSObject[] seats)
-		{
-			SFSArray a = new SFSArray();
-			foreach (SFSObject seat in seats)
-			{
-				a.AddSFSObject(seat);
-			}
-			return a;
 		}
 
 		/// <summary>A GAME_STATE snapshot; more keys are added to (or replace) the usual ones.</summary>
@@ -130,7 +82,7 @@ namespace Tests
 			Assert.Equal("Syrevia Chan", ActiveScene);
 			Assert.NotNull(Server.LastRequest("PLAYER_ENTER_ROOM"));
 			// The rows go round the table after the local one: carol next, then bob, and the top seat stays empty for three.
-			Snapshot(GameState.WAITING, Seats(Seat(0, "bob"), Seat(1, "player1"), Seat(2, "carol")), "coGa", true, "u417", true);
+			Snapshot(GameState.WAITING, Array(Seat(0, "bob"), Seat(1, "player1"), Seat(2, "carol")), "coGa", true, "u417", true);
 			Assert.Equal("Bàn: " + room.Id + " [nuôi gà, ù 4-17 ]", Table._txtTableInf.text);
 			Assert.Equal("Cược: $500", Table._txtGameCash.text);
 			Assert.True(Table._txtGa.gameObject.activeSelf && Table._btnReady.activeSelf);
@@ -176,13 +128,13 @@ namespace Tests
 		public void APlayerWhoLeavesARoundIsRemovedWhenItEnds()
 		{
 			EnterTable();
-			Snapshot(GameState.PLAYING, Seats(Seat(0, "player1", true, Piles(0)), Seat(1, "bob", true, Piles()), Seat(2, "carol", true, Piles())),
+			Snapshot(GameState.PLAYING, Array(Seat(0, "player1", true, Piles(0)), Seat(1, "bob", true, Piles()), Seat(2, "carol", true, Piles())),
 				"currentPlayer", 1, "playerState", (int)PLAYER_STATE.GET, "turningCard", 99, "cardsRemain", 20, "timeRemain", 20f);
 			Joins("bob");
 			Leaves(Joins("carol"));
 			Assert.Equal("carol", Table.ListPlayers[3].UserName);
 
-			Push("GAME_FINISH", Obj("listPlayer", Seats(Seat(0, "player1"), Seat(1, "bob"))));
+			Push("GAME_FINISH", Obj("listPlayer", Array(Seat(0, "player1"), Seat(1, "bob"))));
 			Run(0.5f);
 			Assert.False(Table.ListPlayers[3].IsActive());
 			// Her seat keeps no number, so the next player to come takes the one after bob's.
@@ -209,7 +161,7 @@ namespace Tests
 		{
 			EnterTable();
 			object[] round = { "currentPlayer", current, "playerState", (int)state, "turningCard", 99, "cardsRemain", 20, "timeRemain", 20f };
-			Snapshot(GameState.PLAYING, Seats(Seat(0, "player1", true, Piles(hand)), Seat(1, "bob", true, Piles())), round.Concat(more).ToArray());
+			Snapshot(GameState.PLAYING, Array(Seat(0, "player1", true, Piles(hand)), Seat(1, "bob", true, Piles())), round.Concat(more).ToArray());
 		}
 
 		private void Next(PLAYER_STATE state, int current)
@@ -253,7 +205,7 @@ namespace Tests
 		public void JoiningARoundInPlayWatchesItWithoutItsButtons()
 		{
 			EnterTable();
-			SFSArray rows = Seats(Seat(0, "bob", true, Piles()), Seat(1, "carol", true, Piles()), Seat(2, "dave", true, Piles()), Seat(3, "player1", false, Piles()));
+			SFSArray rows = Array(Seat(0, "bob", true, Piles()), Seat(1, "carol", true, Piles()), Seat(2, "dave", true, Piles()), Seat(3, "player1", false, Piles()));
 			Snapshot(GameState.PLAYING, rows, "currentPlayer", 0, "playerState", (int)PLAYER_STATE.CHO_U, "turningCard", 9, "cardsRemain", 20, "timeRemain", 20f);
 			Assert.Equal(new[] { "player1", "bob", "carol", "dave" }, Names());
 			Assert.Contains("Hãy chờ kết thúc ván đấu để tham gia!", Messages());
@@ -271,9 +223,9 @@ namespace Tests
 		public void TheDealFansTheHandAndEachTurnShowsTheButtonsOfItsState()
 		{
 			EnterTable();
-			Snapshot(GameState.WAITING, Seats(Seat(0, "player1", true), Seat(1, "bob", true)));
+			Snapshot(GameState.WAITING, Array(Seat(0, "player1", true), Seat(1, "bob", true)));
 			int[] hand = Enumerable.Range(0, 19).Select(i => i * 5).ToArray();
-			Push("GAME_START", Obj("gameState", (int)GameState.PLAYING, "listPlayer", Seats(Seat(0, "player1", true, Piles()), Seat(1, "bob", true, Piles())),
+			Push("GAME_START", Obj("gameState", (int)GameState.PLAYING, "listPlayer", Array(Seat(0, "player1", true, Piles()), Seat(1, "bob", true, Piles())),
 				"gameCash", 500.0, "huongDan", false, "coGa", false, "u417", false, "gopGa", 0.0, "timeWaiting", 20, "playerState", (int)PLAYER_STATE.TURN,
 				"totalPlayer", 2, "currentPlayer", 0, "lastWinner", 1, "turningCard", 99, "cardsRemain", 23, "cardInHand", hand, "timeRemain", 20f));
 			Run(10f);
@@ -425,7 +377,7 @@ namespace Tests
 			Next(PLAYER_STATE.GET, 0);
 			Assert.Equal("", Shown());
 
-			Push("GAME_FINISH", Obj("listPlayer", Seats(Seat(0, "player1"), Seat(1, "bob"))));
+			Push("GAME_FINISH", Obj("listPlayer", Array(Seat(0, "player1"), Seat(1, "bob"))));
 			Run(0.5f);
 			Assert.False(Table.ListPlayers[0].LoiDuoiNoc);
 			Assert.Equal("", Table.ListPlayers[0].txtMessage.text);
@@ -452,7 +404,7 @@ namespace Tests
 			Assert.Equal(new[] { "Chì", "Thông" }, Find<Syrevia.Register.XuongU_Manager>().panelItems.GetComponentsInChildren<Text>().Select(t => t.text));
 
 			Push("GAME_RESULT", Obj("anGa", true, "tienGa", 300.0, "gameFinishType", (int)GAME_FINISH_TYPE.U, "message", "PLAYER1 ù thông", "audioList", new[] { "u_thong" },
-				"errorMessage", "", "listPlayer", Seats(Result("player1", 600.0, 1600.0), Result("bob", -600.0, 400.0))));
+				"errorMessage", "", "listPlayer", Array(Result("player1", 600.0, 1600.0), Result("bob", -600.0, 400.0))));
 			ResultDialog result = Find<ResultDialog>();
 			Assert.False(Table.ChooseResultDialog.activeSelf);
 			Assert.True(result.panel.activeSelf);
@@ -467,7 +419,7 @@ namespace Tests
 			Run(3.5f);
 			Assert.True(Table._btnXemNoc.activeSelf);
 
-			Push("GAME_FINISH", Obj("listPlayer", Seats(Seat(0, "player1"), Seat(1, "bob"))));
+			Push("GAME_FINISH", Obj("listPlayer", Array(Seat(0, "player1"), Seat(1, "bob"))));
 			Run(0.5f);
 			Assert.Equal(1, GameUserData.GetInt(Config.SFS_ZONE_CHAN, 0));
 			Assert.True(Table._btnReady.activeSelf);
@@ -492,7 +444,7 @@ namespace Tests
 		{
 			Playing(new[] { 0, 10 }, PLAYER_STATE.GET, 1, "coGa", true, "gopGa", 300.0);
 			Assert.Equal("$300", Table._txtGa.text);
-			Push("GOP_GA", Obj("message", "Góp gà", "listPlayer", Seats(Result("bob", 100.0, 900.0))));
+			Push("GOP_GA", Obj("message", "Góp gà", "listPlayer", Array(Result("bob", 100.0, 900.0))));
 			Assert.Contains("Góp gà", Messages());
 			Run(4.5f);
 			Assert.Equal("900", Table.ListPlayers[2].txtCash.text);
@@ -523,7 +475,7 @@ namespace Tests
 		public void ChatsAndEmotesShowOnTheSeatsAndOthersAsABanner()
 		{
 			EnterTable();
-			Snapshot(GameState.WAITING, Seats(Seat(0, "player1"), Seat(1, "bob")));
+			Snapshot(GameState.WAITING, Array(Seat(0, "player1"), Seat(1, "bob")));
 			User bob = Joins("bob");
 			Buttons.Chat_OnClick();
 			ChatManager chat = Find<ChatManager>();
@@ -576,7 +528,7 @@ namespace Tests
 			Assert.Equal("Syrevia Chan", ActiveScene);
 
 			// Between rounds the leave is sent at once, the back button held until the answer.
-			Push("GAME_FINISH", Obj("listPlayer", Seats(Seat(0, "player1"), Seat(1, "bob"))));
+			Push("GAME_FINISH", Obj("listPlayer", Array(Seat(0, "player1"), Seat(1, "bob"))));
 			Assert.Equal(2, Server.RequestsOf("PLAYER_LEAVE").Count(r => r.Params.GetBool("isLeave")));
 			Assert.False(Table._btnBack.GetComponent<Button>().interactable);
 			Push("PLAYER_LEAVE", Obj("isLeave", true));

@@ -4,6 +4,7 @@ using System.Linq;
 using Example;
 using Facebook.Unity;
 using Scripts.Network;
+using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
 using Sfs2X.StandIn;
@@ -123,6 +124,96 @@ namespace Tests
 				}
 			}
 			return o;
+		}
+	}
+
+	/// <summary>A game table, entered as the player rejoins it from the Login scene; the test pushes the server's replies.</summary>
+	public abstract class TableClient : Client
+	{
+		protected Room room;
+
+		/// <summary>
+		/// Logs in as player1 whose account names a table of the zone to rejoin: the client logs into the zone, asks to
+		/// join the room (for maxUsers, in KMK, with the room variables given) and loads the table scene. The account
+		/// has the user variables the real server sets and, where given, the Owner one (the TLMN and Sâm tables read it).
+		/// </summary>
+		protected void EnterTable(string zone, int maxUsers, bool? owner = null, params RoomVariable[] variables)
+		{
+			room = Server.CreateRoom(zone + " 3", zone, true, maxUsers, null, variables.Prepend(new SFSRoomVariable("currencyCode", "KMK")).ToArray());
+			Server.LoginHandler = info => new LoginReply
+			{
+				Data = Obj("token", "tk-1", "userID", "42", "zone_name", zone, "room_id", room.Id),
+				Variables = owner == null ? PlayerVariables() : PlayerVariables().Append(new SFSUserVariable("Owner", owner.Value)).ToList()
+			};
+			Server.Respond("GET_USER_INFO", req => Obj("status", true));
+			Server.Respond("USER_JOIN_ROOM", (p, call) =>
+			{
+				// The lobby's own join (on leaving the table) seats no one at a table.
+				if (p.GetBool("islobby"))
+				{
+					return Obj("status", true, "islobby", true);
+				}
+				Server.JoinRoom(call.Session, room);
+				return Obj("status", true);
+			});
+			SceneManager.LoadScene("Login");
+			Run();
+			GameLoginController login = Find<GameLoginController>();
+			login.inputUserName.text = "player1";
+			login.inputPassword.text = "secret";
+			login.LoginClickEvent();
+			Run(1.5f);
+		}
+
+		/// <summary>A push from the server, with its status, and a moment for the table to take it.</summary>
+		protected void Push(string cmd, SFSObject pars, bool status = true)
+		{
+			pars.PutBool("status", status);
+			Server.Push(cmd, pars);
+			Run(0.1f);
+		}
+
+		/// <summary>An array of objects and card lists (int arrays).</summary>
+		protected static SFSArray Array(params object[] items)
+		{
+			SFSArray a = new SFSArray();
+			foreach (object item in items)
+			{
+				if (item is int[] cards)
+				{
+					a.AddIntArray(cards);
+				}
+				else
+				{
+					a.AddSFSObject((ISFSObject)item);
+				}
+			}
+			return a;
+		}
+	}
+
+	/// <summary>A TLMN or Sâm table: the server numbers the seats from 1 and sends the snapshot, plays and passes alike.</summary>
+	public abstract class SheddingTableClient : TableClient
+	{
+		/// <summary>A GAME_STATE snapshot; more keys are added to (or replace) the usual ones.</summary>
+		protected void Snapshot(Enum state, int me, int totalPlayer, SFSArray seats, params object[] more)
+		{
+			object[] usual =
+			{
+				"gameCash", 500.0, "timeWaiting", 20, "gameState", Convert.ToInt32(state), "quickChatList", new[] { "Hi", "Nhanh lên" },
+				"smsNumber", "8x79", "smsContent", "NAP", "noPlayer", me, "totalPlayer", totalPlayer, "totalWaiter", 0, "playerInGame", seats
+			};
+			Push("GAME_STATE", Obj(usual.Concat(more).ToArray()));
+		}
+
+		protected void Played(int noPlayer, int next, params int[] cards)
+		{
+			Push("PLAYER_DANH_BAI", Obj("noPlayer", noPlayer, "cardThrow", cards, "curNoPlayer", next, "timeRemain", 30f));
+		}
+
+		protected void Passed(int noPlayer, int next)
+		{
+			Push("PLAYER_BO_LUOT", Obj("noPlayer", noPlayer, "curNoPlayer", next, "timeRemain", 30f));
 		}
 	}
 }

@@ -2,15 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sfs2X.Core;
-using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
-using Sfs2X.StandIn;
 using Syrevia;
-using Syrevia.Login;
 using Syrevia.Utility;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -20,54 +16,13 @@ namespace Tests
 	/// A chess table entered from the start: player1 logs in with a table of the game's zone to rejoin.
 	/// Boards are given in the server's coordinates (red on rows 0..4); "player1" sits on the side asked.
 	/// </summary>
-	public abstract class ChessClient : Client
+	public abstract class ChessClient : TableClient
 	{
-		protected Room room;
-
 		protected abstract string Zone { get; }
 
 		protected void EnterTable()
 		{
-			room = Server.CreateRoom(Zone + " 3", Zone, true, 2, null, new SFSRoomVariable("currencyCode", "KMK"), new SFSRoomVariable("Nhanh", true));
-			Server.LoginHandler = info => new LoginReply
-			{
-				Data = Obj("token", "tk-1", "userID", "42", "zone_name", Zone, "room_id", room.Id),
-				Variables = PlayerVariables()
-			};
-			Server.Respond("GET_USER_INFO", req => Obj("status", true));
-			Server.Respond("USER_JOIN_ROOM", (p, call) =>
-			{
-				if (p.GetBool("islobby"))
-				{
-					return Obj("status", true, "islobby", true);
-				}
-				Server.JoinRoom(call.Session, room);
-				return Obj("status", true);
-			});
-			SceneManager.LoadScene("Login");
-			Run();
-			GameLoginController login = Find<GameLoginController>();
-			login.inputUserName.text = "player1";
-			login.inputPassword.text = "secret";
-			login.LoginClickEvent();
-			Run(1.5f);
-		}
-
-		protected void Push(string cmd, SFSObject pars)
-		{
-			pars.PutBool("status", true);
-			Server.Push(cmd, pars);
-			Run(0.1f);
-		}
-
-		protected static SFSArray Array(params ISFSObject[] items)
-		{
-			SFSArray a = new SFSArray();
-			foreach (ISFSObject item in items)
-			{
-				a.AddSFSObject(item);
-			}
-			return a;
+			EnterTable(Zone, 2, null, new SFSRoomVariable("Nhanh", true));
 		}
 
 		/// <summary>Both seats: player1 on its side, bob on the other; a spectator watches alice (red) and bob.</summary>

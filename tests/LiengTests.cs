@@ -4,79 +4,30 @@ using Sfs2X.Core;
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
-using Sfs2X.StandIn;
 using Syrevia;
 using Syrevia.Lieng;
-using Syrevia.Login;
 using Syrevia.Utility;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
-	public class LiengTests : Client
+	public class LiengTests : TableClient
 	{
-		private Room room;
-
 		private static GameManager Table => Find<GameManager>();
 
 		private static ButtonManager Buttons => Find<ButtonManager>();
 
-		/// <summary>
-		/// Logs in as player1 whose account names a Liêng table to rejoin: the client logs into the Liêng
-		/// zone, asks to join the room, and loads the table scene.
-		/// </summary>
 		private void EnterTable()
 		{
-			room = Server.CreateRoom("Lieng 3", "Lieng", true, 4, null, new SFSRoomVariable("currencyCode", "KMK"));
-			Server.LoginHandler = info => new LoginReply
-			{
-				Data = Obj("token", "tk-1", "userID", "42", "zone_name", Config.SFS_ZONE_LIENG, "room_id", room.Id),
-				Variables = PlayerVariables()
-			};
-			Server.Respond("GET_USER_INFO", req => Obj("status", true));
-			Server.Respond("USER_JOIN_ROOM", (p, call) =>
-			{
-				// The lobby's own join (on leaving the table) seats no one at a table.
-				if (p.GetBool("islobby"))
-				{
-					return Obj("status", true, "islobby", true);
-				}
-				Server.JoinRoom(call.Session, room);
-				return Obj("status", true);
-			});
-			SceneManager.LoadScene("Login");
-			Run();
-			GameLoginController login = Find<GameLoginController>();
-			login.inputUserName.text = "player1";
-			login.inputPassword.text = "secret";
-			login.LoginClickEvent();
-			Run(1.5f);
-		}
-
-		private void Push(string cmd, SFSObject pars)
-		{
-			pars.PutBool("status", true);
-			Server.Push(cmd, pars);
-			Run(0.1f);
+			EnterTable(Config.SFS_ZONE_LIENG, 4);
 		}
 
 		private static SFSObject Seat(int no, string name, int[] cards = null, double totalBet = 500, ActionType action = ActionType.CHUA_LAM_GI)
 		{
 			return Obj("noPlayer", no, "userID", "id" + no, "userName", name, "displayName", name.ToUpper(), "userCash", 5000.0, "userAvatar", "1",
 				"sex", 0, "vipID", 0, "star", 0.0, "isReady", true, "cardInHand", cards ?? new[] { 0, 0, 0 }, "totalBet", totalBet, "actionType", (int)action);
-		}
-
-		private static SFSArray Array(params ISFSObject[] items)
-		{
-			SFSArray a = new SFSArray();
-			foreach (ISFSObject item in items)
-			{
-				a.AddSFSObject(item);
-			}
-			return a;
 		}
 
 		/// <summary>A GAME_STATE snapshot for player1 at seat 1; more keys are added to (or replace) the usual ones.</summary>

@@ -6,99 +6,29 @@ using Sfs2X.Entities.Data;
 using Sfs2X.Entities.Variables;
 using Sfs2X.StandIn;
 using Syrevia;
-using Syrevia.Login;
 using Syrevia.SamLoc;
 using Syrevia.Utility;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 namespace Tests
 {
-	public class SamTests : Client
+	public class SamTests : SheddingTableClient
 	{
-		private Room room;
-
 		private static GameManager Table => Find<GameManager>();
 
 		private static ButtonManager Buttons => Find<ButtonManager>();
 
-		/// <summary>
-		/// Logs in as player1 whose account names a Sâm table to rejoin: the client logs into the Sâm
-		/// zone, asks to join the room, and loads the table scene.
-		/// </summary>
 		private void EnterTable(bool owner = false)
 		{
-			room = Server.CreateRoom("Sam 3", "SamLoc", true, 4, null, new SFSRoomVariable("currencyCode", "KMK"));
-			Server.LoginHandler = info => new LoginReply
-			{
-				Data = Obj("token", "tk-1", "userID", "42", "zone_name", Config.SFS_ZONE_SAM_LOC, "room_id", room.Id),
-				Variables =
-				{
-					new SFSUserVariable("UserID", "42"), new SFSUserVariable("DisplayName", "Player One"), new SFSUserVariable("UserCash", 5000.0),
-					new SFSUserVariable("UserCash_S", 100.0), new SFSUserVariable("UserAvatar", "1"), new SFSUserVariable("Owner", owner)
-				}
-			};
-			Server.Respond("GET_USER_INFO", req => Obj("status", true));
-			Server.Respond("USER_JOIN_ROOM", (p, call) =>
-			{
-				// The lobby's own join (on leaving the table) seats no one at a table.
-				if (p.GetBool("islobby"))
-				{
-					return Obj("status", true, "islobby", true);
-				}
-				Server.JoinRoom(call.Session, room);
-				return Obj("status", true);
-			});
-			SceneManager.LoadScene("Login");
-			Run();
-			GameLoginController login = Find<GameLoginController>();
-			login.inputUserName.text = "player1";
-			login.inputPassword.text = "secret";
-			login.LoginClickEvent();
-			Run(1.5f);
-		}
-
-		private void Push(string cmd, SFSObject pars)
-		{
-			pars.PutBool("status", true);
-			Server.Push(cmd, pars);
-			Run(0.1f);
+			EnterTable(Config.SFS_ZONE_SAM_LOC, 4, owner);
 		}
 
 		private static SFSObject Seat(int no, string name, bool ready = false, bool confirm = false)
 		{
 			return Obj("noPlayer", no, "userID", "id" + no, "userName", name, "displayName", name.ToUpper(), "userCash", 1000.0, "userAvatar", "1",
 				"sex", 0, "vipID", 0, "star", 0.0, "isReady", ready, "isConfirm", confirm, "boLuot", false, "bao1", false);
-		}
-
-		private static SFSArray Array(params object[] items)
-		{
-			SFSArray a = new SFSArray();
-			foreach (object item in items)
-			{
-				if (item is int[] cards)
-				{
-					a.AddIntArray(cards);
-				}
-				else
-				{
-					a.AddSFSObject((ISFSObject)item);
-				}
-			}
-			return a;
-		}
-
-		/// <summary>A GAME_STATE snapshot; more keys are added to the usual ones.</summary>
-		private void Snapshot(GameState state, int me, int totalPlayer, SFSArray seats, params object[] more)
-		{
-			object[] usual =
-			{
-				"gameCash", 500.0, "timeWaiting", 20, "gameState", (int)state, "quickChatList", new[] { "Hi", "Nhanh lên" },
-				"smsNumber", "8x79", "smsContent", "NAP", "noPlayer", me, "totalPlayer", totalPlayer, "totalWaiter", 0, "playerInGame", seats
-			};
-			Push("GAME_STATE", Obj(usual.Concat(more).ToArray()));
 		}
 
 		private static SFSArray ThreeSeats(bool confirmed = false)
@@ -111,16 +41,6 @@ namespace Tests
 		{
 			EnterTable();
 			Snapshot(GameState.DANG_CHOI, 1, 3, ThreeSeats(), "curNoPlayer", curNoPlayer, "timeRemain", timeRemain, "cardInHand", hand, "cardThrowList", Array(plays));
-		}
-
-		private void Played(int noPlayer, int next, params int[] cards)
-		{
-			Push("PLAYER_DANH_BAI", Obj("noPlayer", noPlayer, "cardThrow", cards, "curNoPlayer", next, "timeRemain", 30f));
-		}
-
-		private void Passed(int noPlayer, int next)
-		{
-			Push("PLAYER_BO_LUOT", Obj("noPlayer", noPlayer, "curNoPlayer", next, "timeRemain", 30f));
 		}
 
 		private static GameObject CardObject(int code)
