@@ -297,7 +297,7 @@ namespace Tests
 			LoginInfo login = null;
 			System.Func<LoginInfo, LoginReply> accept = Server.LoginHandler;
 			Server.LoginHandler = info => accept(login = info);
-			Server.SendInvitation(Server.Current, null, Obj("msg", "Player Two mời bạn chơi", "zone_name", "TLMN", "gameName", "Tiến lên", "roomID", 7, "password", "pw", "host", "127.0.0.1"));
+			Server.SendInvitation(Server.Current, Obj("msg", "Player Two mời bạn chơi", "zone_name", "TLMN", "gameName", "Tiến lên", "roomID", 7, "password", "pw", "host", "127.0.0.1"));
 			Run();
 			ClickModal();
 			Run(1f);

@@ -214,7 +214,7 @@ namespace Tests
 		{
 			ReviewFinished();
 			OpenLobby();
-			Server.SendInvitation(Server.Current, null, Obj("msg", "Player Two mời bạn chơi", "zone_name", "Chan", "gameName", "Chắn", "roomID", 3, "password", ""));
+			Server.SendInvitation(Server.Current, Obj("msg", "Player Two mời bạn chơi", "zone_name", "Chan", "gameName", "Chắn", "roomID", 3, "password", ""));
 			Run();
 			ClickModal();
 			Run(1f);

@@ -23,7 +23,6 @@ namespace Sfs2X.Entities.Variables
 	public interface UserVariable
 	{
 		string Name { get; }
-		VariableType Type { get; }
 		object Value { get; }
 		bool GetBoolValue();
 		int GetIntValue();
@@ -62,8 +61,6 @@ namespace Sfs2X.Entities.Variables
 		public double GetDoubleValue() => Type == VariableType.INT ? (int)Value : (double)Value;
 		public string GetStringValue() => (string)Value;
 		public bool IsNull() => Type == VariableType.NULL;
-
-		public override string ToString() => "[" + Type + "] " + Name + " = " + Value;
 	}
 
 	public class SFSRoomVariable : SFSUserVariable, RoomVariable
@@ -96,10 +93,8 @@ namespace Sfs2X.Entities
 	{
 		int Id { get; }
 		string Name { get; }
-		bool IsItMe { get; }
 		UserVariable GetVariable(string name);
 		bool ContainsVariable(string name);
-		List<UserVariable> GetVariables();
 	}
 
 	public class SFSUser : User
@@ -114,11 +109,9 @@ namespace Sfs2X.Entities
 
 		public int Id { get; }
 		public string Name { get; internal set; }
-		public bool IsItMe { get; internal set; }
 
 		public UserVariable GetVariable(string name) => vars.TryGetValue(name, out UserVariable v) ? v : null;
 		public bool ContainsVariable(string name) => vars.ContainsKey(name);
-		public List<UserVariable> GetVariables() => new List<UserVariable>(vars.Values);
 
 		internal SFSUser Snapshot()
 		{
@@ -129,32 +122,25 @@ namespace Sfs2X.Entities
 			}
 			return copy;
 		}
-
-		public override string ToString() => "[User: " + Name + ", Id: " + Id + "]";
 	}
 
 	public interface Room
 	{
 		int Id { get; }
-		string Name { get; }
 		string GroupId { get; }
-		bool IsGame { get; }
 		bool IsPasswordProtected { get; }
 		int MaxUsers { get; }
 		int UserCount { get; }
-		List<User> UserList { get; }
 		RoomVariable GetVariable(string name);
 		bool ContainsVariable(string name);
-		List<RoomVariable> GetVariables();
 	}
 
 	public class SFSRoom : Room
 	{
 		internal readonly Dictionary<string, RoomVariable> vars = new Dictionary<string, RoomVariable>();
 		internal readonly List<User> users = new List<User>();
-		internal string password;
 
-		public SFSRoom(int id, string name, string groupId = "default")
+		public SFSRoom(int id, string name, string groupId)
 		{
 			Id = id;
 			Name = name;
@@ -168,13 +154,11 @@ namespace Sfs2X.Entities
 		public bool IsPasswordProtected { get; internal set; }
 		public int MaxUsers { get; internal set; }
 		public int UserCount { get; internal set; }
-		public List<User> UserList => new List<User>(users);
 
 		public RoomVariable GetVariable(string name) => vars.TryGetValue(name, out RoomVariable v) ? v : null;
 		public bool ContainsVariable(string name) => vars.ContainsKey(name);
-		public List<RoomVariable> GetVariables() => new List<RoomVariable>(vars.Values);
 
-		// The room as the server describes it in an event (no user list, no password).
+		// The room as the server describes it in an event (no user list).
 		internal SFSRoom Snapshot()
 		{
 			SFSRoom copy = new SFSRoom(Id, Name, GroupId);
@@ -196,8 +180,6 @@ namespace Sfs2X.Entities
 				vars[v.Name] = v;
 			}
 		}
-
-		public override string ToString() => "[Room: " + Name + ", Id: " + Id + ", GroupId: " + GroupId + "]";
 	}
 }
 
@@ -209,8 +191,6 @@ namespace Sfs2X.Entities.Managers
 		internal readonly List<string> groups = new List<string>();
 
 		public List<Room> GetRoomListFromGroup(string groupId) => new List<Room>(rooms.FindAll(r => r.GroupId == groupId));
-		public List<Room> GetRoomList() => new List<Room>(rooms);
-		public Room GetRoomById(int id) => Find(id);
 
 		internal SFSRoom Find(int id) => rooms.Find(r => r.Id == id);
 	}
@@ -220,27 +200,16 @@ namespace Sfs2X.Entities.Invitation
 {
 	public interface Invitation
 	{
-		int Id { get; }
-		User Inviter { get; }
-		User Invitee { get; }
-		int SecondsForAnswer { get; }
 		ISFSObject Params { get; }
 	}
 
 	public class SFSInvitation : Invitation
 	{
-		public SFSInvitation(User inviter, User invitee, int secondsForAnswer = 15, ISFSObject parameters = null)
+		public SFSInvitation(ISFSObject parameters)
 		{
-			Inviter = inviter;
-			Invitee = invitee;
-			SecondsForAnswer = secondsForAnswer;
 			Params = parameters;
 		}
 
-		public int Id { get; internal set; }
-		public User Inviter { get; }
-		public User Invitee { get; }
-		public int SecondsForAnswer { get; }
 		public ISFSObject Params { get; }
 	}
 }

@@ -1,7 +1,7 @@
 // Stand-in for the SmartFox 2X game server (not library API): an in-process server that a
 // SmartFox client reaches when it connects to one of Hosts. It holds no game rules. It answers
-// the system requests from what they carry (connect, login into a zone, room groups, join/leave,
-// public messages, logout), records every extension request, and lets the host or a test push
+// the system requests from what they carry (connect, login into a zone, room groups, leaving a
+// room, public messages), records every extension request, and lets the host or a test push
 // what the server's extensions would send. The server keeps its own User and Room objects (the
 // ones its methods return); each client holds its own copies, updated when it processes the
 // events. Methods taking a User or Room also accept a client's copy (matched by Id).
@@ -25,47 +25,36 @@ namespace Sfs2X.StandIn
 		internal readonly List<SFSRoom> rooms = new List<SFSRoom>();
 		internal readonly List<string> groups = new List<string>();
 
-		internal Session(GameServer server, SmartFox client, string host, int port)
+		internal Session(GameServer server, SmartFox client, string host)
 		{
 			Server = server;
 			Client = client;
 			Host = host;
-			Port = port;
 			IsConnected = true;
 		}
 
 		internal GameServer Server { get; }
 		public SmartFox Client { get; }
 		public string Host { get; }
-		public int Port { get; }
 		public bool IsConnected { get; internal set; }
 		// Null until logged in.
 		public User User { get; internal set; }
 		public string Zone { get; internal set; }
 		public List<Room> Rooms => new List<Room>(rooms);
-		public List<string> Groups => new List<string>(groups);
-
-		public override string ToString() => "[Session: " + (User == null ? "not logged in" : User.Name) + ", Zone: " + Zone + "]";
 	}
 
 	public class LoginInfo
 	{
 		public string UserName { get; internal set; }
-		public string Password { get; internal set; }
 		public string Zone { get; internal set; }
 		public ISFSObject Params { get; internal set; }
-		public Session Session { get; internal set; }
 	}
 
-	// The answer of a zone's login handler. Error, or an ErrorCode (text from SFSErrorCodes with
-	// ErrorParams), makes the login fail.
+	// The answer of a zone's login handler. An Error makes the login fail.
 	public class LoginReply
 	{
 		public ISFSObject Data { get; set; }
 		public string Error { get; set; }
-		public int ErrorCode { get; set; }
-		public string[] ErrorParams { get; set; }
-		public string UserName { get; set; }
 		public List<UserVariable> Variables { get; set; } = new List<UserVariable>();
 	}
 
@@ -73,10 +62,7 @@ namespace Sfs2X.StandIn
 	{
 		public string Cmd { get; internal set; }
 		public ISFSObject Params { get; internal set; }
-		public Room Room { get; internal set; }
 		public Session Session { get; internal set; }
-
-		public override string ToString() => "[ExtensionCall: " + Cmd + "]";
 	}
 
 	public class GameServer
@@ -88,7 +74,6 @@ namespace Sfs2X.StandIn
 		private readonly Dictionary<string, Func<ISFSObject, ExtensionCall, ISFSObject>> responders = new Dictionary<string, Func<ISFSObject, ExtensionCall, ISFSObject>>();
 		private int nextUserId = 1;
 		private int nextRoomId = 1;
-		private int nextInvitationId = 1;
 
 		public static GameServer Instance => instance ?? (instance = new GameServer());
 
@@ -116,7 +101,6 @@ namespace Sfs2X.StandIn
 		public Session Current => sessions.Count > 0 ? sessions[sessions.Count - 1] : null;
 		public Func<LoginInfo, LoginReply> LoginHandler { get; set; }
 		public List<ExtensionCall> Requests { get; } = new List<ExtensionCall>();
-		public List<Room> Rooms => new List<Room>(rooms);
 
 		public ExtensionCall LastRequest(string cmd) => Requests.LastOrDefault(r => r.Cmd == cmd);
 		public List<ExtensionCall> RequestsOf(string cmd) => Requests.Where(r => r.Cmd == cmd).ToList();
@@ -151,42 +135,13 @@ namespace Sfs2X.StandIn
 			Send(to, c => new SFSEvent(type, args));
 		}
 
-		// Ends a connection from the server's side: the client gets CONNECTION_LOST {reason}.
-		public void Drop(Session s, string reason = "unknown")
-		{
-			if (!s.IsConnected)
-			{
-				return;
-			}
-			End(s);
-			SmartFox client = s.Client;
-			if (client.session == s)
-			{
-				client.session = null;
-			}
-			client.Deliver(() =>
-			{
-				client.ResetState();
-				return Event(SFSEvent.CONNECTION_LOST, "reason", reason);
-			});
-		}
-
-		public void DropAll(string reason = "unknown")
-		{
-			foreach (Session s in Sessions)
-			{
-				Drop(s, reason);
-			}
-		}
-
 		public Room CreateRoom(string name, string groupId, bool isGame = true, int maxUsers = 4, string password = null, params UserVariable[] vars)
 		{
 			SFSRoom room = new SFSRoom(nextRoomId++, name, groupId)
 			{
 				IsGame = isGame,
 				MaxUsers = maxUsers,
-				IsPasswordProtected = !string.IsNullOrEmpty(password),
-				password = password
+				IsPasswordProtected = !string.IsNullOrEmpty(password)
 			};
 			foreach (UserVariable v in vars)
 			{
@@ -244,15 +199,20 @@ namespace Sfs2X.StandIn
 			}
 		}
 
-		// What a server extension does to seat a logged-in session in a room: ROOM_JOIN {room} to it,
-		// USER_ENTER_ROOM {user, room} to the others in the room (ROOM_JOIN_ERROR when it cannot).
+		// What a server extension does to seat a logged-in session in a room: the session's client
+		// joins it, USER_ENTER_ROOM {user, room} goes to the others in the room.
 		public void JoinRoom(Session s, Room room)
 		{
 			if (s.User == null)
 			{
 				throw new InvalidOperationException("The session is not logged in");
 			}
-			Join(s, FindRoom(room), null, false, room == null ? "" : room.Name);
+			SFSRoom r = FindRoom(room) ?? throw new ArgumentException("Unknown room " + room);
+			if (s.rooms.Contains(r) || r.users.Count >= r.MaxUsers)
+			{
+				throw new InvalidOperationException("The session cannot join " + r.Name + ": already in it or full");
+			}
+			Enter((SFSUser)s.User, r, s);
 		}
 
 		// A simulated other player entering a room: USER_ENTER_ROOM to the sessions in it.
@@ -280,35 +240,30 @@ namespace Sfs2X.StandIn
 			}
 		}
 
+		// The session's user gets the variables: its own client and its room mates' see them.
 		public void SetUserVariables(Session s, params UserVariable[] vars)
 		{
-			SetUserVariables(s.User ?? throw new InvalidOperationException("The session is not logged in"), vars);
-		}
-
-		// USER_VARIABLES_UPDATE {user, changedVars} to the user's own session and its room mates.
-		public void SetUserVariables(User user, params UserVariable[] vars)
-		{
-			SFSUser u = FindUser(user) ?? throw new ArgumentException("Unknown user " + user);
-			ArrayList names = new ArrayList();
+			SFSUser u = (SFSUser)s.User ?? throw new InvalidOperationException("The session is not logged in");
 			foreach (UserVariable v in vars)
 			{
 				Vars.Set(u.vars, v);
-				names.Add(v.Name);
 			}
 			SFSUser snap = u.Snapshot();
-			foreach (Session s in sessions.Where(s => s.User == u || s.rooms.Any(r => r.users.Contains(u))))
+			foreach (Session x in sessions.Where(x => x.User == u || x.rooms.Any(r => r.users.Contains(u))))
 			{
-				Send(s, c => Event(SFSEvent.USER_VARIABLES_UPDATE, "user", c.MirrorUser(snap), "changedVars", new ArrayList(names)));
+				Send(x, c =>
+				{
+					c.MirrorUser(snap);
+					return null;
+				});
 			}
 		}
 
-		// INVITATION {invitation} to a session; the invitee is the session's own user.
-		public void SendInvitation(Session to, User inviter, ISFSObject parameters, int secondsForAnswer = 15)
+		// INVITATION {invitation} to a session.
+		public void SendInvitation(Session to, ISFSObject parameters)
 		{
-			SFSUser from = inviter == null ? null : (FindUser(inviter) ?? (SFSUser)inviter).Snapshot();
 			SFSObject copy = SFSObject.Copy(parameters) ?? new SFSObject();
-			int id = nextInvitationId++;
-			Send(to, c => Event(SFSEvent.INVITATION, "invitation", new SFSInvitation(c.MirrorUser(from), c.MySelf, secondsForAnswer, copy) { Id = id }));
+			Send(to, c => Event(SFSEvent.INVITATION, "invitation", new SFSInvitation(copy)));
 		}
 
 		// PUBLIC_MESSAGE {room, sender, message, data} to everyone in the room.
@@ -324,13 +279,13 @@ namespace Sfs2X.StandIn
 			}
 		}
 
-		internal Session Connect(SmartFox client, string host, int port)
+		internal Session Connect(SmartFox client, string host)
 		{
 			if (host == null || !Hosts.Any(h => string.Equals(h, host, StringComparison.OrdinalIgnoreCase)))
 			{
 				return null;
 			}
-			Session s = new Session(this, client, host, port);
+			Session s = new Session(this, client, host);
 			sessions.Add(s);
 			return s;
 		}
@@ -353,9 +308,6 @@ namespace Sfs2X.StandIn
 				case LoginRequest r:
 					Login(s, r);
 					break;
-				case LogoutRequest _:
-					Logout(s);
-					break;
 				case ExtensionRequest r:
 					Extension(s, r);
 					break;
@@ -364,15 +316,6 @@ namespace Sfs2X.StandIn
 					break;
 				case UnsubscribeRoomGroupRequest r:
 					Unsubscribe(s, r.GroupId);
-					break;
-				case JoinRoomRequest r:
-					if (s.User != null)
-					{
-						SFSRoom room = r.Id is int id ? rooms.Find(x => x.Id == id)
-							: r.Id is string name ? rooms.Find(x => x.Name == name)
-							: FindRoom(r.Id as Room);
-						Join(s, room, r.Password, true, Convert.ToString(r.Id is Room rm ? rm.Name : r.Id));
-					}
 					break;
 				case PublicMessageRequest r:
 					SFSRoom to = FindRoom(r.Room);
@@ -399,14 +342,14 @@ namespace Sfs2X.StandIn
 				Send(s, c => Event(SFSEvent.LOGIN_ERROR, "errorMessage", SFSErrorCodes.GetErrorMessage(6, already), "errorCode", 6));
 				return;
 			}
-			LoginInfo info = new LoginInfo { UserName = r.UserName, Password = r.Password, Zone = r.Zone, Params = SFSObject.Copy(r.Params) ?? new SFSObject(), Session = s };
+			LoginInfo info = new LoginInfo { UserName = r.UserName, Zone = r.Zone, Params = SFSObject.Copy(r.Params) ?? new SFSObject() };
 			LoginReply reply = (LoginHandler == null ? null : LoginHandler(info)) ?? new LoginReply();
-			if (reply.Error != null || reply.ErrorCode != 0)
+			if (reply.Error != null)
 			{
-				Send(s, c => Event(SFSEvent.LOGIN_ERROR, "errorMessage", reply.Error ?? SFSErrorCodes.GetErrorMessage(reply.ErrorCode, reply.ErrorParams), "errorCode", reply.ErrorCode));
+				Send(s, c => Event(SFSEvent.LOGIN_ERROR, "errorMessage", reply.Error, "errorCode", 0));
 				return;
 			}
-			SFSUser user = new SFSUser(nextUserId++, reply.UserName ?? r.UserName);
+			SFSUser user = new SFSUser(nextUserId++, r.UserName);
 			foreach (UserVariable v in reply.Variables ?? new List<UserVariable>())
 			{
 				Vars.Set(user.vars, v);
@@ -424,27 +367,6 @@ namespace Sfs2X.StandIn
 			});
 		}
 
-		private void Logout(Session s)
-		{
-			if (s.User == null)
-			{
-				return;
-			}
-			foreach (SFSRoom r in s.rooms.ToList())
-			{
-				Leave((SFSUser)s.User, r, false);
-			}
-			string zone = s.Zone;
-			s.groups.Clear();
-			s.User = null;
-			s.Zone = null;
-			Send(s, c =>
-			{
-				c.ResetState();
-				return Event(SFSEvent.LOGOUT, "zoneName", zone);
-			});
-		}
-
 		// Requests from a session that is not logged in do not reach the extensions.
 		private void Extension(Session s, ExtensionRequest r)
 		{
@@ -452,7 +374,7 @@ namespace Sfs2X.StandIn
 			{
 				return;
 			}
-			ExtensionCall call = new ExtensionCall { Cmd = r.Cmd, Params = SFSObject.Copy(r.Params), Room = FindRoom(r.Room), Session = s };
+			ExtensionCall call = new ExtensionCall { Cmd = r.Cmd, Params = SFSObject.Copy(r.Params), Session = s };
 			Requests.Add(call);
 			if (responders.TryGetValue(r.Cmd, out Func<ISFSObject, ExtensionCall, ISFSObject> responder))
 			{
@@ -491,23 +413,8 @@ namespace Sfs2X.StandIn
 			{
 				c.RoomManager.groups.Remove(groupId);
 				c.RoomManager.rooms.RemoveAll(r => r.GroupId == groupId && !c.HasJoined(r));
-				return Event(SFSEvent.ROOM_GROUP_UNSUBSCRIBE, "groupId", groupId);
+				return null;
 			});
-		}
-
-		private void Join(Session s, SFSRoom r, string password, bool checkPassword, string roomName)
-		{
-			int error = r == null ? 19
-				: s.rooms.Contains(r) ? 21
-				: checkPassword && r.IsPasswordProtected && password != r.password ? 22
-				: r.users.Count >= r.MaxUsers ? 20 : 0;
-			if (error != 0)
-			{
-				string[] args = { r == null ? roomName : r.Name };
-				Send(s, c => Event(SFSEvent.ROOM_JOIN_ERROR, "errorMessage", SFSErrorCodes.GetErrorMessage(error, args), "errorCode", error));
-				return;
-			}
-			Enter((SFSUser)s.User, r, s);
 		}
 
 		private void Enter(SFSUser user, SFSRoom r, Session own)
@@ -522,9 +429,8 @@ namespace Sfs2X.StandIn
 				List<SFSUser> members = r.users.Select(u => ((SFSUser)u).Snapshot()).ToList();
 				Send(own, c =>
 				{
-					SFSRoom mine = c.MirrorRoom(snap);
-					c.Joined(mine, members);
-					return Event(SFSEvent.ROOM_JOIN, "room", mine);
+					c.Joined(c.MirrorRoom(snap), members);
+					return null;
 				});
 			}
 			SFSUser who = user.Snapshot();

@@ -60,7 +60,7 @@ namespace Sfs2X
 				return;
 			}
 			config = cfg;
-			session = GameServer.Instance.Connect(this, cfg.Host, cfg.Port);
+			session = GameServer.Instance.Connect(this, cfg.Host);
 			bool success = session != null;
 			Deliver(() => new SFSEvent(SFSEvent.CONNECTION, new Hashtable { ["success"] = success }));
 		}
@@ -145,9 +145,7 @@ namespace Sfs2X
 		internal void LoggedIn(string zone, SFSUser me)
 		{
 			CurrentZone = zone;
-			SFSUser user = MirrorUser(me);
-			user.IsItMe = true;
-			MySelf = user;
+			MySelf = MirrorUser(me);
 		}
 
 		internal SFSUser MirrorUser(SFSUser snap)
@@ -232,8 +230,6 @@ namespace Sfs2X.Core
 
 		public string Type { get; }
 		public Hashtable Params { get; }
-
-		public override string ToString() => Type;
 	}
 
 	public class SFSEvent : BaseEvent
@@ -244,17 +240,12 @@ namespace Sfs2X.Core
 		public const string CONNECTION_RESUME = "connectionResume";
 		public const string LOGIN = "login";
 		public const string LOGIN_ERROR = "loginError";
-		public const string LOGOUT = "logout";
-		public const string ROOM_JOIN = "roomJoin";
-		public const string ROOM_JOIN_ERROR = "roomJoinError";
 		public const string ROOM_ADD = "roomAdd";
 		public const string ROOM_REMOVE = "roomRemove";
 		public const string ROOM_VARIABLES_UPDATE = "roomVariablesUpdate";
 		public const string ROOM_GROUP_SUBSCRIBE = "roomGroupSubscribe";
-		public const string ROOM_GROUP_UNSUBSCRIBE = "roomGroupUnsubscribe";
 		public const string USER_ENTER_ROOM = "userEnterRoom";
 		public const string USER_EXIT_ROOM = "userExitRoom";
-		public const string USER_VARIABLES_UPDATE = "userVariablesUpdate";
 		public const string PUBLIC_MESSAGE = "publicMessage";
 		public const string EXTENSION_RESPONSE = "extensionResponse";
 		public const string INVITATION = "invitation";
@@ -276,24 +267,18 @@ namespace Sfs2X.Requests
 		public LoginRequest(string userName, string password = "", string zoneName = null, ISFSObject parameters = null)
 		{
 			UserName = userName;
-			Password = password;
 			Zone = zoneName;
 			Params = parameters;
 		}
 
 		internal string UserName { get; }
-		internal string Password { get; }
 		internal string Zone { get; set; }
 		internal ISFSObject Params { get; }
 	}
 
-	public class LogoutRequest : IRequest
-	{
-	}
-
 	public class ExtensionRequest : IRequest
 	{
-		public ExtensionRequest(string extCmd, ISFSObject parameters, Room room = null, bool useUDP = false)
+		public ExtensionRequest(string extCmd, ISFSObject parameters, Room room = null)
 		{
 			Cmd = extCmd;
 			Params = parameters ?? new SFSObject();
@@ -318,19 +303,6 @@ namespace Sfs2X.Requests
 		internal string Message { get; }
 		internal ISFSObject Params { get; }
 		internal Room Room { get; set; }
-	}
-
-	public class JoinRoomRequest : IRequest
-	{
-		// id: the room's Id (int), Name (string) or the Room itself.
-		public JoinRoomRequest(object id, string pass = null)
-		{
-			Id = id;
-			Password = pass;
-		}
-
-		internal object Id { get; }
-		internal string Password { get; }
 	}
 
 	public class LeaveRoomRequest : IRequest
@@ -380,13 +352,7 @@ namespace Sfs2X.Util
 	{
 		private static readonly Dictionary<int, string> messages = new Dictionary<int, string>
 		{
-			[3] = "Wrong password for user {0}",
-			[6] = "User {0} is already logged in zone {1}",
-			[7] = "The server is full",
-			[19] = "Room {0} does not exist",
-			[20] = "Room {0} is full",
-			[21] = "Already joined in room {0}",
-			[22] = "Wrong password for room {0}"
+			[6] = "User {0} is already logged in zone {1}"
 		};
 
 		public static void SetErrorMessage(int code, string message)
