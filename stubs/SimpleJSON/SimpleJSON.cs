@@ -65,24 +65,6 @@ namespace SimpleJSON
 			Add("", aItem);
 		}
 
-		public int AsInt
-		{
-			get
-			{
-				int v;
-				return int.TryParse(Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out v) ? v : 0;
-			}
-		}
-
-		public float AsFloat
-		{
-			get
-			{
-				float v;
-				return float.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0f;
-			}
-		}
-
 		public double AsDouble
 		{
 			get
@@ -90,21 +72,6 @@ namespace SimpleJSON
 				double v;
 				return double.TryParse(Value, NumberStyles.Float, CultureInfo.InvariantCulture, out v) ? v : 0.0;
 			}
-		}
-
-		// "true"/"false" as such; any other non-empty value is true.
-		public bool AsBool
-		{
-			get
-			{
-				bool v;
-				return bool.TryParse(Value, out v) ? v : !string.IsNullOrEmpty(Value);
-			}
-		}
-
-		public JSONArray AsArray
-		{
-			get { return this as JSONArray; }
 		}
 
 		public override string ToString()
@@ -151,11 +118,6 @@ namespace SimpleJSON
 		public static implicit operator JSONNode(string s)
 		{
 			return s == null ? null : new JSONData(s);
-		}
-
-		public static implicit operator string(JSONNode d)
-		{
-			return (object)d == null ? null : d.Value;
 		}
 
 		// A missing node equals null.
