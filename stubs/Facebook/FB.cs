@@ -1,7 +1,7 @@
 // Stand-in for the Facebook SDK for Unity (Facebook.Unity): not a Facebook client. Sign-in, Graph
 // queries, link shares and app requests answer at once as one local test account,
-// FB.TestAccount, whose details, invitable friends and next outcomes a test may set; shares and
-// app requests are recorded there for a test to read.
+// FB.TestAccount, whose id and invitable friends a test may set; shares and app requests succeed
+// and are recorded there for a test to read.
 using System;
 using System.Collections.Generic;
 using Facebook.MiniJSON;
@@ -10,9 +10,7 @@ namespace Facebook.Unity
 {
 	public enum HttpMethod
 	{
-		GET,
-		POST,
-		DELETE
+		GET
 	}
 
 	public delegate void InitDelegate();
@@ -31,7 +29,6 @@ namespace Facebook.Unity
 
 	public interface ILoginResult : IResult
 	{
-		AccessToken AccessToken { get; }
 	}
 
 	public interface IGraphResult : IResult
@@ -45,8 +42,6 @@ namespace Facebook.Unity
 
 	public interface IAppRequestResult : IResult
 	{
-		string RequestID { get; }
-		IEnumerable<string> To { get; }
 	}
 
 	public class AccessToken
@@ -78,34 +73,16 @@ namespace Facebook.Unity
 		}
 	}
 
-	// Stand-in only: how the next login, share or app request of the test account answers.
-	public enum TestOutcome
-	{
-		Success,
-		Error,
-		Cancelled
-	}
-
-	// Stand-in only: one FB.ShareLink call; PostId is null unless it succeeded.
+	// Stand-in only: one FB.ShareLink call.
 	public sealed class TestShare
 	{
-		public Uri ContentUrl;
-		public string Title;
 		public string Description;
-		public Uri PhotoUrl;
-		public TestOutcome Outcome;
-		public string PostId;
 	}
 
-	// Stand-in only: one FB.AppRequest call; RequestId is null unless it succeeded.
+	// Stand-in only: one FB.AppRequest call.
 	public sealed class TestAppRequest
 	{
-		public string Message;
 		public List<string> To;
-		public string Data;
-		public string Title;
-		public TestOutcome Outcome;
-		public string RequestId;
 	}
 
 	// Stand-in only: a friend the test account can invite.
@@ -122,24 +99,16 @@ namespace Facebook.Unity
 		public IDictionary<string, object> ResultDictionary { get; set; }
 		public string RawResult { get; set; }
 		public bool Cancelled { get; set; }
-		public AccessToken AccessToken { get; set; }
 		public string PostId { get; set; }
-		public string RequestID { get; set; }
-		public IEnumerable<string> To { get; set; }
 
-		// The error or cancel answer the outcome asks for, else the success dictionary.
-		public static Result Answer(TestOutcome outcome, string error, Dictionary<string, object> success)
+		// The error answer when there is an error, else the success dictionary.
+		public static Result Answer(string error, Dictionary<string, object> success)
 		{
 			Result r = new Result();
-			if (outcome == TestOutcome.Error)
+			if (error != null)
 			{
 				r.Error = error;
 				r.ResultDictionary = new Dictionary<string, object> { { "error", error } };
-			}
-			else if (outcome == TestOutcome.Cancelled)
-			{
-				r.Cancelled = true;
-				r.ResultDictionary = new Dictionary<string, object> { { "cancelled", true } };
 			}
 			else
 			{
@@ -178,20 +147,14 @@ namespace Facebook.Unity
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
 			CheckInit();
-			TestOutcome outcome = TestAccount.NextLogin;
-			TestAccount.NextLogin = TestOutcome.Success;
 			Dictionary<string, object> success = new Dictionary<string, object>
 			{
 				{ "user_id", TestAccount.UserId },
 				{ "access_token", TestAccount.TokenString },
 				{ "granted_permissions", new List<object>(permissions ?? new string[0]) }
 			};
-			Result r = Result.Answer(outcome, "Test account: login failed", success);
-			if (outcome == TestOutcome.Success)
-			{
-				AccessToken.CurrentAccessToken = new AccessToken(TestAccount.TokenString, TestAccount.UserId);
-			}
-			r.AccessToken = AccessToken.CurrentAccessToken;
+			Result r = Result.Answer(null, success);
+			AccessToken.CurrentAccessToken = new AccessToken(TestAccount.TokenString, TestAccount.UserId);
 			if (callback != null)
 			{
 				callback(r);
@@ -216,11 +179,7 @@ namespace Facebook.Unity
 			bool self = parts[0] == "me" || parts[0] == TestAccount.UserId;
 			Dictionary<string, object> answer = null;
 			string error = null;
-			if (method != HttpMethod.GET)
-			{
-				error = "Test account: only GET is answered";
-			}
-			else if (!IsLoggedIn)
+			if (!IsLoggedIn)
 			{
 				error = "An active access token must be used to query information about the current user.";
 			}
@@ -242,7 +201,7 @@ namespace Facebook.Unity
 			{
 				error = "Unsupported get request: " + path;
 			}
-			Result r = Result.Answer(error == null ? TestOutcome.Success : TestOutcome.Error, error, answer);
+			Result r = Result.Answer(error, answer);
 			if (callback != null)
 			{
 				callback(r);
@@ -310,15 +269,10 @@ namespace Facebook.Unity
 		public static void ShareLink(Uri contentURL = null, string contentTitle = "", string contentDescription = "", Uri photoURL = null, FacebookDelegate<IShareResult> callback = null)
 		{
 			CheckInit();
-			TestShare share = new TestShare { ContentUrl = contentURL, Title = contentTitle, Description = contentDescription, PhotoUrl = photoURL, Outcome = TestAccount.NextShare };
-			TestAccount.NextShare = TestOutcome.Success;
-			if (share.Outcome == TestOutcome.Success)
-			{
-				share.PostId = TestAccount.UserId + "_" + (TestAccount.Shares.Count + 1);
-			}
-			TestAccount.Shares.Add(share);
-			Result r = Result.Answer(share.Outcome, "Test account: share failed", new Dictionary<string, object> { { "postId", share.PostId } });
-			r.PostId = share.PostId;
+			TestAccount.Shares.Add(new TestShare { Description = contentDescription });
+			string postId = TestAccount.UserId + "_" + TestAccount.Shares.Count;
+			Result r = Result.Answer(null, new Dictionary<string, object> { { "postId", postId } });
+			r.PostId = postId;
 			if (callback != null)
 			{
 				callback(r);
@@ -329,21 +283,14 @@ namespace Facebook.Unity
 		public static void AppRequest(string message, IEnumerable<string> to = null, IEnumerable<object> filters = null, IEnumerable<string> excludeIds = null, int? maxRecipients = null, string data = "", string title = "", FacebookDelegate<IAppRequestResult> callback = null)
 		{
 			CheckInit();
-			TestAppRequest request = new TestAppRequest { Message = message, To = new List<string>(to ?? new string[0]), Data = data, Title = title, Outcome = TestAccount.NextAppRequest };
-			TestAccount.NextAppRequest = TestOutcome.Success;
-			if (request.Outcome == TestOutcome.Success)
-			{
-				request.RequestId = (TestAccount.AppRequests.Count + 1).ToString();
-			}
+			TestAppRequest request = new TestAppRequest { To = new List<string>(to ?? new string[0]) };
 			TestAccount.AppRequests.Add(request);
-			Dictionary<string, object> success = new Dictionary<string, object> { { "request", request.RequestId } };
+			Dictionary<string, object> success = new Dictionary<string, object> { { "request", TestAccount.AppRequests.Count.ToString() } };
 			if (request.To.Count > 0)
 			{
 				success["to"] = string.Join(",", request.To);
 			}
-			Result r = Result.Answer(request.Outcome, "Test account: app request failed", success);
-			r.RequestID = request.RequestId;
-			r.To = request.Outcome == TestOutcome.Success ? request.To : new List<string>();
+			Result r = Result.Answer(null, success);
 			if (callback != null)
 			{
 				callback(r);
@@ -367,10 +314,6 @@ namespace Facebook.Unity
 			public static string Email;
 			public static string PictureUrl;
 			public static string TokenString;
-			// Each is used once, then goes back to Success.
-			public static TestOutcome NextLogin;
-			public static TestOutcome NextShare;
-			public static TestOutcome NextAppRequest;
 			public static readonly List<TestShare> Shares = new List<TestShare>();
 			public static readonly List<TestAppRequest> AppRequests = new List<TestAppRequest>();
 			public static readonly List<TestFriend> InvitableFriends = new List<TestFriend>();
@@ -399,9 +342,6 @@ namespace Facebook.Unity
 				Email = "test.player@example.invalid";
 				PictureUrl = "http://127.0.0.1/fb-test-player.png";
 				TokenString = "test-access-token";
-				NextLogin = TestOutcome.Success;
-				NextShare = TestOutcome.Success;
-				NextAppRequest = TestOutcome.Success;
 			}
 		}
 	}

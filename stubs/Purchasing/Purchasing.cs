@@ -21,11 +21,8 @@ namespace UnityEngine.Purchasing
 
 	public enum PurchaseFailureReason
 	{
-		PurchasingUnavailable,
 		ProductUnavailable,
-		PaymentDeclined,
-		UserCancelled,
-		Unknown
+		PaymentDeclined
 	}
 
 	public class ProductDefinition

@@ -17,7 +17,6 @@ namespace WebShop.StandIn
 {
 	public class Trade
 	{
-		public string Path;
 		public string CommodityCode;
 		public string UserId;
 		public JsonObject Body;
@@ -154,7 +153,7 @@ namespace WebShop.StandIn
 				body = "Sản phẩm không tồn tại";
 				return 500;
 			}
-			Trade trade = new Trade { Path = path, CommodityCode = code, UserId = (string)order["userId"], Body = order, Code = "C" + (100000 + Trades.Count) };
+			Trade trade = new Trade { CommodityCode = code, UserId = (string)order["userId"], Body = order, Code = "C" + (100000 + Trades.Count) };
 			if (path == TradeCardPath)
 			{
 				string provider = (string)item["description"]["provider"];
