@@ -56,7 +56,7 @@ namespace UnityEngine
 			}
 			if (type == typeof(Sprite))
 			{
-				return Sprite.Create(new Texture2D(100, 100) { name = name }, new Rect(0, 0, 100, 100), new Vector2(0.5f, 0.5f), name);
+				return Sprite.Create(new Rect(0, 0, 100, 100), name);
 			}
 			if (type == typeof(Texture) || type == typeof(Texture2D))
 			{
@@ -116,18 +116,16 @@ namespace UnityEngine
 		{
 		}
 
-		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return Create(texture, rect, pivot, texture != null ? texture.name : "");
+			return Create(rect, texture != null ? texture.name : "");
 		}
 
-		internal static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, string name)
+		internal static Sprite Create(Rect rect, string name)
 		{
-			return new Sprite { texture = texture, rect = rect, pivot = pivot, name = name };
+			return new Sprite { rect = rect, name = name };
 		}
 	}
 

@@ -36,12 +36,8 @@ namespace UnityEngine
 
 	public class Animator : Behaviour
 	{
-		readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
-
-		// Stand-in only: every Play/Set* call in order, e.g. "Play(Idle)", "SetTrigger(win)", "SetFloat(speed,1)".
+		// Stand-in only: every Play/SetTrigger call in order, e.g. "Play(Idle)", "SetTrigger(win)".
 		public List<string> Calls { get; } = new List<string>();
-
-		public float speed { get; set; } = 1f;
 
 		public void Play(string stateName)
 		{
@@ -52,61 +48,13 @@ namespace UnityEngine
 		{
 			Calls.Add("SetTrigger(" + name + ")");
 		}
-
-		public void SetBool(string name, bool value)
-		{
-			Set(name, value);
-		}
-
-		public void SetInteger(string name, int value)
-		{
-			Set(name, value);
-		}
-
-		public void SetFloat(string name, float value)
-		{
-			Set(name, value);
-		}
-
-		void Set(string name, object value)
-		{
-			parameters[name] = value;
-			Calls.Add("Set" + (value is bool ? "Bool" : value is int ? "Integer" : "Float") + "(" + name + "," + value + ")");
-		}
-
-		public bool GetBool(string name) => parameters.TryGetValue(name, out object v) && v is bool b && b;
-		public int GetInteger(string name) => parameters.TryGetValue(name, out object v) && v is int i ? i : 0;
-		public float GetFloat(string name) => parameters.TryGetValue(name, out object v) && v is float f ? f : 0f;
 	}
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public bool mute { get; set; }
-		public bool loop { get; set; }
-		public bool isPlaying { get; private set; }
-
-		public void Play()
-		{
-			isPlaying = true;
-		}
-
-		public void Stop()
-		{
-			isPlaying = false;
-		}
-
-		public void Pause()
-		{
-			isPlaying = false;
-		}
 
 		public void PlayOneShot(AudioClip clip)
-		{
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 		}
 	}

@@ -25,11 +25,6 @@ namespace UnityEngine.Events
 			listeners.Add(call);
 		}
 
-		public void RemoveListener(UnityAction call)
-		{
-			listeners.Remove(call);
-		}
-
 		public void Invoke()
 		{
 			foreach (UnityAction call in listeners.ToArray())
@@ -46,11 +41,6 @@ namespace UnityEngine.Events
 			listeners.Add(call);
 		}
 
-		public void RemoveListener(UnityAction<T0> call)
-		{
-			listeners.Remove(call);
-		}
-
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> call in listeners.ToArray())
@@ -65,11 +55,6 @@ namespace UnityEngine.Events
 		public void AddListener(UnityAction<T0, T1> call)
 		{
 			listeners.Add(call);
-		}
-
-		public void RemoveListener(UnityAction<T0, T1> call)
-		{
-			listeners.Remove(call);
 		}
 
 		public void Invoke(T0 arg0, T1 arg1)

@@ -11,11 +11,6 @@ namespace UnityEngine
 	{
 		internal bool awoken, started, onEnabled;
 
-		public Coroutine StartCoroutine(IEnumerator routine)
-		{
-			return StartCoroutine(routine, null);
-		}
-
 		public Coroutine StartCoroutine(string methodName)
 		{
 			MethodInfo m = Host.FindMethod(GetType(), methodName);
@@ -24,10 +19,10 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return StartCoroutine((IEnumerator)m.Invoke(this, null), methodName);
+			return StartCoroutine((IEnumerator)m.Invoke(this, null));
 		}
 
-		Coroutine StartCoroutine(IEnumerator routine, string method)
+		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null)
 			{
@@ -38,7 +33,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var co = new Coroutine { owner = this, routine = routine, method = method };
+			var co = new Coroutine { owner = this, routine = routine };
 			Host.coroutines.Add(co);
 			Host.Step(co);
 			return co;
@@ -60,47 +55,9 @@ namespace UnityEngine
 			}
 		}
 
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine co in Host.coroutines.Where(c => ReferenceEquals(c.owner, this) && c.method == methodName).ToArray())
-			{
-				Host.Finish(co);
-			}
-		}
-
-		public void StopAllCoroutines()
-		{
-			Host.StopCoroutines(this);
-		}
-
 		public void Invoke(string methodName, float time)
 		{
-			Host.AddInvoke(this, methodName, time, -1);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Host.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			Host.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Host.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Host.invokes.Any(i => ReferenceEquals(i.owner, this));
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Host.invokes.Any(i => ReferenceEquals(i.owner, this) && i.method == methodName);
+			Host.AddInvoke(this, methodName, time);
 		}
 
 		public static void print(object message)
@@ -109,15 +66,10 @@ namespace UnityEngine
 		}
 	}
 
-	public class YieldInstruction
-	{
-	}
-
-	public sealed class Coroutine : YieldInstruction
+	public sealed class Coroutine
 	{
 		internal MonoBehaviour owner;
 		internal IEnumerator routine;
-		internal string method;
 		internal Host.Wait wait;
 		internal int resumeFrame;
 		internal double until;
@@ -130,7 +82,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds
 	{
 		internal readonly float seconds;
 
@@ -140,21 +92,7 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitForEndOfFrame : YieldInstruction
+	public sealed class WaitForEndOfFrame
 	{
-	}
-
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
-	public class WaitForSecondsRealtime
-	{
-		public WaitForSecondsRealtime(float time)
-		{
-			waitTime = time;
-		}
-
-		public float waitTime { get; set; }
 	}
 }

@@ -19,11 +19,6 @@ namespace UnityEngine
 			set { objName = value ?? ""; }
 		}
 
-		public int GetInstanceID()
-		{
-			return instanceId;
-		}
-
 		public override string ToString()
 		{
 			return name + " (" + GetType().FullName + ")";
@@ -75,14 +70,6 @@ namespace UnityEngine
 			if ((object)obj != null)
 			{
 				Host.QueueDestroy(obj, t);
-			}
-		}
-
-		public static void DestroyImmediate(Object obj)
-		{
-			if ((object)obj != null)
-			{
-				Host.Kill(obj);
 			}
 		}
 
@@ -172,11 +159,6 @@ namespace UnityEngine
 			}
 			return found.ToArray();
 		}
-
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			return FindObjectsOfType(typeof(T)).Cast<T>().ToArray();
-		}
 	}
 
 	public sealed class GameObject : Object
@@ -185,10 +167,6 @@ namespace UnityEngine
 		internal bool asset, placeholder, keep;
 		bool active = true;
 		string goTag = "Untagged";
-
-		public GameObject() : this("New Game Object")
-		{
-		}
 
 		public GameObject(string name) : this(name, false)
 		{
@@ -208,7 +186,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get; }
-		public int layer { get; set; }
 		public GameObject gameObject => this;
 		public bool activeSelf => active;
 		public bool activeInHierarchy => !dead && !asset && ActiveChain;
@@ -218,11 +195,6 @@ namespace UnityEngine
 		{
 			get { return goTag; }
 			set { goTag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
-		}
-
-		public bool CompareTag(string tag)
-		{
-			return goTag == tag;
 		}
 
 		public void SetActive(bool value)
@@ -260,21 +232,6 @@ namespace UnityEngine
 			return c ?? (placeholder ? Host.AutoAdd(this, type) : null);
 		}
 
-		public Component GetComponent(string type)
-		{
-			return comps.FirstOrDefault(x => !x.dead && x.GetType().Name == type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return comps.Where(x => !x.dead && x is T).Cast<T>().ToArray();
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return comps.Where(x => !x.dead && type.IsInstanceOfType(x)).ToArray();
-		}
-
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
@@ -290,19 +247,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			return Tree(includeInactive).SelectMany(g => g.comps).Where(x => !x.dead && x is T).Cast<T>().ToArray();
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = transform; t != null; t = t.parentT)
-			{
-				Component c = t.go.comps.FirstOrDefault(x => !x.dead && x is T);
-				if (c != null)
-				{
-					return (T)(object)c;
-				}
-			}
-			return default(T);
 		}
 
 		internal IEnumerable<GameObject> Tree(bool includeInactive = true)
@@ -372,29 +316,9 @@ namespace UnityEngine
 			set { go.name = value; }
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return go.CompareTag(tag);
-		}
-
 		public T GetComponent<T>()
 		{
 			return go.GetComponent<T>();
-		}
-
-		public Component GetComponent(Type type)
-		{
-			return go.GetComponent(type);
-		}
-
-		public Component GetComponent(string type)
-		{
-			return go.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>()
-		{
-			return go.GetComponents<T>();
 		}
 
 		public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -405,11 +329,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			return go.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return go.GetComponentInParent<T>();
 		}
 	}
 

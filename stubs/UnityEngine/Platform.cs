@@ -2,7 +2,6 @@
 // Handheld, Input, ScreenCapture, the clipboard (GUIUtility, TextEditor) and the serialization attribute. All plain values, set by Host.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.Text;
@@ -18,22 +17,12 @@ namespace UnityEngine
 
 	public enum DeviceType
 	{
-		Unknown,
-		Handheld,
-		Console,
 		Desktop
 	}
 
 	public enum TouchScreenKeyboardType
 	{
-		Default,
-		ASCIICapable,
-		NumbersAndPunctuation,
-		URL,
-		NumberPad,
-		PhonePad,
-		NamePhonePad,
-		EmailAddress
+		NumberPad
 	}
 
 	[AttributeUsage(AttributeTargets.Field)]
@@ -45,11 +34,6 @@ namespace UnityEngine
 	{
 		public static float time => (float)Host.now;
 		public static float deltaTime => Host.delta;
-		public static float unscaledTime => (float)Host.unscaledNow;
-		public static float unscaledDeltaTime => Host.unscaledDelta;
-		public static float realtimeSinceStartup => (float)Host.unscaledNow;
-		public static int frameCount => Host.frame;
-		public static float fixedDeltaTime { get; set; } = 0.02f;
 		public static float timeScale { get; set; } = 1f;
 	}
 
@@ -60,10 +44,6 @@ namespace UnityEngine
 			lock (Host.Log)
 			{
 				Host.Log.Add(entry);
-			}
-			if (Host.Echo)
-			{
-				Console.WriteLine(entry);
 			}
 		}
 
@@ -80,16 +60,6 @@ namespace UnityEngine
 		public static void Log(object message, Object context)
 		{
 			Log(message);
-		}
-
-		public static void LogFormat(string format, params object[] args)
-		{
-			Log(string.Format(format, args));
-		}
-
-		public static void LogWarning(object message)
-		{
-			Write("Warning: " + Text(message));
 		}
 
 		public static void LogError(object message)
@@ -161,21 +131,8 @@ namespace UnityEngine
 
 	public static class Application
 	{
-		public static RuntimePlatform platform => Host.Platform;
-		public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
+		public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 		public static bool runInBackground { get; set; }
-		public static int targetFrameRate { get; set; } = -1;
-		public static string version => "1.0";
-
-		public static string persistentDataPath
-		{
-			get
-			{
-				string path = Path.Combine(Path.GetTempPath(), "unity-persistent-data");
-				Directory.CreateDirectory(path);
-				return path;
-			}
-		}
 
 		public static void OpenURL(string url)
 		{
@@ -190,7 +147,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			runInBackground = false;
-			targetFrameRate = -1;
 		}
 	}
 
@@ -234,7 +190,6 @@ namespace UnityEngine
 	{
 		public static void Vibrate()
 		{
-			Host.Vibrations++;
 		}
 	}
 
@@ -270,12 +225,6 @@ namespace UnityEngine
 	public class TextEditor
 	{
 		public GUIContent content { get; set; } = new GUIContent("");
-
-		public string text
-		{
-			get { return content.text; }
-			set { content = new GUIContent(value); }
-		}
 
 		public void SelectAll()
 		{

@@ -44,31 +44,9 @@ namespace UnityEngine
 			set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		static Vector3 Div(Vector3 v, Vector3 s)
 		{
 			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			position += translation;
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z));
 		}
 
 		public void SetParent(Transform p)
@@ -170,11 +148,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public int GetSiblingIndex()
-		{
-			return Siblings.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			List<Transform> list = Siblings;
@@ -182,34 +155,9 @@ namespace UnityEngine
 			list.Insert(Math.Clamp(index, 0, list.Count), this);
 		}
 
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
 		public void SetAsLastSibling()
 		{
 			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in children.ToArray())
-			{
-				c.SetParent(null, true);
-			}
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentT)
-			{
-				if (t == p)
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 
 		public IEnumerator GetEnumerator()

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UI components (UnityEngine.UI): they hold their values and raise their events; nothing is drawn or laid out.
+// Stand-in for Unity's UI components (UnityEngine.UI): they hold their values and a Button raises onClick; nothing is drawn or laid out.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -6,15 +6,7 @@ namespace UnityEngine.UI
 	public abstract class Graphic : MonoBehaviour
 	{
 		public Color color { get; set; } = Color.white;
-		public bool raycastTarget { get; set; } = true;
 		public RectTransform rectTransform => (RectTransform)transform;
-
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
-		{
-			Color c = color;
-			c.a = alpha;
-			color = c;
-		}
 	}
 
 	public class Text : Graphic
@@ -35,29 +27,11 @@ namespace UnityEngine.UI
 		float fill = 1f;
 
 		public Sprite sprite { get; set; }
-		public bool preserveAspect { get; set; }
-
-		public Sprite overrideSprite
-		{
-			get { return overrideValue ?? sprite; }
-			set { overrideValue = value; }
-		}
-
-		Sprite overrideValue;
 
 		public float fillAmount
 		{
 			get { return fill; }
 			set { fill = Mathf.Clamp01(value); }
-		}
-
-		public void SetNativeSize()
-		{
-			Sprite s = overrideSprite;
-			if (s != null)
-			{
-				rectTransform.sizeDelta = new Vector2(s.rect.width, s.rect.height);
-			}
 		}
 	}
 
@@ -66,12 +40,6 @@ namespace UnityEngine.UI
 		Graphic target;
 
 		public bool interactable { get; set; } = true;
-
-		public Graphic targetGraphic
-		{
-			get { return target; }
-			set { target = value; }
-		}
 
 		public Image image
 		{
@@ -91,38 +59,12 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable
 	{
-		public class ToggleEvent : UnityEvent<bool>
-		{
-		}
-
-		bool value;
-
-		public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
-
-		public bool isOn
-		{
-			get { return value; }
-			set
-			{
-				if (this.value != value)
-				{
-					this.value = value;
-					onValueChanged.Invoke(value);
-				}
-			}
-		}
+		public bool isOn { get; set; }
 	}
 
 	public class Slider : Selectable
 	{
-		public class SliderEvent : UnityEvent<float>
-		{
-		}
-
 		float min, max = 1f, current;
-
-		public SliderEvent onValueChanged { get; set; } = new SliderEvent();
-		public bool wholeNumbers { get; set; }
 
 		public float minValue
 		{
@@ -149,44 +91,21 @@ namespace UnityEngine.UI
 			get { return current; }
 			set
 			{
-				float v = Mathf.Clamp(wholeNumbers ? Mathf.Round(value) : value, min, max);
-				if (v != current)
-				{
-					current = v;
-					onValueChanged.Invoke(v);
-				}
+				current = Mathf.Clamp(value, min, max);
 			}
 		}
 	}
 
 	public class InputField : Selectable
 	{
-		public class SubmitEvent : UnityEvent<string>
-		{
-		}
-
-		public class OnChangeEvent : UnityEvent<string>
-		{
-		}
-
 		string value = "";
 
-		public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
-		public OnChangeEvent onValueChanged { get; set; } = new OnChangeEvent();
 		public TouchScreenKeyboardType keyboardType { get; set; }
 
 		public string text
 		{
 			get { return value; }
-			set
-			{
-				string v = value ?? "";
-				if (v != this.value)
-				{
-					this.value = v;
-					onValueChanged.Invoke(v);
-				}
-			}
+			set { this.value = value ?? ""; }
 		}
 	}
 
@@ -195,25 +114,10 @@ namespace UnityEngine.UI
 		public enum MovementType
 		{
 			Unrestricted,
-			Elastic,
 			Clamped
 		}
 
-		public RectTransform content { get; set; }
-		public MovementType movementType { get; set; } = MovementType.Elastic;
-		public Vector2 velocity { get; set; }
+		public MovementType movementType { get; set; }
 		public Vector2 normalizedPosition { get; set; } = new Vector2(0, 1);
-
-		public float horizontalNormalizedPosition
-		{
-			get { return normalizedPosition.x; }
-			set { normalizedPosition = new Vector2(value, normalizedPosition.y); }
-		}
-
-		public float verticalNormalizedPosition
-		{
-			get { return normalizedPosition.y; }
-			set { normalizedPosition = new Vector2(normalizedPosition.x, value); }
-		}
 	}
 }

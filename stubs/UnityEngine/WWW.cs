@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -18,13 +18,8 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string url, byte[] postData) : this(url, postData, null)
-		{
-		}
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			try
 			{
 				var request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, url);
@@ -72,9 +67,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string url { get; }
-		public bool isDone => true;
-		public float progress => 1f;
 		public string error { get; }
 		public byte[] bytes { get; } = new byte[0];
 		public string text => Encoding.UTF8.GetString(bytes);
@@ -84,15 +76,6 @@ namespace UnityEngine
 		public static string EscapeURL(string s)
 		{
 			return WebUtility.UrlEncode(s);
-		}
-
-		public static string UnEscapeURL(string s)
-		{
-			return WebUtility.UrlDecode(s);
-		}
-
-		public void Dispose()
-		{
 		}
 	}
 }
