@@ -9,17 +9,6 @@ using Sfs2X.Entities.Variables;
 
 namespace Sfs2X.Entities.Variables
 {
-	public enum VariableType
-	{
-		NULL,
-		BOOL,
-		INT,
-		DOUBLE,
-		STRING,
-		OBJECT,
-		ARRAY
-	}
-
 	public interface UserVariable
 	{
 		string Name { get; }
@@ -39,28 +28,23 @@ namespace Sfs2X.Entities.Variables
 	{
 		public SFSUserVariable(string name, object val)
 		{
+			if (val != null && !(val is bool || val is int || val is double || val is string || val is ISFSObject || val is ISFSArray))
+			{
+				throw new ArgumentException("A variable holds a bool, int, double, string, SFSObject or SFSArray, not a " + val.GetType().Name);
+			}
 			Name = name;
 			Value = val;
-			Type = val == null ? VariableType.NULL
-				: val is bool ? VariableType.BOOL
-				: val is int ? VariableType.INT
-				: val is double ? VariableType.DOUBLE
-				: val is string ? VariableType.STRING
-				: val is ISFSObject ? VariableType.OBJECT
-				: val is ISFSArray ? VariableType.ARRAY
-				: throw new ArgumentException("Unsupported variable type: " + val.GetType().Name);
 		}
 
 		public string Name { get; }
-		public VariableType Type { get; }
 		public object Value { get; }
 
 		public bool GetBoolValue() => (bool)Value;
 		public int GetIntValue() => (int)Value;
 		// Numeric variables are read loosely: an Int variable converts.
-		public double GetDoubleValue() => Type == VariableType.INT ? (int)Value : (double)Value;
+		public double GetDoubleValue() => Value is int i ? i : (double)Value;
 		public string GetStringValue() => (string)Value;
-		public bool IsNull() => Type == VariableType.NULL;
+		public bool IsNull() => Value == null;
 	}
 
 	public class SFSRoomVariable : SFSUserVariable, RoomVariable
