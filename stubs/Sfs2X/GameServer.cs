@@ -363,7 +363,7 @@ namespace Sfs2X.StandIn
 			Send(s, c =>
 			{
 				c.LoggedIn(r.Zone, snap);
-				return Event(SFSEvent.LOGIN, "user", c.MySelf, "zone", r.Zone, "data", data);
+				return Event(SFSEvent.LOGIN, "user", c.MySelf, "data", data);
 			});
 		}
 
@@ -398,8 +398,8 @@ namespace Sfs2X.StandIn
 			Send(s, c =>
 			{
 				c.RoomManager.groups.Add(groupId);
-				List<Room> added = snaps.Select(x => (Room)c.MirrorRoom(x)).ToList();
-				return Event(SFSEvent.ROOM_GROUP_SUBSCRIBE, "groupId", groupId, "newRooms", added);
+				snaps.ForEach(x => c.MirrorRoom(x));
+				return Event(SFSEvent.ROOM_GROUP_SUBSCRIBE);
 			});
 		}
 

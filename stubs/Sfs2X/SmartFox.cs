@@ -77,7 +77,7 @@ namespace Sfs2X
 			// The client's own disconnection: what was still queued is dropped.
 			queue.Clear();
 			ResetState();
-			Deliver(() => new SFSEvent(SFSEvent.CONNECTION_LOST, new Hashtable { ["reason"] = "manual" }));
+			Deliver(() => new SFSEvent(SFSEvent.CONNECTION_LOST, new Hashtable { ["reason"] = "the client disconnected" }));
 		}
 
 		public void Send(IRequest request)
@@ -232,23 +232,24 @@ namespace Sfs2X.Core
 		public Hashtable Params { get; }
 	}
 
+	// An event's type is the name of its constant.
 	public class SFSEvent : BaseEvent
 	{
-		public const string CONNECTION = "connection";
-		public const string CONNECTION_LOST = "connectionLost";
-		public const string CONNECTION_RETRY = "connectionRetry";
-		public const string CONNECTION_RESUME = "connectionResume";
-		public const string LOGIN = "login";
-		public const string LOGIN_ERROR = "loginError";
-		public const string ROOM_ADD = "roomAdd";
-		public const string ROOM_REMOVE = "roomRemove";
-		public const string ROOM_VARIABLES_UPDATE = "roomVariablesUpdate";
-		public const string ROOM_GROUP_SUBSCRIBE = "roomGroupSubscribe";
-		public const string USER_ENTER_ROOM = "userEnterRoom";
-		public const string USER_EXIT_ROOM = "userExitRoom";
-		public const string PUBLIC_MESSAGE = "publicMessage";
-		public const string EXTENSION_RESPONSE = "extensionResponse";
-		public const string INVITATION = "invitation";
+		public const string CONNECTION = "CONNECTION";
+		public const string CONNECTION_LOST = "CONNECTION_LOST";
+		public const string CONNECTION_RETRY = "CONNECTION_RETRY";
+		public const string CONNECTION_RESUME = "CONNECTION_RESUME";
+		public const string LOGIN = "LOGIN";
+		public const string LOGIN_ERROR = "LOGIN_ERROR";
+		public const string ROOM_ADD = "ROOM_ADD";
+		public const string ROOM_REMOVE = "ROOM_REMOVE";
+		public const string ROOM_VARIABLES_UPDATE = "ROOM_VARIABLES_UPDATE";
+		public const string ROOM_GROUP_SUBSCRIBE = "ROOM_GROUP_SUBSCRIBE";
+		public const string USER_ENTER_ROOM = "USER_ENTER_ROOM";
+		public const string USER_EXIT_ROOM = "USER_EXIT_ROOM";
+		public const string PUBLIC_MESSAGE = "PUBLIC_MESSAGE";
+		public const string EXTENSION_RESPONSE = "EXTENSION_RESPONSE";
+		public const string INVITATION = "INVITATION";
 
 		public SFSEvent(string type, Hashtable args) : base(type, args)
 		{
@@ -339,20 +340,23 @@ namespace Sfs2X.Requests
 
 namespace Sfs2X.Util
 {
+	// Unset, the address is this project's own default (Syrevia.Utility.Config), which the
+	// game-server stand-in answers.
 	public class ConfigData
 	{
-		public string Host { get; set; } = "127.0.0.1";
+		public string Host { get; set; } = "localhost";
 		public int Port { get; set; } = 9933;
 		public string Zone { get; set; }
 	}
 
-	// Error texts by code, with {0}, {1}... for the parameters the server sends along. The codes and
-	// texts are the stand-in's own; a client may replace a text with SetErrorMessage.
+	// Error texts by code, with {0}, {1}... for the parameters the server sends along; a client may
+	// replace a text with SetErrorMessage. The stand-in server sends one code: 6, the one the login
+	// scene gives its own text, when a session that is logged in logs in again ({0} user, {1} zone).
 	public static class SFSErrorCodes
 	{
 		private static readonly Dictionary<int, string> messages = new Dictionary<int, string>
 		{
-			[6] = "User {0} is already logged in zone {1}"
+			[6] = "{0} has a session in {1} already"
 		};
 
 		public static void SetErrorMessage(int code, string message)
@@ -364,7 +368,7 @@ namespace Sfs2X.Util
 		{
 			if (!messages.TryGetValue(code, out string text))
 			{
-				return "Error code " + code;
+				return "Error " + code + " has no text";
 			}
 			object[] all = new object[Math.Max(8, args == null ? 0 : args.Length)];
 			args?.CopyTo(all, 0);
