@@ -147,13 +147,7 @@ namespace Facebook.Unity
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
 			CheckInit();
-			Dictionary<string, object> success = new Dictionary<string, object>
-			{
-				{ "user_id", TestAccount.UserId },
-				{ "access_token", TestAccount.TokenString },
-				{ "granted_permissions", new List<object>(permissions ?? new string[0]) }
-			};
-			Result r = Result.Answer(null, success);
+			Result r = Result.Answer(null, new Dictionary<string, object>());
 			AccessToken.CurrentAccessToken = new AccessToken(TestAccount.TokenString, TestAccount.UserId);
 			if (callback != null)
 			{
@@ -161,9 +155,8 @@ namespace Facebook.Unity
 			}
 		}
 
-		// Answers GET of "me" (or the account id) with the fields asked for, of "me/friends" with an
-		// empty list and of "me/invitable_friends" with the test account's invitable friends (id, name,
-		// picture.data.url); anything else is an error.
+		// Answers "me" with the fields asked for and "me/invitable_friends" with the test account's
+		// invitable friends (id, name, picture.data.url); anything else is an error.
 		public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
 		{
 			CheckInit();
@@ -176,21 +169,21 @@ namespace Facebook.Unity
 				path = path.Substring(0, q);
 			}
 			string[] parts = path.Trim('/').Split('/');
-			bool self = parts[0] == "me" || parts[0] == TestAccount.UserId;
+			bool self = parts[0] == "me";
 			Dictionary<string, object> answer = null;
 			string error = null;
 			if (!IsLoggedIn)
 			{
-				error = "An active access token must be used to query information about the current user.";
+				error = "Test account: log in first";
 			}
 			else if (self && parts.Length == 1)
 			{
 				answer = Me(args);
 			}
-			else if (self && parts.Length == 2 && (parts[1] == "friends" || parts[1] == "invitable_friends"))
+			else if (self && parts.Length == 2 && parts[1] == "invitable_friends")
 			{
 				List<object> friends = new List<object>();
-				foreach (TestFriend f in parts[1] == "invitable_friends" ? TestAccount.InvitableFriends : new List<TestFriend>())
+				foreach (TestFriend f in TestAccount.InvitableFriends)
 				{
 					Dictionary<string, object> picture = new Dictionary<string, object> { { "data", new Dictionary<string, object> { { "url", f.PictureUrl } } } };
 					friends.Add(new Dictionary<string, object> { { "id", f.Id }, { "name", f.Name }, { "picture", picture } });
@@ -199,7 +192,7 @@ namespace Facebook.Unity
 			}
 			else
 			{
-				error = "Unsupported get request: " + path;
+				error = "Test account: no answer for " + path;
 			}
 			Result r = Result.Answer(error, answer);
 			if (callback != null)
@@ -210,7 +203,7 @@ namespace Facebook.Unity
 
 		private static Dictionary<string, object> Me(string args)
 		{
-			string fields = "name";
+			string fields = "";
 			foreach (string arg in args.Split('&'))
 			{
 				if (arg.StartsWith("fields="))
@@ -218,7 +211,7 @@ namespace Facebook.Unity
 					fields = Uri.UnescapeDataString(arg.Substring(7));
 				}
 			}
-			Dictionary<string, object> me = new Dictionary<string, object> { { "id", TestAccount.UserId } };
+			Dictionary<string, object> me = new Dictionary<string, object>();
 			int depth = 0;
 			int start = 0;
 			for (int i = 0; i <= fields.Length; i++)
@@ -247,9 +240,6 @@ namespace Facebook.Unity
 		{
 			switch (name)
 			{
-				case "name":
-					me[name] = (TestAccount.FirstName + " " + TestAccount.LastName).Trim();
-					break;
 				case "first_name":
 					me[name] = TestAccount.FirstName;
 					break;
@@ -270,9 +260,8 @@ namespace Facebook.Unity
 		{
 			CheckInit();
 			TestAccount.Shares.Add(new TestShare { Description = contentDescription });
-			string postId = TestAccount.UserId + "_" + TestAccount.Shares.Count;
-			Result r = Result.Answer(null, new Dictionary<string, object> { { "postId", postId } });
-			r.PostId = postId;
+			Result r = Result.Answer(null, new Dictionary<string, object>());
+			r.PostId = TestAccount.UserId + "_" + TestAccount.Shares.Count;
 			if (callback != null)
 			{
 				callback(r);
@@ -285,7 +274,7 @@ namespace Facebook.Unity
 			CheckInit();
 			TestAppRequest request = new TestAppRequest { To = new List<string>(to ?? new string[0]) };
 			TestAccount.AppRequests.Add(request);
-			Dictionary<string, object> success = new Dictionary<string, object> { { "request", TestAccount.AppRequests.Count.ToString() } };
+			Dictionary<string, object> success = new Dictionary<string, object>();
 			if (request.To.Count > 0)
 			{
 				success["to"] = string.Join(",", request.To);
@@ -301,7 +290,7 @@ namespace Facebook.Unity
 		{
 			if (!IsInitialized)
 			{
-				throw new InvalidOperationException("FB.Init() has not been called");
+				throw new InvalidOperationException("Facebook stand-in: call FB.Init first");
 			}
 		}
 
