@@ -14,15 +14,15 @@ namespace SimpleJSON
 	public static class JSON
 	{
 		// Null for null, empty or invalid text.
-		public static JSONNode Parse(string aJSON)
+		public static JSONNode Parse(string json)
 		{
-			if (string.IsNullOrEmpty(aJSON))
+			if (string.IsNullOrEmpty(json))
 			{
 				return null;
 			}
 			try
 			{
-				using (JsonDocument doc = JsonDocument.Parse(aJSON))
+				using (JsonDocument doc = JsonDocument.Parse(json))
 				{
 					return JSONNode.From(doc.RootElement);
 				}
@@ -36,12 +36,12 @@ namespace SimpleJSON
 
 	public abstract class JSONNode
 	{
-		public virtual JSONNode this[string aKey]
+		public virtual JSONNode this[string key]
 		{
 			get { return new JSONMissing(); }
 		}
 
-		public virtual JSONNode this[int aIndex]
+		public virtual JSONNode this[int index]
 		{
 			get { return new JSONMissing(); }
 		}
@@ -56,13 +56,13 @@ namespace SimpleJSON
 			get { return 0; }
 		}
 
-		public virtual void Add(string aKey, JSONNode aItem)
+		public virtual void Add(string key, JSONNode item)
 		{
 		}
 
-		public virtual void Add(JSONNode aItem)
+		public virtual void Add(JSONNode item)
 		{
-			Add("", aItem);
+			Add("", item);
 		}
 
 		public double AsDouble
@@ -148,19 +148,19 @@ namespace SimpleJSON
 	{
 		private readonly Dictionary<string, JSONNode> dict = new Dictionary<string, JSONNode>();
 
-		public override JSONNode this[string aKey]
+		public override JSONNode this[string key]
 		{
 			get
 			{
 				JSONNode n;
-				return aKey != null && dict.TryGetValue(aKey, out n) ? n : new JSONMissing();
+				return key != null && dict.TryGetValue(key, out n) ? n : new JSONMissing();
 			}
 		}
 
 		// The value at that position, in the order the keys were added.
-		public override JSONNode this[int aIndex]
+		public override JSONNode this[int index]
 		{
-			get { return aIndex >= 0 && aIndex < dict.Count ? dict.Values.ElementAt(aIndex) : new JSONMissing(); }
+			get { return index >= 0 && index < dict.Count ? dict.Values.ElementAt(index) : new JSONMissing(); }
 		}
 
 		public override int Count
@@ -169,9 +169,9 @@ namespace SimpleJSON
 		}
 
 		// A key already present gets the new value; a null item is stored as JSON null.
-		public override void Add(string aKey, JSONNode aItem)
+		public override void Add(string key, JSONNode item)
 		{
-			dict[aKey ?? ""] = (object)aItem == null ? new JSONData(null) : aItem;
+			dict[key ?? ""] = (object)item == null ? new JSONData(null) : item;
 		}
 
 		internal override void WriteTo(Utf8JsonWriter w)
@@ -190,9 +190,9 @@ namespace SimpleJSON
 	{
 		private readonly List<JSONNode> list = new List<JSONNode>();
 
-		public override JSONNode this[int aIndex]
+		public override JSONNode this[int index]
 		{
-			get { return aIndex >= 0 && aIndex < list.Count ? list[aIndex] : new JSONMissing(); }
+			get { return index >= 0 && index < list.Count ? list[index] : new JSONMissing(); }
 		}
 
 		public override int Count
@@ -201,9 +201,9 @@ namespace SimpleJSON
 		}
 
 		// The key is ignored: the item is appended.
-		public override void Add(string aKey, JSONNode aItem)
+		public override void Add(string key, JSONNode item)
 		{
-			list.Add((object)aItem == null ? new JSONData(null) : aItem);
+			list.Add((object)item == null ? new JSONData(null) : item);
 		}
 
 		internal override void WriteTo(Utf8JsonWriter w)
@@ -222,9 +222,9 @@ namespace SimpleJSON
 	{
 		private readonly string data;
 
-		public JSONData(string aData)
+		public JSONData(string text)
 		{
-			data = aData;
+			data = text;
 		}
 
 		public override string Value
