@@ -16,7 +16,7 @@ namespace UnityEngine
 			MethodInfo m = Host.FindMethod(GetType(), methodName);
 			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
 			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
+				Debug.LogError("StartCoroutine: " + GetType().Name + " has no coroutine method " + methodName);
 				return null;
 			}
 			return StartCoroutine((IEnumerator)m.Invoke(this, null));
@@ -30,7 +30,7 @@ namespace UnityEngine
 			}
 			if (!go.activeInHierarchy)
 			{
-				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				Debug.LogError("StartCoroutine: '" + name + "' is inactive, so no coroutine starts on it");
 				return null;
 			}
 			var co = new Coroutine { owner = this, routine = routine };

@@ -10,9 +10,9 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13
+		IPhonePlayer,
+		Android,
+		LinuxPlayer
 	}
 
 	public enum DeviceType

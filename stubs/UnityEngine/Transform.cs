@@ -119,7 +119,7 @@ namespace UnityEngine
 			}
 			if (index < 0 || index >= children.Count)
 			{
-				throw new IndexOutOfRangeException("Transform child out of bounds");
+				throw new IndexOutOfRangeException("GetChild: '" + name + "' has no child " + index);
 			}
 			return children[index];
 		}

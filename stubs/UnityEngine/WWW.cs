@@ -54,12 +54,12 @@ namespace UnityEngine
 			}
 			catch (HttpRequestException e)
 			{
-				error = e.HttpRequestError == HttpRequestError.NameResolutionError ? "Cannot resolve destination host"
-					: e.HttpRequestError == HttpRequestError.ConnectionError ? "Cannot connect to destination host" : e.Message;
+				error = e.HttpRequestError == HttpRequestError.NameResolutionError ? "No such host for " + url
+					: e.HttpRequestError == HttpRequestError.ConnectionError ? "Nothing answers at " + url : e.Message;
 			}
 			catch (TaskCanceledException)
 			{
-				error = "Request timeout";
+				error = "No answer within " + client.Timeout.TotalSeconds + " s";
 			}
 			catch (Exception e) when (e is InvalidOperationException || e is UriFormatException || e is NotSupportedException)
 			{
