@@ -60,7 +60,7 @@ namespace Sfs2X
 				return;
 			}
 			config = cfg;
-			session = GameServer.Instance.Connect(this, cfg.Host, cfg.Port);
+			session = GameServer.Instance.Connect(this, cfg.Host);
 			bool success = session != null;
 			Deliver(() => new SFSEvent(SFSEvent.CONNECTION, new Hashtable { ["success"] = success }));
 		}
@@ -77,7 +77,7 @@ namespace Sfs2X
 			// The client's own disconnection: what was still queued is dropped.
 			queue.Clear();
 			ResetState();
-			Deliver(() => new SFSEvent(SFSEvent.CONNECTION_LOST, new Hashtable { ["reason"] = "manual" }));
+			Deliver(() => new SFSEvent(SFSEvent.CONNECTION_LOST, new Hashtable { ["reason"] = "the client disconnected" }));
 		}
 
 		// An abrupt loss of the connection, for tests and simulations: as if the server had dropped it.
@@ -154,9 +154,7 @@ namespace Sfs2X
 		internal void LoggedIn(string zone, SFSUser me)
 		{
 			CurrentZone = zone;
-			SFSUser user = MirrorUser(me);
-			user.IsItMe = true;
-			MySelf = user;
+			MySelf = MirrorUser(me);
 		}
 
 		internal SFSUser MirrorUser(SFSUser snap)
@@ -241,32 +239,26 @@ namespace Sfs2X.Core
 
 		public string Type { get; }
 		public Hashtable Params { get; }
-
-		public override string ToString() => Type;
 	}
 
+	// An event's type is the name of its constant.
 	public class SFSEvent : BaseEvent
 	{
-		public const string CONNECTION = "connection";
-		public const string CONNECTION_LOST = "connectionLost";
-		public const string CONNECTION_RETRY = "connectionRetry";
-		public const string CONNECTION_RESUME = "connectionResume";
-		public const string LOGIN = "login";
-		public const string LOGIN_ERROR = "loginError";
-		public const string LOGOUT = "logout";
-		public const string ROOM_JOIN = "roomJoin";
-		public const string ROOM_JOIN_ERROR = "roomJoinError";
-		public const string ROOM_ADD = "roomAdd";
-		public const string ROOM_REMOVE = "roomRemove";
-		public const string ROOM_VARIABLES_UPDATE = "roomVariablesUpdate";
-		public const string ROOM_GROUP_SUBSCRIBE = "roomGroupSubscribe";
-		public const string ROOM_GROUP_UNSUBSCRIBE = "roomGroupUnsubscribe";
-		public const string USER_ENTER_ROOM = "userEnterRoom";
-		public const string USER_EXIT_ROOM = "userExitRoom";
-		public const string USER_VARIABLES_UPDATE = "userVariablesUpdate";
-		public const string PUBLIC_MESSAGE = "publicMessage";
-		public const string EXTENSION_RESPONSE = "extensionResponse";
-		public const string INVITATION = "invitation";
+		public const string CONNECTION = "CONNECTION";
+		public const string CONNECTION_LOST = "CONNECTION_LOST";
+		public const string CONNECTION_RETRY = "CONNECTION_RETRY";
+		public const string CONNECTION_RESUME = "CONNECTION_RESUME";
+		public const string LOGIN = "LOGIN";
+		public const string LOGIN_ERROR = "LOGIN_ERROR";
+		public const string ROOM_ADD = "ROOM_ADD";
+		public const string ROOM_REMOVE = "ROOM_REMOVE";
+		public const string ROOM_VARIABLES_UPDATE = "ROOM_VARIABLES_UPDATE";
+		public const string ROOM_GROUP_SUBSCRIBE = "ROOM_GROUP_SUBSCRIBE";
+		public const string USER_ENTER_ROOM = "USER_ENTER_ROOM";
+		public const string USER_EXIT_ROOM = "USER_EXIT_ROOM";
+		public const string PUBLIC_MESSAGE = "PUBLIC_MESSAGE";
+		public const string EXTENSION_RESPONSE = "EXTENSION_RESPONSE";
+		public const string INVITATION = "INVITATION";
 
 		public SFSEvent(string type, Hashtable args) : base(type, args)
 		{
@@ -285,24 +277,18 @@ namespace Sfs2X.Requests
 		public LoginRequest(string userName, string password = "", string zoneName = null, ISFSObject parameters = null)
 		{
 			UserName = userName;
-			Password = password;
 			Zone = zoneName;
 			Params = parameters;
 		}
 
 		internal string UserName { get; }
-		internal string Password { get; }
 		internal string Zone { get; set; }
 		internal ISFSObject Params { get; }
 	}
 
-	public class LogoutRequest : IRequest
-	{
-	}
-
 	public class ExtensionRequest : IRequest
 	{
-		public ExtensionRequest(string extCmd, ISFSObject parameters, Room room = null, bool useUDP = false)
+		public ExtensionRequest(string extCmd, ISFSObject parameters, Room room = null)
 		{
 			Cmd = extCmd;
 			Params = parameters ?? new SFSObject();
@@ -327,19 +313,6 @@ namespace Sfs2X.Requests
 		internal string Message { get; }
 		internal ISFSObject Params { get; }
 		internal Room Room { get; set; }
-	}
-
-	public class JoinRoomRequest : IRequest
-	{
-		// id: the room's Id (int), Name (string) or the Room itself.
-		public JoinRoomRequest(object id, string pass = null)
-		{
-			Id = id;
-			Password = pass;
-		}
-
-		internal object Id { get; }
-		internal string Password { get; }
 	}
 
 	public class LeaveRoomRequest : IRequest
@@ -376,26 +349,23 @@ namespace Sfs2X.Requests
 
 namespace Sfs2X.Util
 {
+	// Unset, the address is this project's own default (Syrevia.Utility.Config), which the
+	// game-server stand-in answers.
 	public class ConfigData
 	{
-		public string Host { get; set; } = "127.0.0.1";
+		public string Host { get; set; } = "localhost";
 		public int Port { get; set; } = 9933;
 		public string Zone { get; set; }
 	}
 
-	// Error texts by code, with {0}, {1}... for the parameters the server sends along. The codes and
-	// texts are the stand-in's own; a client may replace a text with SetErrorMessage.
+	// Error texts by code, with {0}, {1}... for the parameters the server sends along; a client may
+	// replace a text with SetErrorMessage. The stand-in server sends one code: 6, the one the login
+	// scene gives its own text, when a session that is logged in logs in again ({0} user, {1} zone).
 	public static class SFSErrorCodes
 	{
 		private static readonly Dictionary<int, string> messages = new Dictionary<int, string>
 		{
-			[3] = "Wrong password for user {0}",
-			[6] = "User {0} is already logged in zone {1}",
-			[7] = "The server is full",
-			[19] = "Room {0} does not exist",
-			[20] = "Room {0} is full",
-			[21] = "Already joined in room {0}",
-			[22] = "Wrong password for room {0}"
+			[6] = "{0} has a session in {1} already"
 		};
 
 		public static void SetErrorMessage(int code, string message)
@@ -407,7 +377,7 @@ namespace Sfs2X.Util
 		{
 			if (!messages.TryGetValue(code, out string text))
 			{
-				return "Error code " + code;
+				return "Error " + code + " has no text";
 			}
 			object[] all = new object[Math.Max(8, args == null ? 0 : args.Length)];
 			args?.CopyTo(all, 0);

@@ -20,6 +20,11 @@ namespace UnityEngine
 		public Vector3 localPosition { get; set; }
 		public Vector3 localScale { get; set; } = Vector3.one;
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
+
+		public Vector3 localEulerAngles
+		{
+			get { return localRotation.eulerAngles; }
+		}
 		public int childCount => children.Count;
 
 		[Obsolete("use childCount")]
@@ -47,31 +52,9 @@ namespace UnityEngine
 			set { localRotation = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
 
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
-		}
-
-		public Vector3 localEulerAngles
-		{
-			get { return localRotation.eulerAngles; }
-			set { localRotation = Quaternion.Euler(value); }
-		}
-
 		static Vector3 Div(Vector3 v, Vector3 s)
 		{
 			return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
-		}
-
-		public void Translate(Vector3 translation)
-		{
-			position += translation;
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z));
 		}
 
 		// Euler angles in degrees, about the object's own axes.
@@ -150,7 +133,7 @@ namespace UnityEngine
 			}
 			if (index < 0 || index >= children.Count)
 			{
-				throw new IndexOutOfRangeException("Transform child out of bounds");
+				throw new IndexOutOfRangeException("GetChild: '" + name + "' has no child " + index);
 			}
 			return children[index];
 		}
@@ -179,11 +162,6 @@ namespace UnityEngine
 			return t;
 		}
 
-		public int GetSiblingIndex()
-		{
-			return Siblings.IndexOf(this);
-		}
-
 		public void SetSiblingIndex(int index)
 		{
 			List<Transform> list = Siblings;
@@ -191,34 +169,9 @@ namespace UnityEngine
 			list.Insert(Math.Clamp(index, 0, list.Count), this);
 		}
 
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
 		public void SetAsLastSibling()
 		{
 			SetSiblingIndex(int.MaxValue);
-		}
-
-		public void DetachChildren()
-		{
-			foreach (Transform c in children.ToArray())
-			{
-				c.SetParent(null, true);
-			}
-		}
-
-		public bool IsChildOf(Transform p)
-		{
-			for (Transform t = this; t != null; t = t.parentT)
-			{
-				if (t == p)
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 
 		public IEnumerator GetEnumerator()
