@@ -97,11 +97,11 @@ namespace UnityEngine
 			this.height = height;
 		}
 
-		// A PNG gives its size from the IHDR header; anything else gives Unity's 8x8 stand-in texture.
+		// A PNG gives its size from the IHDR header; anything else gives a blank 1x1 texture.
 		internal static Texture2D FromBytes(byte[] data)
 		{
 			bool png = data != null && data.Length >= 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G';
-			return png ? new Texture2D(BigEndian(data, 16), BigEndian(data, 20)) : new Texture2D(8, 8);
+			return png ? new Texture2D(BigEndian(data, 16), BigEndian(data, 20)) : new Texture2D(1, 1);
 		}
 
 		static int BigEndian(byte[] d, int i)

@@ -77,10 +77,10 @@ namespace UnityEngine
 	}
 }
 
-// The audio mixer's namespace, which scripts import without using: the mixer asset only, nothing mixes.
+// The audio mixer's namespace, which scripts import but call nothing in.
 namespace UnityEngine.Audio
 {
-	public class AudioMixer : Object
+	internal static class NamespaceMarker
 	{
 	}
 }

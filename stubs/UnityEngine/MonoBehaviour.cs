@@ -3,7 +3,6 @@
 using System;
 using System.Collections;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -11,22 +10,11 @@ namespace UnityEngine
 	{
 		internal bool awoken, started, onEnabled;
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			MethodInfo m = Host.FindMethod(GetType(), methodName);
-			if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-			{
-				Debug.LogError("StartCoroutine: " + GetType().Name + " has no coroutine method " + methodName);
-				return null;
-			}
-			return StartCoroutine((IEnumerator)m.Invoke(this, null));
-		}
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null)
 			{
-				throw new NullReferenceException("routine is null");
+				throw new NullReferenceException("StartCoroutine: no routine given");
 			}
 			if (!go.activeInHierarchy)
 			{

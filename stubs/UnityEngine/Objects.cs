@@ -62,14 +62,9 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj)
 		{
-			Destroy(obj, 0f);
-		}
-
-		public static void Destroy(Object obj, float t)
-		{
 			if ((object)obj != null)
 			{
-				Host.QueueDestroy(obj, t);
+				Host.QueueDestroy(obj);
 			}
 		}
 
@@ -84,27 +79,17 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Host.Clone(original, null, false, null, null);
+			return Host.Clone(original, null, null, null);
 		}
 
 		public static Object Instantiate(Object original, Transform parent)
 		{
-			return Host.Clone(original, parent, false, null, null);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return Host.Clone(original, parent, instantiateInWorldSpace, null, null);
+			return Host.Clone(original, parent, null, null);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Host.Clone(original, null, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Host.Clone(original, parent, true, position, rotation);
+			return Host.Clone(original, null, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object
@@ -117,19 +102,9 @@ namespace UnityEngine
 			return (T)Instantiate((Object)original, parent);
 		}
 
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Instantiate((Object)original, parent, worldPositionStays);
-		}
-
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Instantiate((Object)original, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation, parent);
 		}
 
 		public static Object FindObjectOfType(Type type)

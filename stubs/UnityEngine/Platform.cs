@@ -57,11 +57,6 @@ namespace UnityEngine
 			Write(Text(message));
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Log(message);
-		}
-
 		public static void LogError(object message)
 		{
 			Write("Error: " + Text(message));
