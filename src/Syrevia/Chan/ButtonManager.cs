@@ -1,9 +1,5 @@
-using System;
 using System.Linq;
-using Scripts.Network;
-using Sfs2X;
 using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -13,30 +9,22 @@ namespace Syrevia.Chan
     /// Handlers for the Chắn table's buttons. A play is sent under the command the server answers
     /// with; the table's handlers of the answers (and of the refusals) show the next buttons.
     /// </summary>
-    public class ButtonManager : MonoBehaviour
+    public class ButtonManager : TableButtons
     {
+        protected override string GameName
+        {
+            get { return "Chan"; }
+        }
+
         public void Back_OnClick()
         {
             Table.PlayerLeaveRoom();
-        }
-
-        public void Chat_OnClick()
-        {
-            ChatManager chatManager = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
-            chatManager.Show();
         }
 
         public void Invite_OnClick()
         {
             InviteManager inviteManager = GameObject.FindGameObjectWithTag("InviteManager").GetComponent<InviteManager>();
             inviteManager.Show();
-        }
-
-        public void Camera_OnClick()
-        {
-            CaptureScreen captureScreen = GameObject.FindGameObjectWithTag("CaptureDialog").GetComponent<CaptureScreen>();
-            captureScreen.filename = string.Format("Chan_{0}.png", DateTime.Now.ToString("yyyyMMddHHmmss"));
-            captureScreen.Show();
         }
 
         public void Setting_OnClick()
@@ -133,12 +121,6 @@ namespace Syrevia.Chan
         private static GameManager Table
         {
             get { return GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>(); }
-        }
-
-        private static void Send(string cmd, ISFSObject pars)
-        {
-            SmartFox sfs = ConnectionManager.Connection;
-            sfs.Send(new ExtensionRequest(cmd, pars, sfs.LastJoinedRoom));
         }
     }
 }

@@ -1,8 +1,4 @@
-using System;
-using Scripts.Network;
-using Sfs2X;
 using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 using UnityEngine;
 
 namespace Syrevia.Lieng
@@ -11,25 +7,17 @@ namespace Syrevia.Lieng
 	/// Handlers for the table's buttons. Each finds its target by tag on every click; the moves go to
 	/// the last joined room, as the table's own automatic fold does.
 	/// </summary>
-	public class ButtonManager : MonoBehaviour
+	public class ButtonManager : TableButtons
 	{
+		protected override string GameName
+		{
+			get { return "Lieng"; }
+		}
+
 		public void Back_OnClick()
 		{
 			GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
 			gameManager.PlayerLeaveRoom();
-		}
-
-		public void Chat_OnClick()
-		{
-			ChatManager chatManager = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
-			chatManager.Show();
-		}
-
-		public void Camera_OnClick()
-		{
-			CaptureScreen captureScreen = GameObject.FindGameObjectWithTag("CaptureDialog").GetComponent<CaptureScreen>();
-			captureScreen.filename = string.Format("Lieng_{0}.png", DateTime.Now.ToString("yyyyMMddHHmmss"));
-			captureScreen.Show();
 		}
 
 		public void NapTien_OnClick()
@@ -77,12 +65,6 @@ namespace Syrevia.Lieng
 			gameManager.DisActiveButton();
 			gameManager.betPanel.Hide();
 			Send("PLAYER_UP_BO", SFSObject.NewInstance());
-		}
-
-		private static void Send(string cmd, ISFSObject pars)
-		{
-			SmartFox sfs = ConnectionManager.Connection;
-			sfs.Send(new ExtensionRequest(cmd, pars, sfs.LastJoinedRoom));
 		}
 	}
 }

@@ -1,10 +1,6 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
-using Scripts.Network;
-using Sfs2X;
 using Sfs2X.Entities.Data;
-using Sfs2X.Requests;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -14,25 +10,17 @@ namespace Syrevia.SamLoc
     /// Handlers for the table's buttons. Each finds its target by tag on every click; the plays and
     /// declarations go to the last joined room, as the table's own automatic moves do.
     /// </summary>
-    public class ButtonManager : MonoBehaviour
+    public class ButtonManager : TableButtons
     {
+        protected override string GameName
+        {
+            get { return "SamLoc"; }
+        }
+
         public void Back_OnClick()
         {
             GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
             gameManager.PlayerLeaveRoom();
-        }
-
-        public void Chat_OnClick()
-        {
-            ChatManager chatManager = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
-            chatManager.Show();
-        }
-
-        public void Camera_OnClick()
-        {
-            CaptureScreen captureScreen = GameObject.FindGameObjectWithTag("CaptureDialog").GetComponent<CaptureScreen>();
-            captureScreen.filename = string.Format("SamLoc_{0}.png", DateTime.Now.ToString("yyyyMMddHHmmss"));
-            captureScreen.Show();
         }
 
         public void NapTien_OnClick()
@@ -104,12 +92,6 @@ namespace Syrevia.SamLoc
         private static Card CardOf(GameManager gameManager, int cardNumber)
         {
             return gameManager._cards[cardNumber - 9].GetComponent<Card>();
-        }
-
-        private static void Send(string cmd, ISFSObject pars)
-        {
-            SmartFox sfs = ConnectionManager.Connection;
-            sfs.Send(new ExtensionRequest(cmd, pars, sfs.LastJoinedRoom));
         }
     }
 }
