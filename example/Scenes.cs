@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Syrevia;
 using Syrevia.Game;
 using UnityEngine;
@@ -99,7 +100,7 @@ namespace Example
 				"Syrevia XocDiaNew", new[]
 				{
 					Chat, Capture, Settings, Invite,
-					new Entry { Script = typeof(Syrevia.XocDiaNew.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 8), ("_btnMucCuoc", 5) }, Content = XocDiaTable },
+					new Entry { Script = typeof(Syrevia.XocDiaNew.GameManager), Tag = "GameManager", Arrays = new[] { ("_players", 8), ("_btnMucCuoc", 5), ("_btnKieuCuoc", 6), ("_imgKetQua", 4) }, Content = XocDiaTable },
 					new Entry { Script = typeof(Syrevia.XocDiaNew.ButtonManager) }
 				}
 			},
@@ -131,31 +132,38 @@ namespace Example
 			}
 		}
 
-		// The deck (tag "Stilt") holds the card drawn for the banker; one stake table row a seat. Empty seats, the turn's
-		// actions, the stake picker and the stake table start hidden.
+		// The deck (tag "Stilt") holds the card drawn for the banker; three cards a seat, one stake table row a seat.
+		// Empty seats and their labels, the phases' buttons, the deck's card, the stake picker and the stake table start hidden.
 		private static void BaCayTable(Component c)
 		{
 			Syrevia.BaCay.GameManager table = (Syrevia.BaCay.GameManager)c;
 			table.stilt.tag = "Stilt";
 			Host.FillArray(table.BetInfoManager, "Rows", table._players.Length);
-			Hide(table._btnReady.gameObject, table._btnDatCuoc.gameObject, table._btnNguaBai.gameObject, table._btnUpBo.gameObject,
-				table.betPanel.gameObject, table.BetInfoManager.PanelContent);
-			foreach (BasePlayer seat in table._players)
+			Hide(table._btnReady.gameObject, table._btnVaoGa.gameObject, table._btnDatCuoc.gameObject, table._btnNguaBai.gameObject, table._btnUpBo.gameObject,
+				table.stilt.transform.GetChild(1).gameObject, table.betPanel.gameObject, table.BetInfoManager.PanelContent);
+			foreach (Syrevia.Lieng.Player seat in table._players)
 			{
-				Hide(seat.imgReady, seat.gameObject);
+				Host.FillArray(seat, "cardsArray", 3);
+				Hide(seat.imgReady, seat.imgAction.gameObject, seat.txtScore.gameObject, seat.TotalBet, seat.gameObject);
 			}
 		}
 
-		// Empty seats, the stake picker and the choices of the banker's phase start hidden.
+		// Five stake levels, six sides, four coins of the result; empty seats, the buttons of each phase, the coins and
+		// the stake picker start hidden; the table plays its sounds on its own object.
 		private static void XocDiaTable(Component c)
 		{
 			Syrevia.XocDiaNew.GameManager table = (Syrevia.XocDiaNew.GameManager)c;
-			Hide(table.betPanel.gameObject, table.btnBanChan.gameObject, table.btnBanLe.gameObject, table.btnThuaChan.gameObject, table.btnThuaLe.gameObject,
-				table.btnMoBat.gameObject, table.btnCanCua.gameObject, table.btnMuaChan.gameObject, table.btnMuaLe.gameObject, table.btnThemChan.gameObject,
-				table.btnThemLe.gameObject);
+			table.gameObject.AddComponent<AudioSource>();
+			Hide(table.betPanel.gameObject, table.btnDatLai.gameObject, table.btnDatX2.gameObject, table.btnLamCai.gameObject, table.btnHuyLamCai.gameObject,
+				table.btnBanChan.gameObject, table.btnBanLe.gameObject, table.btnThuaChan.gameObject, table.btnThuaLe.gameObject, table.btnMoBat.gameObject,
+				table.btnCanCua.gameObject, table.btnMuaChan.gameObject, table.btnMuaLe.gameObject, table.btnThemChan.gameObject, table.btnThemLe.gameObject);
+			foreach (Component part in table._btnMucCuoc.Concat<Component>(table._btnKieuCuoc).Concat(table._imgKetQua).Concat(table._players))
+			{
+				part.gameObject.SetActive(false);
+			}
 			foreach (BasePlayer seat in table._players)
 			{
-				Hide(seat.imgReady, seat.gameObject);
+				seat.imgReady.SetActive(false);
 			}
 		}
 

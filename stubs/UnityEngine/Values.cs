@@ -141,6 +141,7 @@ namespace UnityEngine
 		public static Color clear => new Color(0, 0, 0, 0);
 		public static Color green => new Color(0, 1, 0, 1);
 		public static Color yellow => new Color(1, 1, 0, 1);
+		public static Color red => new Color(1, 0, 0, 1);
 	}
 
 	/// <summary>A colour in bytes; it turns into a Color where one is expected.</summary>
