@@ -27,7 +27,6 @@ namespace UnityEngine
 		}
 		public int childCount => children.Count;
 
-		[Obsolete("use childCount")]
 		public int GetChildCount() => children.Count;
 
 		public Transform parent
