@@ -487,7 +487,7 @@ namespace Tests
 			Server.PublicMessage(room, bob, "cuoi", Obj("isIcon", true));
 			Run(0.1f);
 			Assert.Contains("SetTrigger(cuoi)", Table._animator.Calls);
-			Server.PublicMessage(room, Server.AddUser("eve", Server.CreateRoom("Sảnh", "lobby", false)), "Chào cả bàn", Obj("isIcon", false));
+			Server.PublicMessage(room, Server.AddUser("eve", Server.CreateRoom("Sảnh", "lobby")), "Chào cả bàn", Obj("isIcon", false));
 			Run(0.1f);
 			Assert.Contains("Chào cả bàn", Messages());
 			Assert.DoesNotContain(Table.ListPlayers.SelectMany(p => p.GetComponentsInChildren<Text>()), t => t.text == "Chào cả bàn");

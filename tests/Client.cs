@@ -139,7 +139,7 @@ namespace Tests
 		/// </summary>
 		protected void EnterTable(string zone, int maxUsers, bool? owner = null, params RoomVariable[] variables)
 		{
-			room = Server.CreateRoom(zone + " 3", zone, true, maxUsers, null, variables.Prepend(new SFSRoomVariable("currencyCode", "KMK")).ToArray());
+			room = Server.CreateRoom(zone + " 3", zone, maxUsers, null, variables.Prepend(new SFSRoomVariable("currencyCode", "KMK")).ToArray());
 			Server.LoginHandler = info => new LoginReply
 			{
 				Data = Obj("token", "tk-1", "userID", "42", "zone_name", zone, "room_id", room.Id),

@@ -54,7 +54,7 @@ namespace Tests
 		/// <summary>A table join the server grants: it seats the player in the table's room, then answers.</summary>
 		protected void JoinGranted()
 		{
-			Server.JoinRoom(Server.Current, Server.CreateRoom("Bàn", "tables", true, 4, null, new SFSRoomVariable("currencyCode", "KMK")));
+			Server.JoinRoom(Server.Current, Server.CreateRoom("Bàn", "tables", 4, null, new SFSRoomVariable("currencyCode", "KMK")));
 			Server.Push("USER_JOIN_ROOM", Obj("status", true));
 			Run();
 		}

@@ -29,7 +29,7 @@ namespace Tests
 
 		private Room Table(string group, double cash, int players, int maxUsers = 4)
 		{
-			return Server.CreateRoom("t", group, true, maxUsers, null, new SFSRoomVariable("totalUser", players), new SFSRoomVariable("cash", cash), new SFSRoomVariable("roomname", "Bàn"));
+			return Server.CreateRoom("t", group, maxUsers, null, new SFSRoomVariable("totalUser", players), new SFSRoomVariable("cash", cash), new SFSRoomVariable("roomname", "Bàn"));
 		}
 
 		private static string[] Ids(params Room[] rooms) => rooms.Select(r => r.Id.ToString()).ToArray();
@@ -97,7 +97,7 @@ namespace Tests
 		[Fact]
 		public void CoUpTablesWithOnlookersShowFull()
 		{
-			Room table = Server.CreateRoom("t", "g1", true, 2, null, new SFSRoomVariable("totalUser", 3), new SFSRoomVariable("cash", 100.0));
+			Room table = Server.CreateRoom("t", "g1", 2, null, new SFSRoomVariable("totalUser", 3), new SFSRoomVariable("cash", 100.0));
 			OpenLobby("CoUp");
 			Assert.Equal(new[] { "banchoi-full", "banchoi-full" }, Seats(table));
 		}

@@ -171,7 +171,7 @@ namespace Tests
 		public void ALoginNamingARoomRejoinsThatTable()
 		{
 			// The server seats the user in the table's room before it answers, as the table scene expects.
-			Sfs2X.Entities.Room room = Server.CreateRoom("TLMN 12", "TLMN", true, 4, null,
+			Sfs2X.Entities.Room room = Server.CreateRoom("TLMN 12", "TLMN", 4, null,
 				new Sfs2X.Entities.Variables.SFSRoomVariable("currencyCode", "KMK"), new Sfs2X.Entities.Variables.SFSRoomVariable("DemLa", false));
 			AcceptLogins(() => Obj("token", "tk", "zone_name", Config.SFS_ZONE_TLMN, "room_id", room.Id));
 			Server.Respond("GET_USER_INFO", req => Obj("status", true));

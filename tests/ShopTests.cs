@@ -384,7 +384,7 @@ namespace Tests
 			LoginToGames();
 			GameUserData.SetQuickSmsActive(quickSms);
 			GameUserData.SetActiveNapSiling(silingOff);
-			Sfs2X.Entities.Room room = currency == null ? Server.CreateRoom("t1", "TLMN") : Server.CreateRoom("t1", "TLMN", true, 4, null, new SFSRoomVariable("currencyCode", currency));
+			Sfs2X.Entities.Room room = currency == null ? Server.CreateRoom("t1", "TLMN") : Server.CreateRoom("t1", "TLMN", 4, null, new SFSRoomVariable("currencyCode", currency));
 			Server.JoinRoom(Server.Current, room);
 			Run();
 			QuickSMS.Show();
@@ -396,7 +396,7 @@ namespace Tests
 		{
 			PlayerPrefs.DeleteKey(Config.SFS_ZONE_TLMN);
 			LoginToGames();
-			Server.JoinRoom(Server.Current, Server.CreateRoom("t1", "TLMN", true, 4, null, new SFSRoomVariable("currencyCode", "KMK")));
+			Server.JoinRoom(Server.Current, Server.CreateRoom("t1", "TLMN", 4, null, new SFSRoomVariable("currencyCode", "KMK")));
 			Run();
 			QuickSMS.Show();
 			Assert.Equal("Chức năng đang chờ nâng cấp!", Modal);

@@ -134,7 +134,6 @@ namespace Sfs2X.Entities
 		public int Id { get; }
 		public string Name { get; internal set; }
 		public string GroupId { get; internal set; }
-		public bool IsGame { get; internal set; }
 		public bool IsPasswordProtected { get; internal set; }
 		public int MaxUsers { get; internal set; }
 		public int UserCount { get; internal set; }
@@ -154,7 +153,6 @@ namespace Sfs2X.Entities
 		{
 			Name = from.Name;
 			GroupId = from.GroupId;
-			IsGame = from.IsGame;
 			IsPasswordProtected = from.IsPasswordProtected;
 			MaxUsers = from.MaxUsers;
 			UserCount = from.UserCount;

@@ -135,11 +135,10 @@ namespace Sfs2X.StandIn
 			Send(to, c => new SFSEvent(type, args));
 		}
 
-		public Room CreateRoom(string name, string groupId, bool isGame = true, int maxUsers = 4, string password = null, params UserVariable[] vars)
+		public Room CreateRoom(string name, string groupId, int maxUsers = 4, string password = null, params UserVariable[] vars)
 		{
 			SFSRoom room = new SFSRoom(nextRoomId++, name, groupId)
 			{
-				IsGame = isGame,
 				MaxUsers = maxUsers,
 				IsPasswordProtected = !string.IsNullOrEmpty(password)
 			};

@@ -349,12 +349,12 @@ namespace Sfs2X.Requests
 
 namespace Sfs2X.Util
 {
-	// Unset, the address is this project's own default (Syrevia.Utility.Config), which the
-	// game-server stand-in answers.
+	// Unset, the host is this project's own default (Syrevia.Utility.Config), which the
+	// game-server stand-in answers; the port is kept, not used (no socket is opened).
 	public class ConfigData
 	{
 		public string Host { get; set; } = "localhost";
-		public int Port { get; set; } = 9933;
+		public int Port { get; set; }
 		public string Zone { get; set; }
 	}
 
