@@ -1,7 +1,6 @@
 // Stand-in for Unity's built-in components (UnityEngine): Camera, Canvas, Animator, AudioSource, Renderer,
 // SpriteRenderer. They keep the values set on them; nothing is rendered, animated or played.
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -11,8 +10,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				Camera cam = GameObject.FindGameObjectsWithTag("MainCamera").Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
-				return cam ?? Host.CreateSceneObject("Main Camera", "MainCamera").AddComponent<Camera>();
+				return FindObjectOfType<Camera>() ?? Host.CreateSceneObject("Camera").AddComponent<Camera>();
 			}
 		}
 

@@ -19,11 +19,6 @@ namespace UnityEngine
 			set { objName = value ?? ""; }
 		}
 
-		public override string ToString()
-		{
-			return name + " (" + GetType().FullName + ")";
-		}
-
 		public override bool Equals(object other)
 		{
 			return other is Object o ? this == o : other == null && dead;
@@ -141,7 +136,7 @@ namespace UnityEngine
 		internal readonly List<Component> comps = new List<Component>();
 		internal bool asset, placeholder, keep;
 		bool active = true;
-		string goTag = "Untagged";
+		string goTag;
 
 		public GameObject(string name) : this(name, false)
 		{
@@ -169,7 +164,7 @@ namespace UnityEngine
 		public string tag
 		{
 			get { return goTag; }
-			set { goTag = string.IsNullOrEmpty(value) ? "Untagged" : value; }
+			set { goTag = value; }
 		}
 
 		public void SetActive(bool value)
@@ -269,7 +264,7 @@ namespace UnityEngine
 
 		public static GameObject[] FindGameObjectsWithTag(string tag)
 		{
-			return Host.SceneObjects().Where(g => g.goTag == tag && g.activeInHierarchy).ToArray();
+			return Host.SceneObjects().Where(g => tag != null && g.goTag == tag && g.activeInHierarchy).ToArray();
 		}
 	}
 

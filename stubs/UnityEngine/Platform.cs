@@ -49,7 +49,7 @@ namespace UnityEngine
 
 		static string Text(object message)
 		{
-			return message == null ? "Null" : message.ToString();
+			return message?.ToString() ?? "";
 		}
 
 		public static void Log(object message)
@@ -147,20 +147,14 @@ namespace UnityEngine
 
 	public static class SleepTimeout
 	{
-		public const int NeverSleep = -1;
-		public const int SystemSetting = -2;
+		public const int NeverSleep = int.MaxValue;
 	}
 
 	public static class Screen
 	{
 		public static int width => 1280;
 		public static int height => 720;
-		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
-
-		internal static void Reset()
-		{
-			sleepTimeout = SleepTimeout.SystemSetting;
-		}
+		public static int sleepTimeout { get; set; }
 	}
 
 	public static class SystemInfo

@@ -19,7 +19,8 @@ namespace UnityEngine.UI
 			set { this.value = value ?? ""; }
 		}
 
-		public int fontSize { get; set; } = 14;
+		// A size of the stand-in's choosing, so that a text measured by it (the ticker) has a width.
+		public int fontSize { get; set; } = 20;
 	}
 
 	public class Image : Graphic

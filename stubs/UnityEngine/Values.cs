@@ -49,7 +49,10 @@ namespace UnityEngine
 		public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
 		public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);
 		public static Vector3 operator /(Vector3 a, float d) => new Vector3(a.x / d, a.y / d, a.z / d);
-		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude < 1e-5f;
+		// Equal up to the float rounding a position picks up when it is set and read back through
+		// a parent (a card's move ends on it): apart by at most a hundred-thousandth of the longer
+		// one's length, or of one unit when both are shorter.
+		public static bool operator ==(Vector3 a, Vector3 b) => (a - b).magnitude <= 1e-5f * MathF.Max(1f, MathF.Max(a.magnitude, b.magnitude));
 		public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
 		public bool Equals(Vector3 o) => x == o.x && y == o.y && z == o.z;
 		public override bool Equals(object o) => o is Vector3 v && Equals(v);
