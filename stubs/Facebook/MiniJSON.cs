@@ -1,6 +1,5 @@
 // Stand-in for Facebook.MiniJSON (bundled with the Facebook SDK for Unity): Json.Deserialize and
 // Json.Serialize over plain object graphs, with the parsing and writing done by System.Text.Json.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
@@ -69,8 +68,8 @@ namespace Facebook.MiniJSON
 			}
 		}
 
-		// Dictionaries, lists, strings, numbers, bools and null are written as such; anything
-		// else is written as the string of its ToString().
+		// Dictionaries, lists and null are written as such, anything else as the string of its
+		// ToString(): the Facebook stand-in's answers hold nothing but these and strings.
 		public static string Serialize(object obj)
 		{
 			using (MemoryStream stream = new MemoryStream())
@@ -88,14 +87,6 @@ namespace Facebook.MiniJSON
 			if (value == null)
 			{
 				w.WriteNullValue();
-			}
-			else if (value is string || value is char)
-			{
-				w.WriteStringValue(value.ToString());
-			}
-			else if (value is bool)
-			{
-				w.WriteBooleanValue((bool)value);
 			}
 			else if (value is IDictionary)
 			{
@@ -115,29 +106,6 @@ namespace Facebook.MiniJSON
 					Write(w, item);
 				}
 				w.WriteEndArray();
-			}
-			else if (value is sbyte || value is byte || value is short || value is ushort || value is int || value is uint || value is long)
-			{
-				w.WriteNumberValue(Convert.ToInt64(value));
-			}
-			else if (value is ulong)
-			{
-				w.WriteNumberValue((ulong)value);
-			}
-			else if (value is decimal)
-			{
-				w.WriteNumberValue((decimal)value);
-			}
-			else if ((value is float || value is double) && double.IsFinite(Convert.ToDouble(value)))
-			{
-				if (value is float)
-				{
-					w.WriteNumberValue((float)value);
-				}
-				else
-				{
-					w.WriteNumberValue((double)value);
-				}
 			}
 			else
 			{
