@@ -218,9 +218,9 @@ namespace Scripts.Network
 
 			var txtUserCash = goUserCash.GetComponent<UnityEngine.UI.Text>();
 			double oldCash = 0;
-			// Reads the current label as the start value; text that does not parse, such as a
-			// formatted number, counts as 0. Example: label "500" and change 200 animate from 500
-			// to 700 over one second.
+			// Reads the current label as the start value, grouped digits included ("5,000" reads as
+			// 5000); text that does not parse counts as 0. Example: label "500" and change 200
+			// animate from 500 to 700 over one second.
 			if (!double.TryParse(txtUserCash.text, out oldCash))
 				oldCash = 0;
 			double newCash = oldCash + changeCash;

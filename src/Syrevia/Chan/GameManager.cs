@@ -3103,7 +3103,6 @@ namespace Syrevia.Chan
         /// <returns></returns>
         private int GetPlayerIndex(string username, bool readyOnly)
         {
-            // -1 marks a name that is not seated, as a public message's sender may be.
             int pIndex = 999;
             for (int i = 0; i < ListPlayers.Length; i++)
             {
