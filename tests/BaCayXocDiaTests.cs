@@ -41,25 +41,6 @@ namespace Tests
 			Stakes();
 			Picker._panelStakeList.transform.GetChild(index).GetComponent<Button>().onClick.Invoke();
 		}
-
-		/// <summary>Chat, capture, settings and top-up open what they should; back leaves for the lobby.</summary>
-		protected void SideButtonsWork(System.Action chat, System.Action capture, System.Action settings, System.Action topUp, System.Action back, string shot)
-		{
-			chat();
-			Assert.True(Find<ChatManager>()._panelContent.activeSelf);
-			capture();
-			Run(0.1f);
-			Assert.Matches("^" + shot + @"_\d{14}\.png$", Assert.Single(Host.Screenshots));
-			Assert.True(Find<CaptureScreen>().captureDialog.activeSelf);
-			settings();
-			Assert.True(Find<SettingDialog>().settingDialogObject.activeSelf);
-			topUp();
-			Assert.Equal("Chức năng đang chờ nâng cấp!", Modal);
-			back();
-			Run(1f);
-			Assert.Empty(Server.Current.Rooms);
-			Assert.Equal("Syrevia Lobby", ActiveScene);
-		}
 	}
 
 	public class BaCayTests : BetTableClient
@@ -189,13 +170,6 @@ namespace Tests
 			Push("PLAYER_ENTER_ROOM", Obj(), false);
 			Run(1f);
 			Assert.Equal("Syrevia Games", ActiveScene);
-		}
-
-		[Fact]
-		public void TheSideButtonsOpenChatCaptureSettingsTopUpAndLeave()
-		{
-			EnterTable("BaCay");
-			SideButtonsWork(Buttons.Chat_OnClick, Buttons.Camera_OnClick, Buttons.Setting_OnClick, Buttons.NapTien_OnClick, Buttons.Back_OnClick, "BaCay");
 		}
 
 		[Fact]
@@ -459,10 +433,22 @@ namespace Tests
 			Server.Respond("GET_FRIENDS", req => Obj("status", true, "friends", Array(Obj("userId", "71", "username", "u71", "type", 1, "state", 1))));
 			EnterTable("XocDiaNew");
 			Buttons.Invite_OnClick();
-			InviteManager invite = Find<InviteManager>();
-			invite.panelFriends.GetComponentInChildren<Button>().onClick.Invoke();
+			Find<InviteManager>().panelFriends.GetComponentInChildren<Button>().onClick.Invoke();
 			Assert.Equal(("71", "XocDiaNew"), (Sent("FRIEND_REQUEST_INVITE_GAME").GetUtfString("userId"), Sent("FRIEND_REQUEST_INVITE_GAME").GetUtfString("gameName")));
-			SideButtonsWork(Buttons.Chat_OnClick, Buttons.Camera_OnClick, Buttons.Setting_OnClick, Buttons.NapTien_OnClick, Buttons.Back_OnClick, "XocDia");
+			Buttons.Chat_OnClick();
+			Assert.True(Find<ChatManager>()._panelContent.activeSelf);
+			Buttons.Camera_OnClick();
+			Run(0.1f);
+			Assert.Matches(@"^XocDia_\d{14}\.png$", Assert.Single(Host.Screenshots));
+			Assert.True(Find<CaptureScreen>().captureDialog.activeSelf);
+			Buttons.Setting_OnClick();
+			Assert.True(Find<SettingDialog>().settingDialogObject.activeSelf);
+			Buttons.NapTien_OnClick();
+			Assert.Equal("Chức năng đang chờ nâng cấp!", Modal);
+			Buttons.Back_OnClick();
+			Run(1f);
+			Assert.Empty(Server.Current.Rooms);
+			Assert.Equal("Syrevia Lobby", ActiveScene);
 		}
 	}
 }

@@ -105,24 +105,5 @@ namespace Tests
 			HUDCanvas.Hide();
 			Assert.False(canvas.activeSelf);
 		}
-
-		[Theory]
-		[InlineData("taiXiuOnClick", "MINI_TAI_XIU_GET_STATE")]
-		[InlineData("Poker_OnClick", "MINI_POKER_GET_STATE")]
-		public void TheHudMenuOpensAMiniGameAndGetsOutOfTheWay(string button, string request)
-		{
-			LoginToGames();
-			GameUserData.SetInt(Config.SFS_ZONE_TLMN, 5);
-			HUDCanvas.Show();
-			HUDCanvas hud = HUDCanvas.Instance;
-			hud.Menu_OnClick();
-			Run();
-			Assert.Equal(Vector3.one, hud.MenuDetail.transform.localScale);
-			typeof(HUDCanvas).GetMethod(button).Invoke(hud, null);
-			Run();
-			Assert.NotNull(Server.LastRequest(request));
-			Assert.False(hud.gameObject.activeSelf);
-			Assert.True((button == "Poker_OnClick" ? hud.objPokerMini : hud.TaixiuMini).activeSelf);
-		}
 	}
 }

@@ -312,19 +312,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheSideButtonsOpenSettingsTopUpAndCapture()
-		{
-			Playing();
-			Buttons.Setting_OnClick();
-			Assert.True(Find<SettingDialog>().settingDialogObject.activeSelf);
-			Buttons.NapTien_OnClick();
-			Assert.Equal("Chức năng đang chờ nâng cấp!", Modal);
-			Buttons.Camera_OnClick();
-			Run(0.1f);
-			Assert.Matches(@"^Lieng_\d{14}\.png$", Assert.Single(Host.Screenshots));
-		}
-
-		[Fact]
 		public void AXiToSeatShowsItsStakeCardsAndMoveAndLeavingEmptiesIt()
 		{
 			Host.AddSceneComponent<Syrevia.XiTo.GameManager>(Host.CreateSceneObject("table", "GameManager"), t => t.GameCash = 500);

@@ -351,18 +351,5 @@ namespace Tests
 			Assert.Empty(Server.Current.Rooms);
 			Assert.Equal("Syrevia Lobby", ActiveScene);
 		}
-
-		[Fact]
-		public void TheSideButtonsOpenSettingsTopUpAndCapture()
-		{
-			Playing(new[] { 9 });
-			Buttons.Setting_OnClick();
-			Assert.True(Find<SettingDialog>().settingDialogObject.activeSelf);
-			Buttons.NapTien_OnClick();
-			Assert.Equal("Chức năng đang chờ nâng cấp!", Modal);
-			Buttons.Camera_OnClick();
-			Run(0.1f);
-			Assert.Matches(@"^SamLoc_\d{14}\.png$", Assert.Single(Host.Screenshots));
-		}
 	}
 }

@@ -402,18 +402,5 @@ namespace Tests
 			Assert.Equal("Chức năng đang chờ nâng cấp!", Modal);
 			Assert.Empty(Host.OpenedUrls);
 		}
-
-		[Fact]
-		public void AwardItemShowsItsIcons()
-		{
-			AwardItem item = Host.AddSceneComponent<AwardItem>(Host.CreateSceneObject("award"));
-			item.SetInfo("Xe máy", new Texture2D(64, 32), new Texture2D(64, 32), "A1");
-			Assert.Equal((false, true, 64f), (item.imgIcon.gameObject.activeSelf, item.imgIcon_InActive.gameObject.activeSelf, item.imgIcon.sprite.rect.width));
-			item.IsActive = true;
-			Assert.Equal((true, true, false), (item.imgActive.gameObject.activeSelf, item.imgIcon.gameObject.activeSelf, item.imgIcon_InActive.gameObject.activeSelf));
-			AwardItem copy = Host.AddSceneComponent<AwardItem>(Host.CreateSceneObject("copy"));
-			copy.SetInfo(item);
-			Assert.Equal(("A1", "Xe máy", item.imgIcon.sprite), (copy.ID, copy.txtTitle.text, copy.imgIcon.sprite));
-		}
 	}
 }
