@@ -161,7 +161,9 @@ namespace Tests
 			Server.PushEvent(Server.Current, SFSEvent.CONNECTION_RESUME, null);
 			Run(0.1f);
 			Assert.NotNull(Server.LastRequest("GAME_STATE"));
-			Snapshot(Playing, ePhe.DEN, ePhe.DO, board, taken);
+			// The snapshot's board is the whole board: black's horse, taken meanwhile, is off it.
+			Snapshot(Playing, ePhe.DEN, ePhe.DO, Array(Enumerable.Range(0, 3).Select(board.GetSFSObject).ToArray()), taken);
+			Assert.True(Den.qMa[0].IsDead && !Den.qMa[0].gameObject.activeSelf);
 			Assert.Equal(new[] { "XE" }, Tray(me));
 			Assert.Equal((-1f, false, true), (me.TimeTurn, me.turnActive.activeSelf, bob.turnActive.activeSelf));
 		}
@@ -426,6 +428,10 @@ namespace Tests
 			Assert.Equal("4,1", Hints(Syrevia.CoUp.BanCo.ViTri, false));
 			Host.Click(Do.qCo[2].gameObject);
 			Assert.Equal("4,2 4,6 8,2 8,6", Hints(Syrevia.CoUp.BanCo.ViTri, false));
+
+			// A resume's snapshot is the whole board: the elephant taken meanwhile is off it.
+			Snapshot(Playing, ePhe.DO, ePhe.DO, Array(Enumerable.Range(0, 4).Select(board.GetSFSObject).ToArray()));
+			Assert.True(Do.qCo[2].IsDead && !Do.qCo[2].gameObject.activeSelf);
 		}
 
 		[Fact]

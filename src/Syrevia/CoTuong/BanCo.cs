@@ -163,9 +163,9 @@ namespace Syrevia.CoTuong
         }
 
         /// <summary>
-        /// Clears the cells' side and type, the check flags, the markers and the draw counter.
-        /// Piece objects are not deactivated. The selected piece is unselected, but QuanCoSelected
-        /// keeps its reference.
+        /// Clears the cells' side and type, the check flags, the markers and the draw counter; the
+        /// pieces standing on the board are taken off it. The selected piece is unselected, but
+        /// QuanCoSelected keeps its reference.
         /// </summary>
         public static void ResetBanCo()
         {
@@ -175,6 +175,10 @@ namespace Syrevia.CoTuong
             {
                 for (int j = 0; j < 10; j++)
                 {
+                    if (ViTri[i, j].TenQuanCo != eQuanCo.KHONG_CO)
+                    {
+                        ViTri[i, j].QuanCo.Take();
+                    }
                     ViTri[i, j].TenQuanCo = eQuanCo.KHONG_CO;
                     ViTri[i, j].Phe = ePhe.KHONG_CO;
                     ViTri[i, j].Show(false);

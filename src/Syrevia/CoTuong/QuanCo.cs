@@ -78,13 +78,19 @@ namespace Syrevia
             BaseOCo from = BanCo.ViTri[Cot, Hang], to = BanCo.ViTri[cot, hang];
             if (to.TenQuanCo != eQuanCo.KHONG_CO && to.QuanCo != null && to.QuanCo != this)
             {
-                to.QuanCo.IsDead = true;
-                to.QuanCo.gameObject.SetActive(false);
+                to.QuanCo.Take();
             }
             from.TenQuanCo = eQuanCo.KHONG_CO;
             from.Phe = ePhe.KHONG_CO;
             from.QuanCo = null;
             Show(cot, hang);
+        }
+
+        /// <summary>Takes the piece off the board: dead and hidden.</summary>
+        public void Take()
+        {
+            IsDead = true;
+            gameObject.SetActive(false);
         }
 
         /// <summary>Shows the piece raised while it is selected.</summary>

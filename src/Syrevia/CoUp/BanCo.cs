@@ -206,8 +206,8 @@ namespace Syrevia.CoUp
             }
         }
         /// <summary>
-        /// Clears only the square occupancy, highlights, last-move markers and selection. The piece
-        /// objects stay as they are.
+        /// Clears the square occupancy, highlights, last-move markers and selection; the pieces
+        /// standing on the board are taken off it.
         /// </summary>
         public static void ResetBanCo()
         {
@@ -217,6 +217,8 @@ namespace Syrevia.CoUp
             {
                 for (int j = 0; j < 10; j++)
                 {
+                    if (ViTri[i, j].TenQuanCo != eQuanCo.KHONG_CO)
+                        ViTri[i, j].QuanCo.Take();
                     ViTri[i, j].TenQuanCo = eQuanCo.KHONG_CO;
                     ViTri[i, j].Phe = ePhe.KHONG_CO;
                     ViTri[i, j].Show(false);
