@@ -94,6 +94,10 @@ namespace Tests
 			Server.PushEvent(Server.Current, SFSEvent.CONNECTION_RESUME, null);
 			Run(0.1f);
 			Assert.NotNull(Server.LastRequest("GAME_STATE"));
+			// The snapshot is the whole table: carol's seat is emptied, and on bob's turn no action shows.
+			Snapshot(GameState.DANG_CHOI, 2, Array(Seat(1, "player1", new[] { 21, 36, 53 }), Seat(2, "bob")), "curNoPlayer", 2, "timeRemain", 15f);
+			Assert.False(Table._players[2].IsActive());
+			Assert.Equal(new[] { false, false, false }, Shown(Table._btnTo, Table._btnTheo, Table._btnUpBo));
 		}
 
 		[Theory]

@@ -481,6 +481,11 @@ namespace Syrevia.Lieng
 					);
 				_players[index].SetPlayerExtraInfo(curNoPlayer, obj.GetIntArray("cardInHand").ToList(), obj.GetDouble("totalBet"), (ActionType)obj.GetInt("actionType"));
 			}
+			for (int i = _playerInGame.Count; i < _players.Length; i++)
+			{
+				_players[i].Leave();
+			}
+			DisActiveButton();
 			if (_gameState == GameState.DANG_CHOI)
 			{
 				// In a round already under way, the local cards are turned face up after one
