@@ -241,6 +241,10 @@ namespace Tests
 			Assert.Equal("", Shown());
 			Next(PLAYER_STATE.GET, 0);
 			Assert.Equal("BocBai AnBai", Shown());
+			// A resume's snapshot of its turn to throw shows that button alone.
+			Snapshot(GameState.PLAYING, Array(Seat(0, "player1", true, Piles(hand)), Seat(1, "bob", true, Piles())), "currentPlayer", 0,
+				"playerState", (int)PLAYER_STATE.TURN, "turningCard", 99, "cardsRemain", 23, "timeRemain", 20f);
+			Assert.Equal("DanhBai", Shown());
 			Next(PLAYER_STATE.GET, 1);
 			Next(PLAYER_STATE.OPEN, 0);
 			Assert.Equal("AnBai Duoi", Shown());

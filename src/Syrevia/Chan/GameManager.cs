@@ -211,6 +211,9 @@ namespace Syrevia.Chan
 							else if (PlayerState == PLAYER_STATE.TURN)
 							{
 								_btnDanhBai.SetActive(true);
+								_btnBocBai.SetActive(false);
+								_btnAnBai.SetActive(false);
+								_btnDuoi.SetActive(false);
 							}
 						}
 					}
