@@ -122,14 +122,14 @@ namespace Tests
 			Assert.Equal(new[] { "bob", "carol" }, new[] { Table._players[1].UserName, Table._players[2].UserName });
 			Assert.Equal("800", Table._players[1].txtCash.text);
 
-			// carol's seat number is free again once she leaves: the next guest takes it.
+			// carol's seat keeps neither her nor its number once she leaves: coming back, she takes it again.
 			Server.RemoveUser(carol, room);
 			Run(0.1f);
 			Assert.False(Table._players[2].IsActive());
-			Guest("dave", 700);
-			Assert.Equal(("dave", 3), (Table._players[2].UserName, Table._players[2].NoPlayer));
+			Guest("carol", 700);
+			Assert.Equal(("carol", 3), (Table._players[2].UserName, Table._players[2].NoPlayer));
 
-			Push("GAME_WAITING", Obj("noPlayer", 1, "noPlayerList", Array(Seat(1, "player1"), Seat(2, "bob"), Seat(3, "dave"))));
+			Push("GAME_WAITING", Obj("noPlayer", 1, "noPlayerList", Array(Seat(1, "player1"), Seat(2, "bob"), Seat(3, "carol"))));
 			Assert.True(Table._btnReady.gameObject.activeSelf);
 			Assert.Equal("SẴN SÀNG", Table._btnReady.GetComponentInChildren<Text>().text);
 			Buttons.Ready_OnClick();

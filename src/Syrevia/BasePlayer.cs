@@ -16,6 +16,7 @@ namespace Syrevia
 		/// <summary>Empties the seat.</summary>
 		public virtual void Leave()
 		{
+			UserName = string.Empty;
 			txtCash.text = string.Empty;
 			gameObject.SetActive(false);
 		}
