@@ -136,10 +136,12 @@ namespace Tests
 
 			Push("GAME_FINISH", Obj("listPlayer", Array(Seat(0, "player1"), Seat(1, "bob"))));
 			Run(0.5f);
-			Assert.False(Table.ListPlayers[3].IsActive());
+			// The two left sit as two do: bob opposite.
+			Assert.Equal(new[] { "player1", "", "bob", "" }, Names());
 			// Her seat keeps no number, so the next player to come takes the one after bob's.
 			Joins("dave");
-			Assert.Contains(Table.ListPlayers, p => p.UserName == "dave" && p.Index == 2);
+			Assert.Equal(new[] { "player1", "bob", "", "dave" }, Names());
+			Assert.Equal(2, Table.ListPlayers[3].Index);
 		}
 
 		[Fact]

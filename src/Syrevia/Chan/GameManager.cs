@@ -2969,11 +2969,13 @@ namespace Syrevia.Chan
             for (int i = 0; i < ListPlayers.Length; i++)
             {
 				ListPlayers[i].ClearGameInfo();
-                // Players marked as leaving during the round are removed now.
+                // Players marked as leaving during the round are removed now, and the seats laid
+                // out again for those left.
                 if (ListPlayers[i].IsLeave)
                 {
                     ListPlayers[i].LeaveRoom();
                     _numberOfPlayer--;
+                    _xepLaiPlayer = true;
                 }
             }
             XepDanhSachPlayer(pars.GetSFSArray(Constants.PARS_LIST_PLAYER));
