@@ -347,8 +347,11 @@ namespace Tests
 			Assert.Equal("U BoU", Shown());
 			Buttons.U_OnClick();
 			Assert.NotNull(Server.LastRequest("PLAYER_U"));
+			Assert.Equal("", Shown());
+			Push("PLAYER_CHO_U", Obj("playerState", (int)PLAYER_STATE.CHO_U, "turningCard", 2, "currentPlayer", 1, "listPlayer", new[] { 0 }));
 			Buttons.BoU_OnClick();
 			Assert.NotNull(Server.LastRequest("PLAYER_BO_U"));
+			Assert.Equal("", Shown());
 			Next(PLAYER_STATE.GET, 1);
 			Assert.Equal("", Shown());
 		}

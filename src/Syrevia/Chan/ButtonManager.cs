@@ -95,11 +95,15 @@ namespace Syrevia.Chan
 
         public void U_OnClick()
         {
+            Table._btnU.SetActive(false);
+            Table._btnBoU.SetActive(false);
             Send("PLAYER_U", SFSObject.NewInstance());
         }
 
         public void BoU_OnClick()
         {
+            Table._btnU.SetActive(false);
+            Table._btnBoU.SetActive(false);
             Send("PLAYER_BO_U", SFSObject.NewInstance());
         }
 
