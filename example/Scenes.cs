@@ -329,7 +329,6 @@ namespace Example
 				panel.transform.SetParent(canvas.transform);
 				panel.SetActive(false);
 			}
-			hud.obj3CayMini.GetComponent<Mini3CayCardManager>();
 			MiniTaiXiuController taiXiu = hud.TaixiuMini.GetComponent<MiniTaiXiuController>();
 			Host.FillArray(taiXiu, "ListBtnCuoc", 8);
 			Host.FillArray(taiXiu, "ScoreAnimation", 3);
@@ -363,7 +362,7 @@ namespace Example
 		/// </summary>
 		private static void MiniGameParts(HUDCanvas hud, MiniTaiXiuController taiXiu, MiniPokerCardManager poker)
 		{
-			taiXiu.HUDManager = poker.HUDManager = hud.gameObject;
+			hud.obj3CayMini.GetComponent<Mini3CayCardManager>().HUDManager = taiXiu.HUDManager = poker.HUDManager = hud.gameObject;
 			taiXiu.taiImage = Sprite.Create(new Texture2D(1, 1) { name = "tai" }, new Rect(0, 0, 1, 1), Vector2.zero);
 			taiXiu.xiuImage = Sprite.Create(new Texture2D(1, 1) { name = "xiu" }, new Rect(0, 0, 1, 1), Vector2.zero);
 			Hide(taiXiu.Guide, taiXiu.ThongKeTaiXiu, taiXiu.ThanhTich, poker.ThanhTich, poker.HuongDan);

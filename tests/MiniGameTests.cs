@@ -224,13 +224,17 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ThreeCayOpensFromTheMenu()
+		public void ThreeCayOpensFromTheMenuAndClosesBackToIt()
 		{
 			HUDCanvas hud = Hud();
 			hud.BaCay_OnClick();
 			Run();
-			Assert.True(hud.obj3CayMini.activeSelf);
+			Mini3CayCardManager threeCay = Find<Mini3CayCardManager>();
+			Assert.True(threeCay.gameObject.activeSelf);
 			Assert.False(hud.gameObject.activeSelf);
+			threeCay.BtnCloseClick();
+			Assert.True(hud.gameObject.activeSelf);
+			Assert.False(threeCay.gameObject.activeSelf);
 		}
 
 		[Fact]
