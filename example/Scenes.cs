@@ -317,7 +317,7 @@ namespace Example
 		/// <summary>
 		/// The HUD: a canvas holding the floating menu and, beside it, the hidden mini game panels with
 		/// their managers (Tài Xỉu: seven stake buttons and the cancel button, three dice, ten marks in the
-		/// history strip and twenty in the list; poker: three stake buttons, five reels and cards, three
+		/// history strip and twenty in the list, hidden; poker: three stake buttons, five reels and cards, three
 		/// cards a reel), and the world chat.
 		/// </summary>
 		private static void HudCanvas(GameObject canvas)
@@ -334,6 +334,8 @@ namespace Example
 			Host.FillArray(taiXiu, "ScoreAnimation", 3);
 			Host.FillArray(taiXiu, "ListHistory", 10);
 			Host.FillArray(taiXiu, "listLichSuShow", 20);
+			Hide(Array.ConvertAll(taiXiu.ListHistory, mark => mark.gameObject));
+			Hide(taiXiu.listLichSuShow.ConvertAll(mark => mark.gameObject).ToArray());
 			MiniPokerCardManager poker = hud.objPokerMini.GetComponent<MiniPokerCardManager>();
 			PokerPriceButton prices = hud.objPokerMini.transform.Find("Prices").GetComponent<PokerPriceButton>();
 			Host.FillArray(prices, "ListButton", 3);

@@ -66,6 +66,7 @@ namespace Tests
 			TaiXiuState(1, "PHE", 0.03, "MiniTaiXiuHistory", new[] { 12, 5, 17 }, "topWinner", TopWinners);
 			Assert.Equal("- Hệ thống sẽ tính phí 3% số Xu dựa trên số xu thắng.", tx.pheTxt.text);
 			Assert.Equal(new[] { "tai", "xiu", "tai" }, tx.ListHistory.Take(3).Select(mark => mark.sprite.name));
+			Assert.Equal((3, 3), (tx.ListHistory.Count(mark => mark.gameObject.activeSelf), tx.listLichSuShow.Count(mark => mark.gameObject.activeSelf)));
 			Assert.Equal(("2", "1"), (tx.lichSuTaiTxt.text, tx.lichSuXiuTxt.text));
 			Assert.Equal(new[] { "1,000", "2,000", "2", "3" }, new[] { tx.SoTienTatCaBetTaiTxt, tx.SoTienTatCaBetXiuTxt, tx.TongSoUserTaiTxt, tx.TongSoUserXiuTxt }.Select(t => t.text));
 			Assert.Equal(1.0 / 3, tx.LoadBar_TaiXiu.fillAmount, 5);
