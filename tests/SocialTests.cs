@@ -70,12 +70,12 @@ namespace Tests
 			Board.ChangeTab(3);
 			Run();
 			Assert.False(RichRows[0].cashHolder.activeSelf);
-			// Pressed twice before the reply: both replies are taken.
+			// Pressed twice before the reply: both replies are taken, the list showing one.
 			Board.lstButtonGameTypes[1].onClick.Invoke();
 			Board.lstButtonGameTypes[1].onClick.Invoke();
 			Run();
 			Assert.Equal(new[] { 0f, 1f, 0f }, Board.lstButtonGameTypes.Select(Lit).Append(Lit(Board.btnDaiGia)));
-			Assert.All(Board.transformUserList.GetComponentsInChildren<UserLeaderBoardGameEntity>(), row => Assert.Equal("7/20", row.txtTotalGame.text));
+			Assert.Equal(new[] { "7/20", "7/20" }, Board.transformUserList.GetComponentsInChildren<UserLeaderBoardGameEntity>().Select(row => row.txtTotalGame.text));
 			Board.lstRankType[1].GetComponent<Button>().onClick.Invoke();
 			Run();
 			Board.Close_OnClick();

@@ -115,8 +115,11 @@ namespace Syrevia.Game
                 // was sent.
                 string key = leaderboardType + "|" + leaderboardGame;
                 // GetLeaderBoard asks the server only when the key is missing, but a second press
-                // before the reply asks again: the later reply replaces the cached one.
+                // before the reply asks again: the later reply replaces the cached one and its rows.
                 dicTop[key] = pms;
+                for (int i = transformUserList.transform.childCount - 1; i >= 0; i--) {
+                    Destroy(transformUserList.transform.GetChild(i).gameObject);
+                }
 
                 // An empty game name means a general ranking (wealth, VIP, star, period). Any
                 // other value means win records for one game type.
