@@ -379,8 +379,11 @@ namespace Tests
 		[InlineData("KMK", false, "", "Chức năng nạp Xu tạm thời ngừng hoạt động. Liên lạc với admin để được hỗ trợ.")]
 		[InlineData("KMS", true, "Tạm ngừng", "Chức năng nạp SILING tạm thời ngừng hoạt động.\r\nHãy nạp Xu để chơi tiếp.")]
 		[InlineData("KMK", true, "Tạm ngừng", "sms:9029?body=MW 10000 TP6 NAP 42%2FKMK")]
-		public void QuickSmsChecksTheRoomAndTheSwitches(string currency, bool quickSms, string silingOff, string expected)
+		// The device's carrier picks its own message.
+		[InlineData("KMK", true, "Tạm ngừng", "sms:9029?body=MW TP6 NAP10 42%2FKMK", "VinaPhone")]
+		public void QuickSmsChecksTheRoomAndTheSwitches(string currency, bool quickSms, string silingOff, string expected, string carrier = "")
 		{
+			Host.Carrier = carrier;
 			LoginToGames();
 			GameUserData.SetQuickSmsActive(quickSms);
 			GameUserData.SetActiveNapSiling(silingOff);

@@ -122,7 +122,7 @@ namespace Syrevia
 		/// <summary>The SIM carrier's name; empty where the device reports none.</summary>
 		public static string getCarrierName()
 		{
-			return string.Empty;
+			return SystemInfo.carrierName;
 		}
 	
 		/// <summary>The code of an HTTP status line, e.g. "HTTP/1.1 401 Unauthorized" gives 401; 0 when there is none.</summary>
