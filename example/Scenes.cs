@@ -325,7 +325,7 @@ namespace Example
 		/// <summary>
 		/// The HUD: a canvas holding the floating menu and, beside it, the hidden mini game panels with
 		/// their managers (Tài Xỉu: seven stake buttons and the cancel button, three dice, ten marks in the
-		/// history strip and twenty in the list; poker: three stake buttons, five reels and cards, three
+		/// history strip and twenty in the list, hidden; poker: three stake buttons, five reels and cards, three
 		/// cards a reel), and the world chat.
 		/// </summary>
 		private static void HudCanvas(GameObject canvas)
@@ -337,12 +337,13 @@ namespace Example
 				panel.transform.SetParent(canvas.transform);
 				panel.SetActive(false);
 			}
-			hud.obj3CayMini.GetComponent<Mini3CayCardManager>();
 			MiniTaiXiuController taiXiu = hud.TaixiuMini.GetComponent<MiniTaiXiuController>();
 			Host.FillArray(taiXiu, "ListBtnCuoc", 8);
 			Host.FillArray(taiXiu, "ScoreAnimation", 3);
 			Host.FillArray(taiXiu, "ListHistory", 10);
 			Host.FillArray(taiXiu, "listLichSuShow", 20);
+			Hide(Array.ConvertAll(taiXiu.ListHistory, mark => mark.gameObject));
+			Hide(taiXiu.listLichSuShow.ConvertAll(mark => mark.gameObject).ToArray());
 			MiniPokerCardManager poker = hud.objPokerMini.GetComponent<MiniPokerCardManager>();
 			PokerPriceButton prices = hud.objPokerMini.transform.Find("Prices").GetComponent<PokerPriceButton>();
 			Host.FillArray(prices, "ListButton", 3);
@@ -371,7 +372,7 @@ namespace Example
 		/// </summary>
 		private static void MiniGameParts(HUDCanvas hud, MiniTaiXiuController taiXiu, MiniPokerCardManager poker)
 		{
-			taiXiu.HUDManager = poker.HUDManager = hud.gameObject;
+			hud.obj3CayMini.GetComponent<Mini3CayCardManager>().HUDManager = taiXiu.HUDManager = poker.HUDManager = hud.gameObject;
 			taiXiu.taiImage = Sprite.Create(new Texture2D(1, 1) { name = "tai" }, new Rect(0, 0, 1, 1), Vector2.zero);
 			taiXiu.xiuImage = Sprite.Create(new Texture2D(1, 1) { name = "xiu" }, new Rect(0, 0, 1, 1), Vector2.zero);
 			Hide(taiXiu.Guide, taiXiu.ThongKeTaiXiu, taiXiu.ThanhTich, poker.ThanhTich, poker.HuongDan);

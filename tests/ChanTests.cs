@@ -136,10 +136,12 @@ namespace Tests
 
 			Push("GAME_FINISH", Obj("listPlayer", Array(Seat(0, "player1"), Seat(1, "bob"))));
 			Run(0.5f);
-			Assert.False(Table.ListPlayers[3].IsActive());
+			// The two left sit as two do: bob opposite.
+			Assert.Equal(new[] { "player1", "", "bob", "" }, Names());
 			// Her seat keeps no number, so the next player to come takes the one after bob's.
 			Joins("dave");
-			Assert.Contains(Table.ListPlayers, p => p.UserName == "dave" && p.Index == 2);
+			Assert.Equal(new[] { "player1", "bob", "", "dave" }, Names());
+			Assert.Equal(2, Table.ListPlayers[3].Index);
 		}
 
 		[Fact]
@@ -241,6 +243,10 @@ namespace Tests
 			Assert.Equal("", Shown());
 			Next(PLAYER_STATE.GET, 0);
 			Assert.Equal("BocBai AnBai", Shown());
+			// A resume's snapshot of its turn to throw shows that button alone.
+			Snapshot(GameState.PLAYING, Array(Seat(0, "player1", true, Piles(hand)), Seat(1, "bob", true, Piles())), "currentPlayer", 0,
+				"playerState", (int)PLAYER_STATE.TURN, "turningCard", 99, "cardsRemain", 23, "timeRemain", 20f);
+			Assert.Equal("DanhBai", Shown());
 			Next(PLAYER_STATE.GET, 1);
 			Next(PLAYER_STATE.OPEN, 0);
 			Assert.Equal("AnBai Duoi", Shown());
@@ -341,8 +347,11 @@ namespace Tests
 			Assert.Equal("U BoU", Shown());
 			Buttons.U_OnClick();
 			Assert.NotNull(Server.LastRequest("PLAYER_U"));
+			Assert.Equal("", Shown());
+			Push("PLAYER_CHO_U", Obj("playerState", (int)PLAYER_STATE.CHO_U, "turningCard", 2, "currentPlayer", 1, "listPlayer", new[] { 0 }));
 			Buttons.BoU_OnClick();
 			Assert.NotNull(Server.LastRequest("PLAYER_BO_U"));
+			Assert.Equal("", Shown());
 			Next(PLAYER_STATE.GET, 1);
 			Assert.Equal("", Shown());
 		}

@@ -211,6 +211,9 @@ namespace Syrevia.Chan
 							else if (PlayerState == PLAYER_STATE.TURN)
 							{
 								_btnDanhBai.SetActive(true);
+								_btnBocBai.SetActive(false);
+								_btnAnBai.SetActive(false);
+								_btnDuoi.SetActive(false);
 							}
 						}
 					}
@@ -2966,11 +2969,13 @@ namespace Syrevia.Chan
             for (int i = 0; i < ListPlayers.Length; i++)
             {
 				ListPlayers[i].ClearGameInfo();
-                // Players marked as leaving during the round are removed now.
+                // Players marked as leaving during the round are removed now, and the seats laid
+                // out again for those left.
                 if (ListPlayers[i].IsLeave)
                 {
                     ListPlayers[i].LeaveRoom();
                     _numberOfPlayer--;
+                    _xepLaiPlayer = true;
                 }
             }
             XepDanhSachPlayer(pars.GetSFSArray(Constants.PARS_LIST_PLAYER));
