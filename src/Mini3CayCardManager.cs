@@ -5,16 +5,16 @@ using UnityEngine;
 /// </summary>
 public class Mini3CayCardManager : MonoBehaviour
 {
-	public GameObject HUDManager;
+    public GameObject HUDManager;
 
-	public void ShowPopup()
-	{
-		gameObject.SetActive(true);
-	}
+    public void ShowPopup()
+    {
+        gameObject.SetActive(true);
+    }
 
-	public void BtnCloseClick()
-	{
-		HUDManager.SetActive(true);
-		gameObject.SetActive(false);
-	}
+    public void BtnCloseClick()
+    {
+        HUDManager.SetActive(true);
+        gameObject.SetActive(false);
+    }
 }

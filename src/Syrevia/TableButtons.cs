@@ -7,32 +7,32 @@ using UnityEngine;
 
 namespace Syrevia
 {
-	/// <summary>
-	/// What the card tables' button handlers share: chat and capture find their dialogs by tag on every
-	/// click, and the plays go to the last joined room, as the tables' own automatic moves do.
-	/// </summary>
-	public abstract class TableButtons : MonoBehaviour
-	{
-		/// <summary>The game's name, which starts the capture's file name.</summary>
-		protected abstract string GameName { get; }
+    /// <summary>
+    /// What the card tables' button handlers share: chat and capture find their dialogs by tag on every
+    /// click, and the plays go to the last joined room, as the tables' own automatic moves do.
+    /// </summary>
+    public abstract class TableButtons : MonoBehaviour
+    {
+        /// <summary>The game's name, which starts the capture's file name.</summary>
+        protected abstract string GameName { get; }
 
-		public void Chat_OnClick()
-		{
-			ChatManager chatManager = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
-			chatManager.Show();
-		}
+        public void Chat_OnClick()
+        {
+            ChatManager chatManager = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
+            chatManager.Show();
+        }
 
-		public void Camera_OnClick()
-		{
-			CaptureScreen captureScreen = GameObject.FindGameObjectWithTag("CaptureDialog").GetComponent<CaptureScreen>();
-			captureScreen.filename = string.Format("{0}_{1}.png", GameName, DateTime.Now.ToString("yyyyMMddHHmmss"));
-			captureScreen.Show();
-		}
+        public void Camera_OnClick()
+        {
+            CaptureScreen captureScreen = GameObject.FindGameObjectWithTag("CaptureDialog").GetComponent<CaptureScreen>();
+            captureScreen.filename = string.Format("{0}_{1}.png", GameName, DateTime.Now.ToString("yyyyMMddHHmmss"));
+            captureScreen.Show();
+        }
 
-		protected static void Send(string cmd, ISFSObject pars)
-		{
-			SmartFox sfs = ConnectionManager.Connection;
-			sfs.Send(new ExtensionRequest(cmd, pars, sfs.LastJoinedRoom));
-		}
-	}
+        protected static void Send(string cmd, ISFSObject pars)
+        {
+            SmartFox sfs = ConnectionManager.Connection;
+            sfs.Send(new ExtensionRequest(cmd, pars, sfs.LastJoinedRoom));
+        }
+    }
 }
