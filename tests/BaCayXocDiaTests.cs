@@ -449,6 +449,8 @@ namespace Tests
 			Run(1f);
 			Assert.Empty(Server.Current.Rooms);
 			Assert.Equal("Syrevia Lobby", ActiveScene);
+			// The table, gone with its scene, no longer hears the server.
+			Push("GAME_FINISH", Obj("ketQua", new[] { 0, 0, 1, 1 }, "userAffect", Array()));
 		}
 	}
 }
