@@ -119,10 +119,19 @@ namespace Syrevia
             return SystemInfo.deviceName ?? string.Empty;
         }
 
-        /// <summary>The SIM carrier's name; empty where the device reports none.</summary>
+        /// <summary>The SIM carrier's name from Android's phone service; empty on other platforms.</summary>
         public static string getCarrierName()
         {
-            return SystemInfo.carrierName;
+#if UNITY_ANDROID
+            using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+            {
+                AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+                AndroidJavaObject telephony = activity.Call<AndroidJavaObject>("getSystemService", "phone");
+                return telephony.Call<string>("getNetworkOperatorName");
+            }
+#else
+            return string.Empty;
+#endif
         }
     
         /// <summary>The code of an HTTP status line, e.g. "HTTP/1.1 401 Unauthorized" gives 401; 0 when there is none.</summary>

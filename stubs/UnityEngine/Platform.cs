@@ -161,7 +161,6 @@ namespace UnityEngine
 	{
 		public static string deviceModel => "PC";
 		public static string deviceName => Environment.MachineName;
-		public static string carrierName => Host.Carrier;
 		public static DeviceType deviceType => DeviceType.Desktop;
 		public static string operatingSystem => RuntimeInformation.OSDescription;
 		public static int systemMemorySize => (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024));
