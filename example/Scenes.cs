@@ -125,9 +125,19 @@ namespace Example
 			table.gameObject.AddComponent<AudioSource>();
 			Hide(table._btnReady.gameObject, table._btnLat3La.gameObject, table._btnTo.gameObject, table._btnTheo.gameObject, table._btnUpBo.gameObject,
 				table.betPanel.gameObject, table.gameInfoTable);
-			foreach (Syrevia.Lieng.Player seat in table._players)
+			ThreeCardSeats(table._players);
+		}
+
+		// Three cards a seat; only the player's own seat (slot 0) opens a card by a drag. The seat's marks, labels and the seat start hidden.
+		private static void ThreeCardSeats(Syrevia.Lieng.Player[] seats)
+		{
+			foreach (Syrevia.Lieng.Player seat in seats)
 			{
 				Host.FillArray(seat, "cardsArray", 3);
+				foreach (Syrevia.BaCay.Card card in seat.cardsArray)
+				{
+					card._canFlip = seat == seats[0];
+				}
 				Hide(seat.imgReady, seat.imgAction.gameObject, seat.txtScore.gameObject, seat.TotalBet, seat.gameObject);
 			}
 		}
@@ -141,14 +151,10 @@ namespace Example
 			Host.FillArray(table.BetInfoManager, "Rows", table._players.Length);
 			Hide(table._btnReady.gameObject, table._btnVaoGa.gameObject, table._btnDatCuoc.gameObject, table._btnNguaBai.gameObject, table._btnUpBo.gameObject,
 				table.stilt.transform.GetChild(1).gameObject, table.betPanel.gameObject, table.BetInfoManager.PanelContent);
-			foreach (Syrevia.Lieng.Player seat in table._players)
-			{
-				Host.FillArray(seat, "cardsArray", 3);
-				Hide(seat.imgReady, seat.imgAction.gameObject, seat.txtScore.gameObject, seat.TotalBet, seat.gameObject);
-			}
+			ThreeCardSeats(table._players);
 		}
 
-		// Five stake levels, six sides, four coins of the result; empty seats, the buttons of each phase, the coins and
+		// Five stake levels, six sides, four coins of the result; empty seats, the other levels' highlights, the buttons of each phase, the coins and
 		// the stake picker start hidden; the table plays its sounds on its own object.
 		private static void XocDiaTable(Component c)
 		{
@@ -164,6 +170,11 @@ namespace Example
 			foreach (BasePlayer seat in table._players)
 			{
 				seat.imgReady.SetActive(false);
+			}
+			// Only the chosen stake level (the first, until a press) shows its highlight.
+			foreach (Button level in table._btnMucCuoc.Skip(1))
+			{
+				level.GetComponent<Image>().enabled = false;
 			}
 		}
 

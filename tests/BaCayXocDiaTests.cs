@@ -92,6 +92,9 @@ namespace Tests
 			Buttons.BocCai_OnClick();
 			Push("PLAYER_BOC_CAI", Obj("noPlayer", 1));
 			Assert.Equal((false, true, true), (deckCard.gameObject.activeSelf, Shown(Table._btnVaoGa), Shown(Table._btnDatCuoc)));
+			// khanh enters while the bets are taken: he is not in the round.
+			Server.AddUser("khanh", room, new SFSUserVariable("UserID", "8"), new SFSUserVariable("DisplayName", "Khanh"),
+				new SFSUserVariable("UserCash", 600.0), new SFSUserVariable("UserAvatar", "2"));
 			Buttons.VaoGa_OnClick();
 			Push("PLAYER_VAO_GA", Obj("noPlayer", 2, "userCash", 900.0));
 			Assert.False(Shown(Table._btnVaoGa));
@@ -112,7 +115,10 @@ namespace Tests
 			Assert.InRange(Table._players[7].cardsArray[0].transform.localScale.x, 0.2f, 0.9f);
 			Run(1.1f);
 			Assert.Equal(new[] { 5, 22, 41 }, Cards(0));
-			Assert.Equal(new[] { 0, 0, 0 }, Cards(1));
+			Assert.False(Table._players[2].cardsArray[0].gameObject.activeSelf);
+			// Another seat's cards, lying under the player's own, stay face down when dragged.
+			Drag(Vector3.zero, new Vector3(60, 30));
+			Assert.DoesNotContain(Table._players[1].cardsArray, c => c._isFlip);
 			Push("PLAYER_NGUA_BAI", Obj("noPlayer", 1, "cardInHand", new[] { 1, 2, 3 }, "curNoPlayer", 2));
 			Assert.Equal(new[] { 1, 2, 3 }, Cards(7));
 			Assert.True(Shown(Table._btnNguaBai) && Shown(Table._btnUpBo));
@@ -213,17 +219,6 @@ namespace Tests
 			return Host.AddSceneComponent<Syrevia.BaCay.Card>(Host.CreateSceneObject("card"));
 		}
 
-		private static void Drag(Vector3 from, Vector3 to)
-		{
-			Host.MousePosition = from;
-			Host.MouseButton = true;
-			Run(0.02f);
-			Host.MousePosition = to;
-			Run(0.02f);
-			Host.MouseButton = false;
-			Run(0.02f);
-		}
-
 		[Fact]
 		public void ACardShowsItsFaceHidesFlipsIsDealtAndDims()
 		{
@@ -317,6 +312,7 @@ namespace Tests
 		{
 			EnterXocDia(Syrevia.XocDiaNew.GameState.DAT_CUOC);
 			Assert.True(Table._btnMucCuoc.Concat(Table._btnKieuCuoc).Append(Table.btnDatLai).All(b => b.gameObject.activeSelf));
+			Assert.Equal(new[] { true, false, false, false, false }, Table._btnMucCuoc.Select(b => b.GetComponent<Image>().enabled));
 			Buttons.MucCuoc_OnClick(2);
 			Assert.Equal(new[] { false, false, true, false, false }, Table._btnMucCuoc.Select(b => b.GetComponent<Image>().enabled));
 			Buttons.KieuCuoc_OnClick(1);

@@ -173,6 +173,18 @@ namespace Tests
 			Run(0.1f);
 		}
 
+		/// <summary>A drag of the left mouse button, a frame at each end.</summary>
+		protected static void Drag(Vector3 from, Vector3 to)
+		{
+			Host.MousePosition = from;
+			Host.MouseButton = true;
+			Run(0.02f);
+			Host.MousePosition = to;
+			Run(0.02f);
+			Host.MouseButton = false;
+			Run(0.02f);
+		}
+
 		/// <summary>An array of objects and card lists (int arrays).</summary>
 		protected static SFSArray Array(params object[] items)
 		{

@@ -160,6 +160,9 @@ namespace Tests
 			Assert.False(Table._players[0].cardsArray[0]._isFlip);
 			Run(1f);
 			Assert.True(Table._players[0].cardsArray.All(c => c._isFlip));
+			// bob's cards, lying under the player's own, stay face down when dragged.
+			Drag(Vector3.zero, new Vector3(60, 30));
+			Assert.False(Table._players[1].cardsArray[0]._isFlip);
 
 			Buttons.To_OnClick();
 			Assert.True(Table.betPanel.gameObject.activeSelf);

@@ -199,12 +199,13 @@ namespace Syrevia.BaCay
         }
 
         /// <summary>
-        /// Deals three cards from the deck to each seat, face down; this client's own cards are
-        /// turned face up a second later. The turns to reveal or fold start.
+        /// Deals three cards from the deck to each seat in the round (its row set on the stake table),
+        /// face down; this client's own cards are turned face up a second later. The turns to reveal
+        /// or fold start.
         /// </summary>
         private void ChiaBai(ISFSObject pars)
         {
-            foreach (Player player in _players.Where(player => player.IsActive()))
+            foreach (Player player in _players.Where((player, i) => player.IsActive() && BetInfoManager.Rows[i].UserName == player.UserName))
             {
                 foreach (Card card in player.cardsArray)
                 {
