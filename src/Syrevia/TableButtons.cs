@@ -8,8 +8,8 @@ using UnityEngine;
 namespace Syrevia
 {
     /// <summary>
-    /// What the card tables' button handlers share: chat and capture find their dialogs by tag on every
-    /// click, and the plays go to the last joined room, as the tables' own automatic moves do.
+    /// What the card tables' button handlers share: chat, capture, top-up and settings find their dialogs
+    /// by tag on every click, and the plays go to the last joined room, as the tables' own automatic moves do.
     /// </summary>
     public abstract class TableButtons : MonoBehaviour
     {
@@ -27,6 +27,19 @@ namespace Syrevia
             CaptureScreen captureScreen = GameObject.FindGameObjectWithTag("CaptureDialog").GetComponent<CaptureScreen>();
             captureScreen.filename = string.Format("{0}_{1}.png", GameName, DateTime.Now.ToString("yyyyMMddHHmmss"));
             captureScreen.Show();
+        }
+
+        public void NapTien_OnClick()
+        {
+            QuickSMS.Show();
+        }
+
+        /// <summary>Opens the settings, then shows the dialog's first child, as the Ba Cây and chess tables do.</summary>
+        public void Setting_OnClick()
+        {
+            SettingDialog settingDialog = GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>();
+            settingDialog.Show();
+            settingDialog.transform.GetChild(0).gameObject.SetActive(true);
         }
 
         protected static void Send(string cmd, ISFSObject pars)

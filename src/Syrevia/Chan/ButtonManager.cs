@@ -27,13 +27,6 @@ namespace Syrevia.Chan
             inviteManager.Show();
         }
 
-        public void Setting_OnClick()
-        {
-            SettingDialog settingDialog = GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>();
-            settingDialog.Show();
-            settingDialog.transform.GetChild(0).gameObject.SetActive(true);
-        }
-
         /// <summary>Toggles this seat's ready flag; the back button waits for the answer, which gives it back.</summary>
         public void Ready_OnClick()
         {

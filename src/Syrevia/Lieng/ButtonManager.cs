@@ -20,17 +20,6 @@ namespace Syrevia.Lieng
 			gameManager.PlayerLeaveRoom();
 		}
 
-		public void NapTien_OnClick()
-		{
-			QuickSMS.Show();
-		}
-
-		public void Setting_OnClick()
-		{
-			SettingDialog settingDialog = GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>();
-			settingDialog.Show();
-		}
-
 		public void Ready_OnClick()
 		{
 			GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();

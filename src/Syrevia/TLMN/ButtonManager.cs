@@ -23,18 +23,6 @@ namespace Syrevia.TLMN
             gameManager.PlayerLeaveRoom();
         }
 
-        public void NapTien_OnClick()
-        {
-            QuickSMS.Show();
-        }
-
-        public void Setting_OnClick()
-        {
-            SettingDialog settingDialog = GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>();
-            settingDialog.Show();
-            settingDialog.transform.GetChild(0).gameObject.SetActive(true);
-        }
-
         public void Ready_OnClick()
         {
             GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
