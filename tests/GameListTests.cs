@@ -292,6 +292,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void InvitationToAHostNotInTheGameListIsIgnored()
+		{
+			OpenGames(null, "TLMN");
+			GameUserData.SetBlockInvite();
+			Server.SendInvitation(Server.Current, Obj("msg", "Player Two mời bạn chơi", "zone_name", "Chan", "gameName", "Chắn", "roomID", 3, "password", "", "host", "::1"));
+			Run();
+			Assert.Null(Modal);
+		}
+
+		[Fact]
 		public void AcceptedInvitationLogsIntoItsZoneAndJoinsTheTable()
 		{
 			OpenGames(null, "TLMN");

@@ -225,6 +225,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void InvitationToAnUnknownHostIsIgnored()
+		{
+			ReviewFinished();
+			OpenLobby();
+			Server.SendInvitation(Server.Current, Obj("msg", "Player Two mời bạn chơi", "zone_name", "Chan", "gameName", "Chắn", "roomID", 3, "password", "", "host", "::1"));
+			Run();
+			Assert.Null(Modal);
+		}
+
+		[Fact]
 		public void WithoutRoomGroupsTheLobbyRetriesThenGoesBackToLogin()
 		{
 			OpenGames(null, "TLMN");

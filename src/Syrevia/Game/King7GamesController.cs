@@ -1181,11 +1181,17 @@ namespace Syrevia.Game
             if (!GameUserData.IsBlockInvite())
             {
                 Invitation inv = evt.Params["invitation"] as Invitation;
+                // Only a host the client knows from the server: the default one or one of the game list's
+                string host = (inv.Params.ContainsKey("host")) ? inv.Params.GetUtfString("host") : Config.SFS_DEFAULT_HOST;
+                if (host != Config.SFS_DEFAULT_HOST && !gameList.Exists(g => g.host == host))
+                {
+                    return;
+                }
                 string msg = inv.Params.GetUtfString("msg");
                 invitationZone = inv.Params.GetUtfString("zone_name");
                 invitationGameName = inv.Params.GetUtfString("gameName");
                 invitationGameServerId = (inv.Params.ContainsKey("game_server_id")) ? inv.Params.GetUtfString("game_server_id") : Config.SFS_DEFAULT_HOST;
-                invitationHost = (inv.Params.ContainsKey("host")) ? inv.Params.GetUtfString("host") : Config.SFS_DEFAULT_HOST;
+                invitationHost = host;
                 invitationPort = (inv.Params.ContainsKey("port")) ? inv.Params.GetInt("port") : Config.SFS_DEFAULT_TCP_PORT;
                 invitationRoomID = inv.Params.GetInt("roomID");
                 invitationRoomPassword = inv.Params.GetUtfString("password");

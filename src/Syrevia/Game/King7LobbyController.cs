@@ -1225,13 +1225,18 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 	{
 		if (! GameUserData.IsBlockInvite()) {
 			Invitation invitation = evt.Params ["invitation"] as Invitation;
+			// Only a host the client knows from the server: the default one or the current game's
+			string host = invitation.Params.ContainsKey ("host") ? invitation.Params.GetUtfString ("host") : Utility.Config.SFS_DEFAULT_HOST;
+			if (host != Utility.Config.SFS_DEFAULT_HOST && host != GameUserData.getSfsHost ()) {
+				return;
+			}
 			string msg = invitation.Params.GetUtfString ("msg");
 			invitationZone = invitation.Params.GetUtfString ("zone_name");
 			invitationGameName = invitation.Params.GetUtfString ("gameName");
 			invitationRoomID = invitation.Params.GetInt ("roomID");
 			invitationRoomPassword = invitation.Params.GetUtfString ("password");
 			invitationGameServerId = invitation.Params.ContainsKey ("game_server_id") ? invitation.Params.GetUtfString ("game_server_id") : Utility.Config.SFS_DEFAULT_HOST;
-			invitationHost = invitation.Params.ContainsKey ("host") ? invitation.Params.GetUtfString ("host") : Utility.Config.SFS_DEFAULT_HOST;
+			invitationHost = host;
 			invitationPort = invitation.Params.ContainsKey ("port") ? invitation.Params.GetInt ("port") : Utility.Config.SFS_DEFAULT_TCP_PORT;
 			modalPanel.Show (msg, string.Empty, false, "Ừ thì vào", "Cứ từ từ", InvitationOK, InvitationCancel);
 		}
