@@ -882,9 +882,15 @@ namespace Syrevia.Game
                 {
                     gItem.icon = Resources.Load<Sprite>("Sprites/IconKing7Games/icon_coming_soon");
                 }
-                WWW www = new WWW(url);
-                yield return www;
-                sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+                using (WWW www = new WWW(url))
+                {
+                    yield return www;
+                    if (!string.IsNullOrEmpty(www.error))
+                    {
+                        yield break;
+                    }
+                    sprite = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0, 0));
+                }
             }
             else
             {
