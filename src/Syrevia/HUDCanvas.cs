@@ -103,7 +103,7 @@ namespace Syrevia
                     {
                         Canvas canvas = Instantiate(Resources.Load<Canvas>("Prefaps/hud/HUDCanvas"));
                         canvas.name = "HUDCanvas";
-                        m_Instance = canvas.transform.GetComponentInChildren<HUDCanvas>();
+                        m_Instance = canvas.transform.GetComponentInChildren<HUDCanvas>(true);
                         m_Instance.isShowMenu = false;
                         m_Instance.isDrag = false;
                         DontDestroyOnLoad(m_Instance.transform.parent);
@@ -125,7 +125,7 @@ namespace Syrevia
         {
             if (!GameUserData.IsGameMiniEnable())
             {
-                Instance.gameObject.SetActive(false);
+                gameObject.SetActive(false);
                 return;
             }
 
