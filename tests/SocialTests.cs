@@ -154,7 +154,7 @@ namespace Tests
 		{
 			ReviewFinished();
 			OpenGames(null, "TLMN");
-			Server.Respond("CHAT_HISTORY", req => Obj("message_list", "[{\"Sender\":\"An\",\"Content\":\"Chào\",\"SenderType\":\"vip\"},{\"Sender\":\"Binh\",\"Content\":\"Hi\",\"SenderType\":\"x\"}]",
+			Server.Respond("CHAT_HISTORY", req => Obj("message_list", "[{\"Sender\":\"An\",\"Content\":\"Chào\",\"SenderType\":\"vip\"},{\"Sender\":\"Binh\",\"Content\":\"Hi\",\"SenderType\":\"x\"},{\"Sender\":\"Chi\",\"Content\":\":-{\",\"SenderType\":\"vip\"}]",
 				"color", "[{\"type\":\"vip\",\"nameColor\":\"#ff0\",\"textColor\":\"#fff\"}]"));
 			HUDCanvas hud = HUDCanvas.Instance;
 			Assert.Empty(Server.RequestsOf("CHAT_HISTORY"));
@@ -162,7 +162,7 @@ namespace Tests
 			Run();
 			ChatPopupManager chat = hud.chatPopup;
 			Assert.Single(Server.RequestsOf("CHAT_HISTORY"));
-			string[] history = { "<color=#ff0>An:  </color><color=#fff>Chào</color>", "Binh: Hi" };
+			string[] history = { "<color=#ff0>An:  </color><color=#fff>Chào</color>", "Binh: Hi", "<color=#ff0>Chi:  </color><color=#fff>:-{</color>" };
 			Assert.Equal(history, ChatRows(chat));
 
 			chat.Send_OnClick();
@@ -173,6 +173,9 @@ namespace Tests
 			Server.Push("CHAT_SEND_MESS", Obj("userName", "Player One", "message", "xin chào", "userType", "vip", "chatColor", "{}"));
 			Run();
 			Assert.Equal("<color=#ff0>Player One:  </color><color=#fff>xin chào</color>", ChatRows(chat).Last());
+			Server.Push("CHAT_SEND_MESS", Obj("userName", "Player One", "message", "{:-}", "userType", "vip", "chatColor", "{}"));
+			Run();
+			Assert.Equal("<color=#ff0>Player One:  </color><color=#fff>{:-}</color>", ChatRows(chat).Last());
 
 			chat.Hide();
 			Run();

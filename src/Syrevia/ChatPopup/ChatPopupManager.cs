@@ -158,7 +158,7 @@ namespace Syrevia.ChatPopup
                 {
                     if (po["SenderType"].ToString() == lsSenderType[j])
                     {
-                        msIt.message.text = string.Format("<color={0}>" + po["Sender"].ToString() + ":  </color><color={1}>" + po["Content"].ToString() + "</color>", lsColorName[j], lsColorTxt[j]);
+                        msIt.message.text = string.Format("<color={0}>{2}:  </color><color={1}>{3}</color>", lsColorName[j], lsColorTxt[j], po["Sender"], po["Content"]);
                         break;
                     }
                 }
@@ -230,7 +230,7 @@ namespace Syrevia.ChatPopup
                 // Without a break, the last matching colour entry wins.
                 if (pars.GetUtfString("userType") == lsSenderType[j])
                 {
-                    msIt.message.text = string.Format("<color={0}>" + pars.GetUtfString("userName") + ":  </color><color={1}>" + pars.GetUtfString("message") + "</color>", lsColorName[j], lsColorTxt[j]);
+                    msIt.message.text = string.Format("<color={0}>{2}:  </color><color={1}>{3}</color>", lsColorName[j], lsColorTxt[j], pars.GetUtfString("userName"), pars.GetUtfString("message"));
                 }
             }
         }
