@@ -57,6 +57,24 @@ namespace Tests
 			Assert.Equal(Vector3.zero, Board.PanelHolder.transform.GetChild(0).localScale);
 		}
 
+		[Fact]
+		public void ALateReplyIsCachedWithoutReplacingTheTabShown()
+		{
+			ReviewFinished();
+			OpenGames(null, "TLMN");
+			RanksAnswered("An", "Binh");
+			Games.btnLeaderBoard_Click();
+			Run(1f);
+			RanksAnswered("Zed");
+			Board.ChangeTab(2);
+			Board.ChangeTab(1);
+			Run();
+			Assert.Equal(new[] { "An", "Binh" }, RichRows.Select(r => r.txtUserName.text));
+			Board.ChangeTab(2);
+			Run();
+			Assert.Equal(new[] { "Zed" }, RichRows.Select(r => r.txtUserName.text));
+		}
+
 		// A game tab after a skipped Xóc Đĩa zone lights its own button; sub-tabs ask per period; re-opening shows the cached richest list.
 		[Fact]
 		public void GameTabsSkipXocDiaLightTheirOwnButtonAndResultsAreCached()

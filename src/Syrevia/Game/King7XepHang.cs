@@ -72,6 +72,7 @@ namespace Syrevia.Game
         public string currentZoneName = string.Empty;
 
         Dictionary<string, ISFSObject> dicTop = new Dictionary<string, ISFSObject>();
+        string currentType = string.Empty;
 		void Awake (){
             // Without an open connection the popup cannot work, so the player is sent to the login
             // scene and no listener is added.
@@ -117,6 +118,10 @@ namespace Syrevia.Game
                 // GetLeaderBoard asks the server only when the key is missing, but a second press
                 // before the reply asks again: the later reply replaces the cached one and its rows.
                 dicTop[key] = pms;
+                // A reply for a ranking no longer shown is only cached.
+                if (key != currentType + "|" + currentZoneName) {
+                    return;
+                }
                 for (int i = transformUserList.transform.childCount - 1; i >= 0; i--) {
                     Destroy(transformUserList.transform.GetChild(i).gameObject);
                 }
@@ -493,6 +498,7 @@ namespace Syrevia.Game
 
         public void GetLeaderBoard(string type)
         {
+            currentType = type;
             // The old rows are cleared first, whether the new data comes from the cache or from a
             // later server response.
             lstUsers.Clear();
