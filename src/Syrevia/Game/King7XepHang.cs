@@ -97,6 +97,10 @@ namespace Syrevia.Game
 			if(sfs != null) sfs.ProcessEvents();
 		}
 
+        void OnDestroy() {
+            if (sfs != null) sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, OnResponse);
+        }
+
         private void OnResponse(BaseEvent evt)
         {
             Waiting.Stop();
