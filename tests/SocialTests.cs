@@ -182,6 +182,7 @@ namespace Tests
 			Assert.Single(Server.RequestsOf("CHAT_HISTORY"));
 			string[] history = { "<color=#ff0>An:  </color><color=#fff>Chào</color>", "Binh: Hi", "<color=#ff0>Chi:  </color><color=#fff>:-{</color>" };
 			Assert.Equal(history, ChatRows(chat));
+			float listY = chat.listMessagePanel.transform.localPosition.y;
 
 			chat.Send_OnClick();
 			Assert.Null(Server.LastRequest("CHAT_SEND_MESS"));
@@ -206,6 +207,7 @@ namespace Tests
 			Assert.Equal(2, Server.RequestsOf("CHAT_HISTORY").Count);
 			Assert.Equal(Vector3.one, chat.transform.localScale);
 			Assert.Equal(history, ChatRows(chat));
+			Assert.Equal(listY, chat.listMessagePanel.transform.localPosition.y);
 		}
 	}
 }

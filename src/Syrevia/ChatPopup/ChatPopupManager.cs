@@ -25,9 +25,11 @@ namespace Syrevia.ChatPopup
         private List<string> lsColorName = new List<string>();
         private List<string> lsColorTxt = new List<string>();
         private List<string> lsSenderType = new List<string>();
+        private Vector3 listStartPosition;
         private void Awake()
         {
             Application.runInBackground = true;
+            listStartPosition = listMessagePanel.GetComponent<RectTransform>().localPosition;
         }
         /// <summary>
         /// Clears the list; the history is asked when the chat panel opens (ChatPanel), not when the
@@ -63,6 +65,8 @@ namespace Syrevia.ChatPopup
             // shown.
             sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
             sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
+            // The history is drawn again from the list's first position.
+            listMessagePanel.GetComponent<RectTransform>().localPosition = listStartPosition;
             LoadData();
 
         }
