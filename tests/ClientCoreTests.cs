@@ -46,6 +46,17 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ACashUpdateStoppingOneStillInItsDelayKeepsItsChange()
+		{
+			LoginShowingBalances();
+			Server.Push("GLOBAL_MESSAGE", Obj("globalMsgType", "updateCash", "userCashAffect", 200.0, "delay", 1f));
+			Run(0.5f);
+			Server.Push("GLOBAL_MESSAGE", Obj("globalMsgType", "updateCash", "userCashAffect", 300.0));
+			Run(2f);
+			Assert.Equal("5,500", XuLabel.text);
+		}
+
+		[Fact]
 		public void ACashUpdateForAnotherLabelSettlesTheLabelWhoseAnimationItStops()
 		{
 			LoginShowingBalances();

@@ -147,6 +147,7 @@ namespace Scripts.Network
 		static Coroutine coroutineUpdateCash;
 		static double lastUpdateTotalCash = 0;
 		static GameObject goLastUpdateCash;
+		static double lastChangeCash;
 		private static void OnResponse(BaseEvent evt)
 		{
 			var cmd = evt.Params["cmd"] as String;
@@ -199,9 +200,18 @@ namespace Scripts.Network
 											var txtUserCash = goLastUpdateCash.GetComponent<UnityEngine.UI.Text>();
 											txtUserCash.text = Syrevia.Commons.GetFriendlyNumber(lastUpdateTotalCash);
 										}
+										else if (lastUpdateTotalCash == -1)
+										{
+											// Stopped in its delay, before reading its label: its change is made at once.
+											var txtUserCash = goLastUpdateCash.GetComponent<UnityEngine.UI.Text>();
+											double oldCash;
+											double.TryParse(txtUserCash.text, out oldCash);
+											txtUserCash.text = Syrevia.Commons.GetFriendlyNumber(oldCash + lastChangeCash);
+										}
 									}
 									lastUpdateTotalCash = totalCash;
 									goLastUpdateCash = goUserCash;
+									lastChangeCash = changeCash;
 									coroutineUpdateCash = mInstance.StartCoroutine(UpdateCurrencyTextBox(goUserCash, changeCash, totalCash, delayTime));
 								}
 							}
