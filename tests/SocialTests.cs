@@ -57,6 +57,24 @@ namespace Tests
 			Assert.Equal(Vector3.zero, Board.PanelHolder.transform.GetChild(0).localScale);
 		}
 
+		[Fact]
+		public void ALateReplyIsCachedWithoutReplacingTheTabShown()
+		{
+			ReviewFinished();
+			OpenGames(null, "TLMN");
+			RanksAnswered("An", "Binh");
+			Games.btnLeaderBoard_Click();
+			Run(1f);
+			RanksAnswered("Zed");
+			Board.ChangeTab(2);
+			Board.ChangeTab(1);
+			Run();
+			Assert.Equal(new[] { "An", "Binh" }, RichRows.Select(r => r.txtUserName.text));
+			Board.ChangeTab(2);
+			Run();
+			Assert.Equal(new[] { "Zed" }, RichRows.Select(r => r.txtUserName.text));
+		}
+
 		// A game tab after a skipped Xóc Đĩa zone lights its own button; sub-tabs ask per period; re-opening shows the cached richest list.
 		[Fact]
 		public void GameTabsSkipXocDiaLightTheirOwnButtonAndResultsAreCached()
@@ -154,7 +172,7 @@ namespace Tests
 		{
 			ReviewFinished();
 			OpenGames(null, "TLMN");
-			Server.Respond("CHAT_HISTORY", req => Obj("message_list", "[{\"Sender\":\"An\",\"Content\":\"Chào\",\"SenderType\":\"vip\"},{\"Sender\":\"Binh\",\"Content\":\"Hi\",\"SenderType\":\"x\"}]",
+			Server.Respond("CHAT_HISTORY", req => Obj("message_list", "[{\"Sender\":\"An\",\"Content\":\"Chào\",\"SenderType\":\"vip\"},{\"Sender\":\"Binh\",\"Content\":\"Hi\",\"SenderType\":\"x\"},{\"Sender\":\"Chi\",\"Content\":\":-{\",\"SenderType\":\"vip\"}]",
 				"color", "[{\"type\":\"vip\",\"nameColor\":\"#ff0\",\"textColor\":\"#fff\"}]"));
 			HUDCanvas hud = HUDCanvas.Instance;
 			Assert.Empty(Server.RequestsOf("CHAT_HISTORY"));
@@ -162,8 +180,9 @@ namespace Tests
 			Run();
 			ChatPopupManager chat = hud.chatPopup;
 			Assert.Single(Server.RequestsOf("CHAT_HISTORY"));
-			string[] history = { "<color=#ff0>An:  </color><color=#fff>Chào</color>", "Binh: Hi" };
+			string[] history = { "<color=#ff0>An:  </color><color=#fff>Chào</color>", "Binh: Hi", "<color=#ff0>Chi:  </color><color=#fff>:-{</color>" };
 			Assert.Equal(history, ChatRows(chat));
+			float listY = chat.listMessagePanel.transform.localPosition.y;
 
 			chat.Send_OnClick();
 			Assert.Null(Server.LastRequest("CHAT_SEND_MESS"));
@@ -173,6 +192,9 @@ namespace Tests
 			Server.Push("CHAT_SEND_MESS", Obj("userName", "Player One", "message", "xin chào", "userType", "vip", "chatColor", "{}"));
 			Run();
 			Assert.Equal("<color=#ff0>Player One:  </color><color=#fff>xin chào</color>", ChatRows(chat).Last());
+			Server.Push("CHAT_SEND_MESS", Obj("userName", "Player One", "message", "{:-}", "userType", "vip", "chatColor", "{}"));
+			Run();
+			Assert.Equal("<color=#ff0>Player One:  </color><color=#fff>{:-}</color>", ChatRows(chat).Last());
 
 			chat.Hide();
 			Run();
@@ -185,6 +207,7 @@ namespace Tests
 			Assert.Equal(2, Server.RequestsOf("CHAT_HISTORY").Count);
 			Assert.Equal(Vector3.one, chat.transform.localScale);
 			Assert.Equal(history, ChatRows(chat));
+			Assert.Equal(listY, chat.listMessagePanel.transform.localPosition.y);
 		}
 	}
 }

@@ -25,9 +25,11 @@ namespace Syrevia.ChatPopup
         private List<string> lsColorName = new List<string>();
         private List<string> lsColorTxt = new List<string>();
         private List<string> lsSenderType = new List<string>();
+        private Vector3 listStartPosition;
         private void Awake()
         {
             Application.runInBackground = true;
+            listStartPosition = listMessagePanel.GetComponent<RectTransform>().localPosition;
         }
         /// <summary>
         /// Clears the list; the history is asked when the chat panel opens (ChatPanel), not when the
@@ -63,6 +65,8 @@ namespace Syrevia.ChatPopup
             // shown.
             sfs.RemoveEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
             sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, ResponseReceived);
+            // The history is drawn again from the list's first position.
+            listMessagePanel.GetComponent<RectTransform>().localPosition = listStartPosition;
             LoadData();
 
         }
@@ -158,7 +162,7 @@ namespace Syrevia.ChatPopup
                 {
                     if (po["SenderType"].ToString() == lsSenderType[j])
                     {
-                        msIt.message.text = string.Format("<color={0}>" + po["Sender"].ToString() + ":  </color><color={1}>" + po["Content"].ToString() + "</color>", lsColorName[j], lsColorTxt[j]);
+                        msIt.message.text = string.Format("<color={0}>{2}:  </color><color={1}>{3}</color>", lsColorName[j], lsColorTxt[j], po["Sender"], po["Content"]);
                         break;
                     }
                 }
@@ -230,7 +234,7 @@ namespace Syrevia.ChatPopup
                 // Without a break, the last matching colour entry wins.
                 if (pars.GetUtfString("userType") == lsSenderType[j])
                 {
-                    msIt.message.text = string.Format("<color={0}>" + pars.GetUtfString("userName") + ":  </color><color={1}>" + pars.GetUtfString("message") + "</color>", lsColorName[j], lsColorTxt[j]);
+                    msIt.message.text = string.Format("<color={0}>{2}:  </color><color={1}>{3}</color>", lsColorName[j], lsColorTxt[j], pars.GetUtfString("userName"), pars.GetUtfString("message"));
                 }
             }
         }
