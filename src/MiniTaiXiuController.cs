@@ -236,11 +236,28 @@ public class MiniTaiXiuController : MonoBehaviour
         {
             messageErro = pars.GetUtfString("message");
         }
-        // A reply without statusMini, or with statusMini false, is dropped before dispatch.
-        // Because of this, the statusMini checks inside LoadState and ShowResult are never reached
-        // with false.
+        // A reply without statusMini, or with statusMini false, is dropped before dispatch; a Tài
+        // Xỉu one shows the server's message first, and a refused stake goes back to the confirmed
+        // total. Because of this, the statusMini checks inside LoadState and ShowResult are never
+        // reached with false.
         if (!pars.GetBool("statusMini"))
         {
+            if (cmd == "MINI_TAI_XIU_DAT_CUOC")
+            {
+                soTienUserDatCuaTemp = totalBet;
+                if (checkCuocIndex == (int)DAT_CUA.TAI)
+                {
+                    SoTienUserBetTaiTxt.text = Syrevia.Commons.GetFriendlyNumber(totalBet);
+                }
+                else
+                {
+                    SoTienUserBetXiuTxt.text = Syrevia.Commons.GetFriendlyNumber(totalBet);
+                }
+            }
+            if (cmd.StartsWith("MINI_TAI_XIU_") && this.gameObject.activeSelf)
+            {
+                StartCoroutine(KW.UI.Prefaps.NotificationShowInstance.Init().ShowNoti(string.Empty, messageErro));
+            }
             return;
         }
         if (cmd == "MINI_TAI_XIU_GET_STATE")

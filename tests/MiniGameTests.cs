@@ -135,6 +135,19 @@ namespace Tests
 			Assert.False(tx.ListBtnCuoc[0].interactable || tx.btnCuocTai.interactable || tx.btnCuocXiu.interactable);
 		}
 
+		[Fact]
+		public void TaiXiuShowsARefusedStakeAsNotPlacedWithTheServersMessage()
+		{
+			MiniTaiXiuController tx = OpenTaiXiu();
+			TaiXiuState(1);
+			tx.Btn_Cuoc_Tai_Xiu(1);
+			tx.ListBtnCuoc[2].onClick.Invoke();
+			Run();
+			tx.btn_XacNhanOnClick();
+			Push("MINI_TAI_XIU_DAT_CUOC", "statusMini", false, "message", "Hết thời gian đặt cược");
+			Assert.Equal(("0", "Hết thời gian đặt cược"), (tx.SoTienUserBetTaiTxt.text, NotificationShowInstance.Instance.txtMessage.text));
+		}
+
 		private MiniPokerCardManager OpenPoker()
 		{
 			HUDCanvas hud = Hud();
