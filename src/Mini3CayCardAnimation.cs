@@ -51,6 +51,13 @@ public class Mini3CayCardAnimation : MonoBehaviour
     }
     public void StartAnimSpin()
     {
+        // Each spin starts from the start layout and the first cycle, whatever card the last one
+        // stopped on.
+        for (int i = 0; i < 3; i++)
+        {
+            ListCard[i].localPosition = listPosStart[i];
+        }
+        SwapCard = 1;
         StartCoroutine(StartAniSpin());
     }
     IEnumerator StartAniSpin()

@@ -258,17 +258,21 @@ namespace Tests
 			PokerState(200, 500000);
 			Mini3CayCardAnimation reel = poker.CardAniQuay[0];
 			Transform[] cards = Enumerable.Range(0, 3).Select(reel.transform.GetChild).ToArray();
-			poker.Quay();
-			for (int frame = 0; reel.time > 0; frame++)
+			// The first spin and the ones after the reel has rested.
+			for (int spin = 0; spin < 3; spin++)
 			{
-				Assert.True(frame < 100);
-				Host.RunFrames(1);
-				// The window is one card high around the resting place (y -186).
-				Assert.Contains(cards, card => Mathf.Abs(card.localPosition.y + 186f) <= 93f);
+				poker.Quay();
+				for (int frame = 0; reel.time > 0; frame++)
+				{
+					Assert.True(frame < 100);
+					Host.RunFrames(1);
+					// The window is one card high around the resting place (y -186).
+					Assert.Contains(cards, card => Mathf.Abs(card.localPosition.y + 186f) <= 93f);
+				}
+				Run(1f);
+				Assert.Equal(new[] { false, true, false }, cards.Select(card => card.gameObject.activeSelf));
+				Assert.Equal(-186f, cards[1].localPosition.y);
 			}
-			Run(0.1f);
-			Assert.Equal(new[] { false, true, false }, cards.Select(card => card.gameObject.activeSelf));
-			Assert.Equal(-186f, cards[1].localPosition.y);
 		}
 
 		[Fact]
