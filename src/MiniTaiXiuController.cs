@@ -802,6 +802,9 @@ public class MiniTaiXiuController : MonoBehaviour
         if (checkCuocIndex == (int)DAT_CUA.CHUA_DAT)
         {
             Debug.Log("Chua Dat cua tai xiu");
+            // The blink of an earlier click stops, so choosing a side stops every blink.
+            StopCoroutine(DatTaiIE);
+            StopCoroutine(DatXiuIE);
             DatTaiIE = AniImage(TaiLogoIma);
             DatXiuIE = AniImage(XiuLogoIma);
             StartCoroutine(DatTaiIE);
