@@ -393,8 +393,9 @@ public class MiniPokerCardManager : MonoBehaviour
     {
         string cmd = (string)evt.Params["cmd"];
         SFSObject pars = (SFSObject)evt.Params["params"];
-        // Any response with statusMini false is dropped here, whatever its cmd.
-        if (!pars.GetBool("statusMini")) { return; }
+        // Any response with statusMini false is dropped here, but for the state reply, whose
+        // failure LoadState shows.
+        if (!pars.GetBool("statusMini") && cmd != "MINI_POKER_GET_STATE") { return; }
         switch (cmd)
         {
             case "MINI_POKER_GET_STATE":
