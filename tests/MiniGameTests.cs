@@ -135,6 +135,19 @@ namespace Tests
 			Assert.False(tx.ListBtnCuoc[0].interactable || tx.btnCuocTai.interactable || tx.btnCuocXiu.interactable);
 		}
 
+		[Fact]
+		public void TaiXiuShowsARefusedStakeAsNotPlacedWithTheServersMessage()
+		{
+			MiniTaiXiuController tx = OpenTaiXiu();
+			TaiXiuState(1);
+			tx.Btn_Cuoc_Tai_Xiu(1);
+			tx.ListBtnCuoc[2].onClick.Invoke();
+			Run();
+			tx.btn_XacNhanOnClick();
+			Push("MINI_TAI_XIU_DAT_CUOC", "statusMini", false, "message", "Hết thời gian đặt cược");
+			Assert.Equal(("0", "Hết thời gian đặt cược"), (tx.SoTienUserBetTaiTxt.text, NotificationShowInstance.Instance.txtMessage.text));
+		}
+
 		private MiniPokerCardManager OpenPoker()
 		{
 			HUDCanvas hud = Hud();
@@ -245,17 +258,21 @@ namespace Tests
 			PokerState(200, 500000);
 			Mini3CayCardAnimation reel = poker.CardAniQuay[0];
 			Transform[] cards = Enumerable.Range(0, 3).Select(reel.transform.GetChild).ToArray();
-			poker.Quay();
-			for (int frame = 0; reel.time > 0; frame++)
+			// The first spin and the ones after the reel has rested.
+			for (int spin = 0; spin < 3; spin++)
 			{
-				Assert.True(frame < 100);
-				Host.RunFrames(1);
-				// The window is one card high around the resting place (y -186).
-				Assert.Contains(cards, card => Mathf.Abs(card.localPosition.y + 186f) <= 93f);
+				poker.Quay();
+				for (int frame = 0; reel.time > 0; frame++)
+				{
+					Assert.True(frame < 100);
+					Host.RunFrames(1);
+					// The window is one card high around the resting place (y -186).
+					Assert.Contains(cards, card => Mathf.Abs(card.localPosition.y + 186f) <= 93f);
+				}
+				Run(1f);
+				Assert.Equal(new[] { false, true, false }, cards.Select(card => card.gameObject.activeSelf));
+				Assert.Equal(-186f, cards[1].localPosition.y);
 			}
-			Run(0.1f);
-			Assert.Equal(new[] { false, true, false }, cards.Select(card => card.gameObject.activeSelf));
-			Assert.Equal(-186f, cards[1].localPosition.y);
 		}
 
 		[Fact]
