@@ -461,6 +461,11 @@ namespace Tests
 			Push("CHIA_GA", Obj("message", "Chia gà", "userCashAffect", 200.0, "tienGa", 100.0));
 			Run(2.5f);
 			Assert.Equal("$100", Table._txtGa.text);
+			// A pot shared out to nothing starts again from nothing.
+			Push("CHIA_GA", Obj("message", "Chia gà", "userCashAffect", 100.0, "tienGa", 0.0));
+			Push("GOP_GA", Obj("message", "Góp gà", "listPlayer", Array(Result("bob", 50.0, 850.0))));
+			Run(6f);
+			Assert.Equal("$50", Table._txtGa.text);
 
 			Push("GAME_RESULT", Obj("gameFinishType", (int)GAME_FINISH_TYPE.HET_NOC, "message", "Hết nọc, hòa cả làng"));
 			Run(2.5f);

@@ -311,9 +311,10 @@ namespace Syrevia.Chan
             }
             set
             {
-                // A zero only resets the label to "$0". The stored amount is left as it was.
+                // A zero resets the stored amount and the label to "$0" at once.
                 if(value == 0)
                 {
+                    tienGa = 0;
                     _txtGa.text = "$0";
                 }
                 else
