@@ -447,6 +447,9 @@ namespace Tests
 			Assert.Equal("Bạn là người xem", Modal);
 			Push("GAME_FINISH", Obj("phe", (int)ePhe.DEN));
 			Assert.Contains("ĐEN THẮNG", Messages());
+			// Red has left: black keeps its seat and red's is emptied.
+			Push("GAME_WAITING", Obj("phe", (int)ePhe.XEM, "playerList", Array(Seat(ePhe.DEN, "bob", false))));
+			Assert.Equal(new[] { false, true }, Table._players.Select(p => p.IsActive()));
 
 			Push("GAME_WAITING", Obj("phe", (int)ePhe.DO, "playerList", Seats(ePhe.DO)));
 			Start();

@@ -850,12 +850,14 @@ namespace Syrevia.CoUp
 			_gameState = GameState.CHO_CHOI;
 			BanCo.playPhe = (ePhe)pars.GetInt("phe");
 			ISFSArray playerList = pars.GetSFSArray("playerList");
+			bool[] seated = new bool[_players.Length];
 			for (int i = 0; i < playerList.Count; i++)
 			{
 				ISFSObject dat = playerList.GetSFSObject(i) as ISFSObject;
 
 				ePhe playerPhe = (ePhe)dat.GetInt("phe");
 				int playerIndex = SetPlayerIndex(playerPhe);
+				seated[playerIndex] = true;
 				_players[playerIndex].SetActive(true);
 				_players[playerIndex].SetPlayerInfo(
 					dat.GetUtfString("userID"),
@@ -871,10 +873,11 @@ namespace Syrevia.CoUp
 				_players[playerIndex].SetPlayerExtraInfo(playerPhe, _timeWaiting);
 			}
 
-			// Seats beyond the server's list are emptied, so a player who left is cleared.
-			for (int i = playerList.Count; i < _players.Length; i++)
+			// Seats no one in the server's list took are emptied, so a player who left is cleared.
+			for (int i = 0; i < _players.Length; i++)
             {
-				_players[i].Leave();
+				if (!seated[i])
+					_players[i].Leave();
             }
 
 			if (BanCo.playPhe != ePhe.XEM)
