@@ -905,11 +905,13 @@ namespace Syrevia.CoTuong
             BanCo.playPhe = (ePhe)pars.GetInt("phe");
 
             ISFSArray playerList = pars.GetSFSArray("playerList");
+            bool[] seated = new bool[_players.Length];
             for (int i = 0; i < playerList.Count; i++)
             {
                 ISFSObject playerInfo = playerList.GetSFSObject(i);
                 ePhe phe = (ePhe)playerInfo.GetInt("phe");
                 int playerIndex = SetPlayerIndex(phe);
+                seated[playerIndex] = true;
                 _players[playerIndex].SetActive(true);
                 _players[playerIndex].SetPlayerInfo(playerInfo.GetUtfString("userID"),
                                                     playerInfo.GetUtfString("userName"),
@@ -923,10 +925,11 @@ namespace Syrevia.CoTuong
                 _players[playerIndex].SetPlayerExtraInfo(phe, _timeWaiting);
             }
 
-            // Begins after the filled seats. With two players listed, nothing is emptied.
-            for (int i = playerList.Count; i < _players.Length; i++)
+            // Seats no one in the list took are emptied. With two players listed, nothing is emptied.
+            for (int i = 0; i < _players.Length; i++)
             {
-                _players[i].Leave();
+                if (!seated[i])
+                    _players[i].Leave();
             }
 
             if (BanCo.playPhe != ePhe.KHONG_CO)
