@@ -648,9 +648,9 @@ namespace Syrevia.SamLoc
                         card.wasSelected = false;
                     }
 
-                    MoveUserCardToPos(0);
-
                     _players[0].CardInHand.Sort();
+
+                    MoveUserCardToPos(0);
                     //Tới lượt mình chơi
                     if (_noPlayer == _curNoPlayer)
                     {
