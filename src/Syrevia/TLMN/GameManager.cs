@@ -612,10 +612,9 @@ namespace Syrevia.TLMN
                         cardTmp.inUser = true;
                         cardTmp.wasSelected = false;
                     }
-                    MoveUserCardToPos(0);
-                    // The cards are positioned before sorting, so the order received from the
-                    // server decides their layout until the next rearrange.
+                    // The hand is sorted before it is laid out, as at the deal.
                     _players[0].CardInHand.Sort();
+                    MoveUserCardToPos(0);
 
                     if (_noPlayer == _curNoPlayer)
                     {
