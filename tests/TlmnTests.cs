@@ -270,7 +270,7 @@ namespace Tests
 		[InlineData(new[] { 9 }, "Cháy", "Cháy")]
 		public void TheResultTableNotesEachHand(int[] hand, string message, string note)
 		{
-			Playing(new[] { 9 });
+			Playing(new[] { 9 }, demLa: true);
 			Push("GAME_FINISH", Obj("userAffect", Array(Obj("noPlayer", 2, "cardInHand", hand, "userCash", 400.0, "userMessageAffect", message, "userCashAffect", -500.0))));
 			Assert.Equal(note, Table.panelDemLa.GetComponentInChildren<ItemDemLa>().txtGhiChu.text);
 		}

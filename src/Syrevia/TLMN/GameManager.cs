@@ -1716,6 +1716,11 @@ namespace Syrevia.TLMN
                 Invoke("TableKetQua", 1);
                 Invoke("ExitTableKetQua", 8);
             }
+            else
+            {
+                // Without the result table, its rows are removed at once.
+                ExitTableKetQua();
+            }
 
             _btnDanhBai.SetActive(false);
             _btnBoLuot.SetActive(false);
