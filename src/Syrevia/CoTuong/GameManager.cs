@@ -1290,11 +1290,11 @@ namespace Syrevia.CoTuong
             float scale = 1;
             if (w > pW)
             {
-                scale = wscale;
+                scale = Mathf.Min(wscale, hscale);
             }
             else
             {
-                if (w <= pW && h <= pH)
+                if (w <= pW)
                 {
                     if (hscale > wscale)
                     {

@@ -1269,14 +1269,13 @@ namespace Syrevia.CoUp
 			float hscale = pH / h;
 			float wscale = pW / w;
 			float scale = 1f;
-			// A board wider than its parent is fitted to the width; one fitting both ways scales
-			// to the smaller ratio. A board only taller than its parent keeps scale 1.
+			// The board is fitted into its parent both ways: it scales to the smaller ratio.
 			if (w > pW)
             {
-				scale = wscale;
+				scale = Mathf.Min(wscale, hscale);
 			}
             else 
-			if (w <= pW && h <= pH)
+			if (w <= pW)
             {
 				if (hscale > wscale)
                 {
