@@ -124,9 +124,10 @@ namespace Syrevia.BaCay
             if (_isFlip)
                 return;
 
-            // Snaps a partly dragged back onto the front before the animation, so the flip happens
-            // in place.
+            // Snaps a partly dragged back onto the front and ends the drag before the animation,
+            // so the flip happens in place.
             cardBack.position = cardFront.position;
+            isDraging = false;
             _isFlip = true;
 
             StartCoroutine(_flip());
