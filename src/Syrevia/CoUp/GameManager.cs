@@ -850,12 +850,14 @@ namespace Syrevia.CoUp
 			_gameState = GameState.CHO_CHOI;
 			BanCo.playPhe = (ePhe)pars.GetInt("phe");
 			ISFSArray playerList = pars.GetSFSArray("playerList");
+			bool[] seated = new bool[_players.Length];
 			for (int i = 0; i < playerList.Count; i++)
 			{
 				ISFSObject dat = playerList.GetSFSObject(i) as ISFSObject;
 
 				ePhe playerPhe = (ePhe)dat.GetInt("phe");
 				int playerIndex = SetPlayerIndex(playerPhe);
+				seated[playerIndex] = true;
 				_players[playerIndex].SetActive(true);
 				_players[playerIndex].SetPlayerInfo(
 					dat.GetUtfString("userID"),
@@ -871,10 +873,11 @@ namespace Syrevia.CoUp
 				_players[playerIndex].SetPlayerExtraInfo(playerPhe, _timeWaiting);
 			}
 
-			// Seats beyond the server's list are emptied, so a player who left is cleared.
-			for (int i = playerList.Count; i < _players.Length; i++)
+			// Seats no one in the server's list took are emptied, so a player who left is cleared.
+			for (int i = 0; i < _players.Length; i++)
             {
-				_players[i].Leave();
+				if (!seated[i])
+					_players[i].Leave();
             }
 
 			if (BanCo.playPhe != ePhe.XEM)
@@ -1266,14 +1269,13 @@ namespace Syrevia.CoUp
 			float hscale = pH / h;
 			float wscale = pW / w;
 			float scale = 1f;
-			// A board wider than its parent is fitted to the width; one fitting both ways scales
-			// to the smaller ratio. A board only taller than its parent keeps scale 1.
+			// The board is fitted into its parent both ways: it scales to the smaller ratio.
 			if (w > pW)
             {
-				scale = wscale;
+				scale = Mathf.Min(wscale, hscale);
 			}
             else 
-			if (w <= pW && h <= pH)
+			if (w <= pW)
             {
 				if (hscale > wscale)
                 {

@@ -612,10 +612,9 @@ namespace Syrevia.TLMN
                         cardTmp.inUser = true;
                         cardTmp.wasSelected = false;
                     }
-                    MoveUserCardToPos(0);
-                    // The cards are positioned before sorting, so the order received from the
-                    // server decides their layout until the next rearrange.
+                    // The hand is sorted before it is laid out, as at the deal.
                     _players[0].CardInHand.Sort();
+                    MoveUserCardToPos(0);
 
                     if (_noPlayer == _curNoPlayer)
                     {
@@ -1716,6 +1715,11 @@ namespace Syrevia.TLMN
                 // The count-cards result table appears after 1 second and closes 7 seconds later.
                 Invoke("TableKetQua", 1);
                 Invoke("ExitTableKetQua", 8);
+            }
+            else
+            {
+                // Without the result table, its rows are removed at once.
+                ExitTableKetQua();
             }
 
             _btnDanhBai.SetActive(false);
