@@ -275,6 +275,22 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RewardsTradesTheShopCannotBeReachedForSayTheyFailed()
+		{
+			OpenRewards(100000);
+			shop.Dispose();
+			DoiThuong.cntDoiThe_CardListHolder.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+			Confirm();
+			Assert.Equal("Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!", Modal);
+			ModalPanel.Instance().ClosePanel();
+			DoiThuong.OnTabChange(1);
+			DoiThuong.cntDoiQua_ProductListHolder.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+			Confirm();
+			Assert.Equal("Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!", Modal);
+			Assert.Null(GameObject.Find("Waiting"));
+		}
+
+		[Fact]
 		public void RewardsNeedThePriceAndTheMinimumBalance()
 		{
 			OpenRewards(20000);

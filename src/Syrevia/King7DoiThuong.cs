@@ -392,7 +392,7 @@ namespace Syrevia
             {
                 // A 500, 401 or 403 status shows the shop's response body as is. Any other error
                 // shows the generic message.
-                int res_code = Commons.parseResponseCode(data.responseHeaders["STATUS"]);
+                int res_code = Commons.parseResponseCode(data.responseHeaders.ContainsKey("STATUS") ? data.responseHeaders["STATUS"] : null);
                 if (res_code == 500 || res_code == 401 || res_code == 403)
                 {
                     ModalPanel.Instance().Show(data.text);
@@ -472,7 +472,7 @@ namespace Syrevia
             yield return data;
             if (data.error != null)
             {
-                int res_code = Commons.parseResponseCode(data.responseHeaders["STATUS"]);
+                int res_code = Commons.parseResponseCode(data.responseHeaders.ContainsKey("STATUS") ? data.responseHeaders["STATUS"] : null);
                 if (res_code == 500 || res_code == 401 || res_code == 403)
                 {
                     ModalPanel.Instance().Show(data.text);
