@@ -378,12 +378,12 @@ namespace Syrevia
             JSONNode postJson = new JSONClass();
             Debug.Log("commodityCode:" + commodityCode);
             postJson.Add("commodityCode", commodityCode);
-            // SimpleJSON writes values as strings. The Replace below turns "1" into a numeric
-            // quantity, but it also rewrites any other value that is exactly "1".
+            // SimpleJSON writes values as strings. The Replace below turns the quantity "1" into
+            // a number and leaves the other values as text.
             postJson.Add("quantity", "1");
             postJson.Add("paidCCY", "KMK");
             postJson.Add("userId", sfs.MySelf.GetVariable("UserID").GetStringValue());
-            string sJson = postJson.ToString().Replace("\"1\"", "1"); ;
+            string sJson = postJson.ToString().Replace("\"quantity\":\"1\"", "\"quantity\":1"); ;
             byte[] formData = System.Text.Encoding.UTF8.GetBytes(sJson);
             WWW data = new WWW(url, formData, postHeader);
             yield return data;

@@ -104,7 +104,16 @@ namespace WebShop.StandIn
 				string body;
 				lock (gate)
 				{
-					status = Answer(context.Request, out body);
+					try
+					{
+						status = Answer(context.Request, out body);
+					}
+					catch (InvalidOperationException)
+					{
+						// An order whose code or user id is not text.
+						status = 400;
+						body = "Đơn hàng không hợp lệ";
+					}
 				}
 				byte[] bytes = Encoding.UTF8.GetBytes(body);
 				context.Response.StatusCode = status;
