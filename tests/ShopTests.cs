@@ -275,6 +275,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void RewardsOpenedBeforeTheirSettingsFetchTheListsOnTheNextOpening()
+		{
+			Server.Respond("GET_CONFIG", req => ConfigReply(""));
+			OpenRewards(100000);
+			Assert.Equal(0, DoiThuong.cntDoiThe_CardListHolder.transform.childCount);
+			Server.Push("GET_CONFIG", ConfigReply("DOI_THUONG"));
+			DoiThuong.Close();
+			Run();
+			Games.btnDoiThuong_Click();
+			Run();
+			Assert.Equal(2, DoiThuong.cntDoiThe_CardListHolder.transform.childCount);
+		}
+
+		[Fact]
 		public void RewardsCardOrderOfUserOneCarriesTheIdAsText()
 		{
 			OpenRewards(100000);

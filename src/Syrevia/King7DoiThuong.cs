@@ -586,15 +586,13 @@ namespace Syrevia
                 if (!isLoaded)
                 {
                     Waiting.Start();
-                    // Products are bound before cards. Each list is fetched only on the first
-                    // successful open, because isLoaded caches it.
+                    // Products are bound before cards. The lists are fetched until an open gets
+                    // both, because isLoaded caches them and a failed fetch clears it.
+                    isLoaded = true;
                     yield return StartCoroutine(BindProduct());
                     yield return StartCoroutine(BindCardMobile());
                     Waiting.Stop();
                 }
-                // isLoaded is set even if a fetch failed, so a failed list is not fetched again on
-                // the next open.
-                isLoaded = true;
                 OnTabChange(0);
             }
             else
@@ -671,6 +669,7 @@ namespace Syrevia
             {
                 ModalPanel.Instance().Show("Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!");
                 Debug.Log(www.error);
+                isLoaded = false;
                 // This stops the spinner on error. The spinner started in _show, and that
                 // coroutine still calls Stop again afterwards.
                 Waiting.Stop();
@@ -707,6 +706,7 @@ namespace Syrevia
             {
                 ModalPanel.Instance().Show("Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!");
                 Debug.Log(www.error);
+                isLoaded = false;
                 Waiting.Stop();
                 yield break;
             }
