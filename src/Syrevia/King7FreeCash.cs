@@ -72,9 +72,9 @@ namespace Syrevia
 		//gift code
 		private int _totalGiftCanReceive = 0;
 		/// <summary>
-		/// Every assignment, not only a change, starts the pulse coroutine when none is recorded.
-		/// The coroutine reads the backing field, so it stops on its own once the count reaches
-		/// zero.
+		/// Every assignment above zero, not only a change, starts the pulse coroutine when none is
+		/// recorded. The coroutine reads the backing field, so it stops on its own once the count
+		/// reaches zero, and clears its handle.
 		/// </summary>
 		private int totalGiftCanReceive {
 			get {
@@ -83,9 +83,7 @@ namespace Syrevia
 			set {
 				_totalGiftCanReceive = value;
 				//check free cash button effect
-				if (cFreeCash == null) {
-					// cFreeCash is never cleared after the coroutine ends, so a later rise above
-					// zero does not restart the pulse.
+				if (cFreeCash == null && value > 0) {
 					cFreeCash = StartCoroutine (_freeCashEffect ());
 				}
 			}
@@ -713,6 +711,7 @@ namespace Syrevia
 
 			// When the count reaches zero, the button settles back to normal scale.
 			StartCoroutine (Commons.MoveObjectToLocalPos (g, g.transform.localPosition, new Vector3 (1f, 1f, 1f), 0.5f, true));
+			cFreeCash = null;
 		}
 	}
 }
