@@ -678,17 +678,19 @@ namespace Syrevia
 		}
 
 		IEnumerator LoadFbAvatar(int index, string url) {
+			List<GameObject> rows = facebookFriendsListObj;
 			WWW www = new WWW (url);
 			yield return www;
 
 			// Destroyed rows compare equal to null in Unity, so a late avatar download is skipped
 			// when its row is gone.
-			if (facebookFriendsList.Count > index
-				&& facebookFriendsListObj [index] != null) {
+			if (rows.Count > index
+				&& rows [index] != null) {
 
-				FBFriendEntity entity = facebookFriendsListObj [index].GetComponent<FBFriendEntity> ();
+				FBFriendEntity entity = rows [index].GetComponent<FBFriendEntity> ();
 				entity.avatar.sprite = Sprite.Create (www.texture, new Rect (0, 0, www.texture.width, www.texture.height), new Vector2 (0, 0));
 			}
+			www.Dispose ();
 		}
 		//------- load list friend end--------
 		//----------- end Facebook Invite -----------

@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public class WWW
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -68,10 +68,16 @@ namespace UnityEngine
 		}
 
 		public string error { get; }
-		public byte[] bytes { get; } = new byte[0];
+		public byte[] bytes { get; private set; } = new byte[0];
 		public string text => Encoding.UTF8.GetString(bytes);
 		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 		public Texture2D texture => Texture2D.FromBytes(bytes);
+
+		// Releases the downloaded body; the request itself was closed when it was answered.
+		public void Dispose()
+		{
+			bytes = new byte[0];
+		}
 
 		public static string EscapeURL(string s)
 		{
