@@ -201,6 +201,7 @@ namespace Tests
 			IAPButton.IAPButtonStoreManager.Instance.Catalog.Add("xu.50k");
 			OpenTopUp();
 			NapTien.BtnTab_OnClick(3);
+			Run();
 			// Back on the game list later (from a table): the new dialog binds its own buttons.
 			UnityEngine.SceneManagement.SceneManager.LoadScene("Syrevia Games");
 			Run();
