@@ -201,6 +201,7 @@ namespace Tests
 			IAPButton.IAPButtonStoreManager.Instance.Catalog.Add("xu.50k");
 			OpenTopUp();
 			NapTien.BtnTab_OnClick(3);
+			Run();
 			// Back on the game list later (from a table): the new dialog binds its own buttons.
 			UnityEngine.SceneManagement.SceneManager.LoadScene("Syrevia Games");
 			Run();
@@ -272,6 +273,47 @@ namespace Tests
 			DoiThuong.Close();
 			Run();
 			Assert.False(DoiThuong.goMainPanel.activeSelf);
+		}
+
+		[Fact]
+		public void RewardsOpenedBeforeTheirSettingsFetchTheListsOnTheNextOpening()
+		{
+			Server.Respond("GET_CONFIG", req => ConfigReply(""));
+			OpenRewards(100000);
+			Assert.Equal(0, DoiThuong.cntDoiThe_CardListHolder.transform.childCount);
+			Server.Push("GET_CONFIG", ConfigReply("DOI_THUONG"));
+			DoiThuong.Close();
+			Run();
+			Games.btnDoiThuong_Click();
+			Run();
+			Assert.Equal(2, DoiThuong.cntDoiThe_CardListHolder.transform.childCount);
+		}
+
+		[Fact]
+		public void RewardsCardOrderOfUserOneCarriesTheIdAsText()
+		{
+			OpenRewards(100000);
+			Server.SetUserVariables(Server.Current, new SFSUserVariable("UserID", "1"));
+			Run();
+			DoiThuong.cntDoiThe_CardListHolder.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+			Confirm();
+			Assert.Equal(("1", "1"), (shop.Trades.Single().UserId, shop.Trades.Single().Body["quantity"].ToJsonString()));
+		}
+
+		[Fact]
+		public void RewardsTradesTheShopCannotBeReachedForSayTheyFailed()
+		{
+			OpenRewards(100000);
+			shop.Dispose();
+			DoiThuong.cntDoiThe_CardListHolder.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+			Confirm();
+			Assert.Equal("Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!", Modal);
+			ModalPanel.Instance().ClosePanel();
+			DoiThuong.OnTabChange(1);
+			DoiThuong.cntDoiQua_ProductListHolder.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
+			Confirm();
+			Assert.Equal("Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!", Modal);
+			Assert.Null(GameObject.Find("Waiting"));
 		}
 
 		[Fact]

@@ -378,12 +378,12 @@ namespace Syrevia
             JSONNode postJson = new JSONClass();
             Debug.Log("commodityCode:" + commodityCode);
             postJson.Add("commodityCode", commodityCode);
-            // SimpleJSON writes values as strings. The Replace below turns "1" into a numeric
-            // quantity, but it also rewrites any other value that is exactly "1".
+            // SimpleJSON writes values as strings. The Replace below turns the quantity "1" into
+            // a number and leaves the other values as text.
             postJson.Add("quantity", "1");
             postJson.Add("paidCCY", "KMK");
             postJson.Add("userId", sfs.MySelf.GetVariable("UserID").GetStringValue());
-            string sJson = postJson.ToString().Replace("\"1\"", "1"); ;
+            string sJson = postJson.ToString().Replace("\"quantity\":\"1\"", "\"quantity\":1"); ;
             byte[] formData = System.Text.Encoding.UTF8.GetBytes(sJson);
             WWW data = new WWW(url, formData, postHeader);
             yield return data;
@@ -392,7 +392,7 @@ namespace Syrevia
             {
                 // A 500, 401 or 403 status shows the shop's response body as is. Any other error
                 // shows the generic message.
-                int res_code = Commons.parseResponseCode(data.responseHeaders["STATUS"]);
+                int res_code = Commons.parseResponseCode(data.responseHeaders.ContainsKey("STATUS") ? data.responseHeaders["STATUS"] : null);
                 if (res_code == 500 || res_code == 401 || res_code == 403)
                 {
                     ModalPanel.Instance().Show(data.text);
@@ -472,7 +472,7 @@ namespace Syrevia
             yield return data;
             if (data.error != null)
             {
-                int res_code = Commons.parseResponseCode(data.responseHeaders["STATUS"]);
+                int res_code = Commons.parseResponseCode(data.responseHeaders.ContainsKey("STATUS") ? data.responseHeaders["STATUS"] : null);
                 if (res_code == 500 || res_code == 401 || res_code == 403)
                 {
                     ModalPanel.Instance().Show(data.text);
@@ -586,15 +586,13 @@ namespace Syrevia
                 if (!isLoaded)
                 {
                     Waiting.Start();
-                    // Products are bound before cards. Each list is fetched only on the first
-                    // successful open, because isLoaded caches it.
+                    // Products are bound before cards. The lists are fetched until an open gets
+                    // both, because isLoaded caches them and a failed fetch clears it.
+                    isLoaded = true;
                     yield return StartCoroutine(BindProduct());
                     yield return StartCoroutine(BindCardMobile());
                     Waiting.Stop();
                 }
-                // isLoaded is set even if a fetch failed, so a failed list is not fetched again on
-                // the next open.
-                isLoaded = true;
                 OnTabChange(0);
             }
             else
@@ -671,6 +669,7 @@ namespace Syrevia
             {
                 ModalPanel.Instance().Show("Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!");
                 Debug.Log(www.error);
+                isLoaded = false;
                 // This stops the spinner on error. The spinner started in _show, and that
                 // coroutine still calls Stop again afterwards.
                 Waiting.Stop();
@@ -707,6 +706,7 @@ namespace Syrevia
             {
                 ModalPanel.Instance().Show("Có lỗi trong quá trình giao dịch. Mời bạn thử lại sau!!!");
                 Debug.Log(www.error);
+                isLoaded = false;
                 Waiting.Stop();
                 yield break;
             }

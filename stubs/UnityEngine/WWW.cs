@@ -73,7 +73,7 @@ namespace UnityEngine
 		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 		public Texture2D texture => Texture2D.FromBytes(bytes);
 
-		// Releases the downloaded data.
+		// Releases the downloaded body; the request itself was closed when it was answered.
 		public void Dispose()
 		{
 			bytes = new byte[0];
