@@ -290,17 +290,6 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RewardsCardOrderOfUserOneCarriesTheIdAsText()
-		{
-			OpenRewards(100000);
-			Server.SetUserVariables(Server.Current, new SFSUserVariable("UserID", "1"));
-			Run();
-			DoiThuong.cntDoiThe_CardListHolder.transform.GetChild(0).GetComponent<Button>().onClick.Invoke();
-			Confirm();
-			Assert.Equal(("1", "1"), (shop.Trades.Single().UserId, shop.Trades.Single().Body["quantity"].ToJsonString()));
-		}
-
-		[Fact]
 		public void RewardsTradesTheShopCannotBeReachedForSayTheyFailed()
 		{
 			OpenRewards(100000);

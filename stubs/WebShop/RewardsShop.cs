@@ -104,16 +104,7 @@ namespace WebShop.StandIn
 				string body;
 				lock (gate)
 				{
-					try
-					{
-						status = Answer(context.Request, out body);
-					}
-					catch (InvalidOperationException)
-					{
-						// An order whose code or user id is not text.
-						status = 400;
-						body = "Đơn hàng không hợp lệ";
-					}
+					status = Answer(context.Request, out body);
 				}
 				byte[] bytes = Encoding.UTF8.GetBytes(body);
 				context.Response.StatusCode = status;

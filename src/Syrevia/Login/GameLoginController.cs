@@ -900,6 +900,7 @@ namespace Syrevia.Login
 			WWW www = new WWW(string.Format("http://resources.example/config/policy_{0}.txt", "CALVOTOR"));
 			yield return www;
 			this.txtDieuKhoan.text = www.text;
+			www.Dispose();
             yield break;
 		}
 
