@@ -102,7 +102,7 @@ namespace Syrevia.Login
 			if (ConnectionManager.IsInitialized)
 			{
 				this.sfs = ConnectionManager.Connection;
-				this.sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, new EventListenerDelegate(this.OnResponse));
+				this.sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, this.OnResponse);
 			}
 			SFSErrorCodes.SetErrorMessage(6, "Người chơi {0} đã đăng nhập vào game trên thiết bị khác");
 			SFSErrorCodes.SetErrorMessage(7, "Server quá tải");
@@ -117,7 +117,7 @@ namespace Syrevia.Login
 			GameUserData.SetLoadNotification(true);
 			if (!FB.IsInitialized)
 			{
-				FB.Init(new InitDelegate(this.InitCallback), new HideUnityDelegate(this.OnHideUnity), null);
+				FB.Init(this.InitCallback, this.OnHideUnity, null);
 			}
 			else
 			{
@@ -155,11 +155,11 @@ namespace Syrevia.Login
 				GameUserData.setLastLoginType(GameUserData.LOGIN_SOCIAL);
 			}
 			Waiting.Start();
-			List<string> list = new List<string>();
-			list.Add("public_profile");
-			list.Add("email");
-			list.Add("user_friends");
-			FB.LogInWithReadPermissions(list, new FacebookDelegate<ILoginResult>(this.AuthCallBack));
+			List<string> permissions = new List<string>();
+			permissions.Add("public_profile");
+			permissions.Add("email");
+			permissions.Add("user_friends");
+			FB.LogInWithReadPermissions(permissions, this.AuthCallBack);
 		}
 
 		private void AuthCallBack(IResult result)
@@ -187,7 +187,7 @@ namespace Syrevia.Login
 
 		private void GetFacebookUserInfo()
 		{
-			FB.API("/me?fields=first_name,last_name,email,picture.width(128).height(128)", HttpMethod.GET, new FacebookDelegate<IGraphResult>(this.DisplayUsername), null);
+			FB.API("/me?fields=first_name,last_name,email,picture.width(128).height(128)", HttpMethod.GET, this.DisplayUsername, null);
 		}
 
 		private void DisplayUsername(IResult result)
@@ -195,9 +195,9 @@ namespace Syrevia.Login
 			if (result.Error == null)
 			{
 				this.socialDisplayName = string.Format("{0} {1}", result.ResultDictionary["first_name"], result.ResultDictionary["last_name"]);
-				Dictionary<string, object> dictionary = (Dictionary<string, object>)result.ResultDictionary["picture"];
-				Dictionary<string, object> dictionary2 = (Dictionary<string, object>)dictionary["data"];
-				this.fbAvatar = (string)dictionary2["url"];
+				Dictionary<string, object> picture = (Dictionary<string, object>)result.ResultDictionary["picture"];
+				Dictionary<string, object> pictureData = (Dictionary<string, object>)picture["data"];
+				this.fbAvatar = (string)pictureData["url"];
 				this.CallLogin("facebook");
 				this.Reconnect();
 			}
@@ -253,7 +253,7 @@ namespace Syrevia.Login
 		{
 			if (GameUserData.isRememberUsername())
 			{
-				bool flag = false;
+				bool autoLoginStarted = false;
 				if (GameUserData.getUserName() != string.Empty)
 				{
 					this.inputUserName.text = GameUserData.getUserName();
@@ -269,16 +269,16 @@ namespace Syrevia.Login
 						Waiting.Start();
 						this.CallLogin("login");
 						this.Reconnect();
-						flag = true;
+						autoLoginStarted = true;
 					}
 					else if (GameUserData.lastLoginType() == GameUserData.LOGIN_CHOI_NGAY)
 					{
 						this.btnQuickPlay_Click();
 						this.Reconnect();
-						flag = true;
+						autoLoginStarted = true;
 					}
 				}
-				if (!flag)
+				if (!autoLoginStarted)
 				{
 					SetPanelLogin(true);
 					this.StartCoroutine(this.LoadDieuKhoan());
@@ -305,19 +305,19 @@ namespace Syrevia.Login
 		{
 			try
 			{
-				JSONObject jsonobject = new JSONObject(json);
-				int num = 0;
-				if (jsonobject.HasField("status"))
+				JSONObject notification = new JSONObject(json);
+				int status = 0;
+				if (notification.HasField("status"))
 				{
-					int.TryParse(jsonobject["status"].ToString().Replace("\"", string.Empty), out num);
-					if (num == 1)
+					int.TryParse(notification["status"].ToString().Replace("\"", string.Empty), out status);
+					if (status == 1)
 					{
-						string text = string.Empty;
-						if (jsonobject.HasField("message"))
+						string message = string.Empty;
+						if (notification.HasField("message"))
 						{
-							text = jsonobject["message"].ToString().Replace("\"", string.Empty);
+							message = notification["message"].ToString().Replace("\"", string.Empty);
 						}
-						this.modalPanel.Show(text, "Đóng", new UnityEngine.Events.UnityAction(this.CloseApplication));
+						this.modalPanel.Show(message, "Đóng", this.CloseApplication);
 					}
 					else
 					{
@@ -384,18 +384,18 @@ namespace Syrevia.Login
 			{
 				GameUserData.setLastLoginType(GameUserData.LOGIN_CHOI_NGAY);
 			}
-			string text = string.Empty;
+			string displayName = string.Empty;
 			if (Application.platform == RuntimePlatform.Android)
 			{
-				text = Commons.getAndroidUserName();
+				displayName = Commons.getAndroidUserName();
 			}
-			if (text == string.Empty || text.Contains("unknown"))
+			if (displayName == string.Empty || displayName.Contains("unknown"))
 			{
-				text = SystemInfo.deviceModel;
+				displayName = SystemInfo.deviceModel;
 			}
 			if (GameUserData.HasIOSUUID())
 			{
-				this.socialDisplayName = text;
+				this.socialDisplayName = displayName;
 				this.socialUserId = GameUserData.GetIOSUUID();
 				this.CallLogin("device");
 				this.Reconnect();
@@ -403,7 +403,7 @@ namespace Syrevia.Login
 				return;
 			}
 			Waiting.Start();
-			this.socialDisplayName = text;
+			this.socialDisplayName = displayName;
 			this.socialUserId = SystemInfo.deviceUniqueIdentifier;
 			if (string.IsNullOrEmpty(this.socialUserId))
 			{
@@ -471,51 +471,51 @@ namespace Syrevia.Login
 				GameUserData.setLoginType(this.loginType);
 				if ((bool)evt.Params["success"])
 				{
-					string text = this.inputUserName.text.Trim().ToLower();
-					string text2 = this.inputPassword.text.Trim();
-					GameUserData.setUserName(text);
+					string userName = this.inputUserName.text.Trim().ToLower();
+					string password = this.inputPassword.text.Trim();
+					GameUserData.setUserName(userName);
 					ConnectionManager.Connection = this.sfs;
-					string text3 = Util.CalculateMD5Hash(text2);
-					ISFSObject isfsobject = SFSObject.NewInstance();
-					isfsobject.PutUtfString("type", this.loginType);
-					isfsobject.PutBool("createNewToken", true);
-					isfsobject.PutInt("version", GameConfig.CLIENT_VERSION);
-					string text4 = string.Empty;
-					string text5 = "CALVOTOR_v1.1_" + GameConfig.CLIENT_VERSION + "_";
+					string passwordHash = Util.CalculateMD5Hash(password);
+					ISFSObject loginParams = SFSObject.NewInstance();
+					loginParams.PutUtfString("type", this.loginType);
+					loginParams.PutBool("createNewToken", true);
+					loginParams.PutInt("version", GameConfig.CLIENT_VERSION);
+					string deviceInfo = string.Empty;
+					string clientBuild = "CALVOTOR_v1.1_" + GameConfig.CLIENT_VERSION + "_";
 					if (Application.platform == RuntimePlatform.Android)
 					{
-						text4 = Commons.getAndroidUserName();
+						deviceInfo = Commons.getAndroidUserName();
 					}
-					text5 += "Android";
-					if (!string.IsNullOrEmpty(text4))
+					clientBuild += "Android";
+					if (!string.IsNullOrEmpty(deviceInfo))
 					{
-						text4 += " ";
+						deviceInfo += " ";
 					}
-					text4 = string.Format("\"device\":\"{0}{1}\",\"type\":\"{2}\",\"os\":\"{3}\",\"memory\":\"{4}\",\"client_build\":\"{5}\"", new object[]
+					deviceInfo = string.Format("\"device\":\"{0}{1}\",\"type\":\"{2}\",\"os\":\"{3}\",\"memory\":\"{4}\",\"client_build\":\"{5}\"", new object[]
 					{
-						text4,
+						deviceInfo,
 						SystemInfo.deviceModel,
 						SystemInfo.deviceType,
 						SystemInfo.operatingSystem,
 						SystemInfo.systemMemorySize,
-						text5
+						clientBuild
 					});
-					text4 = "{" + text4 + "}";
-					isfsobject.PutInt("version", GameConfig.CLIENT_VERSION);
-					isfsobject.PutUtfString("deviceInf", text4);
-					isfsobject.PutUtfString("partnerId", "CALVOTOR");
+					deviceInfo = "{" + deviceInfo + "}";
+					loginParams.PutInt("version", GameConfig.CLIENT_VERSION);
+					loginParams.PutUtfString("deviceInf", deviceInfo);
+					loginParams.PutUtfString("partnerId", "CALVOTOR");
 					if (this.loginType != "login")
 					{
-						isfsobject.PutUtfString("socialID", this.socialUserId);
-						isfsobject.PutUtfString("displayName", this.socialDisplayName);
-						isfsobject.PutUtfString("fbToken", this.fbToken);
-						isfsobject.PutUtfString("fbAccessToken", GameConfig.FACEBOOK_ACCESS_TOKEN);
-						isfsobject.PutUtfString("fbAvatar", this.fbAvatar);
-						text = this.socialUserId.ToLower();
+						loginParams.PutUtfString("socialID", this.socialUserId);
+						loginParams.PutUtfString("displayName", this.socialDisplayName);
+						loginParams.PutUtfString("fbToken", this.fbToken);
+						loginParams.PutUtfString("fbAccessToken", GameConfig.FACEBOOK_ACCESS_TOKEN);
+						loginParams.PutUtfString("fbAvatar", this.fbAvatar);
+						userName = this.socialUserId.ToLower();
 						GameUserData.setSocialID(this.socialUserId.ToLower());
 					}
-					isfsobject.PutUtfString("pass", text3);
-					this.sfs.Send(new LoginRequest(text, text3, Syrevia.Utility.Config.SFS_DEFAULT_ZONE, isfsobject));
+					loginParams.PutUtfString("pass", passwordHash);
+					this.sfs.Send(new LoginRequest(userName, passwordHash, Syrevia.Utility.Config.SFS_DEFAULT_ZONE, loginParams));
 				}
 				else
 				{
@@ -546,53 +546,53 @@ namespace Syrevia.Login
 				GameUserData.setPassword(this.inputPassword.text.Trim());
 				GameUserData.setIsRememberUsername(true);
 				GameUserData.setIsAutoLogin(true);
-				ISFSObject isfsobject = evt.Params["data"] as SFSObject;
-				GameUserData.setUserToken(isfsobject.GetUtfString("token"));
-				GameUserData.setUserID(isfsobject.GetUtfString("userID"));
-				GameUserData.setUserAvatar(isfsobject.GetUtfString("userAvatar"));
-				if (isfsobject.ContainsKey("loginDailyCount"))
+				ISFSObject data = evt.Params["data"] as SFSObject;
+				GameUserData.setUserToken(data.GetUtfString("token"));
+				GameUserData.setUserID(data.GetUtfString("userID"));
+				GameUserData.setUserAvatar(data.GetUtfString("userAvatar"));
+				if (data.ContainsKey("loginDailyCount"))
 				{
-					GameUserData.SetLoginDailyCount(isfsobject.GetInt("loginDailyCount"));
+					GameUserData.SetLoginDailyCount(data.GetInt("loginDailyCount"));
 				}
 				else
 				{
 					GameUserData.SetLoginDailyCount(0);
 				}
-				string text = isfsobject.GetUtfString("zone_name");
-				this.joinRoomID = isfsobject.GetInt("room_id");
+				string zoneName = data.GetUtfString("zone_name");
+				this.joinRoomID = data.GetInt("room_id");
 				if (this.joinRoomID <= 0)
 				{
 					// No room_id, or 0, means no table to rejoin; this class marks that with -1.
 					this.joinRoomID = -1;
 				}
-				this.taiXiuAdminId = isfsobject.GetUtfString("taixiuAdminId");
-				string text2 = (!isfsobject.ContainsKey("game_server_id")) ? Syrevia.Utility.Config.SFS_DEFAULT_HOST : isfsobject.GetUtfString("game_server_id");
-				string text3 = (!isfsobject.ContainsKey("game_host")) ? Syrevia.Utility.Config.SFS_DEFAULT_HOST : isfsobject.GetUtfString("game_host");
-				int num = (!isfsobject.ContainsKey("game_port")) ? Syrevia.Utility.Config.SFS_DEFAULT_TCP_PORT : isfsobject.GetInt("game_port");
-				if (string.IsNullOrEmpty(text3))
+				this.taiXiuAdminId = data.GetUtfString("taixiuAdminId");
+				string gameServerId = (!data.ContainsKey("game_server_id")) ? Syrevia.Utility.Config.SFS_DEFAULT_HOST : data.GetUtfString("game_server_id");
+				string gameHost = (!data.ContainsKey("game_host")) ? Syrevia.Utility.Config.SFS_DEFAULT_HOST : data.GetUtfString("game_host");
+				int gamePort = (!data.ContainsKey("game_port")) ? Syrevia.Utility.Config.SFS_DEFAULT_TCP_PORT : data.GetInt("game_port");
+				if (string.IsNullOrEmpty(gameHost))
 				{
-					text3 = Syrevia.Utility.Config.SFS_DEFAULT_HOST;
+					gameHost = Syrevia.Utility.Config.SFS_DEFAULT_HOST;
 				}
-				if (num == 0)
+				if (gamePort == 0)
 				{
-					num = Syrevia.Utility.Config.SFS_DEFAULT_TCP_PORT;
+					gamePort = Syrevia.Utility.Config.SFS_DEFAULT_TCP_PORT;
 				}
-				if ((string.IsNullOrEmpty(text) || this.joinRoomID <= 0) && string.IsNullOrEmpty(this.taiXiuAdminId))
+				if ((string.IsNullOrEmpty(zoneName) || this.joinRoomID <= 0) && string.IsNullOrEmpty(this.taiXiuAdminId))
 				{
 					this.GetUserInfo();
 				}
 				else if (!string.IsNullOrEmpty(this.taiXiuAdminId))
 				{
-					text = Syrevia.Utility.Config.SFS_ZONE_TAI_XIU;
-					this.BindConnectZone(text, true, text3, num);
+					zoneName = Syrevia.Utility.Config.SFS_ZONE_TAI_XIU;
+					this.BindConnectZone(zoneName, true, gameHost, gamePort);
 				}
 				else
 				{
-					this.BindConnectZone(text, true, text3, num);
+					this.BindConnectZone(zoneName, true, gameHost, gamePort);
 				}
-				GameUserData.setGameServerId(text2);
-				GameUserData.setSfsHost(text3);
-				GameUserData.setSfsPort(num);
+				GameUserData.setGameServerId(gameServerId);
+				GameUserData.setSfsHost(gameHost);
+				GameUserData.setSfsPort(gamePort);
 				base.StartCoroutine(UserFriends.ChangeState(UserFriends.USER_STATE_ONLINE, GameUserData.getGameServerId()));
 			}
 		}
@@ -616,22 +616,22 @@ namespace Syrevia.Login
 		public void ReconnectRoom()
 		{
 			ConnectionManager.Connection = this.sfs;
-			ISFSObject isfsobject = SFSObject.NewInstance();
-			isfsobject.PutUtfString("zonename", this.sfs.CurrentZone);
-			isfsobject.PutInt("roomid", this.joinRoomID);
-			isfsobject.PutBool("isreconnect", true);
-			isfsobject.PutUtfString("usertoken", GameUserData.getUserToken());
-			ConnectionManager.SendRequest("USER_JOIN_ROOM", isfsobject);
+			ISFSObject parameters = SFSObject.NewInstance();
+			parameters.PutUtfString("zonename", this.sfs.CurrentZone);
+			parameters.PutInt("roomid", this.joinRoomID);
+			parameters.PutBool("isreconnect", true);
+			parameters.PutUtfString("usertoken", GameUserData.getUserToken());
+			ConnectionManager.SendRequest("USER_JOIN_ROOM", parameters);
 		}
 
 		private void OnResponse(BaseEvent evt)
 		{
-			string arg = evt.Params["cmd"] as string;
-			Debug.Log("Received response with command: " + arg);
-			ISFSObject isfsobject = evt.Params["params"] as SFSObject;
-			if (arg == "USER_JOIN_ROOM")
+			string cmd = evt.Params["cmd"] as string;
+			Debug.Log("Received response with command: " + cmd);
+			ISFSObject pars = evt.Params["params"] as SFSObject;
+			if (cmd == "USER_JOIN_ROOM")
 			{
-				if (isfsobject.GetBool("status"))
+				if (pars.GetBool("status"))
 				{
 					if (string.IsNullOrEmpty(this.taiXiuAdminId))
 					{
@@ -646,8 +646,8 @@ namespace Syrevia.Login
 				}
 				else
 				{
-					string utfString = isfsobject.GetUtfString("message");
-					Debug.Log("join room error: " + utfString);
+					string message = pars.GetUtfString("message");
+					Debug.Log("join room error: " + message);
 					if (string.IsNullOrEmpty(this.taiXiuAdminId))
 					{
 						this.joinRoomID = -1;
@@ -655,18 +655,18 @@ namespace Syrevia.Login
 					}
 					else
 					{
-						this.modalPanel.Show(utfString);
+						this.modalPanel.Show(message);
 					}
 				}
 			}
-			else if (arg == "GET_USER_INFO")
+			else if (cmd == "GET_USER_INFO")
 			{
 				if (null != this.reconnectCoroutine)
 				{
 					this.StopCoroutine(this.reconnectCoroutine);
 				}
 				this.imgLoading.fillAmount = 0.99f;
-				if (isfsobject.GetBool("status"))
+				if (pars.GetBool("status"))
 				{
 					if (this.joinRoomID >= 0)
 					{
@@ -679,8 +679,8 @@ namespace Syrevia.Login
 					else
 					{
 						this.sfs.RemoveAllEventListeners();
-						string utfString2 = isfsobject.GetUtfString("mobile");
-						if (string.IsNullOrEmpty(utfString2))
+						string mobile = pars.GetUtfString("mobile");
+						if (string.IsNullOrEmpty(mobile))
 						{
 							GameUserData.SetIsNewMember(true);
 						}
@@ -696,8 +696,8 @@ namespace Syrevia.Login
 				{
 					this.SetPanelLogin(true);
 					Waiting.Stop();
-					string utfString3 = isfsobject.GetUtfString("message");
-					this.modalPanel.Show(utfString3);
+					string message = pars.GetUtfString("message");
+					this.modalPanel.Show(message);
 				}
 			}
 		}
@@ -719,11 +719,11 @@ namespace Syrevia.Login
 			}
 			this.sfs = new SmartFox();
 			this.sfs.ThreadSafeMode = true;
-			this.sfs.AddEventListener(SFSEvent.CONNECTION, new EventListenerDelegate(this.OnConnection));
-			this.sfs.AddEventListener(SFSEvent.CONNECTION_LOST, new EventListenerDelegate(this.OnConnectionLost));
-			this.sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, new EventListenerDelegate(this.OnResponse));
-			this.sfs.AddEventListener(SFSEvent.LOGIN, new EventListenerDelegate(this.OnLogin));
-			this.sfs.AddEventListener(SFSEvent.LOGIN_ERROR, new EventListenerDelegate(this.OnLoginError));
+			this.sfs.AddEventListener(SFSEvent.CONNECTION, this.OnConnection);
+			this.sfs.AddEventListener(SFSEvent.CONNECTION_LOST, this.OnConnectionLost);
+			this.sfs.AddEventListener(SFSEvent.EXTENSION_RESPONSE, this.OnResponse);
+			this.sfs.AddEventListener(SFSEvent.LOGIN, this.OnLogin);
+			this.sfs.AddEventListener(SFSEvent.LOGIN_ERROR, this.OnLoginError);
 			ConfigData configData = new ConfigData();
 			configData.Host = host;
 			configData.Port = port;
@@ -734,10 +734,10 @@ namespace Syrevia.Login
 		public void GetUserInfo()
 		{
 			UserFriends.GetFriends();
-			ISFSObject isfsobject = SFSObject.NewInstance();
-			isfsobject.PutUtfString("token", GameUserData.getUserToken());
-			isfsobject.PutUtfString("UserID", GameUserData.getUserID());
-			ConnectionManager.SendRequest("GET_USER_INFO", isfsobject);
+			ISFSObject parameters = SFSObject.NewInstance();
+			parameters.PutUtfString("token", GameUserData.getUserToken());
+			parameters.PutUtfString("UserID", GameUserData.getUserID());
+			ConnectionManager.SendRequest("GET_USER_INFO", parameters);
 			this.Reconnect();
 		}
 
@@ -755,11 +755,11 @@ namespace Syrevia.Login
 
 		public void HideDialogRule()
 		{
-			RectTransform component = this.panelRule.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>();
-			Vector2 vector = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			Vector3[] array = new Vector3[4];
-			component.GetWorldCorners(array);
-			if (vector.x < array[0].x || vector.x > array[2].x || vector.y < array[0].y || vector.y > array[2].y)
+			RectTransform rect = this.panelRule.transform.GetChild(0).GetChild(0).GetComponent<RectTransform>();
+			Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Vector3[] corners = new Vector3[4];
+			rect.GetWorldCorners(corners);
+			if (touchPos.x < corners[0].x || touchPos.x > corners[2].x || touchPos.y < corners[0].y || touchPos.y > corners[2].y)
 			{
 				this.StartCoroutine(this.AutoHideDialogRule());
 			}
@@ -790,11 +790,11 @@ namespace Syrevia.Login
 
 		public void HideDialogForgotPass()
 		{
-			RectTransform component = this.panelDialogForgotPassword.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<RectTransform>();
-			Vector2 vector = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			Vector3[] array = new Vector3[4];
-			component.GetWorldCorners(array);
-			if (vector.x < array[0].x || vector.x > array[2].x || vector.y < array[0].y || vector.y > array[2].y)
+			RectTransform rect = this.panelDialogForgotPassword.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<RectTransform>();
+			Vector2 touchPos = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			Vector3[] corners = new Vector3[4];
+			rect.GetWorldCorners(corners);
+			if (touchPos.x < corners[0].x || touchPos.x > corners[2].x || touchPos.y < corners[0].y || touchPos.y > corners[2].y)
 			{
 				this.StartCoroutine(this.AutoHideDialogForgot());
 			}
@@ -914,12 +914,12 @@ namespace Syrevia.Login
 		public void JoinTaiXiuRoom()
 		{
 			Waiting.Start();
-			ISFSObject isfsobject = SFSObject.NewInstance();
-			isfsobject.PutUtfString("zonename", this.sfs.CurrentZone);
-			isfsobject.PutInt("roomid", -1);
-			isfsobject.PutUtfString("taiXiuRoomName", "05U0BA1X");
-			isfsobject.PutUtfString("currencyCode", "KMK");
-			ConnectionManager.SendRequest("USER_JOIN_ROOM", isfsobject);
+			ISFSObject parameters = SFSObject.NewInstance();
+			parameters.PutUtfString("zonename", this.sfs.CurrentZone);
+			parameters.PutInt("roomid", -1);
+			parameters.PutUtfString("taiXiuRoomName", "05U0BA1X");
+			parameters.PutUtfString("currencyCode", "KMK");
+			ConnectionManager.SendRequest("USER_JOIN_ROOM", parameters);
 		}
 	}
 }
