@@ -253,7 +253,7 @@ namespace Syrevia.Game{
                     if (var.Equals("totalUser"))
                     {
                         GameRoomItem room = CreateRoomItem(item);
-                        UpdateRoomInSceen(room);
+                        UpdateRoomInScreen(room);
                         break;
                     }
                 }
@@ -274,60 +274,51 @@ namespace Syrevia.Game{
 				return;
 	        }
 	        
-	        Dictionary<string, int> map = new Dictionary<string, int> (14) { { "GET_ROOM_TYPES", 0 }, { "CREATE_TABLE_PREPARE", 1 }, { "CREATE_TABLE", 2 },
-		        { "GET_USER_INFO", 3 }, { "USER_JOIN_ROOM", 4 }, { "USER_JOIN_ROOM_LOBBY", 5 }, { "PLAYER_CHANGE_CASH", 6 },
-		        { "PLAYER_CHANGE_STATE", 7 }, { "FRIEND_REQUEST_NOTIFY", 8 }, { "USER_RELATIONSHIP_UPDATE", 9 }, {
-			        "FRIEND_REQUEST_INVITE_GAME",
-			        10
-		        }, { "USER_SUBSCRIBE_GROUP_ID", 11 }, { "GET_COUNT_EMAIL_UNREAD", 12 }, { "SYREVIA_MESSAGE", 13 } };
-			
-	        int flagName;
-			if (map.TryGetValue(cmd, out flagName)) {
-				switch (flagName) {
-					case 0:
+				switch (cmd) {
+					case "GET_ROOM_TYPES":
 						GetRoomType_Response(pms);
 						break;
-					case 1:
+					case "CREATE_TABLE_PREPARE":
 						CreateTablePrepare_Response(pms);
 						break;
-					case 2:
+					case "CREATE_TABLE":
 						CreateTable_Response(pms);
 						break;
-					case 3:
+					case "GET_USER_INFO":
 						GetUserInfo_Response(pms);
 						break;
-					case 4:
+					case "USER_JOIN_ROOM":
 						UserJoinRoom_Response(pms);
 						break;
-					case 5:
+					case "USER_JOIN_ROOM_LOBBY":
 						JoinRoomLobby_Response(pms);
 						break;
-					case 6:
+					case "PLAYER_CHANGE_CASH":
 						UserChangeCash(pms);
 						break;
-					case 7:
+					case "PLAYER_CHANGE_STATE":
 						PlayerChangeState(pms);
 						break;
-					case 8:
+					case "FRIEND_REQUEST_NOTIFY":
 						FriendRequestNotify(pms);
 						break;
-					case 9:
+					case "USER_RELATIONSHIP_UPDATE":
 						UserRelationshipUpdate(pms);
 						break;
-					case 10:
+					case "FRIEND_REQUEST_INVITE_GAME":
 						FriendInviteGame(pms);
 						break;
-					case 11:
+					case "USER_SUBSCRIBE_GROUP_ID":
 						if (pms.GetBool("status")){
 							if (sfs.MySelf.ContainsVariable("UserSubscribeGroupId")){
 								groupIDSelected = sfs.MySelf.GetVariable("UserSubscribeGroupId").GetStringValue();
 							}
 						}
 						break;
-					case 12:
+					case "GET_COUNT_EMAIL_UNREAD":
 						GetCountMailUnread_Response(pms);
 						break;
-					case 13:
+					case "SYREVIA_MESSAGE":
 						if (!pms.GetBool ("status")) {
 							return;
 						}
@@ -338,7 +329,6 @@ namespace Syrevia.Game{
 	        		default:
 		        		break;
 			           }
-			       }
         }
 		
     
@@ -764,7 +754,7 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 			
 			for (i = 0; i < lstGM.Count; i++) {
 				GameGroupItem gItem = lstGM[i];
-				GameObject obj = Instantiate (gameGroupEntity) as GameObject;
+				GameObject obj = Instantiate (gameGroupEntity);
 				var item = obj.GetComponent<GroupEntity> ();
 				item.groupID = gItem.groupID;
 				item.groupName.text = gItem.groupName.ToUpper();
@@ -789,17 +779,17 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 			List<Room> roomsInSelectedGroup = sfs.RoomManager.GetRoomListFromGroup (groupId);
 			roomsInSelectedGroup.Sort ((r1, r2) => {
 				var r1Count = ((UserVariable)r1.GetVariable ("totalUser")).GetIntValue ();
-				var r1MaxUegr = r1.MaxUsers;
+				var r1MaxUsers = r1.MaxUsers;
 				var r1Cash = ((UserVariable)r1.GetVariable ("cash")).GetDoubleValue();
 				
 				var r2Count = ((UserVariable)r2.GetVariable ("totalUser")).GetIntValue ();
 				var r2Cash = ((UserVariable)r2.GetVariable ("cash")).GetDoubleValue();
 
-				if(r1Count == r1MaxUegr && r2Count < r2.MaxUsers)
+				if(r1Count == r1MaxUsers && r2Count < r2.MaxUsers)
 					return 1;
-				if(r1Count < r1MaxUegr && r2Count == r2.MaxUsers)
+				if(r1Count < r1MaxUsers && r2Count == r2.MaxUsers)
 					return -1;
-				if(r1Count == r1MaxUegr && r2Count == r2.MaxUsers)
+				if(r1Count == r1MaxUsers && r2Count == r2.MaxUsers)
 				{
 					return (isSortDesc)? r2Cash.CompareTo(r1Cash) : r1Cash.CompareTo(r2Cash);
 				}
@@ -909,7 +899,7 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 		
 		public GameObject CreateRoomObject(GameRoomItem item)
 		{
-			GameObject obj = Instantiate (gameRoomEntity) as GameObject;
+			GameObject obj = Instantiate (gameRoomEntity);
 			RoomEntity roomEntity = obj.GetComponent<RoomEntity> ();
 			roomEntity.roomID = item.roomID;
 			roomEntity.roomNo.text = item.roomNo;
@@ -955,7 +945,7 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 			}
 		}
 		
-		public void UpdateRoomInSceen(GameRoomItem item)
+		public void UpdateRoomInScreen(GameRoomItem item)
 		{
 			Transform o = roomListPanel.transform.Find (item.roomID + "");
 			if (o == null) {
