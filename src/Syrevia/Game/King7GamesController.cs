@@ -439,8 +439,8 @@ namespace Syrevia.Game
                 }
                 else
                 {
-                    string _message = pars.GetUtfString("message");
-                    modalPanel.Show(_message);
+                    string errorMessage = pars.GetUtfString("message");
+                    modalPanel.Show(errorMessage);
                 }
             }
             else if (cmd == "USER_JOIN_ROOM")
@@ -640,7 +640,7 @@ namespace Syrevia.Game
 
         private void BindUserInfo()
         {
-            spriteResource = Resources.LoadAll<Sprite>("Sprites/Lobby/number_person") as Sprite[];
+            spriteResource = Resources.LoadAll<Sprite>("Sprites/Lobby/number_person");
             //Player Information
             this.txtPlayerName.text = sfs.MySelf.GetVariable("DisplayName").GetStringValue();
             if (!GameUserData.IsAppReviewFinished())
@@ -817,7 +817,7 @@ namespace Syrevia.Game
                 //instantiated GameObject
                 GameObject go;
                 //instantiate game object (task bar)
-                go = GameObject.Instantiate(gameEntity) as GameObject;
+                go = GameObject.Instantiate(gameEntity);
                 //set game object as child in panel
                 GameEntity ge = go.GetComponent<GameEntity>();
                 ge.gamezone = item.gameZone;
@@ -1014,10 +1014,10 @@ namespace Syrevia.Game
 
                 GameEntity ge = gameObj[i].GetComponent<GameEntity>();
                 ge.imgIcon.sprite = gameList[i].icon;
-                float dtt = Screen.width / 2;
+                float centerX = Screen.width / 2;
                 if (viTri > 110 && viTri < Screen.width)
                 {
-                    float scale = defaultScale - Math.Abs(dtt - viTri) * (defaultScale - 1) / dtt;
+                    float scale = defaultScale - Math.Abs(centerX - viTri) * (defaultScale - 1) / centerX;
                     if (scale < 1)
                     {
                         scale = 1;
