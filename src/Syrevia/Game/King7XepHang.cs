@@ -138,8 +138,7 @@ namespace Syrevia.Game
                     BindLeaderBoard(pms);
                 }
             } else if (cmd == "USER_JOIN_ROOM") {
-                bool status = pms.GetBool("status");
-                if(status == true) {
+                if(pms.GetBool("status")) {
                     // Listeners are removed before the scene changes so this popup stops handling
                     // events on the shared connection once it is gone.
                     sfs.RemoveAllEventListeners();
@@ -321,20 +320,20 @@ namespace Syrevia.Game
 
         void LoadLeaderboardStar()
         {            
-			Color c1 = new Color(1.0f, 1.0f, 1.0f, 0.0f);
-            Color c = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+			Color c = new Color(1.0f, 1.0f, 1.0f, 0.0f);
+            Color c1 = new Color(1.0f, 1.0f, 1.0f, 1.0f);
             // lstRankType[0] is the VIP button and [1] is the star button, following the order
             // they were added.
-            lstRankType[1].GetComponentInChildren<Image>().color = c;
-            lstRankType[0].GetComponentInChildren<Image>().color = c1;
+            lstRankType[1].GetComponentInChildren<Image>().color = c1;
+            lstRankType[0].GetComponentInChildren<Image>().color = c;
             GetLeaderBoard("topstar");
         }
         void LoadLeaderboardVip()
         {
-			Color c1 = new Color(1.0f, 1.0f, 1.0f, 0.0f);
-            Color c = new Color(1.0f, 1.0f, 1.0f, 1.0f);
-            lstRankType[1].GetComponentInChildren<Image>().color = c1;
-            lstRankType[0].GetComponentInChildren<Image>().color = c;
+			Color c = new Color(1.0f, 1.0f, 1.0f, 0.0f);
+            Color c1 = new Color(1.0f, 1.0f, 1.0f, 1.0f);
+            lstRankType[1].GetComponentInChildren<Image>().color = c;
+            lstRankType[0].GetComponentInChildren<Image>().color = c1;
             GetLeaderBoard("topvip");
         }
         
@@ -375,24 +374,24 @@ namespace Syrevia.Game
 
         public void BindLeaderBoard(ISFSObject pms)
         {
-            string[] _userName = pms.GetUtfStringArray("leaderboardUserName");
+            string[] userName = pms.GetUtfStringArray("leaderboardUserName");
             string[] vipname = pms.GetUtfStringArray("leaderboardVipName");
-            string[] _avatar = pms.GetUtfStringArray("leaderboardAvatar");
+            string[] avatar = pms.GetUtfStringArray("leaderboardAvatar");
             double[] amtK = pms.GetDoubleArray("leaderboardAmt_K");
             double[] amtS = pms.GetDoubleArray("leaderboardAmt_S");
             double[] star = pms.GetDoubleArray("leaderboardStar");
             string type = pms.GetUtfString("leaderboardType");
             // Every parallel array must be at least as long as the user-name array, or indexing
             // throws.
-            for (int i = 0; i < _userName.Length; i++){
+            for (int i = 0; i < userName.Length; i++){
                 XepHangUser item = new XepHangUser();
 
                 item.stt = i + 1;
-                item.username = _userName[i];
+                item.username = userName[i];
                 item.vipName = vipname[i];
                 item.amtK = amtK[i];
                 item.amtS = amtS[i];
-                item.avatar = _avatar[i];
+                item.avatar = avatar[i];
                 item.star = star[i];
 
                 lstUsers.Add(item);
@@ -559,12 +558,12 @@ namespace Syrevia.Game
         {
             // The first child of PanelHolder is the part that animates. It is shrunk to zero so it
             // can grow to full size.
-            GameObject _panelContent = PanelHolder.transform.GetChild(0).gameObject;
+            GameObject panelContent = PanelHolder.transform.GetChild(0).gameObject;
 
-            _panelContent.transform.localScale = Vector3.zero;
+            panelContent.transform.localScale = Vector3.zero;
             // Moving this popup to last sibling draws it above the other UI under the same parent.
             transform.SetAsLastSibling();
-            StartCoroutine(Commons.MoveObjectToPos(_panelContent, _panelContent.transform.position, Vector3.one, 0.3f, true, false));
+            StartCoroutine(Commons.MoveObjectToPos(panelContent, panelContent.transform.position, Vector3.one, 0.3f, true, false));
             // The 0.4 s wait is longer than the 0.3 s animation, so the data loads only after the
             // panel is fully open.
             yield return new WaitForSeconds(0.4f);
@@ -579,13 +578,13 @@ namespace Syrevia.Game
             // This is the visible content three levels down. A click outside its bounds closes the
             // popup.
             RectTransform panelContent = PanelHolder.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<RectTransform>();
-            Vector2 vector = Input.mousePosition;
-            Vector3[] vectors = new Vector3[4];
+            Vector2 mousePos = Input.mousePosition;
+            Vector3[] corners = new Vector3[4];
             // World corners are ordered bottom-left, top-left, top-right, bottom-right, so [0]
             // gives the minimum and [2] the maximum.
-            panelContent.GetWorldCorners(vectors);
-            if (vector.x < vectors[0].x || vector.x > vectors[2].x
-                || vector.y < vectors[0].y || vector.y > vectors[2].y) {
+            panelContent.GetWorldCorners(corners);
+            if (mousePos.x < corners[0].x || mousePos.x > corners[2].x
+                || mousePos.y < corners[0].y || mousePos.y > corners[2].y) {
                 StartCoroutine(Hide());
             }
         }
@@ -597,12 +596,12 @@ namespace Syrevia.Game
 
         public IEnumerator Hide()
         {
-            GameObject _panelContent = PanelHolder.transform.GetChild(0).gameObject;
+            GameObject panelContent = PanelHolder.transform.GetChild(0).gameObject;
 
             // The scale is reset to one so the shrink always starts from full size, even if the
             // open animation was cut short.
-            _panelContent.transform.localScale = Vector3.one;
-            StartCoroutine(Commons.MoveObjectToPos(_panelContent.gameObject, _panelContent.transform.position, Vector3.zero, 0.3f, true, false));
+            panelContent.transform.localScale = Vector3.one;
+            StartCoroutine(Commons.MoveObjectToPos(panelContent, panelContent.transform.position, Vector3.zero, 0.3f, true, false));
             yield return new WaitForSeconds(0.4f);
         }
     }
