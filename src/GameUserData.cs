@@ -606,9 +606,7 @@ public static class GameUserData
 	{
 		if (string.IsNullOrEmpty(PlayerPrefs.GetString(PlayerPrefsIOSUUID)))
 		{
-			System.Guid temp = System.Guid.NewGuid();
-			string uuid = temp.ToString();
-			SetIOSUUID(uuid);
+			SetIOSUUID(System.Guid.NewGuid().ToString());
 		}
 
 		return PlayerPrefs.GetString(PlayerPrefsIOSUUID);
@@ -716,7 +714,7 @@ public static class GameUserData
 		PlayerPrefs.Save();
 	}
 
-	public static int GetMaxResiterAccountPerDay() 
+	public static int GetMaxRegisterAccountPerDay() 
 	{
 		return (PlayerPrefs.GetInt(PlayerPrefsMaxRegisterAccountPerDay) != 0 ) ? PlayerPrefs.GetInt(PlayerPrefsMaxRegisterAccountPerDay) : 2;
 	}
@@ -758,7 +756,7 @@ public static class GameUserData
 		}
 		else
 		{
-			return GetMaxResiterAccountPerDay() > GetCreatedAccount();
+			return GetMaxRegisterAccountPerDay() > GetCreatedAccount();
 		}
 	}
 
