@@ -743,17 +743,17 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 				Destroy(groupListPanel.transform.GetChild(i).gameObject);
 			}
 			int y = 0;
-			List<GameGroupItem> lstGM = new List<GameGroupItem>();
+			List<GameGroupItem> currencyGroups = new List<GameGroupItem>();
 			string groupCurrency = currencyCode == "KMK" ? "Xu" : "Siling";
 			
 			for (int j = 0; j < groupList.Count; j++) {
 				if(groupList[j].currency == groupCurrency){
-					lstGM.Add(groupList[j]);
+					currencyGroups.Add(groupList[j]);
 				}
 			}
 			
-			for (i = 0; i < lstGM.Count; i++) {
-				GameGroupItem gItem = lstGM[i];
+			for (i = 0; i < currencyGroups.Count; i++) {
+				GameGroupItem gItem = currencyGroups[i];
 				GameObject obj = Instantiate (gameGroupEntity);
 				var item = obj.GetComponent<GroupEntity> ();
 				item.groupID = gItem.groupID;
@@ -763,7 +763,7 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 				var image = groupIDSelected ==gItem.groupID ? "Sprites/Game/ppu-tab3-C-active" : "Sprites/Game/ppu-tab3-C";
 				if (y == 0) {
 					image = groupIDSelected ==gItem.groupID ? "Sprites/Game/ppu-tab3-L-active" : "Sprites/Game/ppu-tab3-L";
-				} else if (y + 1 == lstGM.Count) {
+				} else if (y + 1 == currencyGroups.Count) {
 					image = groupIDSelected ==gItem.groupID ? "Sprites/Game/ppu-tab3-R-active" : "Sprites/Game/ppu-tab3-R";
 				}		
 				item.button.image.sprite = Resources.Load<Sprite>(image);
@@ -917,12 +917,12 @@ private void GetCountMailUnread_Response(ISFSObject pms)
                 roomEntity.idxTableType = 0;
             }
 			roomEntity.imgTableType[roomEntity.idxTableType].gameObject.SetActive(true);
-			Image[] TableTypes =  roomEntity.imgTableType[roomEntity.idxTableType].GetComponentsInChildren<Image>();
+			Image[] tableImages =  roomEntity.imgTableType[roomEntity.idxTableType].GetComponentsInChildren<Image>();
 			
-			for (int j = 1; j < TableTypes.Length; j++) {
-				string PersonImg = (item.roomUserCount < j ? "banchoi-emptyslot" : "banchoi-avlable");
-				if (item.roomUserCount == item.maxUser  ) PersonImg = ("banchoi-full");
-				TableTypes[j].sprite =Resources.Load<Sprite>("Sprites/Lobby/" + PersonImg);
+			for (int j = 1; j < tableImages.Length; j++) {
+				string seatSprite = (item.roomUserCount < j ? "banchoi-emptyslot" : "banchoi-avlable");
+				if (item.roomUserCount == item.maxUser  ) seatSprite = ("banchoi-full");
+				tableImages[j].sprite =Resources.Load<Sprite>("Sprites/Lobby/" + seatSprite);
 			}
 			
 			obj.name = item.roomID + "";
@@ -947,19 +947,19 @@ private void GetCountMailUnread_Response(ISFSObject pms)
 		
 		public void UpdateRoomInScreen(GameRoomItem item)
 		{
-			Transform o = roomListPanel.transform.Find (item.roomID + "");
-			if (o == null) {
+			Transform roomRow = roomListPanel.transform.Find (item.roomID + "");
+			if (roomRow == null) {
 				return;
 			}
-			RoomEntity rEntity = o.GetComponent<RoomEntity>();
+			RoomEntity rEntity = roomRow.GetComponent<RoomEntity>();
 			if (rEntity == null) {
 				return;
 			}
-			Image[] TableTypes =  rEntity.imgTableType[rEntity.idxTableType].GetComponentsInChildren<Image>();
-			for (int j = 1; j < TableTypes.Length; j++) {
-				string PersonImg = (item.roomUserCount < j ? "banchoi-emptyslot" : "banchoi-avlable");
-				if (item.roomUserCount == item.maxUser) PersonImg = ("banchoi-full");
-				TableTypes[j].sprite = Resources.Load<Sprite>("Sprites/Lobby/" + PersonImg);
+			Image[] tableImages =  rEntity.imgTableType[rEntity.idxTableType].GetComponentsInChildren<Image>();
+			for (int j = 1; j < tableImages.Length; j++) {
+				string seatSprite = (item.roomUserCount < j ? "banchoi-emptyslot" : "banchoi-avlable");
+				if (item.roomUserCount == item.maxUser) seatSprite = ("banchoi-full");
+				tableImages[j].sprite = Resources.Load<Sprite>("Sprites/Lobby/" + seatSprite);
 			}
 		}
 
