@@ -16,7 +16,6 @@ public class ItemTopUser : MonoBehaviour {
         {
             txtThang.fontSize = 25;
             txtThang.text = Commons.GetFriendlyNumber(double.Parse(thang));
-            txtThang.text = Commons.GetFriendlyNumber(double.Parse(thang));
         }
         txtTime.text = time;         
         txtUser.text = user;
