@@ -73,14 +73,14 @@ public class GopYDialog : MonoBehaviour {
 
     public void ClosePanel()
     {
-        RectTransform menuDialogObjectPane = ((RectTransform)gopYDialogObject.transform.GetComponent<RectTransform>());
+        RectTransform dialogPane = gopYDialogObject.transform.GetComponent<RectTransform>();
 
         // An overlay canvas works in screen pixels. Otherwise the press is converted to world
         // space to match GetWorldCorners.
         Vector2 mousePosition = isCanvasOverlay ? (Vector2)Input.mousePosition : Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
         Vector3[] corners = new Vector3[4];
-        menuDialogObjectPane.GetWorldCorners(corners); // normal screen approach can instead be used
+        dialogPane.GetWorldCorners(corners); // normal screen approach can instead be used
         // corners[0] is bottom-left and corners[2] is top-right. Only a press outside that
         // rectangle hides the dialog.
         if (mousePosition.x < corners[0].x || mousePosition.x > corners[2].x ||

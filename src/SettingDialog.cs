@@ -224,12 +224,12 @@ public class SettingDialog : MonoBehaviour
     {
         // The hit-test rectangle is three levels below child 0, so it is not the same object that
         // gets scaled.
-        RectTransform menuDialogObjectPane = ((RectTransform)settingDialogObject.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<RectTransform>());
+        RectTransform dialogPane = settingDialogObject.transform.GetChild(0).GetChild(0).GetChild(0).GetComponent<RectTransform>();
 
         Vector2 mousePosition = isCanvasOverlay ? (Vector2)Input.mousePosition : Camera.main.ScreenToWorldPoint(Input.mousePosition);
 
         Vector3[] corners = new Vector3[4];
-        menuDialogObjectPane.GetWorldCorners(corners); // normal screen approach can instead be used
+        dialogPane.GetWorldCorners(corners); // normal screen approach can instead be used
         if (mousePosition.x < corners[0].x || mousePosition.x > corners[2].x ||
             mousePosition.y < corners[0].y || mousePosition.y > corners[2].y)
             StartCoroutine(Hide());
