@@ -120,28 +120,27 @@ namespace Syrevia.ChatPopup
 
             // The colour table is appended on every history response and never cleared, so types
             // repeat; lookups stop at the first match, so older entries win.
-            var p = (IList)Json.Deserialize(colr);
-            for (int j = 0; j < p.Count; j++)
+            var colorTable = (IList)Json.Deserialize(colr);
+            for (int j = 0; j < colorTable.Count; j++)
             {
-                var k = (IDictionary)p[j];
-                lsSenderType.Add(k["type"].ToString());
-                lsColorName.Add(k["nameColor"].ToString());
-                lsColorTxt.Add(k["textColor"].ToString());
+                var colorEntry = (IDictionary)colorTable[j];
+                lsSenderType.Add(colorEntry["type"].ToString());
+                lsColorName.Add(colorEntry["nameColor"].ToString());
+                lsColorTxt.Add(colorEntry["textColor"].ToString());
   
             }
 
-            var account = (IList)Json.Deserialize(mesList);
+            var history = (IList)Json.Deserialize(mesList);
 
-            for (int i = 0; i < account.Count; i++)
+            for (int i = 0; i < history.Count; i++)
             {
-                var po = (IDictionary)account[i];
+                var entry = (IDictionary)history[i];
 
-                GameObject go = null;
-                go = Instantiate(Resources.Load("Prefaps/MiniGame/chat_own_item")) as GameObject;
+                GameObject go = Instantiate(Resources.Load("Prefaps/MiniGame/chat_own_item")) as GameObject;
 
                 SmsItem msIt = go.GetComponent<SmsItem>();
-                msIt.displayName.text = po["Sender"].ToString();
-                msIt.message.text = po["Sender"].ToString() + ": " + po["Content"].ToString();
+                msIt.displayName.text = entry["Sender"].ToString();
+                msIt.message.text = entry["Sender"].ToString() + ": " + entry["Content"].ToString();
                 // Integer division happens before the float conversion: 70 characters gives 70 /
                 // 31 = 2, so the height is 2 * 34 = 68.
                 float val = msIt.message.text.Length / 31;
@@ -160,13 +159,13 @@ namespace Syrevia.ChatPopup
                 // A sender type missing from the colour table leaves the plain uncoloured text.
                 for (int j = 0; j < lsSenderType.Count; j++)
                 {
-                    if (po["SenderType"].ToString() == lsSenderType[j])
+                    if (entry["SenderType"].ToString() == lsSenderType[j])
                     {
-                        msIt.message.text = string.Format("<color={0}>{2}:  </color><color={1}>{3}</color>", lsColorName[j], lsColorTxt[j], po["Sender"], po["Content"]);
+                        msIt.message.text = string.Format("<color={0}>{2}:  </color><color={1}>{3}</color>", lsColorName[j], lsColorTxt[j], entry["Sender"], entry["Content"]);
                         break;
                     }
                 }
-                msIt.transform.SetParent(listMessagePanel.transform, false); ;
+                msIt.transform.SetParent(listMessagePanel.transform, false);
                 // Each history row shifts the list up a fixed 150, whatever the row's height.
                 listMessagePanel.GetComponent<RectTransform>().localPosition = new Vector3(listMessagePanel.GetComponent<RectTransform>().localPosition.x, listMessagePanel.GetComponent<RectTransform>().localPosition.y + 150, listMessagePanel.GetComponent<RectTransform>().localPosition.z);
             }
@@ -203,8 +202,7 @@ namespace Syrevia.ChatPopup
         /// </summary>
         public void Send_Message(SFSObject pars)
         {
-            GameObject go = null;
-            go = Instantiate(Resources.Load("Prefaps/MiniGame/chat_own_item")) as GameObject;
+            GameObject go = Instantiate(Resources.Load("Prefaps/MiniGame/chat_own_item")) as GameObject;
 
             SmsItem msIt = go.GetComponent<SmsItem>();
             msIt.displayName.text = pars.GetUtfString("userName");
@@ -213,7 +211,7 @@ namespace Syrevia.ChatPopup
             Debug.Log(colr);
             // The parsed chatColor value is not used; colours come from the table loaded with the
             // history.
-            var p = (IDictionary)Json.Deserialize(colr);
+            var chatColor = (IDictionary)Json.Deserialize(colr);
             float val = msIt.message.text.Length / 31;
             if (val < 2)
                 val = 2;
@@ -228,7 +226,7 @@ namespace Syrevia.ChatPopup
             }
             // The list moves up by the row's own height, 68 or more, unlike history rows.
             listMessagePanel.GetComponent<RectTransform>().localPosition = new Vector3(listMessagePanel.GetComponent<RectTransform>().localPosition.x, listMessagePanel.GetComponent<RectTransform>().localPosition.y + val * 34, listMessagePanel.GetComponent<RectTransform>().localPosition.z);
-            msIt.transform.SetParent(listMessagePanel.transform, false); ;
+            msIt.transform.SetParent(listMessagePanel.transform, false);
             for (int j = 0; j < lsSenderType.Count; j++)
             {
                 // Without a break, the last matching colour entry wins.
