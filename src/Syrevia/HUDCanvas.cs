@@ -61,7 +61,7 @@ namespace Syrevia
         public AudioSource[] list_audio;
         public AudioSource SoundBackGround;
 
-        private Coroutine cMenuAntimation;
+        private Coroutine menuAnimation;
         private bool isShowMenu;
         private bool isDrag;
         private IEnumerator LightAnimShow;
@@ -74,8 +74,8 @@ namespace Syrevia
 
         private static HUDCanvas m_Instance;
 
-        private float z;
-        private float t;
+        private float dragOffsetX;
+        private float dragOffsetY;
         private double jar;
 
         /// <summary>
@@ -238,15 +238,15 @@ namespace Syrevia
         {
             float mouseX = Input.mousePosition.x;
             float mouseY = Input.mousePosition.y;
-            z = transform.position.x - mouseX;
-            t = transform.position.y - mouseY;
+            dragOffsetX = transform.position.x - mouseX;
+            dragOffsetY = transform.position.y - mouseY;
         }
 
         public void Menu_OnDrag()
         {
             Instance.isDrag = true;
 
-            float x = Input.mousePosition.x + z;
+            float x = Input.mousePosition.x + dragOffsetX;
             if (x < leftBorder)
             {
                 x = leftBorder;
@@ -256,7 +256,7 @@ namespace Syrevia
                 x = rightBorder;
             }
 
-            float y = Input.mousePosition.y + t;
+            float y = Input.mousePosition.y + dragOffsetY;
             if (y < botBorder)
             {
                 y = botBorder;
@@ -311,25 +311,25 @@ namespace Syrevia
         /// </summary>
         private void _showMenu()
         {
-            if (cMenuAntimation != null)
+            if (menuAnimation != null)
             {
-                StopCoroutine(cMenuAntimation);
+                StopCoroutine(menuAnimation);
             }
             isShowMenu = true;
-            cMenuAntimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.zero, Vector3.one, 0.3f, true, false, 0f));
+            menuAnimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.zero, Vector3.one, 0.3f, true, false, 0f));
         }
 
         private IEnumerator _hideMenu()
         {
-            if (cMenuAntimation != null)
+            if (menuAnimation != null)
             {
-                StopCoroutine(cMenuAntimation);
+                StopCoroutine(menuAnimation);
             }
             isShowMenu = false;
             // Slides the menu to local z 320 while scaling it to zero, and waits for that
             // animation to finish before the check below.
-            cMenuAntimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.forward * 320f, Vector3.zero, 0.3f, true, false, 0f));
-            yield return cMenuAntimation;
+            menuAnimation = StartCoroutine(Commons.MoveObjectToLocalPos(MenuDetail.gameObject, MenuDetail.gameObject.transform.localPosition, Vector3.forward * 320f, Vector3.zero, 0.3f, true, false, 0f));
+            yield return menuAnimation;
             if (isDisplayMiniGame)
             {
                 // Deactivates the whole HUD while a mini game is shown. OnEnable resets the flag
