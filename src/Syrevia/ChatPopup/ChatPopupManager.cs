@@ -254,9 +254,9 @@ namespace Syrevia.ChatPopup
             if (sfs != null)
             {
                 Debug.Log(txtMessage.text);
-                ISFSObject Params = SFSObject.NewInstance();
-                Params.PutUtfString("message", txtMessage.text);
-                sfs.Send(new ExtensionRequest("CHAT_SEND_MESS", Params));
+                ISFSObject pars = SFSObject.NewInstance();
+                pars.PutUtfString("message", txtMessage.text);
+                sfs.Send(new ExtensionRequest("CHAT_SEND_MESS", pars));
                 txtMessage.text = string.Empty;
             }
 
