@@ -15,7 +15,7 @@ public class Mini3CayCardAnimation : MonoBehaviour
     private RectTransform pos1, pos2, pos3;
     private float offset;
     private RectTransform rect;
-    private Vector3 pos;
+    private Vector3 middleStartPos;
     private int SwapCard;
     public int timeToLoop, time;
     private float speed;
@@ -30,10 +30,10 @@ public class Mini3CayCardAnimation : MonoBehaviour
         ListCard = new List<RectTransform>();
         LoadAllChild();
         SwapCard = 1;
-        pos1 = ListCard[0].GetComponent<RectTransform>();
-        pos2 = ListCard[1].GetComponent<RectTransform>();
-        pos3 = ListCard[2].GetComponent<RectTransform>();
-        pos = pos2.localPosition;
+        pos1 = ListCard[0];
+        pos2 = ListCard[1];
+        pos3 = ListCard[2];
+        middleStartPos = pos2.localPosition;
         for (int i = 0; i < 3; i++)
         {
             listPosStart.Add(ListCard[i].localPosition);
@@ -109,28 +109,28 @@ public class Mini3CayCardAnimation : MonoBehaviour
         CardMove(pos2);
         CardMove(pos3);
         // The middle card of this cycle: cards 2, 3 and 1 in turn, as each swap moves the bottom card up.
-        RectTransform temp = SwapCard == 1 ? pos2 : SwapCard == 2 ? pos3 : pos1;
+        RectTransform middleCard = SwapCard == 1 ? pos2 : SwapCard == 2 ? pos3 : pos1;
         // When the middle card drops past one gap, the card that went off the bottom wraps to the
         // top; swaps cycle 1 to 3, each costing one time step.
-        if (temp.localPosition.y < pos.y - offset)
+        if (middleCard.localPosition.y < middleStartPos.y - offset)
         {
             switch (SwapCard)
             {
                 case 1:
                     time--;
                     SwapPos(pos1, pos3);
-                    temp = pos1;
+                    middleCard = pos1;
                     SwapCard++;
                     break;
                 case 2:
                     time--;
-                    temp = pos2;
+                    middleCard = pos2;
                     SwapPos(pos2, pos1);
                     SwapCard++;
                     break;
                 case 3:
                     time--;
-                    temp = pos3;
+                    middleCard = pos3;
                     SwapPos(pos3, pos2);
                     SwapCard = 1;
                     break;
