@@ -60,7 +60,7 @@ public class MiniTaiXiuController : MonoBehaviour
     float rightBorder;
     float topBorder;
     float botBorder;
-    float z, t;
+    float dragOffsetX, dragOffsetY;
     public String GAME_STATE_Cur;
     IEnumerator DatTaiIE;
     IEnumerator DatXiuIE;
@@ -310,10 +310,10 @@ public class MiniTaiXiuController : MonoBehaviour
     {
         if (sfs != null)
         {
-            ISFSObject obj = SFSObject.NewInstance();
-            obj.PutUtfString("miniGame", "taiXiu");
-            obj.PutUtfString("cmd", "MINI_TAI_XIU_GET_STATE");
-            sfs.Send(new ExtensionRequest("MINI_TAI_XIU_GET_STATE", obj));
+            ISFSObject data = SFSObject.NewInstance();
+            data.PutUtfString("miniGame", "taiXiu");
+            data.PutUtfString("cmd", "MINI_TAI_XIU_GET_STATE");
+            sfs.Send(new ExtensionRequest("MINI_TAI_XIU_GET_STATE", data));
         }
     }
 
@@ -590,7 +590,6 @@ public class MiniTaiXiuController : MonoBehaviour
         }
 
         timeCountDown = pars.GetFloat("timeRemain");
-        float num = 0;
         if (timeCountDown <= 0)
         {
             print(soTienDatCuaTai);
@@ -622,7 +621,7 @@ public class MiniTaiXiuController : MonoBehaviour
         BtnXacNhan.SetActive(false);
         mucCuoc = 0;
         totalBet = 0;
-        checkCuocIndex = 0;
+        checkCuocIndex = (int)DAT_CUA.CHUA_DAT;
         btnCuocTai.GetComponent<Image>().sprite = btnTai_off;
         btnCuocXiu.GetComponent<Image>().sprite = btnXiu_off;
         SoTienTatCaBetTaiTxt.text = "0";
@@ -667,13 +666,13 @@ public class MiniTaiXiuController : MonoBehaviour
         mucCuoc = betPanel.SelectedValue;
         if (sfs != null)
         {
-            ISFSObject obj = SFSObject.NewInstance();
-            obj.PutDouble("mucCuoc", mucCuoc);
+            ISFSObject data = SFSObject.NewInstance();
+            data.PutDouble("mucCuoc", mucCuoc);
             // kieuCuoc is sent as the DAT_CUA ordinal, where 1 is Tai and 2 is Xiu.
-            obj.PutInt("kieuCuoc", checkCuocIndex);
-            obj.PutUtfString("miniGame", "taiXiu");
-            obj.PutUtfString("cmd", "MINI_TAI_XIU_DAT_CUOC");
-            sfs.Send(new ExtensionRequest("MINI_TAI_XIU_DAT_CUOC", obj));
+            data.PutInt("kieuCuoc", checkCuocIndex);
+            data.PutUtfString("miniGame", "taiXiu");
+            data.PutUtfString("cmd", "MINI_TAI_XIU_DAT_CUOC");
+            sfs.Send(new ExtensionRequest("MINI_TAI_XIU_DAT_CUOC", data));
 
             if (checkCuocIndex == (int)DAT_CUA.TAI)
             {
@@ -726,12 +725,12 @@ public class MiniTaiXiuController : MonoBehaviour
             if (sfs != null)
             {
                 Debug.Log(mucCuoc);
-                ISFSObject obj = SFSObject.NewInstance();
-                obj.PutDouble("mucCuoc", mucCuoc);
-                obj.PutInt("kieuCuoc", checkCuocIndex);
-                obj.PutUtfString("miniGame", "taiXiu");
-                obj.PutUtfString("cmd", "MINI_TAI_XIU_DAT_CUOC");
-                sfs.Send(new ExtensionRequest("MINI_TAI_XIU_DAT_CUOC", obj));
+                ISFSObject data = SFSObject.NewInstance();
+                data.PutDouble("mucCuoc", mucCuoc);
+                data.PutInt("kieuCuoc", checkCuocIndex);
+                data.PutUtfString("miniGame", "taiXiu");
+                data.PutUtfString("cmd", "MINI_TAI_XIU_DAT_CUOC");
+                sfs.Send(new ExtensionRequest("MINI_TAI_XIU_DAT_CUOC", data));
 
 
                 if (checkCuocIndex == (int)DAT_CUA.TAI)
@@ -770,7 +769,7 @@ public class MiniTaiXiuController : MonoBehaviour
             }
             if (totalBet == 0)
             {
-                checkCuocIndex = 0;
+                checkCuocIndex = (int)DAT_CUA.CHUA_DAT;
                 btnCuocTai.GetComponent<Image>().sprite = btnTai_off;
                 btnCuocXiu.GetComponent<Image>().sprite = btnXiu_off;
                 btnCuocTai.interactable = true;
@@ -1104,7 +1103,7 @@ public class MiniTaiXiuController : MonoBehaviour
         while (true)
         {
             timeSinceStarted += Time.deltaTime;
-            float percentageComplete = (float)(timeSinceStarted / timePlay);
+            float percentageComplete = timeSinceStarted / timePlay;
             if (percentageComplete > 1f)
             {
                 percentageComplete = 1f;
@@ -1219,8 +1218,8 @@ public class MiniTaiXiuController : MonoBehaviour
         // This stores the offset from the pointer to the panel, so dragging keeps the grab point
         // under the cursor instead of snapping the centre to it. The borders computed in Start are
         // not applied here.
-        z = transform.position.x - currentStartX;
-        t = transform.position.y - currentStartY;
+        dragOffsetX = transform.position.x - currentStartX;
+        dragOffsetY = transform.position.y - currentStartY;
     }
 
     public void Panel_OnDrag()
@@ -1228,7 +1227,7 @@ public class MiniTaiXiuController : MonoBehaviour
         float currentEndX = Input.mousePosition.x;
         float currentEndY = Input.mousePosition.y;
 
-        transform.position = new Vector2(currentEndX + z, currentEndY + t);
+        transform.position = new Vector2(currentEndX + dragOffsetX, currentEndY + dragOffsetY);
     }
     public void GuideOnClick()
     {
@@ -1265,13 +1264,13 @@ public class MiniTaiXiuController : MonoBehaviour
         {
             IDictionary rec = (IDictionary)recs[i];
             
-            var subj = double.Parse(rec["wonAmt"].ToString());
-            GameObject xephang = Instantiate(XepHangUser) as GameObject;
+            var wonAmount = double.Parse(rec["wonAmt"].ToString());
+            GameObject xephang = Instantiate(XepHangUser);
             // The text order in the row prefab sets which field appears where: time, then name,
             // then amount, then result.
             xephang.GetComponentsInChildren<Text>()[0].text = rec["time"].ToString();
             xephang.GetComponentsInChildren<Text>()[1].text = rec["displayName"].ToString();
-            xephang.GetComponentsInChildren<Text>()[2].text = Syrevia.Commons.GetFriendlyNumber(subj) + " Xu";
+            xephang.GetComponentsInChildren<Text>()[2].text = Syrevia.Commons.GetFriendlyNumber(wonAmount) + " Xu";
             xephang.GetComponentsInChildren<Text>()[3].text = rec["result"].ToString();
             xephang.transform.SetParent(XepHangPanel.transform, false);
             lsXepHang.Add(xephang);
