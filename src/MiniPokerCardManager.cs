@@ -23,7 +23,7 @@ public class MiniPokerCardManager : MonoBehaviour
     /// </summary>
     private int[] randomGiaTri = new int[soLuongBai];
     private int dem;
-    private float SoTienHienTai = (float)1000000f;
+    private float SoTienHienTai = 1000000f;
     public bool checkAutoSpin;
     public bool DangQuay;
     private static int soLuongBai = 52;
@@ -69,14 +69,14 @@ public class MiniPokerCardManager : MonoBehaviour
         // same run it started.
         ie = AutoSpin();
         PokerCard = Resources.LoadAll<Sprite>("Sprites/Cards/quanbai");
-        RectTransform Rect = (RectTransform)transform;
+        RectTransform panelRect = (RectTransform)transform;
 
         // Drag borders sit half the panel size in from each screen edge. They are computed once,
         // so a later screen resize does not update them.
-        leftBorder = Rect.rect.width * 0.5f;
-        rightBorder = Screen.width - Rect.rect.width * 0.5f;
-        topBorder = Screen.height - Rect.rect.height * 0.5f;
-        botBorder = Rect.rect.height * 0.5f;
+        leftBorder = panelRect.rect.width * 0.5f;
+        rightBorder = Screen.width - panelRect.rect.width * 0.5f;
+        topBorder = Screen.height - panelRect.rect.height * 0.5f;
+        botBorder = panelRect.rect.height * 0.5f;
     }
 
     void OnDisable()
@@ -119,7 +119,7 @@ public class MiniPokerCardManager : MonoBehaviour
         if (!ConnectionManager.IsInitialized){ return; }
         // A time of 0 on the last slot means the spin has finished, which lets Quay start a new
         // one.
-        if (CardAniQuay[4].time == 0)
+        if (CardAniQuay[SlotBai - 1].time == 0)
         {
             DangQuay = false;
         }
@@ -276,12 +276,12 @@ public class MiniPokerCardManager : MonoBehaviour
 
         // Card ids use suit = id % 4 and rank = id / 4 + 1. For example, 41 gives suit 1 and rank
         // 11 (case 11).
-        int value = cardValue % 4;
-        int number = cardValue / 4;
+        int suitIndex = cardValue % 4;
+        int rankIndex = cardValue / 4;
         var suit = string.Empty;
         var subImageName = string.Empty;
         var mainImageName = string.Empty;
-        switch (value + 1)
+        switch (suitIndex + 1)
         {
             case 1:
                 suit = "bich";
@@ -300,7 +300,7 @@ public class MiniPokerCardManager : MonoBehaviour
                 mainImageName = "do";
                 break;
         }
-        switch (number + 1)
+        switch (rankIndex + 1)
         {
             case 1:
                 mainImageName = "at" + mainImageName;
@@ -311,14 +311,12 @@ public class MiniPokerCardManager : MonoBehaviour
                 mainImageName = "j" + mainImageName;
                 subImageName = "quan" + mainImageName;
                 cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
-                cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                 cardNumber[index].HinhDaiDien.rectTransform.localPosition = new Vector3(cardNumber[index].HinhDaiDien.rectTransform.localPosition.x - 3f,
                     cardNumber[index].HinhDaiDien.rectTransform.localPosition.y + 5, 0);
                 break;
             case 12:
                 mainImageName = "q" + mainImageName;
                 subImageName = "quan" + mainImageName;
-                cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
                 cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1.2f, 1.2f, 1.2f);
 
                 cardNumber[index].HinhDaiDien.rectTransform.localPosition = new Vector3(cardNumber[index].HinhDaiDien.rectTransform.localPosition.x - 3f,
@@ -332,7 +330,7 @@ public class MiniPokerCardManager : MonoBehaviour
                     cardNumber[index].HinhDaiDien.rectTransform.localPosition.y + 5, 0);
                 break;
             default:
-                mainImageName = (number + 1) + mainImageName;
+                mainImageName = (rankIndex + 1) + mainImageName;
                 subImageName = suit + "to";
                 cardNumber[index].HinhDaiDien.rectTransform.localScale = new Vector3(1f, 1f, 1f);
                 break;
@@ -451,7 +449,6 @@ public class MiniPokerCardManager : MonoBehaviour
             return;
         }
         List<int> dsMucCuoc = pars.GetIntArray("dsMucCuoc").ToList();
-        string dsMucCuocs = string.Empty;
         // One label is written per server value. More values than ListButton holds would index
         // past the list.
         for (int i = 0; i < dsMucCuoc.Count; i++)
@@ -504,7 +501,7 @@ public class MiniPokerCardManager : MonoBehaviour
         string message = pars.GetUtfString("message");
         if (!pars.GetBool("statusMini")) { return; }
         List<int> cards = pars.GetIntArray("MiniPokerCards").ToList();
-        string s = string.Empty;
+        string cardList = string.Empty;
         for (int i = 0; i < cards.Count; i++)
         {
             // Ids of 52 and above are folded into 0..51. For example, 53 becomes 1.
@@ -512,7 +509,7 @@ public class MiniPokerCardManager : MonoBehaviour
             {
                 cards[i] -= 52;
             }
-            s += cards[i] + ",";
+            cardList += cards[i] + ",";
             // The position in the list picks the slot, so the server must send no more cards than
             // cardNumber holds.
             SetImageToCard(cards[i], i);
@@ -523,7 +520,7 @@ public class MiniPokerCardManager : MonoBehaviour
         double cash = pars.GetDouble("cash");
         double UserCash = pars.GetDouble("userCash");
         this.cashReceiv = cash;
-        Debug.Log(message + "\n" + s + "\nmức cược " + mucCuoc + "\nKết quả: " + message + "\nĐược " + cash + " xu" + "\nSố tiền hiện có " + UserCash);
+        Debug.Log(message + "\n" + cardList + "\nmức cược " + mucCuoc + "\nKết quả: " + message + "\nĐược " + cash + " xu" + "\nSố tiền hiện có " + UserCash);
         if (pars.ContainsKey("topWinner"))
         {
             this.topWinnerJson = pars.GetUtfString("topWinner");
@@ -564,23 +561,23 @@ public class MiniPokerCardManager : MonoBehaviour
         Debug.Log(this.topWinnerJson);
         // Json.Deserialize returns null for an empty or unparsable string, and that case shows
         // nothing.
-        var j = (IList)Json.Deserialize(this.topWinnerJson);
-        if (j == null) { return; }
+        var winners = (IList)Json.Deserialize(this.topWinnerJson);
+        if (winners == null) { return; }
         // Rows are appended to the panel. Only ResetState removes them, so loading twice without
         // it shows every entry twice.
-        for (int i = 0; i < j.Count; i++)
+        for (int i = 0; i < winners.Count; i++)
         {
-            IDictionary x = (IDictionary)j[i];
-            var value = double.Parse((x["wonAmt"].ToString()));
-            GameObject um = Instantiate(this.XepHangUser);
+            IDictionary winner = (IDictionary)winners[i];
+            var value = double.Parse(winner["wonAmt"].ToString());
+            GameObject row = Instantiate(this.XepHangUser);
             // Child Text order is fixed: time, name, amount, result.
-            um.GetComponentsInChildren<Text>()[0].text = x["time"].ToString();
-            um.GetComponentsInChildren<Text>()[1].text = x["displayName"].ToString();
-            um.GetComponentsInChildren<Text>()[2].text = Syrevia.Commons.GetFriendlyNumber(value) + " Xu";
-            um.GetComponentsInChildren<Text>()[3].text = x["result"].ToString();
-            um.transform.SetParent(this.XepHangPanel.transform, false);
+            row.GetComponentsInChildren<Text>()[0].text = winner["time"].ToString();
+            row.GetComponentsInChildren<Text>()[1].text = winner["displayName"].ToString();
+            row.GetComponentsInChildren<Text>()[2].text = Commons.GetFriendlyNumber(value) + " Xu";
+            row.GetComponentsInChildren<Text>()[3].text = winner["result"].ToString();
+            row.transform.SetParent(this.XepHangPanel.transform, false);
 
-            this.lsXepHang.Add(um);
+            this.lsXepHang.Add(row);
         }
     }
 
@@ -592,8 +589,8 @@ public class MiniPokerCardManager : MonoBehaviour
         return dtDateTime.AddMilliseconds(Convert.ToDouble(unixTimeStamp));
     }
 
-    private float z;
-    private float t;
+    private float dragOffsetX;
+    private float dragOffsetY;
     public void OnPointerDown()
     {
         // The pointer-to-panel offset is stored so the panel keeps its grab point instead of
@@ -601,15 +598,15 @@ public class MiniPokerCardManager : MonoBehaviour
         gameObject.transform.SetAsLastSibling();
         float x = Input.mousePosition.x;
         float y = Input.mousePosition.y;
-        z = transform.position.x - x;
-        t = transform.position.y - y;
+        dragOffsetX = transform.position.x - x;
+        dragOffsetY = transform.position.y - y;
     }
     public void Panel_OnDrag()
     {
         float x = Input.mousePosition.x;
         float y = Input.mousePosition.y;
         // Only the grab offset is applied. The border fields are not used here.
-        transform.position = new Vector2(x + z, y + t);
+        transform.position = new Vector2(x + dragOffsetX, y + dragOffsetY);
     }
 
    
