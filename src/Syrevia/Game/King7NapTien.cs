@@ -420,8 +420,8 @@ namespace Syrevia.Game
 			{
 				while (enumerator.MoveNext())
 				{
-					Transform transform = (Transform)enumerator.Current;
-					UnityEngine.Object.Destroy(transform.gameObject);
+					Transform child = (Transform)enumerator.Current;
+					UnityEngine.Object.Destroy(child.gameObject);
 				}
 			}
 			finally
@@ -433,27 +433,27 @@ namespace Syrevia.Game
 				}
 			}
 			lstSms.Clear();
-			double[] doubleArray = pms.GetDoubleArray("arrTyGia");
-			double[] doubleArray2 = pms.GetDoubleArray("arrMenhGiaThe");
-			string[] utfStringArray = pms.GetUtfStringArray("arrDonViTien");
-			string[] utfStringArray2 = pms.GetUtfStringArray("arrDonViTienGame");
-			string[] utfStringArray3 = pms.GetUtfStringArray("arrMaCodeVT");
-			string[] utfStringArray4 = pms.GetUtfStringArray("arrMaCodeVI");
-			string[] utfStringArray5 = pms.GetUtfStringArray("arrMaCodeMO");
-			string[] utfStringArray6 = pms.GetUtfStringArray("arrItemAipay");
+			double[] arrTyGia = pms.GetDoubleArray("arrTyGia");
+			double[] arrMenhGiaThe = pms.GetDoubleArray("arrMenhGiaThe");
+			string[] arrDonViTien = pms.GetUtfStringArray("arrDonViTien");
+			string[] arrDonViTienGame = pms.GetUtfStringArray("arrDonViTienGame");
+			string[] arrMaCodeVT = pms.GetUtfStringArray("arrMaCodeVT");
+			string[] arrMaCodeVI = pms.GetUtfStringArray("arrMaCodeVI");
+			string[] arrMaCodeMO = pms.GetUtfStringArray("arrMaCodeMO");
+			string[] arrItemAipay = pms.GetUtfStringArray("arrItemAipay");
 			// Every parallel array must be at least as long as arrTyGia, or indexing throws.
-			for (int i = 0; i < doubleArray.Length; i++)
+			for (int i = 0; i < arrTyGia.Length; i++)
 			{
 				SmsItem smsItem = new SmsItem();
 				smsItem.index = i;
-				smsItem.menhGia = doubleArray2[i];
-				smsItem.quydoi = doubleArray[i];
-				smsItem.donViGame = utfStringArray2[i];
-				smsItem.donViTien = utfStringArray[i];
-				smsItem.codeVT = utfStringArray3[i];
-				smsItem.codeVI = utfStringArray4[i];
-				smsItem.codeMO = utfStringArray5[i];
-				smsItem.aipayMO = utfStringArray6[i];
+				smsItem.menhGia = arrMenhGiaThe[i];
+				smsItem.quydoi = arrTyGia[i];
+				smsItem.donViGame = arrDonViTienGame[i];
+				smsItem.donViTien = arrDonViTien[i];
+				smsItem.codeVT = arrMaCodeVT[i];
+				smsItem.codeVI = arrMaCodeVI[i];
+				smsItem.codeMO = arrMaCodeMO[i];
+				smsItem.aipayMO = arrItemAipay[i];
 				smsItem.smsClick = new Button.ButtonClickedEvent();
 				// The lambda captures this iteration's smsItem, so each button sends its own
 				// codes.
@@ -465,22 +465,22 @@ namespace Syrevia.Game
 			}
 			foreach (SmsItem item in lstSms)
 			{
-				GameObject gameObject = UnityEngine.Object.Instantiate(btnSmsEntity);
-				NapTienEntity component = gameObject.GetComponent<NapTienEntity>();
+				GameObject row = UnityEngine.Object.Instantiate(btnSmsEntity);
+				NapTienEntity entity = row.GetComponent<NapTienEntity>();
 				// The unit label depends only on the selected currency: "KMK" shows "Xu", any
 				// other code shows "Siling". The server-sent game unit (donViGame) is not used for
 				// the label.
-				component.txtTienGame.text = $"{Commons.GetFriendlyNumber(item.quydoi)} {((!(GameUserData.getSelectedCurrency() == "KMK")) ? "Siling" : "Xu")}";
-				component.txtTienThuc.text = $"{Commons.GetFriendlyNumber(item.menhGia)} {item.donViTien}";
-				component.button.onClick = item.smsClick;
+				entity.txtTienGame.text = $"{Commons.GetFriendlyNumber(item.quydoi)} {((!(GameUserData.getSelectedCurrency() == "KMK")) ? "Siling" : "Xu")}";
+				entity.txtTienThuc.text = $"{Commons.GetFriendlyNumber(item.menhGia)} {item.donViTien}";
+				entity.button.onClick = item.smsClick;
 				// Icons cycle through k1..k5 by position. Items at index 4 and above all reuse k5;
 				// for example, the seventh item (index 6) gets k5.
-				component.imgIcon.sprite = ((item.index + 1 > 5) ? Resources.Load<Sprite>("Sprites/Effect/gameplay-xdia-k5") : Resources.Load<Sprite>($"Sprites/Effect/gameplay-xdia-k{item.index + 1}"));
-				gameObject.transform.SetParent(RecSmsContent);
-				gameObject.transform.localScale = new Vector3(1f, 1f, 0f);
-				Vector3 localPosition = gameObject.transform.localPosition;
+				entity.imgIcon.sprite = ((item.index + 1 > 5) ? Resources.Load<Sprite>("Sprites/Effect/gameplay-xdia-k5") : Resources.Load<Sprite>($"Sprites/Effect/gameplay-xdia-k{item.index + 1}"));
+				row.transform.SetParent(RecSmsContent);
+				row.transform.localScale = new Vector3(1f, 1f, 0f);
+				Vector3 localPosition = row.transform.localPosition;
 				localPosition.z = 0f;
-				gameObject.transform.localPosition = localPosition;
+				row.transform.localPosition = localPosition;
 			}
 		}
 
@@ -491,8 +491,8 @@ namespace Syrevia.Game
 			{
 				while (enumerator.MoveNext())
 				{
-					Transform transform = (Transform)enumerator.Current;
-					UnityEngine.Object.Destroy(transform.gameObject);
+					Transform child = (Transform)enumerator.Current;
+					UnityEngine.Object.Destroy(child.gameObject);
 				}
 			}
 			finally
@@ -504,17 +504,17 @@ namespace Syrevia.Game
 				}
 			}
 			lstCard.Clear();
-			string[] utfStringArray = pms.GetUtfStringArray("arrLoaiThe");
-			double[] doubleArray = pms.GetDoubleArray("arrTyGia");
-			double[] doubleArray2 = pms.GetDoubleArray("arrMenhGiaThe");
-			string[] utfStringArray2 = pms.GetUtfStringArray("arrDonViTien");
-			for (int i = 0; i < doubleArray.Length; i++)
+			string[] arrLoaiThe = pms.GetUtfStringArray("arrLoaiThe");
+			double[] arrTyGia = pms.GetDoubleArray("arrTyGia");
+			double[] arrMenhGiaThe = pms.GetDoubleArray("arrMenhGiaThe");
+			string[] arrDonViTien = pms.GetUtfStringArray("arrDonViTien");
+			for (int i = 0; i < arrTyGia.Length; i++)
 			{
 				TyGiaItem tyGiaItem = new TyGiaItem();
-				tyGiaItem.loaiThe = utfStringArray[i];
-				tyGiaItem.tyGia = doubleArray[i];
-				tyGiaItem.menhGia = doubleArray2[i];
-				tyGiaItem.donViTien = utfStringArray2[i];
+				tyGiaItem.loaiThe = arrLoaiThe[i];
+				tyGiaItem.tyGia = arrTyGia[i];
+				tyGiaItem.menhGia = arrMenhGiaThe[i];
+				tyGiaItem.donViTien = arrDonViTien[i];
 				tyGiaItem.btnClick = new Button.ButtonClickedEvent();
 				tyGiaItem.btnClick.AddListener(delegate
 				{
@@ -540,8 +540,8 @@ namespace Syrevia.Game
 			{
 				while (enumerator.MoveNext())
 				{
-					Transform transform = (Transform)enumerator.Current;
-					UnityEngine.Object.Destroy(transform.gameObject);
+					Transform child = (Transform)enumerator.Current;
+					UnityEngine.Object.Destroy(child.gameObject);
 				}
 			}
 			finally
@@ -552,7 +552,7 @@ namespace Syrevia.Game
 					disposable.Dispose();
 				}
 			}
-			int num = 0;
+			int listPosition = 0;
 			foreach (TyGiaItem item in lstCard)
 			{
 				// The index-to-type map 1 MB, 2 VT, 3 VN, 4 BIT must stay the same as in
@@ -561,22 +561,22 @@ namespace Syrevia.Game
 				{
 					// Card rows are instantiated from the SMS row prefab, not btnCardEntity, so
 					// both tabs share one layout.
-					GameObject gameObject = UnityEngine.Object.Instantiate(btnSmsEntity);
-					NapTienEntity component = gameObject.GetComponent<NapTienEntity>();
-					component.txtTienGame.text = $"{Commons.GetFriendlyNumber(item.tyGia)} {((!(GameUserData.getSelectedCurrency() == "KMK")) ? "Siling" : "Xu")}";
-					component.txtTienThuc.text = $"{Commons.GetFriendlyNumber(item.menhGia)} {item.donViTien}";
-					// num counts every item in lstCard, filtered or not. So the icon shows an
+					GameObject row = UnityEngine.Object.Instantiate(btnSmsEntity);
+					NapTienEntity entity = row.GetComponent<NapTienEntity>();
+					entity.txtTienGame.text = $"{Commons.GetFriendlyNumber(item.tyGia)} {((!(GameUserData.getSelectedCurrency() == "KMK")) ? "Siling" : "Xu")}";
+					entity.txtTienThuc.text = $"{Commons.GetFriendlyNumber(item.menhGia)} {item.donViTien}";
+					// listPosition counts every item in lstCard, filtered or not. So the icon shows an
 					// item's place in the full server list, not in the visible subset. For
 					// example, the first "VT" card at list position 3 gets icon k4.
-					component.imgIcon.sprite = ((num + 1 > 5) ? Resources.Load<Sprite>("Sprites/Effect/gameplay-xdia-k5") : Resources.Load<Sprite>($"Sprites/Effect/gameplay-xdia-k{num + 1}"));
-					component.button.onClick = item.btnClick;
-					gameObject.transform.SetParent(RecCardContent);
-					gameObject.transform.localScale = new Vector3(1f, 1f, 0f);
-					Vector3 localPosition = gameObject.transform.localPosition;
+					entity.imgIcon.sprite = ((listPosition + 1 > 5) ? Resources.Load<Sprite>("Sprites/Effect/gameplay-xdia-k5") : Resources.Load<Sprite>($"Sprites/Effect/gameplay-xdia-k{listPosition + 1}"));
+					entity.button.onClick = item.btnClick;
+					row.transform.SetParent(RecCardContent);
+					row.transform.localScale = new Vector3(1f, 1f, 0f);
+					Vector3 localPosition = row.transform.localPosition;
 					localPosition.z = 0f;
-					gameObject.transform.localPosition = localPosition;
+					row.transform.localPosition = localPosition;
 				}
-				num++;
+				listPosition++;
 			}
 		}
 
@@ -591,59 +591,59 @@ namespace Syrevia.Game
 		{
 			// Keys and values are parallel arrays matched by position. A values array shorter than
 			// the keys array throws IndexOutOfRangeException.
-			string[] utfStringArray = pms.GetUtfStringArray("arrConfigKey");
-			string[] utfStringArray2 = pms.GetUtfStringArray("arrConfigValue");
-			bool flag = false;
-			for (int i = 0; i < utfStringArray.Length; i++)
+			string[] arrConfigKey = pms.GetUtfStringArray("arrConfigKey");
+			string[] arrConfigValue = pms.GetUtfStringArray("arrConfigValue");
+			bool hasSmsConfig = false;
+			for (int i = 0; i < arrConfigKey.Length; i++)
 			{
-				if (utfStringArray[i] == "SMS_MO")
+				if (arrConfigKey[i] == "SMS_MO")
 				{
-					strFormat_SMS_MO = utfStringArray2[i];
-					flag = true;
+					strFormat_SMS_MO = arrConfigValue[i];
+					hasSmsConfig = true;
 				}
-				if (utfStringArray[i] == "SMS_VI")
+				if (arrConfigKey[i] == "SMS_VI")
 				{
-					strFormat_SMS_VI = utfStringArray2[i];
-					flag = true;
+					strFormat_SMS_VI = arrConfigValue[i];
+					hasSmsConfig = true;
 				}
-				if (utfStringArray[i] == "SMS_VT")
+				if (arrConfigKey[i] == "SMS_VT")
 				{
-					strFormat_SMS_VT = utfStringArray2[i];
-					flag = true;
+					strFormat_SMS_VT = arrConfigValue[i];
+					hasSmsConfig = true;
 				}
-				if (utfStringArray[i] == "SMS_NUMBER")
+				if (arrConfigKey[i] == "SMS_NUMBER")
 				{
-					smsNumber = utfStringArray2[i];
-					flag = true;
+					smsNumber = arrConfigValue[i];
+					hasSmsConfig = true;
 				}
 				// The *_ACTIVE values are the texts shown when a channel is disabled, not flags.
 				// The on-screen text updates only if that channel's tab is already showing.
-				if (utfStringArray[i] == "CARD_ACTIVE")
+				if (arrConfigKey[i] == "CARD_ACTIVE")
 				{
-					noItemCardMess = utfStringArray2[i];
+					noItemCardMess = arrConfigValue[i];
 					if (currentTabIdx == 2)
 					{
 						txtMessNoItem.text = noItemCardMess;
 					}
 				}
-				if (utfStringArray[i] == "SMS_ACTIVE")
+				if (arrConfigKey[i] == "SMS_ACTIVE")
 				{
-					noItemSmsMess = utfStringArray2[i];
+					noItemSmsMess = arrConfigValue[i];
 					if (currentTabIdx == 1)
 					{
 						txtMessNoItem.text = noItemSmsMess;
 					}
 				}
-				if (utfStringArray[i] == "INAPP_ACTIVE")
+				if (arrConfigKey[i] == "INAPP_ACTIVE")
 				{
-					noItemInAppMess = utfStringArray2[i];
+					noItemInAppMess = arrConfigValue[i];
 					if (currentTabIdx == 3)
 					{
 						txtMessNoItem.text = noItemInAppMess;
 					}
 				}
 			}
-			if (flag)
+			if (hasSmsConfig)
 			{
 				// Carrier detection runs only when at least one SMS key arrived in this config
 				// response. The MONEY_CHARGE config reply carries no SMS_* keys, so it never
@@ -691,38 +691,38 @@ namespace Syrevia.Game
 
 		public void SendSms(string codeVT, string codeVI, string codeMO, string currency, string aipayMO)
 		{
-			string text = string.Empty;
+			string message = string.Empty;
 			// When the item carries a non-empty aipayMO, that value plus the user id forms the
 			// whole message, and the per-network format is ignored.
 			if (!string.IsNullOrEmpty(aipayMO))
 			{
-				text = aipayMO + " " + GameUserData.getUserID();
+				message = aipayMO + " " + GameUserData.getUserID();
 			}
 			else
 			{
-				string arg = string.Empty;
-				// Any stored network other than 1, 2 or 3 leaves arg empty, so the message is sent
+				string networkCode = string.Empty;
+				// Any stored network other than 1, 2 or 3 leaves networkCode empty, so the message is sent
 				// without a network code.
 				if (GameUserData.getSmsNetwork() == 1)
 				{
-					arg = codeMO;
+					networkCode = codeMO;
 				}
 				else if (GameUserData.getSmsNetwork() == 2)
 				{
-					arg = codeVT;
+					networkCode = codeVT;
 				}
 				else if (GameUserData.getSmsNetwork() == 3)
 				{
-					arg = codeVI;
+					networkCode = codeVI;
 				}
 				// smsFormat is a composite format string from the server. {0} takes the network
 				// code, {1} the user id and {2} the game currency. A format with a placeholder
 				// above {2} throws FormatException, and a null smsFormat throws
 				// ArgumentNullException.
-				text = string.Format(smsFormat, arg, GameUserData.getUserID(), currency);
+				message = string.Format(smsFormat, networkCode, GameUserData.getUserID(), currency);
 			}
 			QuickSMS.number = smsNumber;
-			QuickSMS.content = text;
+			QuickSMS.content = message;
 			QuickSMS.Send();
 		}
 
@@ -739,43 +739,43 @@ namespace Syrevia.Game
 		public void BtnSubmitNapThe_Click()
 		{
 			modalPanel.Opacity = 0.2f;
-			string text = txtCode.text;
-			if (string.IsNullOrEmpty(text))
+			string cardCode = txtCode.text;
+			if (string.IsNullOrEmpty(cardCode))
 			{
 				modalPanel.Show("Bạn chưa nhập mã thẻ");
 				return;
 			}
-			string text2 = txtSerial.text;
-			if (string.IsNullOrEmpty(text2))
+			string cardSerial = txtSerial.text;
+			if (string.IsNullOrEmpty(cardSerial))
 			{
 				modalPanel.Show("Bạn chưa nhập serial của thẻ");
 				return;
 			}
 			Waiting.Start();
-			string value = string.Empty;
+			string network = string.Empty;
 			// Waiting has already started above; the default branch returns without stopping it.
 			switch (selectedCardIndex)
 			{
 			case 1:
-				value = "MB";
+				network = "MB";
 				break;
 			case 2:
-				value = "VT";
+				network = "VT";
 				break;
 			case 3:
-				value = "VN";
+				network = "VN";
 				break;
 			case 4:
-				value = "BIT";
+				network = "BIT";
 				break;
 			default:
 				modalPanel.Show("Bạn chưa chọn loại thẻ");
 				return;
 			}
 			ISFSObject iSFSObject = SFSObject.NewInstance();
-			iSFSObject.PutUtfString("maTheCao", text);
-			iSFSObject.PutUtfString("serialTheCao", text2);
-			iSFSObject.PutUtfString("nhaMang", value);
+			iSFSObject.PutUtfString("maTheCao", cardCode);
+			iSFSObject.PutUtfString("serialTheCao", cardSerial);
+			iSFSObject.PutUtfString("nhaMang", network);
 			iSFSObject.PutUtfString("currencyCode", GameUserData.getSelectedCurrency());
 			ConnectionManager.SendRequest("NAP_TIEN_THE_CAO", iSFSObject);
 		}
@@ -802,14 +802,14 @@ namespace Syrevia.Game
 		{
 			// The hit test uses the content panel three levels below PanelHolder. A click inside
 			// its world corners does not close the screen.
-			RectTransform component = (RectTransform)PanelHolder.transform.GetChild(0).GetChild(0).GetChild(0)
+			RectTransform content = PanelHolder.transform.GetChild(0).GetChild(0).GetChild(0)
 				.GetComponent<RectTransform>();
 			// With an overlay canvas, screen pixels equal world units. Otherwise the mouse point
 			// is converted through the main camera.
-			Vector2 vector = ((!isCanvasOverlay) ? Camera.main.ScreenToWorldPoint(Input.mousePosition) : Input.mousePosition);
-			Vector3[] array = new Vector3[4];
-			component.GetWorldCorners(array);
-			if (vector.x < array[0].x || vector.x > array[2].x || vector.y < array[0].y || vector.y > array[2].y)
+			Vector2 pointer = ((!isCanvasOverlay) ? Camera.main.ScreenToWorldPoint(Input.mousePosition) : Input.mousePosition);
+			Vector3[] corners = new Vector3[4];
+			content.GetWorldCorners(corners);
+			if (pointer.x < corners[0].x || pointer.x > corners[2].x || pointer.y < corners[0].y || pointer.y > corners[2].y)
 			{
 				StartCoroutine(Hide());
 			}
@@ -827,10 +827,10 @@ namespace Syrevia.Game
 			txtTitle.text = ((!(moneyCurrency == "KMK")) ? "NẠP SILING" : ("NẠP " + "Xu".ToUpper()));
 			// The content starts at scale zero and animates to full size in 0.3 s.
 			// SetAsLastSibling draws this screen above its siblings.
-			GameObject gameObject = PanelHolder.transform.GetChild(0).gameObject;
-			gameObject.transform.localScale = Vector3.zero;
+			GameObject panelContent = PanelHolder.transform.GetChild(0).gameObject;
+			panelContent.transform.localScale = Vector3.zero;
 			base.transform.SetAsLastSibling();
-			StartCoroutine(Commons.MoveObjectToPos(gameObject, gameObject.transform.position, Vector3.one, 0.3f));
+			StartCoroutine(Commons.MoveObjectToPos(panelContent, panelContent.transform.position, Vector3.one, 0.3f));
 			// The order matters: tab selection reads the active flags and may send requests. The
 			// chosen tab is the first active one among SMS, card and in-app.
 			GetConfig();
