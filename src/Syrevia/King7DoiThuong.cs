@@ -241,18 +241,18 @@ namespace Syrevia
         {
             // TextEditor is used only as a way to reach the system clipboard. The label's prefix
             // is left out so the bare serial can be pasted.
-            TextEditor T = new TextEditor();
-            T.content = new GUIContent(txtMC_Serial.text.Replace("Serial: ", string.Empty));
-            T.SelectAll();
-            T.Copy();
+            TextEditor editor = new TextEditor();
+            editor.content = new GUIContent(txtMC_Serial.text.Replace("Serial: ", string.Empty));
+            editor.SelectAll();
+            editor.Copy();
             ModalPanel.Instance().Show("Serial đã được sao chép vào bộ nhớ đệm.", "COPY SERIAL");
         }
         public void copyCode()
         {
-            TextEditor T = new TextEditor();
-            T.content = new GUIContent(txtMC_Code.text.Replace("Mã thẻ: ", string.Empty));
-            T.SelectAll();
-            T.Copy();
+            TextEditor editor = new TextEditor();
+            editor.content = new GUIContent(txtMC_Code.text.Replace("Mã thẻ: ", string.Empty));
+            editor.SelectAll();
+            editor.Copy();
             ModalPanel.Instance().Show("Mã thẻ đã được sao chép vào bộ nhớ đệm.", "COPY CODE");
         }
         #endregion
@@ -282,15 +282,15 @@ namespace Syrevia
 
                         if ("Trade".Equals(actionType))
                         {
-                            TradeCardRespone(pars);
+                            TradeCardResponse(pars);
                         }
                         else if ("TradeList".Equals(actionType))
                         {
-                            TradeListRespone(pars);
+                            TradeListResponse(pars);
                         }
                         else if ("Trade_Product".Equals(actionType))
                         {
-                            TradeProductRespone(pars);
+                            TradeProductResponse(pars);
                         }
                     }
                     break;
@@ -352,7 +352,7 @@ namespace Syrevia
         #endregion
 
         #region RESPONSE
-        private void TradeCardRespone(ISFSObject pars)
+        private void TradeCardResponse(ISFSObject pars)
         {
             if (!pars.GetBool("status"))
             {
@@ -383,7 +383,7 @@ namespace Syrevia
             postJson.Add("quantity", "1");
             postJson.Add("paidCCY", "KMK");
             postJson.Add("userId", sfs.MySelf.GetVariable("UserID").GetStringValue());
-            string sJson = postJson.ToString().Replace("\"quantity\":\"1\"", "\"quantity\":1"); ;
+            string sJson = postJson.ToString().Replace("\"quantity\":\"1\"", "\"quantity\":1");
             byte[] formData = System.Text.Encoding.UTF8.GetBytes(sJson);
             WWW data = new WWW(url, formData, postHeader);
             yield return data;
@@ -441,7 +441,7 @@ namespace Syrevia
             Waiting.Stop();
         }
 
-        private void TradeProductRespone(ISFSObject pars)
+        private void TradeProductResponse(ISFSObject pars)
         {
             if (!pars.GetBool("status"))
             {
@@ -510,7 +510,7 @@ namespace Syrevia
             Waiting.Stop();
         }
 
-        private void TradeListRespone(ISFSObject pars)
+        private void TradeListResponse(ISFSObject pars)
         {
             if (!pars.GetBool("status"))
             {
