@@ -13,7 +13,6 @@ using Sfs2X.Requests;
 using Scripts.Network;
 using System;
 using System.Linq;
-using Syrevia.TLMN;
 using Audios = Syrevia.SamLoc.Audios;
 
 namespace Syrevia.TLMN
@@ -120,9 +119,9 @@ namespace Syrevia.TLMN
             // isLoadGameDone becomes true.
             StartCoroutine(DoQueueCommand());
 
-            // The room's currencyCode variable must exist, otherwise this cast or call fails
+            // The room's currencyCode variable must exist, otherwise this call fails
             // during Awake.
-            currencyCode = ((UserVariable)sfs.LastJoinedRoom.GetVariable("currencyCode")).GetStringValue();
+            currencyCode = sfs.LastJoinedRoom.GetVariable("currencyCode").GetStringValue();
             for (int i = 0; i < _players.Length; ++i)
             {
                 _players[i].CurrencyCode = currencyCode;
@@ -170,7 +169,7 @@ namespace Syrevia.TLMN
             //Cờ check tắt các tính năng introduce, profile, banker. (Mục đích review)
             if (!GameUserData.IsAppReviewFinished())
             {
-                DisableOnReview.gameObject.SetActive(false);
+                DisableOnReview.SetActive(false);
             }
 
             HUDCanvas.Hide();
@@ -267,8 +266,7 @@ namespace Syrevia.TLMN
             }
 
             // Them vao event queue.
-            var eve = new QueueEvent(cmd, pars);
-            eventList.Add(eve);
+            eventList.Add(new QueueEvent(cmd, pars));
         }
 
         private void OnConnectionLost(BaseEvent evt)
@@ -294,7 +292,7 @@ namespace Syrevia.TLMN
 
         private void OnPublicMessage(BaseEvent evt)
         {
-            Sfs2X.Entities.User sender = (Sfs2X.Entities.User)evt.Params["sender"];
+            User sender = (User)evt.Params["sender"];
             string message = (string)evt.Params["message"];
             ISFSObject params_data = (SFSObject)evt.Params["data"];
 
@@ -384,7 +382,7 @@ namespace Syrevia.TLMN
                 if (sfs.MySelf.ContainsVariable("Owner") && sfs.MySelf.GetVariable("Owner").GetBoolValue())
                 {
                     _btnReady.GetComponentInChildren<Text>().text = "BẮT ĐẦU";
-                    _btnReady.GetComponent<Button>().interactable = canStart() ? true : false;
+                    _btnReady.GetComponent<Button>().interactable = canStart();
                 }
             }
             else
@@ -494,7 +492,7 @@ namespace Syrevia.TLMN
             // again only at the end.
             isLoadGameDone = false;
 
-            bool isDemLa = ((UserVariable)sfs.LastJoinedRoom.GetVariable("DemLa")).GetBoolValue();
+            bool isDemLa = sfs.LastJoinedRoom.GetVariable("DemLa").GetBoolValue();
             if (isDemLa)
             {
                 _txtTableName.text = string.Format("TLMN - B{0} - đếm lá - cược {1:N0}",
@@ -653,7 +651,7 @@ namespace Syrevia.TLMN
                 if (sfs.MySelf.ContainsVariable("Owner") && sfs.MySelf.GetVariable("Owner").GetBoolValue())
                 {
                     _btnReady.GetComponentInChildren<Text>().text = "BẮT ĐẦU";
-                    _btnReady.GetComponent<Button>().interactable = canStart() ? true : false;
+                    _btnReady.GetComponent<Button>().interactable = canStart();
                 }
                 else
                 {
@@ -720,7 +718,7 @@ namespace Syrevia.TLMN
                     // The board is cleared only when this client's own ready state changes.
                     if (i == 0)
                     {
-                        _btnReady.gameObject.SetActive(true);
+                        _btnReady.SetActive(true);
                         if (sfs.MySelf.ContainsVariable("Owner") && sfs.MySelf.GetVariable("Owner").GetBoolValue())
                         {
                             _btnReady.GetComponentInChildren<Text>().text = "BẮT ĐẦU";
@@ -749,7 +747,7 @@ namespace Syrevia.TLMN
             // The owner's Start button is re-evaluated after any player's ready change.
             if (sfs.MySelf.ContainsVariable("Owner") && sfs.MySelf.GetVariable("Owner").GetBoolValue())
             {
-                _btnReady.GetComponent<Button>().interactable = canStart() ? true : false;
+                _btnReady.GetComponent<Button>().interactable = canStart();
             }
         }
 
@@ -1527,7 +1525,7 @@ namespace Syrevia.TLMN
             if (sfs.MySelf.ContainsVariable("Owner") && sfs.MySelf.GetVariable("Owner").GetBoolValue())
             {
                 _btnReady.GetComponentInChildren<Text>().text = "BẮT ĐẦU";
-                _btnReady.GetComponent<Button>().interactable = canStart() ? true : false;
+                _btnReady.GetComponent<Button>().interactable = canStart();
             }
             else
             {
@@ -1697,7 +1695,7 @@ namespace Syrevia.TLMN
                     }
                 }
 
-                GameObject tmp = (GameObject)Instantiate(itemDemLa, transform.position, Quaternion.identity);
+                GameObject tmp = Instantiate(itemDemLa, transform.position, Quaternion.identity);
                 tmp.GetComponent<ItemDemLa>().SetItemDemLa(
                     _players[curIndex].txtDisplayName.text,
                     _mucCuoc.ToString(),
@@ -1710,7 +1708,7 @@ namespace Syrevia.TLMN
                 MoveUserCardToPos(curIndex);
             }
 
-            if (sfs.LastJoinedRoom != null && ((UserVariable)sfs.LastJoinedRoom.GetVariable("DemLa")).GetBoolValue() == true)
+            if (sfs.LastJoinedRoom != null && sfs.LastJoinedRoom.GetVariable("DemLa").GetBoolValue() == true)
             {
                 // The count-cards result table appears after 1 second and closes 7 seconds later.
                 Invoke("TableKetQua", 1);
@@ -2232,7 +2230,7 @@ namespace Syrevia.TLMN
                 // Worked example: card 30 gives ceil(7.5) = 8, and card 57 gives ceil(14.25) = 15.
                 // Rank 15 is treated elsewhere as "cannot be part of a straight or a run of
                 // pairs".
-                int value = (int)Math.Ceiling((float)(cardList[i] / 4.0f));
+                int value = (int)Math.Ceiling(cardList[i] / 4.0f);
                 cardValue.Add(value);
             }
             return cardValue;
