@@ -294,9 +294,9 @@ namespace Syrevia.TLMN
         {
             User sender = (User)evt.Params["sender"];
             string message = (string)evt.Params["message"];
-            ISFSObject params_data = (SFSObject)evt.Params["data"];
+            ISFSObject data = (SFSObject)evt.Params["data"];
 
-            bool isIcon = params_data.GetBool("isIcon");
+            bool isIcon = data.GetBool("isIcon");
 
             int index = GetPlayerIndex(sender.Name);
             if (index < 0)
@@ -883,9 +883,9 @@ namespace Syrevia.TLMN
                 _btnBoLuot.SetActive(false);
 
                 // Update lai vi tri va bo chon tat ca card.
-                foreach (var use in _players[0].CardInHand)
+                foreach (var card in _players[0].CardInHand)
                 {
-                    _cards[use - 9].GetComponent<Card>().wasSelected = false;
+                    _cards[card - 9].GetComponent<Card>().wasSelected = false;
                 }
 
                 MoveUserCardToPos(0);
@@ -1174,10 +1174,10 @@ namespace Syrevia.TLMN
                 return new List<int>();
             }
 
-            List<int> VITRI = new List<int>();
+            List<int> viTri = new List<int>();
             for (int i = doiThongPos; i < cardValue.Count - 1; ++i)
             {
-                if (VITRI.Count == size * 2)
+                if (viTri.Count == size * 2)
                 {
                     break;
                 }
@@ -1186,25 +1186,25 @@ namespace Syrevia.TLMN
                 {
                     // A gap of more than one rank breaks the run, so the collected pairs are
                     // discarded.
-                    if (VITRI.Count > 0 && cardValue[VITRI[VITRI.Count - 1]] + 1 < cardValue[i])
+                    if (viTri.Count > 0 && cardValue[viTri[viTri.Count - 1]] + 1 < cardValue[i])
                     {
-                        VITRI.Clear();
+                        viTri.Clear();
                     }
 
-                    VITRI.Add(i);
-                    VITRI.Add(i + 1);
+                    viTri.Add(i);
+                    viTri.Add(i + 1);
                     i++;
 
                     // Extra cards of the same rank (a third or fourth copy) are skipped so each
                     // rank adds only one pair.
-                    while (i < cardValue.Count - 1 && cardValue[VITRI[VITRI.Count - 1]] == cardValue[i + 1])
+                    while (i < cardValue.Count - 1 && cardValue[viTri[viTri.Count - 1]] == cardValue[i + 1])
                     {
                         i++;
                     }
                 }
                 else
                 {
-                    VITRI.Clear();
+                    viTri.Clear();
 
                     if (i + size * 2 > cardValue.Count)
                     {
@@ -1213,26 +1213,26 @@ namespace Syrevia.TLMN
                 }
             }
 
-            if (VITRI.Count < size * 2)
+            if (viTri.Count < size * 2)
             {
                 //Có size đôi nhưng kích thước không đủ
                 return new List<int>();
             }
 
             // A run of pairs cannot reach the top rank.
-            if (cardValue[VITRI[VITRI.Count - 1]] == 15)
+            if (cardValue[viTri[viTri.Count - 1]] == 15)
             {
                 return new List<int>();
             }
 
             // If the highest chosen card is below the first card that beats maxValue, it is
             // replaced with that card so the suggestion outranks the play.
-            if (cardList[VITRI[VITRI.Count - 1]] < cardList[pos])
+            if (cardList[viTri[viTri.Count - 1]] < cardList[pos])
             {
-                VITRI[VITRI.Count - 1] = pos;
+                viTri[viTri.Count - 1] = pos;
             }
 
-            return VITRI;
+            return viTri;
         }
 
         //TÌM SẢNH
@@ -1294,18 +1294,18 @@ namespace Syrevia.TLMN
                 return new List<int>();
             }
 
-            List<int> VITRI;
-            VITRI = new List<int>() { docPos };
+            List<int> viTri;
+            viTri = new List<int>() { docPos };
             for (int i = docPos; i < cardValue.Count - 1; ++i)
             {
-                if (VITRI.Count == size)
+                if (viTri.Count == size)
                 {
                     break;
                 }
 
                 if (cardValue[i] + 1 == cardValue[i + 1])
                 {
-                    VITRI.Add(i + 1);
+                    viTri.Add(i + 1);
                     continue;
                 }
                 else if (cardValue[i] == cardValue[i + 1])
@@ -1315,7 +1315,7 @@ namespace Syrevia.TLMN
                 }
 
                 // A gap restarts the straight at the next card.
-                VITRI = new List<int>
+                viTri = new List<int>
                 {
                     i + 1
                 };
@@ -1327,17 +1327,17 @@ namespace Syrevia.TLMN
             }
 
 
-            if (VITRI.Count < size || cardValue[VITRI[VITRI.Count - 1]] == 15)
+            if (viTri.Count < size || cardValue[viTri[viTri.Count - 1]] == 15)
             {
                 return new List<int>();
             }
 
-            if (cardList[VITRI[VITRI.Count - 1]] < cardList[pos])
+            if (cardList[viTri[viTri.Count - 1]] < cardList[pos])
             {
-                VITRI[VITRI.Count - 1] = pos;
+                viTri[viTri.Count - 1] = pos;
             }
 
-            return VITRI;
+            return viTri;
         }
 
         //TÌM NGANG
@@ -1695,15 +1695,15 @@ namespace Syrevia.TLMN
                     }
                 }
 
-                GameObject tmp = Instantiate(itemDemLa, transform.position, Quaternion.identity);
-                tmp.GetComponent<ItemDemLa>().SetItemDemLa(
+                GameObject item = Instantiate(itemDemLa, transform.position, Quaternion.identity);
+                item.GetComponent<ItemDemLa>().SetItemDemLa(
                     _players[curIndex].txtDisplayName.text,
                     _mucCuoc.ToString(),
                     curCashAffect.ToString(),
                     _ghiChu,
                     Config.HIGHLIGHT_COLOR
                 );
-                tmp.transform.SetParent(panelDemLa, false);
+                item.transform.SetParent(panelDemLa, false);
 
                 MoveUserCardToPos(curIndex);
             }
@@ -1769,9 +1769,9 @@ namespace Syrevia.TLMN
             float distanceVertical = 0.6f;
 
             // 2017/05/02 Resize chieu rong.
-            Vector3 WorldHeightSize = Camera.main.ScreenToWorldPoint(new Vector3(Camera.main.pixelWidth, Camera.main.pixelHeight));
-            Vector3 WorldZeroSize = Camera.main.ScreenToWorldPoint(new Vector3(0, 0));
-            Vector3 WorldMidWidth = Camera.main.ScreenToWorldPoint(new Vector3(Camera.main.pixelWidth / 2, Camera.main.pixelHeight));    
+            Vector3 worldTopRight = Camera.main.ScreenToWorldPoint(new Vector3(Camera.main.pixelWidth, Camera.main.pixelHeight));
+            Vector3 worldBottomLeft = Camera.main.ScreenToWorldPoint(new Vector3(0, 0));
+            Vector3 worldTopMiddle = Camera.main.ScreenToWorldPoint(new Vector3(Camera.main.pixelWidth / 2, Camera.main.pixelHeight));    
 
             switch (playerIndex)
             {
@@ -1818,11 +1818,11 @@ namespace Syrevia.TLMN
                     else if (_gameState == GameState.KET_THUC)
                     {
                         Vector3 newPos = Commons.CenterPosOfRectTransform(_players[playerIndex].GetComponent<RectTransform>());
-                        newPos.y = WorldZeroSize.y + 3;
+                        newPos.y = worldBottomLeft.y + 3;
 
                         // Centres the revealed hand horizontally. Example: 10 cards at 0.4 spacing
                         // start 1.8 units left of the middle.
-                        newPos.x = WorldMidWidth.x - (_players[playerIndex].CardInHand.Count - 1) * distance / 2;
+                        newPos.x = worldTopMiddle.x - (_players[playerIndex].CardInHand.Count - 1) * distance / 2;
 
                         for (int i = 0; i < _players[playerIndex].CardInHand.Count; ++i)
                         {
@@ -1843,7 +1843,7 @@ namespace Syrevia.TLMN
                     // Centres the column vertically before the fixed 1-unit drop below.
                     newPos1.y += (_players[playerIndex].CardInHand.Count - 1) * distanceVertical / 2;
 
-                    newPos1.x = WorldHeightSize.x - 3;
+                    newPos1.x = worldTopRight.x - 3;
                     newPos1.y = newPos1.y - 1;
                     for (int i = 0; i < _players[playerIndex].CardInHand.Count; ++i)
                     {
@@ -1862,7 +1862,7 @@ namespace Syrevia.TLMN
                     Vector3 newPos3 = Commons.CenterPosOfRectTransform(_players[playerIndex].GetComponent<RectTransform>());
                     newPos3.y += (_players[playerIndex].CardInHand.Count - 1) * distanceVertical / 2;
 
-                    newPos3.x = WorldZeroSize.x + 3;
+                    newPos3.x = worldBottomLeft.x + 3;
                     newPos3.y = newPos3.y - 1;
                     for (int i = 0; i < _players[playerIndex].CardInHand.Count; ++i)
                     {
@@ -1882,7 +1882,7 @@ namespace Syrevia.TLMN
 
                     distance = 0.4f;
                     newPos2.x = newPos2.x - (_players[playerIndex].CardInHand.Count - 1) * distance / 2;
-                    newPos2.y = WorldHeightSize.y - 3;
+                    newPos2.y = worldTopRight.y - 3;
 
                     for (int i = 0; i < _players[playerIndex].CardInHand.Count; ++i)
                     {
@@ -2420,8 +2420,8 @@ namespace Syrevia.TLMN
         public void ExitTableKetQua()
         {
             demLaDialog.SetActive (false);
-            foreach (Transform chilren in panelDemLa) {
-                Destroy (chilren.gameObject);
+            foreach (Transform child in panelDemLa) {
+                Destroy (child.gameObject);
             }
         }
         #endregion
