@@ -76,10 +76,9 @@ namespace Syrevia.SamLoc
         /// </summary>
         void LoadCard()
         {
-            var hang = _cardNumber % 4;
             string sChat = string.Empty;
             string sMau = string.Empty;
-            switch (hang)
+            switch (_cardNumber % 4)
             {
                 case 0://Bich
                     sChat = "bich";
@@ -135,17 +134,17 @@ namespace Syrevia.SamLoc
                     break;
             }
 
-            So.sprite = Resources.LoadAll<Sprite>($"Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals(sSo));
-            HoaNho.sprite = Resources.LoadAll<Sprite>($"Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals(sChat + "be"));
+            So.sprite = Resources.LoadAll<Sprite>("Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals(sSo));
+            HoaNho.sprite = Resources.LoadAll<Sprite>("Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals(sChat + "be"));
             // Ranks below 11 show a large suit pip. Jack, queen and king show a face picture named
             // "quan" plus the rank sprite name instead.
             if (row < 11)
             {
-                HoaTo.sprite = Resources.LoadAll<Sprite>($"Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals(sChat + "to"));
+                HoaTo.sprite = Resources.LoadAll<Sprite>("Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals(sChat + "to"));
             }
             else
             {
-                Anh.sprite = Resources.LoadAll<Sprite>($"Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals("quan" + sSo));
+                Anh.sprite = Resources.LoadAll<Sprite>("Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals("quan" + sSo));
             }
         }
 
@@ -169,7 +168,7 @@ namespace Syrevia.SamLoc
                 return;
             }
 
-            oldPosition = transform.transform.position;
+            oldPosition = transform.position;
             screenPoint = Camera.main.WorldToScreenPoint(gameObject.transform.position);
             // The offset keeps the grab point under the pointer, so the card does not jump its
             // centre onto the cursor when the drag starts.

@@ -116,7 +116,7 @@ namespace Syrevia.SamLoc
             eventList = new List<QueueEvent>();
             StartCoroutine(DoQueueCommand());
 
-            currencyCode = ((UserVariable)sfs.LastJoinedRoom.GetVariable("currencyCode")).GetStringValue();
+            currencyCode = sfs.LastJoinedRoom.GetVariable("currencyCode").GetStringValue();
             for (int i = 0; i < _players.Length; i++)
             {
                 _players[i].CurrencyCode = currencyCode;
@@ -155,7 +155,7 @@ namespace Syrevia.SamLoc
 
             if (GameUserData.IsAppReviewFinished() == false)
             {
-                DisableOnReview.gameObject.SetActive(false);
+                DisableOnReview.SetActive(false);
             }
 
             //Hide Menu on right top
@@ -285,8 +285,7 @@ namespace Syrevia.SamLoc
             {
                 // All other commands go through the queue so they run one at a time, in arrival
                 // order, and only after a snapshot has loaded.
-                QueueEvent qe = new QueueEvent(cmd, pars);
-                eventList.Add(qe);
+                eventList.Add(new QueueEvent(cmd, pars));
             }
         }
 
@@ -523,8 +522,7 @@ namespace Syrevia.SamLoc
                                                  pars.GetInt("state"));
                     break;
                 case "USER_RELATIONSHIP_UPDATE":
-                    int action = pars.GetInt("action");
-                    UserFriends.ChangeUserRelation(pars.GetUtfString("userId"), action);
+                    UserFriends.ChangeUserRelation(pars.GetUtfString("userId"), pars.GetInt("action"));
                     break;
 
                 default:
@@ -778,7 +776,7 @@ namespace Syrevia.SamLoc
                     _players[i].IsReady = isReady;
                     if (i == 0)
                     {
-                        _btnReady.gameObject.SetActive(true);
+                        _btnReady.SetActive(true);
                         if (sfs.MySelf.ContainsVariable("Owner") && sfs.MySelf.GetVariable("Owner").GetBoolValue() == true)
                         {
                             _btnReady.GetComponentInChildren<Text>().text = "BẮT ĐẦU";
@@ -1867,7 +1865,7 @@ namespace Syrevia.SamLoc
                 if (lastCardThrow.Count == 1)
                 {
                     //Trước 2 giá trị < 13
-                    int lastCardValue = (int)System.Math.Ceiling((double)(lastCardThrow[0] / 4f));
+                    int lastCardValue = (int)System.Math.Ceiling(lastCardThrow[0] / 4f);
                     //nếu lastcard là 2 thì phải đánh tứ quý
                     if (lastCardValue == 15)
                     {
@@ -1887,7 +1885,7 @@ namespace Syrevia.SamLoc
                         {
                             return false;
                         }
-                        int cardThrowValue = (int)System.Math.Ceiling((double)(cardThrow[0] / 4f));
+                        int cardThrowValue = (int)System.Math.Ceiling(cardThrow[0] / 4f);
                         // The last card of a hand may not be a 2 played as a single.
                         if(_players[0].CardInHand.Count == 1 && cardThrowValue == 15)
                         {//chặn bài heo cuối cùng:
@@ -2015,7 +2013,7 @@ namespace Syrevia.SamLoc
             //Chuyển qua giá trị phù hợp
             for (int i = 0; i < cardList.Count; i++)
             {
-                int cardIndex = (int)System.Math.Ceiling((double)(cardList[i] / 4f));
+                int cardIndex = (int)System.Math.Ceiling(cardList[i] / 4f);
                 listValue.Add(cardIndex);
             }
             // A run that starts at 3 and holds aces or 2s is treated as wrapped. 14 and 15 become
@@ -2042,7 +2040,7 @@ namespace Syrevia.SamLoc
             //Chuyển qua giá trị phù hợp
             for (int i = 0; i < cardList.Count; i++)
             {
-                int cardIndex = (int)System.Math.Ceiling((double)(cardList[i] / 4f));
+                int cardIndex = (int)System.Math.Ceiling(cardList[i] / 4f);
                 listValue.Add(cardIndex);
             }
             
@@ -2056,7 +2054,7 @@ namespace Syrevia.SamLoc
             //Chuyển qua giá trị phù hợp
             for (int i = 0; i < cardList.Count; i++)
             {
-                int cardIndex = (int)System.Math.Ceiling((double)(cardList[i] / 4f));
+                int cardIndex = (int)System.Math.Ceiling(cardList[i] / 4f);
                 listValue.Add(cardIndex);
             }
             if (listValue[0] == 3 && listValue[listValue.Count - 1] == 15)
