@@ -154,8 +154,8 @@ namespace Syrevia.SamLoc
         /// </summary>
         private void OnMouseDown()
         {
-            ChatManager t = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
-            if (t._panelContent.activeSelf == true) { 
+            ChatManager chatManager = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
+            if (chatManager._panelContent.activeSelf == true) { 
                 CanSelect = false;
             }
             else

@@ -830,16 +830,16 @@ namespace Syrevia.SamLoc
                 // When an earlier index is skipped, cardThrow was cleared, so it holds only this
                 // candidate.
                 cardThrow.Add(hand[index]);
-                bool flag = true;
+                bool leavesOnlyTwos = true;
                 for (int i = 0; i < hand.Count; i++)
                 {
                     if (i != index && hand[i] <= 56)
                     {
-                        flag = false;
+                        leavesOnlyTwos = false;
                         break;
                     }
                 }
-                if (flag)
+                if (leavesOnlyTwos)
                 {
                     index++;
                     if (index == hand.Count)
@@ -949,7 +949,7 @@ namespace Syrevia.SamLoc
                 if (_players[0].CardInHand.Count > 0)
                 {
                     _btnDanhBai.SetActive(true);
-                    bool flag = false;
+                    bool anySelected = false;
 
                     // A copy is sorted here. The guide and value helpers also sort the lists they
                     // receive in place.
@@ -960,13 +960,13 @@ namespace Syrevia.SamLoc
                         Card card = _cards[copyOfList[i] - 9].GetComponent<Card>();
                         if (card.wasSelected == true)
                         {
-                            flag = true;
+                            anySelected = true;
                             break;
                         }
                     }
 
-                    _btnDanhBai.GetComponent<Button>().interactable = flag;
-                    _btnBoChon.SetActive(flag);
+                    _btnDanhBai.GetComponent<Button>().interactable = anySelected;
+                    _btnBoChon.SetActive(anySelected);
                     _btnBoLuot.SetActive(true);
                     // Preselects a suggested answer to the last throw, if one is found.
                     GuideCardToThrow();
@@ -980,10 +980,10 @@ namespace Syrevia.SamLoc
 
             if(pars.ContainsKey("userAffect"))
             {
-                ISFSArray userAffecArr = pars.GetSFSArray("userAffect");
-                for(int i = 0; i < userAffecArr.Count; i++)
+                ISFSArray userAffectArr = pars.GetSFSArray("userAffect");
+                for(int i = 0; i < userAffectArr.Count; i++)
                 {
-                    ISFSObject userAffect = userAffecArr.GetSFSObject(i);
+                    ISFSObject userAffect = userAffectArr.GetSFSObject(i);
                     int noPlayer = userAffect.GetInt("noPlayer");
                     int playerIndex = GetPlayerIndex(noPlayer);
                     _players[playerIndex].UserCash = userAffect.GetDouble("userCash");
@@ -1054,7 +1054,7 @@ namespace Syrevia.SamLoc
                         _btnBoLuot.SetActive(true);
                         GuideCardToThrow();
                     }
-                    bool flag = false;
+                    bool anySelected = false;
 
                     List<int> copyOfList = new List<int>(_players[0].CardInHand);
                     copyOfList.Sort();
@@ -1063,13 +1063,13 @@ namespace Syrevia.SamLoc
                         Card card = _cards[copyOfList[i] - 9].GetComponent<Card>();
                         if (card.wasSelected == true)
                         {
-                            flag = true;
+                            anySelected = true;
                             break;
                         }
                     }
 
-                    _btnDanhBai.GetComponent<Button>().interactable = flag;
-                    _btnBoChon.SetActive(flag);
+                    _btnDanhBai.GetComponent<Button>().interactable = anySelected;
+                    _btnBoChon.SetActive(anySelected);
                     Commons.Vibrate();
                 }
             }
@@ -1121,16 +1121,16 @@ namespace Syrevia.SamLoc
             copyOfList.Sort();
             // Requires at least one throw in the list. The caller only calls this when the list is
             // not empty. GetListValue also sorts that last throw in place.
-            List<int> cardInHandValue = GetListValue(_cardThrowList[_cardThrowList.Count - 1]);
+            List<int> lastThrowValue = GetListValue(_cardThrowList[_cardThrowList.Count - 1]);
 
             List<int> listValue = GetOrgListValue(copyOfList);
-            int countValue = cardInHandValue.Count;
+            int countValue = lastThrowValue.Count;
 
             //Đánh đơn hoặc chặt 2
             if (countValue == 1)
             {
                 //Chặt 2
-                if (cardInHandValue[0] == 15)
+                if (lastThrowValue[0] == 15)
                 {
                     // Four of a kind is the only answer to a single 2 (value 15) that is suggested
                     // here. With fewer than 4 cards there can be none.
@@ -1175,13 +1175,13 @@ namespace Syrevia.SamLoc
                 if (pairType == PairType.DOC)
                 {
                     //Nếu có 2 thì đặt nó xuống dưới 13 để dễ so sánh
-                    if (cardInHandValue[0] >= 14)
+                    if (lastThrowValue[0] >= 14)
                     {
-                        cardInHandValue[0] = cardInHandValue[0] - 14;
+                        lastThrowValue[0] = lastThrowValue[0] - 14;
                     }
-                    if (cardInHandValue[1] >= 14)
+                    if (lastThrowValue[1] >= 14)
                     {
-                        cardInHandValue[1] = cardInHandValue[1] - 14;
+                        lastThrowValue[1] = lastThrowValue[1] - 14;
                     }
                     //Tìm sảnh
                     int countDoc = 0;
@@ -1189,7 +1189,7 @@ namespace Syrevia.SamLoc
                     {
                         // A suggested straight must start above the last straight's lowest card.
                         // Only the start is compared, not the top.
-                        if (listValue[i] <= cardInHandValue[0])
+                        if (listValue[i] <= lastThrowValue[0])
                         {
                             continue;
                         }
@@ -1230,7 +1230,7 @@ namespace Syrevia.SamLoc
                 {
                     // A pair of 2s (value 15) can only be answered here by two fours of a kind, so
                     // at least 8 cards are needed.
-                    if (cardInHandValue.Count == 2 && cardInHandValue[0] == 15)
+                    if (lastThrowValue.Count == 2 && lastThrowValue[0] == 15)
                     {
                         //Đang chặt 2 | chặt đôi
                         int indexBegin = -1;
@@ -1274,7 +1274,7 @@ namespace Syrevia.SamLoc
                         int indexBegin = -1;
                         for (int i = 0; i < listValue.Count - countValue + 1; i++)
                         {
-                            if (listValue[i] <= cardInHandValue[0])
+                            if (listValue[i] <= lastThrowValue[0])
                             {
                                 continue;
                             }
@@ -1534,10 +1534,10 @@ namespace Syrevia.SamLoc
             }
 
             _gameState = GameState.KET_THUC;
-            ISFSArray userAffecArr = pars.GetSFSArray("userAffect");
-            for (int i = 0; i < userAffecArr.Count; i++)
+            ISFSArray userAffectArr = pars.GetSFSArray("userAffect");
+            for (int i = 0; i < userAffectArr.Count; i++)
             {
-                ISFSObject userAffect = userAffecArr.GetSFSObject(i);
+                ISFSObject userAffect = userAffectArr.GetSFSObject(i);
                 int noPlayer = userAffect.GetInt("noPlayer");
                 int playerIndex = GetPlayerIndex(noPlayer);
 
@@ -1642,12 +1642,12 @@ namespace Syrevia.SamLoc
                 case 0:
                     scale = new Vector3(0.6f, 0.6f);
                     int count = _players[0].CardInHand.Count;//13
-                    float lenghtToDisplay = 10;
+                    float lengthToDisplay = 10;
                     // Spreads the hand over 10 world units, capped at 1.4 per card. For 13 cards
                     // the step is 10/12 ≈ 0.83. For 5 cards it is 2.5, capped to 1.4. With 1 card
                     // the float division gives infinity, which is also capped. With 0 cards
                     // nothing is drawn.
-                    float delta = lenghtToDisplay/(count - 1);
+                    float delta = lengthToDisplay/(count - 1);
                     if (delta > 1.4f)
                     {
                         delta = 1.4f;
@@ -1824,19 +1824,19 @@ namespace Syrevia.SamLoc
             // 56 (2s) is refused.
             if (cardThrow.Count < _players[0].CardInHand.Count)
             {
-                bool flag = true;
+                bool leavesOnlyTwos = true;
                 foreach (int c in _players[0].CardInHand)
                 {
                     if (!cardThrow.Contains(c))
                     {
                         if (c <= 56)
                         {
-                            flag = false;
+                            leavesOnlyTwos = false;
                             break;
                         }
                     }
                 }
-                if (flag)
+                if (leavesOnlyTwos)
                 {
                     chanThoi2 = true;
                     return false;
@@ -1910,8 +1910,8 @@ namespace Syrevia.SamLoc
                         {
                             return false;
                         }
-                        List<int> l = GetOrgListValue(cardThrow);
-                        if (l[0] != l[3] ||  l[4] != l[7])
+                        List<int> values = GetOrgListValue(cardThrow);
+                        if (values[0] != values[3] ||  values[4] != values[7])
                         {
                             return false;
                         }
@@ -2013,8 +2013,8 @@ namespace Syrevia.SamLoc
             //Chuyển qua giá trị phù hợp
             for (int i = 0; i < cardList.Count; i++)
             {
-                int cardIndex = (int)System.Math.Ceiling(cardList[i] / 4f);
-                listValue.Add(cardIndex);
+                int value = (int)System.Math.Ceiling(cardList[i] / 4f);
+                listValue.Add(value);
             }
             // A run that starts at 3 and holds aces or 2s is treated as wrapped. 14 and 15 become
             // 1 and 2 and are re-sorted. Example: values [3,4,14,15] become [1,2,3,4].
@@ -2040,8 +2040,8 @@ namespace Syrevia.SamLoc
             //Chuyển qua giá trị phù hợp
             for (int i = 0; i < cardList.Count; i++)
             {
-                int cardIndex = (int)System.Math.Ceiling(cardList[i] / 4f);
-                listValue.Add(cardIndex);
+                int value = (int)System.Math.Ceiling(cardList[i] / 4f);
+                listValue.Add(value);
             }
             
             return listValue;
@@ -2054,8 +2054,8 @@ namespace Syrevia.SamLoc
             //Chuyển qua giá trị phù hợp
             for (int i = 0; i < cardList.Count; i++)
             {
-                int cardIndex = (int)System.Math.Ceiling(cardList[i] / 4f);
-                listValue.Add(cardIndex);
+                int value = (int)System.Math.Ceiling(cardList[i] / 4f);
+                listValue.Add(value);
             }
             if (listValue[0] == 3 && listValue[listValue.Count - 1] == 15)
             {
@@ -2130,22 +2130,22 @@ namespace Syrevia.SamLoc
             yield return new WaitForSeconds(1.0f);
 
             //Tạo mới
-            GameObject gob = (GameObject)Instantiate(Resources.Load("Prefaps/GameEffect/GameExp"));
-            gob.GetComponent<Text>().text = string.Format("+{0:N0} exp", exp);
-            gob.transform.position = Commons.CenterPosOfRectTransform(_players[0].GetComponent<RectTransform>());
+            GameObject objectEffect = (GameObject)Instantiate(Resources.Load("Prefaps/GameEffect/GameExp"));
+            objectEffect.GetComponent<Text>().text = string.Format("+{0:N0} exp", exp);
+            objectEffect.transform.position = Commons.CenterPosOfRectTransform(_players[0].GetComponent<RectTransform>());
 
             //Nếu thêm vào message manager nó nằm ở canvas overlay
-            GameObject MessageManager = GameObject.FindGameObjectWithTag("MessageManager");
+            GameObject messageManager = GameObject.FindGameObjectWithTag("MessageManager");
             // Parented to the overlay canvas so it draws above the table. The local position is
             // then adjusted in that canvas's units.
-            gob.transform.SetParent(MessageManager.transform);
-            gob.transform.localPosition = new Vector3(gob.transform.localPosition.x, gob.transform.localPosition.y + 10);
+            objectEffect.transform.SetParent(messageManager.transform);
+            objectEffect.transform.localPosition = new Vector3(objectEffect.transform.localPosition.x, objectEffect.transform.localPosition.y + 10);
 
-            Vector3 newPos = gob.transform.localPosition;
-            newPos = new Vector3(newPos.x, gob.transform.localPosition.y + 40);
-            gob.transform.localScale = new Vector3(1, 1, 1);
+            Vector3 newPos = objectEffect.transform.localPosition;
+            newPos = new Vector3(newPos.x, objectEffect.transform.localPosition.y + 40);
+            objectEffect.transform.localScale = new Vector3(1, 1, 1);
 
-            StartCoroutine(Commons.MoveObjectToLocalPos(gob, newPos, new Vector3(1, 1), 2.0f, true, true, 1));
+            StartCoroutine(Commons.MoveObjectToLocalPos(objectEffect, newPos, new Vector3(1, 1), 2.0f, true, true, 1));
 
             bool isLevelUp = pars.GetBool("isLevelUp");
             if (!isLevelUp)
