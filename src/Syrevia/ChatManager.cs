@@ -35,7 +35,7 @@ namespace Syrevia
             }
             foreach (string quickChat in quickChatList)
             {
-                GameObject item = (GameObject)Instantiate(itemQuickChat, _panelQuickChatList.transform);
+                GameObject item = Instantiate(itemQuickChat, _panelQuickChatList.transform);
                 item.GetComponentInChildren<Text>().text = quickChat;
                 item.GetComponent<Button>().onClick.AddListener(() => Send(quickChat, false));
             }

@@ -37,7 +37,7 @@ namespace Syrevia
             {
                 if (friend.state == UserFriends.USER_STATE_ONLINE)
                 {
-                    GameObject row = (GameObject)Instantiate(itemFriend, panelFriends.transform);
+                    GameObject row = Instantiate(itemFriend, panelFriends.transform);
                     row.GetComponentInChildren<Text>().text = friend.username;
                     Button button = row.GetComponent<Button>();
                     button.onClick.AddListener(() => Invite(friend, button));
