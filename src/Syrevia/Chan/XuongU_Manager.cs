@@ -28,7 +28,7 @@ namespace Syrevia.Register
             items.Clear();
             foreach (int i in Enumerable.Range(0, ids.Count).OrderBy(i => orders[i]))
             {
-                GameObject row = (GameObject)Instantiate(itemCuoc, panelItems.transform);
+                GameObject row = Instantiate(itemCuoc, panelItems.transform);
                 row.name = "cuoc_" + ids[i];
                 row.GetComponentInChildren<Text>().text = titles[i];
                 items.Add(row.GetComponent<Toggle>());

@@ -162,9 +162,9 @@ namespace Syrevia.Lieng
 
 			mainAudioSource = GetComponent<AudioSource>();
 
-			List<AudioSource> list = new List<AudioSource>();
-			list.Add(mainAudioSource);
-			SettingDialog.audioSourceList = list;
+			List<AudioSource> audioSources = new List<AudioSource>();
+			audioSources.Add(mainAudioSource);
+			SettingDialog.audioSourceList = audioSources;
 			PlayerEnterRoom();
 			if (!GameUserData.IsAppReviewFinished())
 			{
@@ -459,10 +459,10 @@ namespace Syrevia.Lieng
 			gameInfoTable.SetActive(true);
 			TotalCash = pars.GetDouble("totalCash");
 			FollowCash = pars.GetDouble("followCash");
-			ISFSArray _playerInGame = pars.GetSFSArray("playerInGame");
-			for (int i = 0; i < _playerInGame.Count; i++)
+			ISFSArray playersInGame = pars.GetSFSArray("playerInGame");
+			for (int i = 0; i < playersInGame.Count; i++)
 			{
-				ISFSObject obj = _playerInGame.GetSFSObject(i);
+				ISFSObject obj = playersInGame.GetSFSObject(i);
 				int curNoPlayer = obj.GetInt("noPlayer");
 				// Players and waiters are both seated here, so the wrap-around uses their combined
 				// count.
@@ -481,7 +481,7 @@ namespace Syrevia.Lieng
 					);
 				_players[index].SetPlayerExtraInfo(curNoPlayer, obj.GetIntArray("cardInHand").ToList(), obj.GetDouble("totalBet"), (ActionType)obj.GetInt("actionType"));
 			}
-			for (int i = _playerInGame.Count; i < _players.Length; i++)
+			for (int i = playersInGame.Count; i < _players.Length; i++)
 			{
 				_players[i].Leave();
 			}
@@ -851,13 +851,13 @@ namespace Syrevia.Lieng
 
 		public void DisActiveFlipCardButton()
 		{
-			var activeFlipBtn = true;
+			var allFlipped = true;
 			// The flip-all button is hidden only after all three cards are face up.
 			if (!_players[0].cardsArray[0]._isFlip || !_players[0].cardsArray[1]._isFlip || !_players[0].cardsArray[2]._isFlip)
 			{
-				activeFlipBtn = false;
+				allFlipped = false;
 			}
-			if (activeFlipBtn)
+			if (allFlipped)
 			{
 				_btnLat3La.gameObject.SetActive(false);
 			}
@@ -1116,7 +1116,7 @@ namespace Syrevia.Lieng
 		public void ActiveBetButton()
 		{
 			var userCash = _players[0].UserCash;
-			var btmConfig = new List<double>();
+			var betAmounts = new List<double>();
 			for (var i = 0; i < Constants.BET_BUTTON_RATE.Length; i++)
 			{
 				// Adds raise levels in rising order while the call amount plus the raise stays
@@ -1125,7 +1125,7 @@ namespace Syrevia.Lieng
 				// 5,000 is not below 5,000.
 				if (FollowCash + GameCash * Constants.BET_BUTTON_RATE[i] < userCash)
 				{
-					btmConfig.Add(GameCash * Constants.BET_BUTTON_RATE[i]);
+					betAmounts.Add(GameCash * Constants.BET_BUTTON_RATE[i]);
 				}
 				else
 				{
@@ -1134,8 +1134,8 @@ namespace Syrevia.Lieng
 			}
 			// The all-in option is the cash left after paying the call. It can be zero or negative
 			// if the call uses up all our cash.
-			btmConfig.Add(userCash - FollowCash);
-			betPanel.Show(btmConfig, Bet_OnClick);
+			betAmounts.Add(userCash - FollowCash);
+			betPanel.Show(betAmounts, Bet_OnClick);
 		}
 
 		/// <summary>
@@ -1243,8 +1243,7 @@ namespace Syrevia.Lieng
 				yield break;
 			}
 			yield return new WaitForSeconds(1f);
-			var text = "LEVEL UP";
-			StartCoroutine(Commons.TextFallDown(text, Commons.CenterPosOfRectTransform(_players[0].GetComponent<RectTransform>()), new Vector3(1.5f, 1.5f)));
+			StartCoroutine(Commons.TextFallDown("LEVEL UP", Commons.CenterPosOfRectTransform(_players[0].GetComponent<RectTransform>()), new Vector3(1.5f, 1.5f)));
 			yield return new WaitForSeconds(1.5f);
 			// On level-up, the bonus cash is shown after the banner has had time to animate.
 			ShowCashAffect(0, string.Empty, pars.GetDouble("userCashAffect"));
@@ -1254,16 +1253,16 @@ namespace Syrevia.Lieng
 		private IEnumerator WaitPlayer()
 		{
 			var dot = 0;
-			float count1 = 0, count2 = -1;
+			float elapsed = 0, lastDot = -1;
 			var str = "Chờ thêm người để chơi";
 			while (_gameState == GameState.CHO_THEM_NGUOI)
 			{
-				count1 += Time.deltaTime;
-				// A dot is added every 0.2 s, and the text resets after three dots. count2 starts
+				elapsed += Time.deltaTime;
+				// A dot is added every 0.2 s, and the text resets after three dots. lastDot starts
 				// at -1, so the first several frames all advance.
-				if (count2 + 0.2f < count1)
+				if (lastDot + 0.2f < elapsed)
 				{
-					count2 += 0.2f;
+					lastDot += 0.2f;
 					dot++;
 					if (dot > 3)
 					{

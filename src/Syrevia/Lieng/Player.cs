@@ -271,9 +271,9 @@ namespace Syrevia.Lieng
             int tong = 0;
             for (int i = 0; i < cardList.Count; i++)
             {
-                if ((int)System.Math.Ceiling((double)(cardList[i] / 4.0f)) < 10)
-                    tong += (int)System.Math.Ceiling((double)(cardList[i] / 4.0f));
-                else if ((int)System.Math.Ceiling((double)(cardList[i] / 4.0f)) > 13)
+                if ((int)System.Math.Ceiling(cardList[i] / 4.0f) < 10)
+                    tong += (int)System.Math.Ceiling(cardList[i] / 4.0f);
+                else if ((int)System.Math.Ceiling(cardList[i] / 4.0f) > 13)
                     tong += 1;
             }
             tong = tong % 10;
@@ -315,7 +315,7 @@ namespace Syrevia.Lieng
             List<int> cardValueList = new List<int>();
             for (int i = 0; i < cardList.Count; i++)
             {
-                int value = (int)System.Math.Ceiling((double)(cardList[i] / 4.0f));
+                int value = (int)System.Math.Ceiling(cardList[i] / 4.0f);
                 cardValueList.Add(value);
             }
             return cardValueList;

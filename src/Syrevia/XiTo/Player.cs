@@ -46,8 +46,8 @@ namespace Syrevia.XiTo
                     // The coin sprite is chosen by the stake's ratio to the table's GameCash, e.g.
                     // a 5000 stake at 1000 GameCash gives 5. A GameCash of zero makes this
                     // division yield infinity or NaN.
-                    double test = _totalBet / cash;
-                    _imgTotalBet.sprite = Commons.GetCoinSprite(test);
+                    double rate = _totalBet / cash;
+                    _imgTotalBet.sprite = Commons.GetCoinSprite(rate);
                 }
             }
         }
