@@ -401,10 +401,10 @@ namespace Syrevia.Chan
                 ListCards[i].transform.position = _posDock;
                 ListCards[i].transform.localScale = _cardScale;
 
-                Card _card = ListCards[i].GetComponent<Card>();
+                Card card = ListCards[i].GetComponent<Card>();
                 // CardId equals the array slot. Other code relies on ListCards[id] having CardId
                 // == id.
-                _card.CardId = i;
+                card.CardId = i;
                 ListCards[i].SetActive(false);
             }
             //Player info
@@ -415,7 +415,7 @@ namespace Syrevia.Chan
             //Init field
             cmd = string.Empty;
             lastCmd = string.Empty;
-            lastPlayerId = 0;
+            lastPlayerClient = 0;
             //Server _currentPlayerIndex = 0 client
             ListPlayers[0].SetActive(true);
             ListPlayers[0].SetPlayerInfo(sfs.MySelf, false);
@@ -483,19 +483,19 @@ namespace Syrevia.Chan
         #region ResponseReceive
         private void ResponseReceived(BaseEvent evt)
         {
-            string _cmd = (string)evt.Params["cmd"];
-            SFSObject _params = (SFSObject)evt.Params["params"];
+            string command = (string)evt.Params["cmd"];
+            SFSObject pars = (SFSObject)evt.Params["params"];
             //Status False
-            if (!_params.GetBool("status"))
+            if (!pars.GetBool("status"))
             {
-                string message = _params.GetUtfString(Constants.PARS_MESSAGE);
+                string message = pars.GetUtfString(Constants.PARS_MESSAGE);
                 if (!string.IsNullOrEmpty(message))
                 {
                     StartCoroutine(Commons.ShowMessage(message, new Vector3(0, 0), 3.0f));
                 }
-                if (_cmd != null)
+                if (command != null)
                 {
-                    switch (_cmd)
+                    switch (command)
                     {
                         case "PLAYER_READY":
                             // After a failed ready request, the back button comes back after 0.5
@@ -511,7 +511,7 @@ namespace Syrevia.Chan
                             AutoFade.LoadLevel("Syrevia Games");
                             break;
                         case "PLAYER_ERROR":
-                            PlayerError(_params);
+                            PlayerError(pars);
                             break;
                         case "PLAYER_EAT_CARD":
                             // A rejected eat request brings back the buttons for the current
@@ -552,21 +552,21 @@ namespace Syrevia.Chan
             {
                 // These commands are handled at once, outside the queue. GAME_STATE must not wait,
                 // because the queue is held until it has been loaded.
-                if (_cmd == "SYREVIA_MESSAGE")
+                if (command == "SYREVIA_MESSAGE")
                 {
-                    string _title = _params.GetUtfString("title");
-                    string _message = _params.GetUtfString("message");
+                    string title = pars.GetUtfString("title");
+                    string message = pars.GetUtfString("message");
 
-                    PanelModal.Show(_message, _title, false, "Đóng", null);
+                    PanelModal.Show(message, title, false, "Đóng", null);
                 }
                 //Nhan game state
-                else if (_cmd == "GAME_STATE")
+                else if (command == "GAME_STATE")
                 {
-                    LoadCurrentGame(_params);
+                    LoadCurrentGame(pars);
                 }
-                else if (_cmd == "PLAYER_LEAVE")
+                else if (command == "PLAYER_LEAVE")
                 {
-                    regLeave = _params.GetBool(Constants.PARS_IS_LEAVE);
+                    regLeave = pars.GetBool(Constants.PARS_IS_LEAVE);
                     // Leaving at once is allowed only between rounds or when the local user is not
                     // in the current round. Otherwise the leave request stays registered for
                     // GameFinished.
@@ -579,7 +579,7 @@ namespace Syrevia.Chan
                         _btnBack.GetComponent<Button>().interactable = true;
                     }
                 }
-                else if (_cmd == "FORCE_LEAVE")
+                else if (command == "FORCE_LEAVE")
                 {
                     ForceLeaveRoom();
                 }
@@ -587,8 +587,7 @@ namespace Syrevia.Chan
                 {
                     // Every other successful command is queued and replayed in arrival order by
                     // DoQueueCommand.
-                    QueueEvent evt1 = new QueueEvent(_cmd, _params);
-                    eventList.Add(evt1);
+                    eventList.Add(new QueueEvent(command, pars));
                 }
             }
         }
@@ -677,7 +676,7 @@ namespace Syrevia.Chan
             // Other join and leave handlers wait on this flag while this one runs.
             _starting = true;
             //Them player vao ban
-            bool userExit = false;
+            bool alreadySeated = false;
             User user = (User)evt.Params["user"];
             int pIndex = 0;
             for (int i = 0; i < ListPlayers.Length; i++)
@@ -688,10 +687,10 @@ namespace Syrevia.Chan
                 if (ListPlayers[i].UserName == user.Name)
                 {
                     if (!ListPlayers[i].IsActive()) ListPlayers[i].SetActive(true);
-                    userExit = true;
+                    alreadySeated = true;
                 }
             }
-            if (!userExit)
+            if (!alreadySeated)
             {
                 if (_gameState == GameState.WAITING)
                 {
@@ -778,14 +777,14 @@ namespace Syrevia.Chan
             //Truong hop la khi user nay ready
             if (_gameState != GameState.WAITING)
             {
-                bool update = false;
+                bool removed = false;
                 for (int i = 0; i < 4; i++)
                 {
                     if (ListPlayers[i].UserName.Equals(user.Name))
                     {
                         if (!ListPlayers[i].IsReady)
                         {
-                            update = true;
+                            removed = true;
                             ListPlayers[i].LeaveRoom();
                             _numberOfPlayer--;
                         }
@@ -801,7 +800,7 @@ namespace Syrevia.Chan
                         _btnReady.SetActive(false);
                     }
                 }
-                if (update)
+                if (removed)
                 {
                     _finishing = false;
                     yield break;
@@ -899,9 +898,9 @@ namespace Syrevia.Chan
             // that the server completes after the round.
             if (ListPlayers[0].IsReady && _gameState != GameState.WAITING)
             {
-                string str_Show = "Bạn muốn rời khỏi bàn khi hết ván?";
+                string message = "Bạn muốn rời khỏi bàn khi hết ván?";
 
-                PanelModal.Show(str_Show, string.Empty, false, "Đúng vậy", "Để nghĩ lại",
+                PanelModal.Show(message, string.Empty, false, "Đúng vậy", "Để nghĩ lại",
                     new UnityEngine.Events.UnityAction(RegLeaveOk_OnClick),
                     new UnityEngine.Events.UnityAction(RegLeaveCancel_OnClick));
             }
@@ -910,29 +909,26 @@ namespace Syrevia.Chan
                 // The back button stays disabled until the server replies, which stops duplicate
                 // leave requests.
                 _btnBack.GetComponent<Button>().interactable = false;
-                ISFSObject _params;
-                _params = SFSObject.NewInstance();
-                _params.PutBool(Constants.PARS_IS_LEAVE, true);
-                sfs.Send(new ExtensionRequest("PLAYER_LEAVE", _params, sfs.LastJoinedRoom));
+                ISFSObject pars = SFSObject.NewInstance();
+                pars.PutBool(Constants.PARS_IS_LEAVE, true);
+                sfs.Send(new ExtensionRequest("PLAYER_LEAVE", pars, sfs.LastJoinedRoom));
             }
         }
 
         private void RegLeaveOk_OnClick()
         {
-            ISFSObject _params;
-            _params = SFSObject.NewInstance();
-            _params.PutBool(Constants.PARS_IS_LEAVE, true);
-            sfs.Send(new ExtensionRequest("PLAYER_LEAVE", _params, sfs.LastJoinedRoom));
+            ISFSObject pars = SFSObject.NewInstance();
+            pars.PutBool(Constants.PARS_IS_LEAVE, true);
+            sfs.Send(new ExtensionRequest("PLAYER_LEAVE", pars, sfs.LastJoinedRoom));
         }
 
         private void RegLeaveCancel_OnClick()
         {
             // Cancelling clears the local flag and tells the server to drop the registered leave.
             regLeave = false;
-            ISFSObject _params;
-            _params = SFSObject.NewInstance();
-            _params.PutBool(Constants.PARS_IS_LEAVE, false);
-            sfs.Send(new ExtensionRequest("PLAYER_LEAVE", _params, sfs.LastJoinedRoom));
+            ISFSObject pars = SFSObject.NewInstance();
+            pars.PutBool(Constants.PARS_IS_LEAVE, false);
+            sfs.Send(new ExtensionRequest("PLAYER_LEAVE", pars, sfs.LastJoinedRoom));
         }
         /// <summary>
         /// Dua tat ca cac card ve vi tri mac dinh
@@ -981,7 +977,7 @@ namespace Syrevia.Chan
         public Sfs2X.SmartFox sfs;//current sfs connection
 
 		string cmd, lastCmd;
-		int lastPlayerId;
+		int lastPlayerClient;
         bool isLoadGameDone;
         IEnumerator DoQueueCommand()
         {
@@ -1014,7 +1010,7 @@ namespace Syrevia.Chan
         {
             //Init field
             lastCmd = cmd;
-            lastPlayerId = _currentPlayerClient;
+            lastPlayerClient = _currentPlayerClient;
             cmd = command;
             if (command != null)
             {
@@ -1213,19 +1209,19 @@ namespace Syrevia.Chan
         {
             // A temporary card is made only to read the name and value derived from turningCard.
             // It is destroyed at the end.
-            GameObject cardNull = Instantiate(DockCard);
-            Card cardUp = cardNull.GetComponent<Card>();
+            GameObject tempCard = Instantiate(DockCard);
+            Card cardUp = tempCard.GetComponent<Card>();
             cardUp.CardId = turningCard;
             Card card, card2;
-            bool wasfind = false;
+            bool found = false;
             // The first pass scans the hand from the end and selects the last card whose name
             // matches the turning card exactly. All other cards are deselected.
             for (int i = ListPlayers[0].CardInHand.Count-1; i >= 0; i--)
             {
                 card = ListCards[ListPlayers[0].CardInHand[i]].GetComponent<Card>();
-                if (!wasfind && card.GetName == cardUp.GetName)
+                if (!found && card.GetName == cardUp.GetName)
                 {
-                    wasfind = true;
+                    found = true;
                     card.WasSelected = true;
                 }
                 else
@@ -1233,7 +1229,7 @@ namespace Syrevia.Chan
                     card.WasSelected = false;
                 }
             }
-            if (!wasfind)
+            if (!found)
             {
                 // If no exact match is found, the second pass selects cards with the same value.
                 // Adjacent pairs of equal value are skipped, so a card already paired is not
@@ -1252,7 +1248,7 @@ namespace Syrevia.Chan
                     }
                     if (card.CardValue == cardUp.CardValue)
                     {
-                        wasfind = true;
+                        found = true;
                         card.WasSelected = true;
                     }
                     else
@@ -1261,7 +1257,7 @@ namespace Syrevia.Chan
                     }
                 }
             }
-            Destroy(cardNull);
+            Destroy(tempCard);
         }
 
         IEnumerator ChiaBai(int firstCard)
@@ -1285,7 +1281,7 @@ namespace Syrevia.Chan
                 cardNull.transform.SetParent(PanelChiaBai.transform);
                 cardNull.transform.position = DockCard.transform.position;
                 cardNull.transform.localScale = DockCard.transform.localScale;
-                cardNull.transform.Rotate(new Vector3(DockCard.transform.rotation.x, DockCard.transform.rotation.y, DockCard.transform.rotation.z - 17 * (int)(i / 4)));
+                cardNull.transform.Rotate(new Vector3(DockCard.transform.rotation.x, DockCard.transform.rotation.y, DockCard.transform.rotation.z - 17 * (i / 4)));
                 StartCoroutine(Commons.MoveObjectToPos(cardNull, _posChiaBai[i % 4], _scaleDistributeCard, timeDelay, true));
 
                 yield return new WaitForSeconds(timeDelay);
@@ -1741,7 +1737,7 @@ namespace Syrevia.Chan
                 {
                     if(lastCmd.Equals("PLAYER_CHIU"))
                     {
-                        StartCoroutine(Commons.MoveObjectToPos(card, ListPlayers[lastPlayerId].transform.position, _scaleDistributeCard, 
+                        StartCoroutine(Commons.MoveObjectToPos(card, ListPlayers[lastPlayerClient].transform.position, _scaleDistributeCard, 
                             0f, true));
                     }
                     else if(_currentPlayerClient != 0)
@@ -1877,7 +1873,7 @@ namespace Syrevia.Chan
 					break;
 				}
 			}
-			int numberOfPlayerSame = 0;
+			int activeSeatCount = 0;
             int playerCount = players.Count;
             // Quick check: the rebuild is skipped when every listed player is already seated with
             // the same server index.
@@ -1897,7 +1893,7 @@ namespace Syrevia.Chan
                         // the server's count.
                         if (i == 0)
                         {
-                            numberOfPlayerSame++;
+                            activeSeatCount++;
                         }
                         if (player.GetUtfString(Constants.PARS_USER_NAME).Equals(ListPlayers[j].UserName))
                         {
@@ -1926,7 +1922,7 @@ namespace Syrevia.Chan
                     }
                 }
             }
-            if(!_xepLaiPlayer && numberOfPlayerSame == playerCount)
+            if(!_xepLaiPlayer && activeSeatCount == playerCount)
             {
                 dangXepDanhSach = false;
                 return;
@@ -2028,8 +2024,7 @@ namespace Syrevia.Chan
                 for (int i = 0; i < players.Count; i++)
                 {
                     ISFSObject player = players.GetSFSObject(i);
-                    int pidx = player.GetInt(Constants.PARS_PLAYER_INDEX);
-                    int pIndex = GetPlayerIndex(pidx, false);
+                    int pIndex = GetPlayerIndex(player.GetInt(Constants.PARS_PLAYER_INDEX), false);
                     ListPlayers[pIndex].CardLeft = new List<int>(player.GetIntArray(Constants.PARS_CARD_LEFT));
                     ListPlayers[pIndex].CardChiu = new List<int>(player.GetIntArray(Constants.PARS_CARD_LEFT_CHIU));
                     ListPlayers[pIndex].CardRight = new List<int>(player.GetIntArray(Constants.PARS_CARD_RIGHT));
@@ -2437,14 +2432,14 @@ namespace Syrevia.Chan
             ListPlayers[_currentPlayerClient].CardLeft = new List<int>(pars.GetIntArray(Constants.PARS_CARD_LEFT));
             ListPlayers[_currentPlayerClient].CardChiu = new List<int>(pars.GetIntArray(Constants.PARS_CARD_LEFT_CHIU));
             ListPlayers[_currentPlayerClient].CardRight = new List<int>(pars.GetIntArray(Constants.PARS_CARD_RIGHT));
-            int euTurning = pars.GetInt(Constants.PARS_TURNING_CARD);
+            int eatenCard = pars.GetInt(Constants.PARS_TURNING_CARD);
             _cIndex = pars.GetInt(Constants.PARS_PRE_PLAYER);
-            int euIndex = GetPlayerIndex(_cIndex, true);
-            if(euIndex != _currentPlayerClient)
+            int preIndex = GetPlayerIndex(_cIndex, true);
+            if(preIndex != _currentPlayerClient)
             {
-                ListPlayers[euIndex].CardRight.Remove(euTurning);
+                ListPlayers[preIndex].CardRight.Remove(eatenCard);
             }
-            ListPlayers[_currentPlayerClient].CardRight.Remove(euTurning);
+            ListPlayers[_currentPlayerClient].CardRight.Remove(eatenCard);
 
             XepBaiDuoiChieu();
         }
@@ -2461,8 +2456,8 @@ namespace Syrevia.Chan
             }
             if (_currentPlayerClient == 0)
             {
-                GameObject cardNull = Instantiate(DockCard);
-                Card cardUp = cardNull.GetComponent<Card>();
+                GameObject tempCard = Instantiate(DockCard);
+                Card cardUp = tempCard.GetComponent<Card>();
                 cardUp.CardId = turningCard;
                 // While Chiu is pending, the local hand is locked and cards named like the turning
                 // card are selected.
@@ -2480,7 +2475,7 @@ namespace Syrevia.Chan
                         card.WasSelected = false;
                     }
                 }
-                Destroy(cardNull);
+                Destroy(tempCard);
 
                 if (!ListPlayers[0].LoiDuoiNoc)
                 {
@@ -2560,8 +2555,8 @@ namespace Syrevia.Chan
                 {
                     if(HuongDan)
                     {
-                        GameObject cardNull = Instantiate(DockCard);
-                        Card cardUp = cardNull.GetComponent<Card>();
+                        GameObject tempCard = Instantiate(DockCard);
+                        Card cardUp = tempCard.GetComponent<Card>();
                         cardUp.CardId = turningCard;
                         for (int j = 0; j < ListPlayers[0].CardInHand.Count; j++)
                         {
@@ -2577,7 +2572,7 @@ namespace Syrevia.Chan
                                 card.WasSelected = false;
                             }
                         }
-                        Destroy(cardNull);
+                        Destroy(tempCard);
                     }
                     _btnU.SetActive(true);
                     _btnBoU.SetActive(true);
@@ -2599,10 +2594,10 @@ namespace Syrevia.Chan
             {
                 yield return new WaitForSeconds(timeDelay);
             }
-            int euIndex = pars.GetInt(Constants.PARS_CURRENT_PLAYER);
-            if (euIndex != _currentPlayer)
+            int winnerIndex = pars.GetInt(Constants.PARS_CURRENT_PLAYER);
+            if (winnerIndex != _currentPlayer)
             {
-                CurrentPlayer = euIndex;
+                CurrentPlayer = winnerIndex;
             }
             ListDockCard = pars.GetIntArray(Constants.PARS_LIST_NOC);
             TimeWaiting = pars.GetFloat(Constants.PARS_TIME_REMAIN);
@@ -2647,13 +2642,13 @@ namespace Syrevia.Chan
             float startX = _posChiaBai[2].x - stepX * (soLuong / 2) + 0.375f;
             timeDelay = 0.06f;
             int lineNumber = 1;
-            Card _cardSelected;
+            Card card;
             for (int i = 0; i < soLuong; i++)
             {
-                _cardSelected = ListCards[listChan[i]].GetComponent<Card>();
-                if(_cardSelected.WasSelected)
+                card = ListCards[listChan[i]].GetComponent<Card>();
+                if(card.WasSelected)
                 {
-                    _cardSelected.WasSelected = false;
+                    card.WasSelected = false;
                 }
                 ListCards[listChan[i]].transform.position = new Vector3(startX, _posChiaBai[2].y - 1.75f - lineNumber * cardHeightPadding);
                 ListCards[listChan[i]].transform.localScale = _cardScale;
@@ -2672,10 +2667,10 @@ namespace Syrevia.Chan
             startX = _posChiaBai[2].x - stepX * (soLuong / 2) + 0.375f;
             for (int i = 0; i < soLuong; i++)
             {
-                _cardSelected = ListCards[listCa[i]].GetComponent<Card>();
-                if (_cardSelected.WasSelected)
+                card = ListCards[listCa[i]].GetComponent<Card>();
+                if (card.WasSelected)
                 {
-                    _cardSelected.WasSelected = false;
+                    card.WasSelected = false;
                 }
                 ListCards[listCa[i]].transform.position = new Vector3(startX, _posChiaBai[2].y - 1.75f - lineNumber * cardHeightPadding);
                 ListCards[listCa[i]].transform.localScale = _cardScale;
@@ -2693,10 +2688,10 @@ namespace Syrevia.Chan
             startX = _posChiaBai[2].x - stepX * (soLuong / 2) + 0.375f;
             for (int i = 0; i < soLuong; i++)
             {
-                _cardSelected = ListCards[listU[i]].GetComponent<Card>();
-                if (_cardSelected.WasSelected)
+                card = ListCards[listU[i]].GetComponent<Card>();
+                if (card.WasSelected)
                 {
-                    _cardSelected.WasSelected = false;
+                    card.WasSelected = false;
                 }
                 ListCards[listU[i]].transform.position = new Vector3(startX, _posChiaBai[2].y - 1.75f - lineNumber * cardHeightPadding);
                 ListCards[listU[i]].transform.localScale = _cardScale;
@@ -2810,10 +2805,10 @@ namespace Syrevia.Chan
             string msg = pars.GetUtfString(Constants.PARS_MESSAGE);
             if (pars.ContainsKey(Constants.PARS_AUDIO_LIST))
             {
-                string[] vos_Audios = pars.GetUtfStringArray(Constants.PARS_AUDIO_LIST);
-                for (int i = 0; i < vos_Audios.Length; i++)
+                string[] audioNames = pars.GetUtfStringArray(Constants.PARS_AUDIO_LIST);
+                for (int i = 0; i < audioNames.Length; i++)
                 {
-                    Commons.SoundPlay(this,  "chan/"+vos_Audios[i], mainAudioSource);
+                    Commons.SoundPlay(this,  "chan/"+audioNames[i], mainAudioSource);
                 }
             }
             float timeDelay = 3.5f;
@@ -2992,8 +2987,7 @@ namespace Syrevia.Chan
 
         private void OnlineGiftStart(SFSObject pars)
         {
-            ISFSObject data = pars.GetSFSObject("onlineGiftInfo");
-            onlineGift.Init(data);
+            onlineGift.Init(pars.GetSFSObject("onlineGiftInfo"));
         }
 
         private void XemNoc(SFSObject pars)
@@ -3016,20 +3010,20 @@ namespace Syrevia.Chan
             {
                 yield return new WaitForSeconds(0.1f);
             }
-            GameState gState = _gameState;
+            GameState savedState = _gameState;
             _gameState = GameState.ANIMATION;
             int soLuong = listNoc.Length;
             float stepX = 0.72f;
             float startX = _btnXemNoc.transform.position.x + 0.4f;
             float startY = _btnXemNoc.transform.position.y + 0.2f;
             float timeDelay = 0.02f;
-            Card _cardSelected;
+            Card card;
             for (int i = 0; i < soLuong; i++)
             {
-                _cardSelected = ListCards[listNoc[i]].GetComponent<Card>();
-                if (_cardSelected.WasSelected)
+                card = ListCards[listNoc[i]].GetComponent<Card>();
+                if (card.WasSelected)
                 {
-                    _cardSelected.WasSelected = false;
+                    card.WasSelected = false;
                 }
                 ListCards[listNoc[i]].transform.position = new Vector3(startX, startY);
                 ListCards[listNoc[i]].transform.localScale = _cardScale;
@@ -3048,11 +3042,10 @@ namespace Syrevia.Chan
                 timeDelay = 0.02f;
                 for (int i = soLuong - 1; i >= 0 ; i--)
                 {
-                    _cardSelected = ListCards[listNoc[i]].GetComponent<Card>();
                     ListCards[listNoc[i]].SetActive(false);
                     yield return new WaitForSeconds(timeDelay);
                 }
-                _gameState = gState;
+                _gameState = savedState;
             }
             _btnXemNoc.GetComponent<Button>().interactable = true;
         }
@@ -3100,7 +3093,7 @@ namespace Syrevia.Chan
         {
             PanelModal.Show(msg, string.Empty, true, "OK", null);
         }
-        #endregion Handle XXX
+        #endregion Handle Response or Event
         private bool reloadGameState = false;
         /// <summary>
         /// Get local index of player (0->3)
