@@ -435,7 +435,7 @@ namespace Syrevia.Chan
 
             if (!GameUserData.IsAppReviewFinished())
             {
-                DisableOnReview.gameObject.SetActive(false);
+                DisableOnReview.SetActive(false);
             }
 
             HUDCanvas.Hide();
@@ -740,9 +740,9 @@ namespace Syrevia.Chan
             if (NumberOfActivePlayer > 1)
             {
                 //Bat dau chi duoc bat dau khi 2 nguoi choi tro len and moi nguoi choi da san sang
-                if (_gameState == GameState.WAITING && !_btnReady.gameObject.activeSelf)
+                if (_gameState == GameState.WAITING && !_btnReady.activeSelf)
                 {
-                    _btnReady.gameObject.SetActive(true);
+                    _btnReady.SetActive(true);
                 }
             }
             _starting = false;
@@ -956,8 +956,8 @@ namespace Syrevia.Chan
                     ListCards[i].transform.localScale = _cardScale;
                 }
             }
-            Dock.gameObject.SetActive(false);
-            DockCard.gameObject.SetActive(false);
+            Dock.SetActive(false);
+            DockCard.SetActive(false);
             _txtCardRemain.gameObject.SetActive(false);
             ListPlayers[_currentPlayerClient].progressTimer.fillAmount = 0;
             _isBoardClear = true;
@@ -1052,7 +1052,7 @@ namespace Syrevia.Chan
                         }
                         else
                         {
-                            if (!_btnReady.gameObject.activeSelf) _btnReady.gameObject.SetActive(true);
+                            if (!_btnReady.activeSelf) _btnReady.SetActive(true);
                             ListPlayers[playerIndex].IsReady = isReady;
                         }
                         break;
@@ -1571,7 +1571,7 @@ namespace Syrevia.Chan
                 typeLR = 1; isSettingUp = false; 
             }
 
-            int cardLeft;
+            int cardCount;
             int i, order;
             List<int> lineOverlap = new List<int>();
             float dCardLeft = 0.65f;
@@ -1580,7 +1580,7 @@ namespace Syrevia.Chan
             float firstCardLeftY = 0f;
 
             //Save gap
-            cardLeft = player.CardLeft.Count;
+            cardCount = player.CardLeft.Count;
             firstCardLeftX = player.CardHolderBackground[0].transform.position.x;
             firstCardLeftY = player.CardHolderBackground[0].transform.position.y;
 
@@ -1588,7 +1588,7 @@ namespace Syrevia.Chan
             {
                 // The bottom seat's left grid is raised 1.2 units when it holds more than 12 cards
                 // or when CoChiu reports a match.
-                if (cardLeft > 12 || Utils.CoChiu(player.CardLeft, player.CardChiu))
+                if (cardCount > 12 || Utils.CoChiu(player.CardLeft, player.CardChiu))
                 {
                     firstCardLeftY = player.CardHolderBackground[0].transform.position.y + 1.2f;
                 }
@@ -1597,13 +1597,13 @@ namespace Syrevia.Chan
             i = 0;
             order = 0;
             // Cards are taken in pairs, so an odd last card in CardLeft is never placed.
-            while (i < cardLeft - 1)
+            while (i < cardCount - 1)
             {
                 XepLaBai(ListCards[player.CardLeft[i]],
                          new Vector3(firstCardLeftX, firstCardLeftY));
                 // Four cards in a row share id / 4 and one of them is in CardChiu. They are
                 // stacked as one column of four and the column is recorded in lineOverlap.
-                if ((i < cardLeft - 3 &&
+                if ((i < cardCount - 3 &&
                     player.CardLeft[i] / 4 == player.CardLeft[i + 1] / 4 &&
                     player.CardLeft[i] / 4 == player.CardLeft[i + 2] / 4 &&
                     player.CardLeft[i] / 4 == player.CardLeft[i + 3] / 4) &&
@@ -1684,22 +1684,22 @@ namespace Syrevia.Chan
             }
 
 
-            cardLeft = player.CardRight.Count;
+            cardCount = player.CardRight.Count;
             float firstCardRightX = player.CardHolderBackground[1].transform.position.x;
             float firstCardRightY = player.CardHolderBackground[1].transform.position.y;
             if (isSettingUp)
             {
-                if (cardLeft > 6)
+                if (cardCount > 6)
                 {
                     // The right pile is raised 0.5 units for each full extra row of six. Integer
                     // division: 7 cards gives 0.5, and 13 cards gives 1.0.
                     firstCardRightY = player.CardHolderBackground[1].transform.position.y +
-                        (cardLeft - 1) / 6 * 0.5f;
+                        (cardCount - 1) / 6 * 0.5f;
                 }
             }
             i = 0;
             order = 0;
-            while (i < cardLeft)
+            while (i < cardCount)
             {
                 XepLaBai(ListCards[player.CardRight[i]],
                          new Vector3(firstCardRightX, firstCardRightY), true);
@@ -2187,16 +2187,16 @@ namespace Syrevia.Chan
 
             if(_gameState == GameState.WAITING)
             {
-                if (NumberOfActivePlayer > 1 && !_btnReady.gameObject.activeSelf)
+                if (NumberOfActivePlayer > 1 && !_btnReady.activeSelf)
                 {
-                    _btnReady.gameObject.SetActive(true);
+                    _btnReady.SetActive(true);
                 }
             }
             else
             {
-                if(_btnReady.gameObject.activeSelf)
+                if(_btnReady.activeSelf)
                 {
-                    _btnReady.gameObject.SetActive(false);
+                    _btnReady.SetActive(false);
                 }
                 if (_gameState != GameState.FINISH)
                 {
@@ -2290,7 +2290,7 @@ namespace Syrevia.Chan
             _numberOfReadyPlayer = pars.GetInt(Constants.PARS_TOTAL_PLAYER);
             CurrentPlayer = pars.GetInt(Constants.PARS_CURRENT_PLAYER);
 
-            _btnReady.gameObject.SetActive(false);
+            _btnReady.SetActive(false);
             Dock.SetActive(true);
             DockCard.SetActive(true);
             _lastWinner = pars.GetInt(Constants.PARS_LAST_WINNER);

@@ -168,7 +168,7 @@ namespace Syrevia.Lieng
 			PlayerEnterRoom();
 			if (!GameUserData.IsAppReviewFinished())
 			{
-				DisableOnReview.gameObject.SetActive(false);
+				DisableOnReview.SetActive(false);
 			}
 			HUDCanvas.Hide();
 		}

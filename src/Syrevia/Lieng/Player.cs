@@ -211,28 +211,28 @@ namespace Syrevia.Lieng
             if (cardInHand == null)
                 yield break;
 
-            PairType pt = GetPairType(cardInHand);
+            PairType pairType = GetPairType(cardInHand);
             txtScore.gameObject.SetActive(true);
-            switch (pt)
+            switch (pairType)
             {
                 case PairType.DIEM:
                     txtScore.text = GetScore(cardInHand) + " điểm";
                     txtScore.color = new Color32(141, 211, 240, 255);
                     break;
                 case PairType.ANH:
-                    txtScore.text = Constants.TEN_PAIR[(int)pt];
+                    txtScore.text = Constants.TEN_PAIR[(int)pairType];
                     txtScore.color = new Color32(35, 240, 37, 255);
                     break;
                 case PairType.LIENG:
-                    txtScore.text = Constants.TEN_PAIR[(int)pt];
+                    txtScore.text = Constants.TEN_PAIR[(int)pairType];
                     txtScore.color = new Color32(220, 249, 94, 255);
                     break;
                 case PairType.LIENG_DONG_CHAT:
-                    txtScore.text = Constants.TEN_PAIR[(int)pt];
+                    txtScore.text = Constants.TEN_PAIR[(int)pairType];
                     txtScore.color = new Color32(255, 238, 0, 255);
                     break;
                 case PairType.SAP:
-                    txtScore.text = Constants.TEN_PAIR[(int)pt];
+                    txtScore.text = Constants.TEN_PAIR[(int)pairType];
                     txtScore.color = new Color32(255, 13, 13, 255);
                     break;
             }
