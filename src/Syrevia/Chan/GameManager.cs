@@ -264,7 +264,7 @@ namespace Syrevia.Chan
 
         private int  turningCard;
 
-        private float _timeWaiting = 15;
+        private float _timeWaiting = defaultThinkingTime;
         private float _timeRemain;
         /// <summary>
         /// Set Time Waiting for Waiting and Playing state
@@ -277,7 +277,7 @@ namespace Syrevia.Chan
 				// by zero or runs backwards.
 				if(_timeWaiting <= 0)
 				{
-					return 15;
+					return defaultThinkingTime;
 				}
 				return _timeWaiting;
 			}
@@ -288,7 +288,7 @@ namespace Syrevia.Chan
 				// assignment also restarts the countdown from the full time.
 				if(_timeWaiting <= 0)
 				{
-					_timeWaiting = 15;
+					_timeWaiting = defaultThinkingTime;
 				}
 				_timeRemain = _timeWaiting;
             }
