@@ -18,7 +18,7 @@ namespace Syrevia.BaCay
         private Vector3 curScreenPoint;
         private Vector3 curPosition;
 
-        private bool isDraging = false;
+        private bool isDragging = false;
 
         public bool _canFlip = true;
 
@@ -127,7 +127,7 @@ namespace Syrevia.BaCay
             // Snaps a partly dragged back onto the front and ends the drag before the animation,
             // so the flip happens in place.
             cardBack.position = cardFront.position;
-            isDraging = false;
+            isDragging = false;
             _isFlip = true;
 
             StartCoroutine(_flip());
@@ -183,39 +183,39 @@ namespace Syrevia.BaCay
         /// </summary>
         private void _loadCard()
         {
-            int icou = _cardNumber % 4;
+            int suit = _cardNumber % 4;
 
             string sChat = string.Empty;
-            string sChatBig = string.Empty;
-            switch (icou)
+            string sColor = string.Empty;
+            switch (suit)
             {
                 case 0:
                     sChat = "ro";
-                    sChatBig = "do";
+                    sColor = "do";
                     break;
                 case 1:
                     sChat = "bich";
-                    sChatBig = "den";
+                    sColor = "den";
                     break;
                 case 2:
                     sChat = "tep";
-                    sChatBig = "den";
+                    sColor = "den";
                     break;
                 case 3:
                     sChat = "co";
-                    sChatBig = "do";
+                    sColor = "do";
                     break;
             }
-            int isochan = (int)Math.Ceiling((double)(_cardNumber / 4f));
-            if(isochan > 13)
+            int rank = (int)Math.Ceiling(_cardNumber / 4f);
+            if(rank > 13)
             {
-                isochan -= 13;
+                rank -= 13;
             }
             string sSo = string.Empty;
-            switch (isochan)
+            switch (rank)
             {
                 case 1:
-                    sSo = string.Format("at{0}", sChatBig);
+                    sSo = string.Format("at{0}", sColor);
                     break;
                 case 2:
                 case 3:
@@ -226,39 +226,39 @@ namespace Syrevia.BaCay
                 case 8:
                 case 9:
                 case 10:
-                    sSo = string.Format("{0}{1}", isochan, sChatBig);
+                    sSo = string.Format("{0}{1}", rank, sColor);
                     break;
                 case 11:
-                    sSo = string.Format("j{0}", sChatBig);
+                    sSo = string.Format("j{0}", sColor);
                     break;
                 case 12:
-                    sSo = string.Format("q{0}", sChatBig);
+                    sSo = string.Format("q{0}", sColor);
                     break;
                 case 13:
-                    sSo = string.Format("k{0}", sChatBig);
+                    sSo = string.Format("k{0}", sColor);
                     break;
             }
 
             Image imgCardNumber = cardFront.GetChild(0).GetComponent<Image>();
             // If no sprite has a matching name, FirstOrDefault returns null and the image has no
             // sprite.
-            imgCardNumber.sprite = Resources.LoadAll<Sprite>(string.Format("Sprites/Cards/quanbai")).FirstOrDefault(p => p.name.Equals(sSo));
+            imgCardNumber.sprite = Resources.LoadAll<Sprite>("Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals(sSo));
             Image imgCardChat = cardFront.GetChild(1).GetComponent<Image>();
-            imgCardChat.sprite = Resources.LoadAll<Sprite>(string.Format("Sprites/Cards/quanbai")).FirstOrDefault(p => p.name.Equals(sChat + "be"));
+            imgCardChat.sprite = Resources.LoadAll<Sprite>("Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals(sChat + "be"));
 
             Image imgCardTo = cardFront.GetChild(2).GetComponent<Image>();
             Image imgCardBig = cardFront.GetChild(3).GetComponent<Image>();
             // Ranks below 11 use the small suit image. Face ranks use a large picture, and the
             // unused slot gets the one-pixel sprite.
-            if(isochan < 11)
+            if(rank < 11)
             {
-                imgCardTo.sprite = Resources.LoadAll<Sprite>(string.Format("Sprites/Cards/quanbai")).FirstOrDefault(p => p.name.Equals(sChat + "to"));
-                imgCardBig.sprite = Resources.Load<Sprite>(string.Format("Sprites/Background/1pixel"));
+                imgCardTo.sprite = Resources.LoadAll<Sprite>("Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals(sChat + "to"));
+                imgCardBig.sprite = Resources.Load<Sprite>("Sprites/Background/1pixel");
             }
             else
             {
-                imgCardTo.sprite = Resources.Load<Sprite>(string.Format("Sprites/Background/1pixel"));
-                imgCardBig.sprite = Resources.LoadAll<Sprite>(string.Format("Sprites/Cards/quanbai")).FirstOrDefault(p => p.name.Equals("quan" + sSo));
+                imgCardTo.sprite = Resources.Load<Sprite>("Sprites/Background/1pixel");
+                imgCardBig.sprite = Resources.LoadAll<Sprite>("Sprites/Cards/quanbai").FirstOrDefault(p => p.name.Equals("quan" + sSo));
             }
         }
 
@@ -288,14 +288,14 @@ namespace Syrevia.BaCay
             }
             else if (Input.GetMouseButton(0))
             {
-                if (isDraging)
+                if (isDragging)
                 {
                     MouseDrag();
                 }
             }
             else if (Input.GetMouseButtonUp(0))
             {
-                if (isDraging)
+                if (isDragging)
                 {
                     MouseUp();
                 }
@@ -308,7 +308,7 @@ namespace Syrevia.BaCay
         /// </summary>
         private void MouseDown()
         {
-            isDraging = true;
+            isDragging = true;
 
             Vector3 screenPoint = Camera.main.ScreenToWorldPoint(Input.mousePosition); 
             
@@ -328,7 +328,7 @@ namespace Syrevia.BaCay
         /// </summary>
         private void MouseUp()
         {
-            isDraging = false;
+            isDragging = false;
 
             float w = cardFront.GetComponent<RectTransform>().rect.size.x;
             float h = cardFront.GetComponent<RectTransform>().rect.size.y;
