@@ -53,9 +53,9 @@ namespace Syrevia.BaCay
         /// <summary>
         /// idx must be a valid index into Rows. An out-of-range value throws.
         /// </summary>
-        public void Set(int idx, string name, string dname, double cuocbien, double kecua)
+        public void Set(int idx, string name, string displayName, double cuocbien, double kecua)
         {
-            Rows[idx].SetInfo(name, dname, cuocbien, kecua);
+            Rows[idx].SetInfo(name, displayName, cuocbien, kecua);
         }
 
         /// <summary>

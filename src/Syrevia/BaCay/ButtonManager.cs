@@ -45,8 +45,7 @@ namespace Syrevia.BaCay
             SettingDialog settingControl = GameObject.FindGameObjectWithTag("SettingControl").GetComponent<SettingDialog>();
             Transform panel = settingControl.transform.GetChild(0);
             settingControl.Show();
-            GameObject btnOut = panel.gameObject;
-            btnOut.SetActive(true);
+            panel.gameObject.SetActive(true);
         }
 
         public void Ready_OnClick()
@@ -85,7 +84,7 @@ namespace Syrevia.BaCay
         public void BocCai_OnClick()
         {
             GameManager game_manager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
-            (game_manager.stilt.transform.GetChild(1)).gameObject.SetActive(false);
+            game_manager.stilt.transform.GetChild(1).gameObject.SetActive(false);
 
             // Send BOC_CAI event to server
             ISFSObject par = SFSObject.NewInstance();
