@@ -47,7 +47,7 @@ namespace Syrevia
             for (int i = 0; i < values.Count; i++)
             {
                 int index = i;
-                GameObject item = (GameObject)Instantiate(itemStake, _panelStakeList.transform);
+                GameObject item = Instantiate(itemStake, _panelStakeList.transform);
                 item.GetComponentInChildren<Text>().text = Commons.GetFriendlyNumber(values[i]);
                 item.GetComponent<Button>().onClick.AddListener(() =>
                 {

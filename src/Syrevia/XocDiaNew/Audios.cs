@@ -1,4 +1,3 @@
-using Syrevia.XiTo;
 using UnityEngine;
 using UnityEngine.Audio;
 

@@ -1,5 +1,4 @@
 using System;
-using Syrevia.XiTo;
 using Scripts.Network;
 using Sfs2X;
 using Sfs2X.Core;
