@@ -16,14 +16,14 @@ namespace Syrevia.BaCay
     {
         public void Back_OnClick()
         {
-            GameManager game_manager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
-            game_manager.PlayerLeaveRoom();
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            gameManager.PlayerLeaveRoom();
         }
 
         public void Chat_OnClick()
         {
-            ChatManager chat_manager = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
-            chat_manager.Show();
+            ChatManager chatManager = GameObject.FindGameObjectWithTag("ChatManager").GetComponent<ChatManager>();
+            chatManager.Show();
         }
 
         public void Camera_OnClick()
@@ -50,16 +50,16 @@ namespace Syrevia.BaCay
 
         public void Ready_OnClick()
         {
-            GameManager game_manager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
             // Hides the button before sending so it cannot be pressed again while the request is
             // in flight.
-            game_manager._btnReady.gameObject.SetActive(false);
+            gameManager._btnReady.gameObject.SetActive(false);
 
             // Send READY event to server
             ISFSObject par = SFSObject.NewInstance();
             // Sends the opposite of the first player's current ready flag, so the request toggles
             // that state.
-            par.PutBool("isReady", !game_manager._players[0].IsReady);
+            par.PutBool("isReady", !gameManager._players[0].IsReady);
             SmartFox sfs = ConnectionManager.Connection;
             // Every action request goes to the last joined room. With no joined room, the server
             // has no room for it.
@@ -76,15 +76,15 @@ namespace Syrevia.BaCay
 
         public void DatCuoc_OnClick()
         {
-            GameManager game_manager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
             // Sends nothing itself. It only asks GameManager to show the betting controls.
-            game_manager.ActiveBetButton("DAT_CUOC", 0);
+            gameManager.ActiveBetButton("DAT_CUOC", 0);
         }
 
         public void BocCai_OnClick()
         {
-            GameManager game_manager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
-            game_manager.stilt.transform.GetChild(1).gameObject.SetActive(false);
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            gameManager.stilt.transform.GetChild(1).gameObject.SetActive(false);
 
             // Send BOC_CAI event to server
             ISFSObject par = SFSObject.NewInstance();
@@ -94,10 +94,10 @@ namespace Syrevia.BaCay
 
         public void NguaBai_OnClick()
         {
-            GameManager game_manager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
             // Disables the action buttons before sending, so the reveal and fold requests cannot
             // both go out from one turn.
-            game_manager.DisActiveButton();
+            gameManager.DisActiveButton();
 
             // Send NGUA_BAI event to server
             ISFSObject par = SFSObject.NewInstance();
@@ -107,8 +107,8 @@ namespace Syrevia.BaCay
 
         public void UpBo_OnClick()
         {
-            GameManager game_manager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
-            game_manager.DisActiveButton();
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            gameManager.DisActiveButton();
 
             // Send UP_BO event to server
             ISFSObject par = SFSObject.NewInstance();
@@ -118,8 +118,8 @@ namespace Syrevia.BaCay
 
         public void BetInfo_OnClick()
         {
-            GameManager game_manager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
-            game_manager.BetInfoManager.Show();
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            gameManager.BetInfoManager.Show();
         }
     }
 }

@@ -84,16 +84,16 @@ namespace Syrevia.XocDiaNew
                 return;
             }
 
-            double player_mucCuoc = 0;
+            double stake = 0;
             int userBetType = gm._userBetType;
             // The stake sent is the level multiplier times the table's gameCash, e.g. level 5 at
             // 1000 gameCash needs 5000. If cash is short, -1 marks the bet as refused.
             if (gm._players[0].UserCash >= gm._userMucCuocList[userBetType] * gm.gameCash)
-                player_mucCuoc = gm._userMucCuocList[userBetType] * gm.gameCash;
+                stake = gm._userMucCuocList[userBetType] * gm.gameCash;
             else
-                player_mucCuoc = -1;
+                stake = -1;
 
-            if (player_mucCuoc <= 0)
+            if (stake <= 0)
             {
                 gm.ShowModal("Bạn không đủ xu để đặt cược");
                 return;
