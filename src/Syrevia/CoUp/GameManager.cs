@@ -166,8 +166,7 @@ namespace Syrevia.CoUp
 			}
             else
             {
-				QueueEvent e = new QueueEvent(cmd, pars);
-				eventList.Add(e);
+				eventList.Add(new QueueEvent(cmd, pars));
 			}
 		}
 
@@ -382,21 +381,21 @@ namespace Syrevia.CoUp
 			ISFSArray playersInGame = pars.GetSFSArray("playerInGame");
 			for (int i = 0; i < playersInGame.Count; i++)
 			{
-				ISFSObject pDat = playersInGame.GetSFSObject(i) as ISFSObject;
+				ISFSObject playerInfo = playersInGame.GetSFSObject(i);
 
-				ePhe playerPhe = (ePhe)pDat.GetInt("phe");
+				ePhe playerPhe = (ePhe)playerInfo.GetInt("phe");
 				int playerIndex = SetPlayerIndex(playerPhe);
 				_players[playerIndex].SetActive(true);
 				_players[playerIndex].SetPlayerInfo(
-					pDat.GetUtfString("userID"),
-					pDat.GetUtfString("userName"),
-					pDat.GetUtfString("displayName"),
-					pDat.GetDouble("userCash"),
-					pDat.GetUtfString("userAvatar"),
-					pDat.GetInt("sex"),
-					pDat.GetInt("vipID"),
-					pDat.GetDouble("star"),
-					pDat.GetBool("isReady")
+					playerInfo.GetUtfString("userID"),
+					playerInfo.GetUtfString("userName"),
+					playerInfo.GetUtfString("displayName"),
+					playerInfo.GetDouble("userCash"),
+					playerInfo.GetUtfString("userAvatar"),
+					playerInfo.GetInt("sex"),
+					playerInfo.GetInt("vipID"),
+					playerInfo.GetDouble("star"),
+					playerInfo.GetBool("isReady")
 					);
 				_players[playerIndex].SetPlayerExtraInfo(playerPhe, _timeWaiting);
 			}
@@ -419,45 +418,45 @@ namespace Syrevia.CoUp
 					_players[1].TimePlay = pars.GetFloat("timeRemainDen");
 				}
 				//ban co
-				ISFSArray bancoDat = pars.GetSFSArray("banCo");
-				for (int i = 0; i < bancoDat.Count; i++)
+				ISFSArray banCo = pars.GetSFSArray("banCo");
+				for (int i = 0; i < banCo.Count; i++)
 				{
-					ISFSObject dat = bancoDat.GetSFSObject(i) as ISFSObject;
+					ISFSObject quanCoInfo = banCo.GetSFSObject(i);
 
-					ePhe phe = (ePhe)dat.GetInt("phe");
-					eQuanCo ten = (eQuanCo)dat.GetInt("quanCo");
-					int thuTu = dat.GetInt("thuTu");
-					int hang = dat.GetInt("hang");
-					int cot = dat.GetInt("cot");
-					bool isUp = dat.GetBool("isUp");
+					ePhe phe = (ePhe)quanCoInfo.GetInt("phe");
+					eQuanCo ten = (eQuanCo)quanCoInfo.GetInt("quanCo");
+					int thuTu = quanCoInfo.GetInt("thuTu");
+					int hang = quanCoInfo.GetInt("hang");
+					int cot = quanCoInfo.GetInt("cot");
+					bool isUp = quanCoInfo.GetBool("isUp");
 
 					//init if need
 					SetQuanCo(phe, ten, cot, hang, thuTu, isUp);
 				}
 				//player quanbian
-				ISFSArray playersQuanBian = pars.GetSFSArray("quanBiAnList");
-				for (int j = 0; j < playersQuanBian.Count; j++)
+				ISFSArray quanBiAnList = pars.GetSFSArray("quanBiAnList");
+				for (int j = 0; j < quanBiAnList.Count; j++)
 				{
-					ISFSObject dat = playersQuanBian.GetSFSObject(j) as ISFSObject;
+					ISFSObject quanBiAn = quanBiAnList.GetSFSObject(j);
 
-					ePhe kephe = (ePhe)dat.GetInt("phe");
-					eQuanCo ten = (eQuanCo)dat.GetInt("quanCo");
-					bool isUp = dat.GetBool("isUp");
+					ePhe phe = (ePhe)quanBiAn.GetInt("phe");
+					eQuanCo ten = (eQuanCo)quanBiAn.GetInt("quanCo");
+					bool isUp = quanBiAn.GetBool("isUp");
 
 					// quanBiAnList gives the side of the captured piece; the captor, who shows it
 					// in their tray, is the other seat, hence 1 minus the index.
-					int kepheIndex = 1 - GetPlayerIndex(kephe);
+					int captorIndex = 1 - GetPlayerIndex(phe);
 
                     // A piece captured while still face-down is hidden from everyone except the
                     // local player when they are the captor, so others see a blank (KHONG_CO) tray
                     // piece.
-                    if (isUp && (kepheIndex != 0 || BanCo.playPhe == ePhe.XEM))
+                    if (isUp && (captorIndex != 0 || BanCo.playPhe == ePhe.XEM))
                     {
-						_players[kepheIndex].AddQuanAn(eQuanCo.KHONG_CO, isUp);
+						_players[captorIndex].AddQuanAn(eQuanCo.KHONG_CO, isUp);
 					}
 					else
 					{
-						_players[kepheIndex].AddQuanAn(ten, isUp);
+						_players[captorIndex].AddQuanAn(ten, isUp);
 					}
 				}
 				//player
@@ -591,7 +590,7 @@ namespace Syrevia.CoUp
 
 			if (quanCo != null)
 			{
-				int quanCocot = quanCo.Cot, quanCohang = quanCo.Hang;
+				int fromCot = quanCo.Cot, fromHang = quanCo.Hang;
 
 				// A face-down piece is revealed on its first move. If the server's identity
 				// differs from the placeholder component, that component is swapped for the
@@ -660,7 +659,7 @@ namespace Syrevia.CoUp
 						}
 						quanCo.name = ten.ToString();
 						quanCo.Init(ten, phe, thuTu);
-						quanCo.Show(quanCocot, quanCohang);
+						quanCo.Show(fromCot, fromHang);
 						quanCo.IsUp = false;
 
 						// The side's slot must point at the new component, or later moves would
@@ -693,7 +692,7 @@ namespace Syrevia.CoUp
 				//move
 				quanCo.MoveTo(cot, hang);
 				//lastmove
-				BanCo.SetLastMove(quanCocot, quanCohang, cot, hang);
+				BanCo.SetLastMove(fromCot, fromHang, cot, hang);
 			}
 
 			//reset chieu
@@ -853,21 +852,21 @@ namespace Syrevia.CoUp
 			bool[] seated = new bool[_players.Length];
 			for (int i = 0; i < playerList.Count; i++)
 			{
-				ISFSObject dat = playerList.GetSFSObject(i) as ISFSObject;
+				ISFSObject playerInfo = playerList.GetSFSObject(i);
 
-				ePhe playerPhe = (ePhe)dat.GetInt("phe");
+				ePhe playerPhe = (ePhe)playerInfo.GetInt("phe");
 				int playerIndex = SetPlayerIndex(playerPhe);
 				seated[playerIndex] = true;
 				_players[playerIndex].SetActive(true);
 				_players[playerIndex].SetPlayerInfo(
-					dat.GetUtfString("userID"),
-					dat.GetUtfString("userName"),
-					dat.GetUtfString("displayName"),
-					dat.GetDouble("userCash"),
-					dat.GetUtfString("userAvatar"),
-					dat.GetInt("sex"),
-					dat.GetInt("vipID"),
-					dat.GetDouble("star"),
+					playerInfo.GetUtfString("userID"),
+					playerInfo.GetUtfString("userName"),
+					playerInfo.GetUtfString("displayName"),
+					playerInfo.GetDouble("userCash"),
+					playerInfo.GetUtfString("userAvatar"),
+					playerInfo.GetInt("sex"),
+					playerInfo.GetInt("vipID"),
+					playerInfo.GetDouble("star"),
 					false
 					);
 				_players[playerIndex].SetPlayerExtraInfo(playerPhe, _timeWaiting);
@@ -922,16 +921,16 @@ namespace Syrevia.CoUp
 			_players[playerIndex].turnActive.gameObject.SetActive(true);
 
 			//ban co
-			ISFSArray bancoDat = pars.GetSFSArray("banCo");
-			for (int i = 0; i < bancoDat.Count; i++)
+			ISFSArray banCo = pars.GetSFSArray("banCo");
+			for (int i = 0; i < banCo.Count; i++)
 			{
-				ISFSObject dat = bancoDat.GetSFSObject(i) as ISFSObject;
+				ISFSObject quanCoInfo = banCo.GetSFSObject(i);
 
-				ePhe phe = (ePhe)dat.GetInt("phe");
-				eQuanCo ten = (eQuanCo)dat.GetInt("quanCo");
-				int thuTu = dat.GetInt("thuTu");
-				int hang = dat.GetInt("hang");
-				int cot = dat.GetInt("cot");
+				ePhe phe = (ePhe)quanCoInfo.GetInt("phe");
+				eQuanCo ten = (eQuanCo)quanCoInfo.GetInt("quanCo");
+				int thuTu = quanCoInfo.GetInt("thuTu");
+				int hang = quanCoInfo.GetInt("hang");
+				int cot = quanCoInfo.GetInt("cot");
 
 				//init if need
 				SetQuanCo(phe, ten, cot, hang, thuTu, true);
@@ -991,7 +990,7 @@ namespace Syrevia.CoUp
 				ISFSArray userAffect = pars.GetSFSArray("userAffect");
 				for (int i = 0; i < userAffect.Count; i++)
 				{
-					ISFSObject info = userAffect.GetSFSObject(i) as ISFSObject;
+					ISFSObject info = userAffect.GetSFSObject(i);
 
 					ePhe phe = (ePhe) info.GetInt("phe");
 					int playerIndex = GetPlayerIndex(phe);
@@ -1035,7 +1034,7 @@ namespace Syrevia.CoUp
 			sfs.Send(new ExtensionRequest("PLAYER_TU_CHOI_HOA", pars, sfs.LastJoinedRoom));
 		}
 
-		void SetQuanCo(ePhe phe, eQuanCo ten, int cot, int hang, int thutu, bool isup)
+		void SetQuanCo(ePhe phe, eQuanCo ten, int cot, int hang, int thutu, bool isUp)
 		{
 			if (BanCo.playPhe == ePhe.DEN)
 			{
@@ -1125,13 +1124,13 @@ namespace Syrevia.CoUp
 					}
 					mePhe.qCo[thutu].name = ten.ToString();
 					mePhe.qCo[thutu].Init(ten, phe, thutu);
-					mePhe.qCo[thutu].IsUp = isup;
+					mePhe.qCo[thutu].IsUp = isUp;
 					mePhe.qCo[thutu].Show(cot, hang);
 				}
 				else
 				{
 					//just move
-					mePhe.qCo[thutu].IsUp = isup;
+					mePhe.qCo[thutu].IsUp = isUp;
 					mePhe.qCo[thutu].Show(cot, hang);
 				}
 			}
@@ -1219,25 +1218,25 @@ namespace Syrevia.CoUp
 			// The delay lets the result text animate before the experience popup.
 			yield return new WaitForSeconds(1f);
 
-			GameObject g = (GameObject)Instantiate(Resources.Load("Prefaps/GameEffect/GameExp"));
+			GameObject expEffect = (GameObject)Instantiate(Resources.Load("Prefaps/GameEffect/GameExp"));
 			if (exp >= 0)
             {
-				g.GetComponent<Text>().text = string.Format("+{0:N0} Elo", exp);
+				expEffect.GetComponent<Text>().text = string.Format("+{0:N0} Elo", exp);
 			}
 			else
             {
-				g.GetComponent<Text>().text = string.Format("{0:N0} Elo", exp);
+				expEffect.GetComponent<Text>().text = string.Format("{0:N0} Elo", exp);
 			}
-			g.transform.position = Commons.CenterPosOfRectTransform(_players[0].GetComponent<RectTransform>());
+			expEffect.transform.position = Commons.CenterPosOfRectTransform(_players[0].GetComponent<RectTransform>());
 
 			GameObject messageManager = GameObject.FindGameObjectWithTag("MessageManager");
 
-			g.transform.SetParent(messageManager.transform);
-			g.transform.localPosition = new Vector3(g.transform.localPosition.x, g.transform.localPosition.y + 10);
-			Vector3 startPos = g.transform.localPosition;
-			Vector3 newPos = new Vector3(startPos.x, g.transform.localPosition.y + 40f);
-			g.transform.localScale = new Vector3(1f, 1f, 1f);
-			StartCoroutine(Commons.MoveObjectToLocalPos(g, newPos, new Vector3(1f, 1f), 2, true, true, 1));
+			expEffect.transform.SetParent(messageManager.transform);
+			expEffect.transform.localPosition = new Vector3(expEffect.transform.localPosition.x, expEffect.transform.localPosition.y + 10);
+			Vector3 startPos = expEffect.transform.localPosition;
+			Vector3 newPos = new Vector3(startPos.x, expEffect.transform.localPosition.y + 40f);
+			expEffect.transform.localScale = new Vector3(1f, 1f, 1f);
+			StartCoroutine(Commons.MoveObjectToLocalPos(expEffect, newPos, new Vector3(1f, 1f), 2, true, true, 1));
 
 			bool isLevelUp = pars.GetBool("isLevelUp");
 
@@ -1293,16 +1292,16 @@ namespace Syrevia.CoUp
 		IEnumerator WaitPlayer()
 		{
 			int dot = 0;
-			float count1 = 0, count2 = -1;
+			float elapsed = 0, lastStep = -1;
 			string str = "Chờ thêm người để chơi";
 
 			while (_gameState == GameState.CHO_THEM_NGUOI)
 			{
-				count1 += Time.deltaTime;
+				elapsed += Time.deltaTime;
 				// Adds a dot every 0.2 s, cycling from no dots up to three.
-				if (count2 + 0.2f < count1)
+				if (lastStep + 0.2f < elapsed)
 				{
-					count2 += 0.2f;
+					lastStep += 0.2f;
 					dot = dot + 1;
 					if (dot > 3)
 					{
