@@ -47,8 +47,8 @@ namespace Syrevia.CoUp
             // runs again. The squares and pieces below are created anew on every call.
             if (BanCo.coTuongSprites.Count == 0)
             {
-                Sprite[] tempSprites = Resources.LoadAll<Sprite>("Sprites/CoTuong/cotuong");
-                foreach (Sprite sp in tempSprites)
+                Sprite[] sprites = Resources.LoadAll<Sprite>("Sprites/CoTuong/cotuong");
+                foreach (Sprite sp in sprites)
                 {
                     BanCo.coTuongSprites.Add(sp.name, sp);
                 }
@@ -245,14 +245,14 @@ namespace Syrevia.CoUp
         // Kiểm tra xem còn con nào đang chiếu tướng 
         public static bool ChieuTuong(QuanCo tuong)
         {
-            bool ct = false;
+            bool inCheck = false;
             if (tuong.Phe == ePhe.DO)
             {
                 for (int j = 0; j < 15; j++)
                 {
                     if (!PheDen.qCo[j].IsDead && PheDen.qCo[j].IsCanMove(tuong.Cot, tuong.Hang))
                     {
-                        ct = true;
+                        inCheck = true;
                         break;
                     }
                 }
@@ -263,12 +263,12 @@ namespace Syrevia.CoUp
                 {
                     if (!PheDo.qCo[j].IsDead && PheDo.qCo[j].IsCanMove(tuong.Cot, tuong.Hang))
                     {
-                        ct = true;
+                        inCheck = true;
                         break;
                     }
                 }
             }
-            return ct;
+            return inCheck;
         }
     }
 
@@ -280,7 +280,5 @@ namespace Syrevia.CoUp
         /// Holds the 15 non-general pieces in the slot order set in Init.
         /// </summary>
         public QuanCo[] qCo = new QuanCo[15];
-
-        public cPhe() { }
     }
 }

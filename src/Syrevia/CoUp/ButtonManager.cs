@@ -18,9 +18,9 @@ namespace Syrevia.CoUp
 
         public void History_OnClick()
         {
-            GameObject gb = Instantiate(Resources.Load("Prefaps/HistoryGame")) as GameObject;
-            gb.transform.SetParent(Btn, false);
-            gb.SetActive(true);
+            GameObject historyGame = Instantiate(Resources.Load("Prefaps/HistoryGame")) as GameObject;
+            historyGame.transform.SetParent(Btn, false);
+            historyGame.SetActive(true);
         }
 
         public void Back_OnClick()
