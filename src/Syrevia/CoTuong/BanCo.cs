@@ -213,7 +213,7 @@ namespace Syrevia.CoTuong
         /// </summary>
         public static bool ChieuTuong(QuanCo tuong)
         {
-            bool ct = false;
+            bool inCheck = false;
 
             // A general whose side is KHONG_CO matches neither branch and the result stays false.
             if (tuong.Phe == ePhe.DO)
@@ -232,7 +232,7 @@ namespace Syrevia.CoTuong
                     || (!PheDen.qTot[4].IsDead && PheDen.qTot[4].IsCanMove(tuong.Cot, tuong.Hang))
                     )
                 {
-                    ct = true;
+                    inCheck = true;
                 }
             }
             else if (tuong.Phe == ePhe.DEN)
@@ -250,26 +250,25 @@ namespace Syrevia.CoTuong
                     || (!PheDo.qTot[4].IsDead && PheDo.qTot[4].IsCanMove(tuong.Cot, tuong.Hang))
                     )
                 {
-                    ct = true;
+                    inCheck = true;
                 }
             }
 
-            return ct;
+            return inCheck;
         }
     }
 
     public class ButtonManager : MonoBehaviour
     {
         public Transform Btn;
-        static UnityEngine.Events.UnityAction mn;
         bool canXinHoa = true;
 
         #region Public methods
         public void History_OnClick()
         {
-            GameObject ott = Instantiate(Resources.Load("Prefaps/HistoryGame")) as GameObject;
-            ott.transform.SetParent(Btn, false);
-            ott.SetActive(true);
+            GameObject historyGame = Instantiate(Resources.Load("Prefaps/HistoryGame")) as GameObject;
+            historyGame.transform.SetParent(Btn, false);
+            historyGame.SetActive(true);
         }
 
         public void Back_OnClick()
@@ -309,48 +308,48 @@ namespace Syrevia.CoTuong
 
         public void Ready_OnClick()
         {
-            GameManager gmng = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
             // The button is hidden before the request goes out, so repeated taps do not send
             // twice.
-            gmng._btnReady.gameObject.SetActive(false);
+            gameManager._btnReady.gameObject.SetActive(false);
             Sfs2X.Entities.Data.ISFSObject sendObject = Sfs2X.Entities.Data.SFSObject.NewInstance();
             // Sends the opposite of _players[0]'s current ready flag, so the same button both
             // readies and unreadies.
-            sendObject.PutBool("isReady", !gmng._players[0].IsReady);
+            sendObject.PutBool("isReady", !gameManager._players[0].IsReady);
             Sfs2X.SmartFox sfs = Scripts.Network.ConnectionManager.Connection;
             sfs.Send(new Sfs2X.Requests.ExtensionRequest("PLAYER_READY", sendObject, sfs.LastJoinedRoom));
         }
 
         public void XinHoa_OnClick()
         {
-            GameManager gmng = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
             // Spectators have no side and cannot offer a draw.
             if (BanCo.playPhe == ePhe.KHONG_CO)
             {
-                gmng.modalPanel.Show("Bạn là người xem");
+                gameManager.modalPanel.Show("Bạn là người xem");
                 return;
             }
 
             // Each player's elapsed time is timePlayer minus their TimePlay, and the two together
             // must reach 300 seconds. For example, with timePlayer 600 and TimePlay 450 and 460,
             // 1200 - 910 = 290, so the offer is refused.
-            if (BanCo.timePlayer*2 - gmng._players[0].TimePlay - gmng._players[1].TimePlay < 300)
+            if (BanCo.timePlayer*2 - gameManager._players[0].TimePlay - gameManager._players[1].TimePlay < 300)
             {
-                gmng.modalPanel.Show("Phải đủ 5 phút mới có thể xin hòa");
+                gameManager.modalPanel.Show("Phải đủ 5 phút mới có thể xin hòa");
                 return;
             }
 
             // Any nonzero count blocks a new offer. ResetBanCo sets it back to 0.
             if (BanCo.moveToDrawRequest > 0)
             {
-                gmng.modalPanel.Show("Bạn vừa xin hòa xong");
+                gameManager.modalPanel.Show("Bạn vừa xin hòa xong");
                 return;
             }
 
             Sfs2X.Entities.Data.ISFSObject sendObject = Sfs2X.Entities.Data.SFSObject.NewInstance();
             Sfs2X.SmartFox sfs = Scripts.Network.ConnectionManager.Connection;
             sfs.Send(new Sfs2X.Requests.ExtensionRequest("PLAYER_XIN_HOA", sendObject, sfs.LastJoinedRoom));
-            gmng.PublicMessage("Đã gửi yêu cầu xin hòa.");
+            gameManager.PublicMessage("Đã gửi yêu cầu xin hòa.");
             // Set only after the request is sent, so the refusals above leave the counter
             // unchanged.
             BanCo.moveToDrawRequest = 5;
@@ -365,16 +364,16 @@ namespace Syrevia.CoTuong
 
         public void XinThua_OnClick()
         {
-            GameManager gmng = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
+            GameManager gameManager = GameObject.FindGameObjectWithTag("GameManager").GetComponent<GameManager>();
             if (BanCo.playPhe == ePhe.KHONG_CO)
             {
-                gmng.modalPanel.Show("Bạn là người xem");
+                gameManager.modalPanel.Show("Bạn là người xem");
                 return;
             }
 
             // The resign request is sent only from the confirm callback. Cancel passes null and
             // does nothing.
-            gmng.modalPanel.Show("Bạn có chắc chắn chịu thua?", "CHỊU THUA", false, "ĐỒNG Ý","HUỶ", delegate() {
+            gameManager.modalPanel.Show("Bạn có chắc chắn chịu thua?", "CHỊU THUA", false, "ĐỒNG Ý","HUỶ", delegate() {
                 Sfs2X.Entities.Data.ISFSObject sendObject = Sfs2X.Entities.Data.SFSObject.NewInstance();
                 Sfs2X.SmartFox sfs = Scripts.Network.ConnectionManager.Connection;
                 sfs.Send(new Sfs2X.Requests.ExtensionRequest("PLAYER_XIN_THUA", sendObject, sfs.LastJoinedRoom));

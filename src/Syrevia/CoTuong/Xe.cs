@@ -2,8 +2,6 @@ namespace Syrevia.CoTuong
 {
     public class Xe : QuanCo
     {
-        public Xe() { }
-
         /// <summary>
         /// Chariot move check. cot is the column (0-8) and hang is the row (0-9). A move must stay
         /// on one row or one column, with every square between empty and the target empty or
@@ -62,7 +60,7 @@ namespace Syrevia.CoTuong
                 // If this chariot stands on the file shared by both generals and moves off it, at
                 // least one other piece must remain between them. Its own row is skipped because
                 // that square empties when it leaves.
-                bool isEmptyCo = false;
+                bool hasBlocker = false;
                 if (cot != Cot)
                 {
                     int min = BanCo.PheDo.qTuong.Hang;
@@ -79,11 +77,11 @@ namespace Syrevia.CoTuong
                         if (i == Hang) continue;
                         if (BanCo.ViTri[Cot, i].TenQuanCo != eQuanCo.KHONG_CO)
                         {
-                            isEmptyCo = true;
+                            hasBlocker = true;
                             break;
                         }
                     }
-                    if (!isEmptyCo) return false;
+                    if (!hasBlocker) return false;
                 }
             }
             return true;
