@@ -213,8 +213,7 @@ namespace Syrevia.CoTuong
             }
             else
             {
-                QueueEvent qe = new QueueEvent(cmd, pars);
-                eventList.Add(qe);
+                eventList.Add(new QueueEvent(cmd, pars));
             }
         }
 
@@ -455,8 +454,8 @@ namespace Syrevia.CoTuong
         private void LoadCurrentGame(SFSObject pars)
         {
             isLoadGameDone = false;
-            bool Nhanh = ((UserVariable)sfs.LastJoinedRoom.GetVariable("Nhanh")).GetBoolValue();
-            if (Nhanh)
+            bool isNhanh = ((UserVariable)sfs.LastJoinedRoom.GetVariable("Nhanh")).GetBoolValue();
+            if (isNhanh)
             {
                 // {1:N0} shows the stake with group separators and no decimals, e.g. 50000 becomes
                 // "50,000" (the separator depends on the current culture).
@@ -715,8 +714,8 @@ namespace Syrevia.CoTuong
             {
                 // The origin is read before MoveTo changes it, so the last-move marker can link
                 // both squares.
-                int x = quanCoMove.Cot;
-                int y = quanCoMove.Hang;
+                int fromCot = quanCoMove.Cot;
+                int fromHang = quanCoMove.Hang;
 
                 // The target square must be read before the move, while it still holds the
                 // captured piece. The capture is credited to the mover's seat.
@@ -727,7 +726,7 @@ namespace Syrevia.CoTuong
                 
                 quanCoMove.MoveTo(cot, hang);
 
-                BanCo.SetLastMove(x, y, cot, hang);
+                BanCo.SetLastMove(fromCot, fromHang, cot, hang);
             }
             // The mover's own general is no longer marked in check once its move is accepted. The
             // opponent's general is marked only when the server sends chieuTuong.
@@ -1312,22 +1311,22 @@ namespace Syrevia.CoTuong
 
         /// <summary>
         /// Cycles "Chờ thêm người để chơi" with zero to three trailing dots, one step per 0.2 s.
-        /// count2 starts at -1, so the first several frames each advance a step until the timer
+        /// lastStep starts at -1, so the first several frames each advance a step until the timer
         /// catches up. The text is cleared once the state changes.
         /// </summary>
         IEnumerator WaitPlayer()
         {
             int dot = 0;
-            float count1 = 0;
-            float count2 = -1;
+            float elapsed = 0;
+            float lastStep = -1;
 
             string str = "Chờ thêm người để chơi";
             while (_gameState == GameState.CHO_THEM_NGUOI)
             {
-                count1 += Time.deltaTime;
-                if (count2 + 0.2f < count1)
+                elapsed += Time.deltaTime;
+                if (lastStep + 0.2f < elapsed)
                 {
-                    count2 += 0.2f;
+                    lastStep += 0.2f;
                     dot += 1;
                     if (dot > 3)
                     {
