@@ -1286,25 +1286,8 @@ namespace Syrevia.CoTuong
             float hscale = pH / h;
             float wscale = pW / w;
 
-            float scale = 1;
-            if (w > pW)
-            {
-                scale = Mathf.Min(wscale, hscale);
-            }
-            else
-            {
-                if (w <= pW)
-                {
-                    if (hscale > wscale)
-                    {
-                        scale = wscale;
-                    }
-                    else
-                    {
-                        scale = hscale;
-                    }
-                }
-            }
+            // The board is fitted into its parent both ways: it scales to the smaller ratio.
+            float scale = Mathf.Min(wscale, hscale);
             _board.transform.localScale = new Vector3(scale, scale, scale);
             _boardCanMove.transform.localScale = new Vector3(scale, scale, scale);
         }

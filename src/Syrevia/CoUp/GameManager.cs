@@ -1267,24 +1267,8 @@ namespace Syrevia.CoUp
 
 			float hscale = pH / h;
 			float wscale = pW / w;
-			float scale = 1f;
 			// The board is fitted into its parent both ways: it scales to the smaller ratio.
-			if (w > pW)
-            {
-				scale = Mathf.Min(wscale, hscale);
-			}
-            else 
-			if (w <= pW)
-            {
-				if (hscale > wscale)
-                {
-					scale = wscale;
-				}
-                else
-                {
-					scale = hscale;
-                }
-			}
+			float scale = Mathf.Min(wscale, hscale);
 			_board.transform.localScale = new Vector3(scale, scale, scale);
 			_boardCanMove.transform.localScale = new Vector3(scale, scale, scale);
 		}
